@@ -1,0 +1,14 @@
+namespace milefen.Court.Client.Office.Controls
+{
+    public class EditPageFooterItem : WordBarButtonItemBase
+    {
+        protected override void ProcessChange()
+        {
+            // Skipped while no document manager exists.
+            if (this.WordControl.DocumentManager != null)
+            {
+                this.WordControl.DocumentManager.InsertFooter();
+            }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Newtonsoft.Json.Linq;
+
+namespace milefen.Court.Client.Service.Entity
+{
+    /// <summary>
+    /// Carries no data; the type alone identifies the message.
+    /// </summary>
+    public class NotifyJoinMeetingMessage
+    {
+        public NotifyJoinMeetingMessage()
+        {
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using milefen.Court.Client.Service.Enums;
+using Newtonsoft.Json.Linq;
+
+namespace milefen.Court.Client.Service.StateEntity
+{
+    /// <summary>
+    /// Parses like UpdateTopicIdMessage and adds a TopicState field.
+    /// </summary>
+    public class UpdateTopicInfoMessage
+    {
+        /// <summary>
+        /// Returns a partly filled object, not null, when a key is missing or invalid.
+        /// </summary>
+        public static UpdateTopicInfoMessage TryParse(JObject obj, UpdateTopicInfoMessage utm)
+        {
+            utm = new UpdateTopicInfoMessage();
+            try
+            {
+                utm.TopicId = obj["topicId"].Value<string>();
+                utm.CourtId = obj["courtId"].Value<string>();
+                utm.MeetingId = obj["meetingId"].Value<string>();
+                utm.OptType = obj["optType"].Value<string>();
+                return utm;
+            }
+            catch
+            {
+                return utm;
+            }
+        }
+        public string TopicId { get; set; }
+        public string CourtId { get; set; }
+        public string MeetingId { get; set; }
+        public string OptType { get; set; }
+        /// <summary>
+        /// TopicState is never set by TryParse, so it keeps its default value.
+        /// </summary>
+        public TopicState TopicState { get; set; }
+    }
+}
