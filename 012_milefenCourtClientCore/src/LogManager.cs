@@ -3,7 +3,7 @@ using NLog;
 namespace milefen.Court.Client.Core
 {
     /// <summary>
-    /// Hands out one lazily created logger per NLog name: MQ, System, Screen and ElapsedTime.
+    /// Hands out one lazily created logger per NLog name: MQ, System, Screen, ElapsedTime and Business.
     /// </summary>
     public static class LogManager
     {
@@ -11,6 +11,7 @@ namespace milefen.Court.Client.Core
         private static ILog systemLog;
         private static ILog screenLog;
         private static ILog elapsedTimeLog;
+        private static ILog businessLog;
 
         public static ILog MQLogger
         {
@@ -59,6 +60,18 @@ namespace milefen.Court.Client.Core
                     elapsedTimeLog = new Log(NLog.LogManager.GetLogger("ElapsedTime"));
                 }
                 return elapsedTimeLog;
+            }
+        }
+
+        public static ILog BusinessLogger
+        {
+            get
+            {
+                if (businessLog == null)
+                {
+                    businessLog = new Log(NLog.LogManager.GetLogger("Business"));
+                }
+                return businessLog;
             }
         }
 
