@@ -94,9 +94,34 @@ namespace BeldeVio
             m_ConnectionPointContainer = (IConnectionPointContainer) pAxControlContainer;
         }
 
+
+        ~_DTDESignClientEvents_EventProvider()
+        {
+            Release();
+        }
+
+        // Unadvises every sink still attached and lets go of the connection point.
+        private void Release()
+        {
+            lock (this)
+            {
+                if (m_ConnectionPoint == null)
+                {
+                    return;
+                }
+                foreach (_DTDESignClientEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                {
+                    m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                }
+                Marshal.ReleaseComObject(m_ConnectionPoint);
+                m_ConnectionPoint = null;
+                m_aEventSinkHelpers = null;
+            }
+        }
+
         public void Dispose()
         {
-            Finalize();
+            Release();
             GC.SuppressFinalize(this);
         }
 

@@ -32,9 +32,34 @@ namespace CyneTra
             this.m_ConnectionPointContainer = (IConnectionPointContainer) RCWToConnectTo;
         }
 
+
+        ~_DZenmevelImageToolEvents_EventProvider()
+        {
+            Release();
+        }
+
+        // Unadvises every sink still attached and lets go of the connection point.
+        private void Release()
+        {
+            lock (this)
+            {
+                if (m_ConnectionPoint == null)
+                {
+                    return;
+                }
+                foreach (_DZenmevelImageToolEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                {
+                    m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                }
+                Marshal.ReleaseComObject(m_ConnectionPoint);
+                m_ConnectionPoint = null;
+                m_aEventSinkHelpers = null;
+            }
+        }
+
         public void Dispose()
         {
-            this.Finalize();
+            Release();
             GC.SuppressFinalize(this);
         }
     }
