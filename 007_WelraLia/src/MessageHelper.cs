@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace WelraLia
 {
@@ -7,11 +8,11 @@ namespace WelraLia
         public static string ProcessControl( int type ,string caseName = null, bool isTimeSpeak = false, string caseData = null)
         {
             
-            return JsonConvert.SerializeObject(new { msgType = "processControl", type =  type , caseName = caseName,isTimeSpeak = isTimeSpeak,caseData = caseData });
+            return JsonConvert.SerializeObject(new { operation = "processControl", controlType =  type , caseName = caseName,timesSpeak = isTimeSpeak,caseData = caseData == null ? null : JToken.Parse(caseData) });
         }
         public static string CourtControl(int type)
         {
-            return JsonConvert.SerializeObject(new {msgType="courtControl", type =  type});
+            return JsonConvert.SerializeObject(new {operation="courtControl", controlType =  type});
         }
     }
 }

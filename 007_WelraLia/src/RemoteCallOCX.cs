@@ -65,10 +65,9 @@ namespace WelraLia
                 this.port = port;
 
                 //禁止套接字发送和接收数据
-                if (SocketClient != null)
-                {
-                    SocketClient?.Shutdown(SocketShutdown.Both);
-                }
+                // Close also lets go of a socket that has already died, where Shutdown would throw
+                // and stop the reconnect; its receive thread then ends.
+                SocketClient?.Close();
 
                 //创建Socket对象
                 IPEndPoint RemotePoint = new IPEndPoint(IPAddress.Parse(ip), port);
@@ -85,7 +84,8 @@ namespace WelraLia
                 }
 
                 //新建一个消息接收线程
-                ThreadClient = new Thread(Receive);
+                Socket socket = SocketClient;
+                ThreadClient = new Thread(() => Receive(socket));
                 ThreadClient.IsBackground = true;
                 ThreadClient.Start();
                 CheckConnect();
@@ -229,6 +229,8 @@ namespace WelraLia
         /// </summary>
         public void Disconnection()
         {
+            // Without this the heartbeat finds the socket shut and connects again.
+            this.CheckConnection?.Dispose();
             if (SocketClient != null && SocketClient.Connected)
             {
                 SocketClient.Shutdown(SocketShutdown.Both);
@@ -238,7 +240,7 @@ namespace WelraLia
         /// <summary>
         /// 回调监听
         /// </summary>
-        private void Receive()
+        private void Receive(Socket socket)
         {
             while (true)
             {
@@ -246,7 +248,11 @@ namespace WelraLia
                 {
                     byte[] arrRecMsg = new byte[1024 * 1024];
                     //将接受到的数据存入到输入  arrRecMsg中
-                    int length = SocketClient.Receive(arrRecMsg);
+                    int length = socket.Receive(arrRecMsg);
+                    if (length == 0)
+                    {
+                        return;
+                    }
                     //将套接字获取到的字符数组转换为人可以看懂的字符串
 
                     string strRevMsg = Encoding.UTF8.GetString(arrRecMsg, 0, length);
@@ -257,6 +263,14 @@ namespace WelraLia
                             OnMessageReceive?.Invoke(strRevMsg);
                         })));
                     }
+                }
+                catch (SocketException)
+                {
+                    return;
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
                 }
                 catch (Exception)
                 {
