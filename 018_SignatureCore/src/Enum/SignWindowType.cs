@@ -42,6 +42,46 @@ namespace SignatureCore.Enum
         /// <summary>
         /// 签名屏显示“盖章”文字
         /// </summary>
-        SXOnlyChop
+        SXOnlyChop,
+        /// <summary>
+        /// 签名，不捺印
+        /// </summary>
+        SXNoFinger,
+        /// <summary>
+        /// 签名后必须捺印
+        /// </summary>
+        SXPrintNoFinger,
+        /// <summary>
+        /// 签名
+        /// </summary>
+        Sign,
+        /// <summary>
+        /// 书写界面：签名
+        /// </summary>
+        YTQM,
+        /// <summary>
+        /// 书写界面：签字
+        /// </summary>
+        YTQZ,
+        /// <summary>
+        /// 批注
+        /// </summary>
+        PC,
+        /// <summary>
+        /// 书写界面：抄写
+        /// </summary>
+        YTCY,
+        /// <summary>
+        /// 签名，不要指纹
+        /// </summary>
+        Rao,
+        /// <summary>
+        /// 采集指纹
+        /// </summary>
+        CJZW,
+        /// <summary>
+        /// 手写签名
+        /// </summary>
+        手写签名
     }
 }

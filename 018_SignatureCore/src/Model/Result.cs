@@ -7,6 +7,13 @@ namespace SignatureCore.Model
     public class Result<T>
     {
         /// <summary>
+        /// 构造器，供对象初始化器使用
+        /// </summary>
+        public Result()
+        {
+        }
+
+        /// <summary>
         /// 构造器
         /// </summary>
         /// <param name="code"></param>
