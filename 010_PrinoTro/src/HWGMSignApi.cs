@@ -23,6 +23,8 @@ namespace PrinoTro
             // Only returned when an exception is caught; every other path returns from inside the
             // try.
             Result<string> model = new Result<string>(-1, "", string.Empty);
+            // What is still held (1 loaded, 2 connected) is released in finally when a step fails.
+            int held = 0;
             try
             {
                 var result = HWLoad();
@@ -32,12 +34,14 @@ namespace PrinoTro
                 {
                     return new Result<string>(result.ResultCode, "加载核心模块失败：" + result.ErrorMessage, string.Empty);
                 }
+                held = 1;
 
                 result = HWConnectChipstDev();
                 if (result.ResultCode != (int)EnumConst.SuccessCode)
                 {
                     return new Result<string>(result.ResultCode, "连接设备失败：" + result.ErrorMessage, string.Empty);
                 }
+                held = 2;
 
                 result = HWVerifyPIN();
                 if (result.ResultCode != (int)EnumConst.SuccessCode)
@@ -57,15 +61,15 @@ namespace PrinoTro
                     return new Result<string>(certResult.ResultCode, "导出证书失败：" + certResult.ErrorMessage, string.Empty);
                 }
 
-                // An early return after a successful connect or load skips the disconnect and free
-                // steps below.
                 result = HWDisconnectChipsetDev();
+                held = 1;
                 if (result.ResultCode != (int)EnumConst.SuccessCode)
                 {
                     return new Result<string>(result.ResultCode, "断开设备连接失败：" + result.ErrorMessage, string.Empty);
                 }
 
                 result = HWFree();
+                held = 0;
                 if (result.ResultCode != (int)EnumConst.SuccessCode)
                 {
                     return new Result<string>(result.ResultCode, "释放核心模块失败：" + result.ErrorMessage, string.Empty);
@@ -80,6 +84,11 @@ namespace PrinoTro
                 LogHelper.Error(typeof(HWGMSignApi).FullName, "获取证书信息Base64异常", ex);
                 model = new Result<string>((int)EnumConst.ErrorCode, ex.Message, string.Empty);
             }
+            finally
+            {
+                if (held == 2) HWDisconnectChipsetDev();
+                if (held >= 1) HWFree();
+            }
             return model;
         }
 
@@ -92,6 +101,8 @@ namespace PrinoTro
             // Only returned when an exception is caught; every other path returns from inside the
             // try.
             Result<string> model = new Result<string>(-1, "", string.Empty);
+            // What is still held (1 loaded, 2 connected) is released in finally when a step fails.
+            int held = 0;
             try
             {
                 var result = HWLoad();
@@ -99,12 +110,14 @@ namespace PrinoTro
                 {
                     return new Result<string>(result.ResultCode, "加载核心模块失败：" + result.ErrorMessage, string.Empty);
                 }
+                held = 1;
 
                 result = HWConnectChipstDev();
                 if (result.ResultCode != (int)EnumConst.SuccessCode)
                 {
                     return new Result<string>(result.ResultCode, "连接设备失败：" + result.ErrorMessage, string.Empty);
                 }
+                held = 2;
 
                 result = HWVerifyPIN();
                 if (result.ResultCode != (int)EnumConst.SuccessCode)
@@ -126,12 +139,14 @@ namespace PrinoTro
                 }
 
                 result = HWDisconnectChipsetDev();
+                held = 1;
                 if (result.ResultCode != (int)EnumConst.SuccessCode)
                 {
                     return new Result<string>(result.ResultCode, "断开设备连接失败：" + result.ErrorMessage, string.Empty);
                 }
 
                 result = HWFree();
+                held = 0;
                 if (result.ResultCode != (int)EnumConst.SuccessCode)
                 {
                     return new Result<string>(result.ResultCode, "释放核心模块失败：" + result.ErrorMessage, string.Empty);
@@ -145,6 +160,11 @@ namespace PrinoTro
             {
                 LogHelper.Error(typeof(HWGMSignApi).FullName, "数据签名异常", ex);
                 model = new Result<string>((int)EnumConst.ErrorCode, ex.Message, string.Empty);
+            }
+            finally
+            {
+                if (held == 2) HWDisconnectChipsetDev();
+                if (held >= 1) HWFree();
             }
             return model;
         }

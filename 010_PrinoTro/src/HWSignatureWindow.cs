@@ -316,7 +316,7 @@ namespace PrinoTro
             {
                 zwfrom.CloseForm();
                 zwfrom.Dispose();
-                FingerForm check = new FingerForm(Finger.Value);
+                FingerForm check = new FingerForm(Finger ?? 0);
                 check.ShowDialog();
                 check.Dispose();
                 //重新采集
