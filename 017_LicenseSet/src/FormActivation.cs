@@ -288,6 +288,7 @@ namespace LicenseSet
         /// <param name="e"></param>
         private void FormActivation_MouseMove(object sender, MouseEventArgs e)
         {
+            if (e.Button != MouseButtons.Left) return;
             BaseForm.ReleaseCapture();
             BaseForm.SendMessage(this.Handle, 274, 61458, 0);
         }
