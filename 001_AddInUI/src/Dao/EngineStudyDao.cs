@@ -93,6 +93,7 @@ namespace AddInUI.Dao
             if (model.Title != Model.EngineStudyViewModel.getFileName(info))
             {
                 info.MoveTo(Path.Combine(info.DirectoryName, model.Title + Model.EngineStudyViewModel.fileExtention));
+                model.Path = info.FullName;
             }
         }
         public static void add(Model.EngineStudyModel model)

@@ -1,6 +1,4 @@
-using AddInUI.document;
 using AddInUI.Model;
-using CommonTools.Provider;
 using System;
 using System.IO;
 using System.Windows;
@@ -9,7 +7,6 @@ using AddInUI.Utils;
 using System.Web;
 using System.Text.RegularExpressions;
 using AddInUI.Dao;
-using JsonHelper;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Win32;

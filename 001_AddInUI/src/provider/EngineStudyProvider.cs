@@ -28,10 +28,10 @@ namespace AddInUI.provider
             url = "http://" + url + uploadPath;
             string content = Dao.EngineStudyDao.getAllContent();
             // An empty or whitespace-only collection returns an error response without contacting
-            // the server.
+            // the server, shaped like the server's replies ({"status","message"}).
             if (string.IsNullOrWhiteSpace(content))
             {
-                return new HttpResponse("文本内容为空", HttpResponse.Type.RESTURL);
+                return new HttpResponse(JsonConvert.SerializeObject(new { status = 400, message = "文本内容为空" }), HttpResponse.Type.RESTURL);
             }
             // All texts go as one file named study.txt, and the author goes along as JSON.
             HttpResponse ret = await HttpHelper.PostHttpFile(url, JsonConvert.SerializeObject(author), new MemoryStream(Encoding.UTF8.GetBytes(content)), "study.txt");
