@@ -1,0 +1,86 @@
+// Stand-in for Word's built-in dialogs (Microsoft.Office.Interop.Word.Dialog): Find and Replace are
+// small WinForms dialogs that search the active document from the cursor with Range.Find and
+// select what they find; Show() blocks until the dialog is closed, as Word's does. The other
+// dialogs (print, font, paragraph, save as, go to) need Word's own UI and close at once, as if
+// cancelled (Show returns 0).
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Microsoft.Office.Interop.Word
+{
+    internal class WordDialog : Dialog
+    {
+        private readonly ApplicationClass app;
+        private readonly WdWordDialog kind;
+        internal WordDialog(ApplicationClass app, WdWordDialog kind) { this.app = app; this.kind = kind; }
+
+        public int Show(ref object TimeOut)
+        {
+            if (kind != WdWordDialog.wdDialogEditFind && kind != WdWordDialog.wdDialogEditReplace) return 0;
+            if (app.Active == null) throw ApplicationClass.NoDocument();
+            using (var form = new FindForm(app, kind == WdWordDialog.wdDialogEditReplace))
+                return form.ShowDialog() == DialogResult.OK ? -1 : 0;
+        }
+    }
+
+    internal class FindForm : Form
+    {
+        private readonly ApplicationClass app;
+        internal readonly TextBox What = new TextBox(), With = new TextBox();
+        internal readonly Button FindNext = new Button { Text = "查找下一处(&F)" }, Replace = new Button { Text = "替换(&R)" }, ReplaceAll = new Button { Text = "全部替换(&A)" };
+        internal readonly Label Status = new Label { AutoSize = true };
+
+        internal FindForm(ApplicationClass app, bool replace)
+        {
+            this.app = app;
+            Text = replace ? "查找和替换" : "查找";
+            ClientSize = new Size(420, replace ? 130 : 100);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.CenterScreen;
+            Controls.Add(new Label { Text = "查找内容:", Location = new Point(8, 12), AutoSize = true });
+            What.SetBounds(90, 8, 200, 22);
+            FindNext.SetBounds(300, 8, 110, 26);
+            Controls.AddRange(new Control[] { What, FindNext, Status });
+            Status.Location = new Point(8, replace ? 105 : 75);
+            FindNext.Click += (s, e) => Next();
+            if (replace)
+            {
+                Controls.Add(new Label { Text = "替换为:", Location = new Point(8, 44), AutoSize = true });
+                With.SetBounds(90, 40, 200, 22);
+                Replace.SetBounds(300, 38, 110, 26);
+                ReplaceAll.SetBounds(300, 68, 110, 26);
+                Controls.AddRange(new Control[] { With, Replace, ReplaceAll });
+                Replace.Click += (s, e) => { var sel = (RangeImpl)app.Selection.Range; if (sel.Text == What.Text && sel.e > sel.s) { sel.Text = With.Text; sel.Select(); } Next(); };
+                ReplaceAll.Click += (s, e) =>
+                {
+                    var doc = app.Active;
+                    object what = What.Text, with = With.Text, all = 2, m = null;
+                    var n = doc.Content.Find.Execute(ref what, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref with, ref all, ref m, ref m, ref m, ref m);
+                    Status.Text = n ? "已全部替换" : "未找到";
+                };
+            }
+            AcceptButton = FindNext;
+        }
+
+        /// <summary>Searches from the end of the selection, then once more from the top.</summary>
+        private void Next()
+        {
+            var doc = app.Active;
+            if (doc == null || What.Text.Length == 0) return;
+            var sel = doc.Sel.R;
+            foreach (var from in new[] { sel.S == doc.Main ? sel.e : 0, 0 })
+            {
+                var r = new RangeImpl(doc.Main, from, doc.Main.Length);
+                object what = What.Text, m = null;
+                if (r.Find.Execute(ref what, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m))
+                {
+                    r.Select();
+                    Status.Text = "";
+                    return;
+                }
+            }
+            Status.Text = "未找到 " + What.Text;
+        }
+    }
+}
