@@ -11,13 +11,12 @@ using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using milefen.Court.Client.Core;
-using milefen.Court.Client.Core.Office;
 using milefen.Court.Client.Office.CloudSynchronization;
 using Vbe = Microsoft.Vbe.Interop;
 
 namespace milefen.Court.Client.Office
 {
-    public class DocumentManager : WordManagerBase
+    public partial class DocumentManager : WordManagerBase
     {
         private Document document { get; set; }
 
@@ -805,9 +804,9 @@ namespace milefen.Court.Client.Office
                 doc.WebOptions.Encoding = Microsoft.Office.Core.MsoEncoding.msoEncodingUTF8;
                 doc.SaveAs(PDFFileName, WdSaveFormat.wdFormatPDF, missing, missing, missing, missing, missing, missing, missing, missing, missing, Microsoft.Office.Core.MsoEncoding.msoEncodingUTF8);
                 doc.Close(missing, missing, missing);
-                Marshal.FinalReleaseComObject(doc);
+                if (Marshal.IsComObject(doc)) Marshal.FinalReleaseComObject(doc);
                 word.Quit(missing, missing, missing);
-                Marshal.FinalReleaseComObject(word);
+                if (Marshal.IsComObject(word)) Marshal.FinalReleaseComObject(word);
             }
             catch (COMException ex)
             {
@@ -1250,7 +1249,7 @@ namespace milefen.Court.Client.Office
 
 
         public Dictionary<string, List<int>> DicBooKMark = new Dictionary<string, List<int>>();
-        private string defaultDocumentPath = AppDomain.CurrentDomain.BaseDirectory + @"TempFile\Summary\" + "default" + ".doc";
+        private string defaultDocumentPath = AppDomain.CurrentDomain.BaseDirectory + "TempFile/Summary/" + "default" + ".doc";
         /// <summary>
         /// A value of 0 means stop and goes to the bookmark named "stop". Any other value is looked
         /// up in each group for the nearest key at or before it.
@@ -2227,7 +2226,7 @@ namespace milefen.Court.Client.Office
                     document.Close(ref saveChanges, ref missing, ref missing);
                     // Releasing the COM reference lets Word let go of the document. The field is
                     // cleared right after, so later calls see document as null.
-                    Marshal.FinalReleaseComObject(document);
+                    if (Marshal.IsComObject(document)) Marshal.FinalReleaseComObject(document);
                     document = null;
                     listButtons.Clear();
                     textButtons.Clear();

@@ -221,7 +221,7 @@ namespace milefen.Court.Client.Office
                 object m = false;
                 // Passing false for SaveChanges quits without saving prompts.
                 wd1.Quit(ref m, ref missing, ref missing);
-                Marshal.FinalReleaseComObject(wd1);
+                if (Marshal.IsComObject(wd1)) Marshal.FinalReleaseComObject(wd1);
             }
             catch (Exception ex)
             {

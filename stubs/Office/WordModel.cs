@@ -302,7 +302,6 @@ namespace Microsoft.Office.Interop.Word
         private readonly RangeImpl r;
         internal ListFormatImpl(RangeImpl r) { this.r = r; }
         public WdListType ListType => r.S.F[r.S.Paras(r.s, r.e)[0].Item2 - 1].P.List;
-        public InlineShape ListPictureBullet => null;
         // As in Word, applying the list type the paragraphs already have takes it off again.
         private void Toggle(WdListType t) { var cur = ListType; r.S.ParaFormat(r.s, r.e, p => p.List = cur == t ? WdListType.wdListNoNumbering : t); }
         public void ApplyBulletDefault(ref object DefaultListBehavior) => Toggle(WdListType.wdListBullet);

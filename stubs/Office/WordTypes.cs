@@ -178,7 +178,6 @@ namespace Microsoft.Office.Interop.Word
     public interface ListFormat
     {
         WdListType ListType { get; }
-        InlineShape ListPictureBullet { get; }
         void ApplyBulletDefault([Optional] ref object DefaultListBehavior);
         void ApplyNumberDefault([Optional] ref object DefaultListBehavior);
         void ApplyOutlineNumberDefault([Optional] ref object DefaultListBehavior);

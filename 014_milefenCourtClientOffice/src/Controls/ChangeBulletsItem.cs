@@ -27,9 +27,8 @@ namespace milefen.Court.Client.Office.Controls
                 Microsoft.Office.Interop.Word.ListFormat LF = e.Data;
                 if (null != LF)
                 {
-                    // Checked only when the list uses a picture bullet; ordinary bullets show as
-                    // unchecked.
-                    if (null != LF.ListPictureBullet)
+                    // Checked while the paragraphs carry bullets.
+                    if (LF.ListType == WdListType.wdListBullet)
                     {
                         this.Checked = true;
                     }

@@ -1,4 +1,3 @@
-using DevExpress.XtraRichEdit.Model;
 using DevExpress.XtraRichEdit.UI;
 using System.Collections.Generic;
 using System.ComponentModel;
