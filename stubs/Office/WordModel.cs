@@ -107,8 +107,10 @@ namespace Microsoft.Office.Interop.Word
         {
             Clamp(ref s, ref e);
             if (s >= e) return;
+            var changed = F.GetRange(s, e - s).Select(f => { var c = f.Clone(); change(c); return c; }).ToList();
+            if (changed.Select((c, i) => c.SameRun(F[s + i])).All(same => same)) return;   // no change, no undo step
             Doc.BeforeEdit(this);
-            for (int i = s; i < e; i++) { var f = F[i].Clone(); change(f); F[i] = f; }
+            for (int i = s; i < e; i++) F[i] = changed[i - s];
             Doc.Changed(this);
         }
 
@@ -332,7 +334,7 @@ namespace Microsoft.Office.Interop.Word
         public int Count => list.Count;
         public Paragraph First => list.FirstOrDefault();
         public Paragraph Last => list.LastOrDefault();
-        public Paragraph this[int Index] => list[Index - 1];
+        public Paragraph this[int Index] => Index >= 1 && Index <= list.Count ? list[Index - 1] : throw new COMException("集合中所需的成员不存在。", unchecked((int)0x800A16B1));
         public IEnumerator GetEnumerator() => list.GetEnumerator();
     }
 
