@@ -16,7 +16,7 @@ namespace milefen.Court.Client.WordToHtml
     public class WordPagesToHtml : Form
     {
         private Microsoft.Office.Interop.Word.Document document;
-        private static string backupsDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TempFile\\Backups\\");
+        private static string backupsDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TempFile/Backups/");
         private object missing = System.Reflection.Missing.Value;
         private System.ComponentModel.IContainer components;
         private Microsoft.Office.Interop.Word.Application word;
@@ -95,7 +95,7 @@ namespace milefen.Court.Client.WordToHtml
                     {
                         // Ends the range one character before page j+1 starts, so each copy holds
                         // only page j.
-                        rangeCopy.End = rangeCopy.GoTo(WdGoToItem.wdGoToPage, WdGoToDirection.wdGoToNext, j + 1).Start - 1;
+                        rangeCopy.End = rangeCopy.GoTo(WdGoToItem.wdGoToPage, WdGoToDirection.wdGoToAbsolute, j + 1).Start - 1;
                     }
                     else
                     {

@@ -51,10 +51,12 @@ namespace CourtServer
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             RegisterCourtRoutes();
             RegisterProxyRoutes();
+            RegisterPageRoutes();
         }
 
         partial void RegisterCourtRoutes();
         partial void RegisterProxyRoutes();
+        partial void RegisterPageRoutes();
 
         /// <summary>Routes "METHOD /path"; a path ending in '*' matches every path that starts with it.</summary>
         public void Route(string method, string path, Func<Request, Reply> handler)
