@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
+using System.Threading.Tasks;
 using AddInUI.Dao;
 using AddInUI.Model;
 using AddInUI.provider;
@@ -58,40 +58,40 @@ public class EngineStudyTests : IDisposable
     }
 
     [Fact]
-    public void All_texts_are_uploaded_as_one_file_then_trained_and_the_run_is_reported()
+    public async Task All_texts_are_uploaded_as_one_file_then_trained_and_the_run_is_reported()
     {
         EngineStudyDao.getEngineStudyViewModel();
         EngineStudyDao.add(new EngineStudyModel("一", "", "审判长宣布开庭"));
         EngineStudyDao.add(new EngineStudyModel("二", "", "书记员宣读法庭纪律"));
 
-        Assert.Equal(200, Reply(EngineStudyProvider.Instance.upload(url, author).Result)["status"]);
+        Assert.Equal(200, Reply(await EngineStudyProvider.Instance.upload(url, author))["status"]);
         var uploaded = File.ReadAllText(Path.Combine(server.DataFolder, "proxy", "lm", "addin-test", "study.txt"));
         Assert.Contains("审判长宣布开庭", uploaded);
         Assert.Contains("书记员宣读法庭纪律", uploaded);
 
-        Assert.Equal(-2, Status());
-        Assert.Equal(200, Reply(EngineStudyProvider.Instance.train(url, author).Result)["status"]);
-        Assert.Equal(1, Status());
-        for (int i = 0; i < 100 && Status() > 0; i++) Thread.Sleep(100);
-        Assert.Equal(0, Status());
+        Assert.Equal(-2, await Status());
+        Assert.Equal(200, Reply(await EngineStudyProvider.Instance.train(url, author))["status"]);
+        Assert.Equal(1, await Status());
+        for (int i = 0; i < 100 && await Status() > 0; i++) await Task.Delay(100);
+        Assert.Equal(0, await Status());
         Assert.Contains("开庭", File.ReadAllText(Path.Combine(server.DataFolder, "proxy", "lm", "addin-test", "model.txt")));
     }
 
     [Fact]
-    public void An_empty_set_or_a_proxy_that_is_down_is_reported_as_a_message()
+    public async Task An_empty_set_or_a_proxy_that_is_down_is_reported_as_a_message()
     {
         EngineStudyDao.getEngineStudyViewModel();
-        var empty = EngineStudyProvider.Instance.upload(url, author).Result;
+        var empty = await EngineStudyProvider.Instance.upload(url, author);
         Assert.Equal("文本内容为空", (string)Reply(empty)["message"]);
         Assert.NotEqual(200, (int)Reply(empty)["status"]);
 
-        var down = EngineStudyProvider.Instance.train("127.0.0.1:" + FreePort(), author).Result;
+        var down = await EngineStudyProvider.Instance.train("127.0.0.1:" + FreePort(), author);
         Assert.Equal(HttpResponse.Type.NETWORK, down.type);
         Assert.False(string.IsNullOrEmpty((string)Reply(down)["message"]));
     }
 
     [Fact]
-    public void The_changed_flag_is_kept_after_an_edit_and_cleared_once_a_run_starts()
+    public async Task The_changed_flag_is_kept_after_an_edit_and_cleared_once_a_run_starts()
     {
         EngineStudyDao.getEngineStudyViewModel();
         EngineStudyDao.add(new EngineStudyModel("三", "", "休庭十分钟"));
@@ -99,8 +99,8 @@ public class EngineStudyTests : IDisposable
         AddInUI.Properties.Settings.Default.Reload();
         Assert.True(DataStatusDao.IsModifyed);
 
-        Assert.Equal(200, Reply(EngineStudyProvider.Instance.upload(url, author).Result)["status"]);
-        Assert.Equal(200, Reply(EngineStudyProvider.Instance.train(url, author).Result)["status"]);
+        Assert.Equal(200, Reply(await EngineStudyProvider.Instance.upload(url, author))["status"]);
+        Assert.Equal(200, Reply(await EngineStudyProvider.Instance.train(url, author))["status"]);
         DataStatusDao.IsModifyed = false;
         AddInUI.Properties.Settings.Default.Reload();
         Assert.False(DataStatusDao.IsModifyed);
@@ -108,7 +108,7 @@ public class EngineStudyTests : IDisposable
 
     private static JObject Reply(HttpResponse response) => JObject.Parse(response.message);
 
-    private int Status() => (int)Reply(EngineStudyProvider.Instance.getStatus(url, author).Result)["result"];
+    private async Task<int> Status() => (int)Reply(await EngineStudyProvider.Instance.getStatus(url, author))["result"];
 
     private static int FreePort()
     {
