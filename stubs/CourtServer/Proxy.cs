@@ -18,7 +18,7 @@ namespace CourtServer
         private readonly Dictionary<string, int> lmRuns = new Dictionary<string, int>();
 
         /// <summary>How long a run takes at least, so that a poll can see it running.</summary>
-        public static int TrainMilliseconds = 2000;
+        private const int TrainMilliseconds = 2000;
 
         partial void RegisterProxyRoutes()
         {
