@@ -1,9 +1,5 @@
-using milefen.Court.Client.AbutmentServices.ProxyServices;
 using milefen.Court.Client.Core;
-using milefen.Court.Client.Core.Configs;
-using milefen.Court.Client.Core.Helpers;
 using milefen.Court.Client.Service.StateEntity;
-using milefen.Court.Client.Service.Stomp;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -1,11 +1,8 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
-using milefen.Court.Cache;
 using milefen.Court.Client.AbutmentService;
 using milefen.Court.Client.Core;
-using milefen.Court.Client.Service.MessageDataDelivery;
-using milefen.Court.Client.Service.MessageProcess;
 using milefen.Court.Client.Service.StateEntity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

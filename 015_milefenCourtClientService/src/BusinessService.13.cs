@@ -1,4 +1,3 @@
-using Microsoft.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SuperWebSocket;
@@ -7,8 +6,6 @@ using System.ComponentModel.Composition;
 using System.Net;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using milefen.Court.Client.AbutmentService.Model;
-using milefen.Court.Client.Core.CommonModels;
 
 namespace milefen.Court.Client.Service
 {
@@ -65,7 +62,7 @@ namespace milefen.Court.Client.Service
 			string param = JsonConvert.SerializeObject(new i<string>(meetingId));
 			// The meeting id travels in the query string; the serialized param is not sent and the
 			// POST body is empty.
-			string requestUrl = this.url + "/meeting/queryMeetingDetailInfo?meetingId=" + meetingId;
+			string requestUrl = this.url + "meeting/queryMeetingDetailInfo?meetingId=" + meetingId;
 			HttpWebResponse response = await HttpHelper.CreatePostHttpResponse(requestUrl, "", null, true);
 			string json = this.ReadFromRespone(response, true, "QueryMeetInfo");
 			dynamic result = JObject.Parse(json);

@@ -103,7 +103,7 @@ namespace milefen.Court.Client.Service
 
         public async Task<JObject> QuerySignInfo(string meetingId) {
             string data = JsonConvert.SerializeObject(new { meetingId = meetingId });
-            string uri = url + "/sign/query?meetingId=" + meetingId;
+            string uri = url + "sign/query?meetingId=" + meetingId;
             // The meeting id travels only in the query string; the POST body is empty.
             HttpWebResponse res = await HttpHelper.CreatePostHttpResponse(uri,"");
             string res_ = ReadFromRespone(res, true, "QuerySignInfo");

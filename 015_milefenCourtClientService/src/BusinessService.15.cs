@@ -14,7 +14,7 @@ namespace milefen.Court.Client.Service
         /// </summary>
         public async Task<object> QueryLegal(string text, int start, int end)
         {
-            string url = this.url + "/legal/query?start=" + start + "&end=" + end;
+            string url = this.url + "legal/query?start=" + start + "&end=" + end;
             HttpWebResponse response = await HttpHelper.CreatePostHttpResponse(url, text, null, true);
             string str = this.ReadFromRespone(response, true, "QueryLegal");
             object result = JObject.Parse(str);
@@ -23,7 +23,7 @@ namespace milefen.Court.Client.Service
 
         public async Task<JArray> QueryLegal(string text)
         {
-            string url = this.url + "/legal/query";
+            string url = this.url + "legal/query";
             HttpWebResponse response = await HttpHelper.CreatePostHttpResponse(url, text, null, true);
             string str = this.ReadFromRespone(response, true, "QueryLegal");
             return JArray.Parse(str);
@@ -31,8 +31,7 @@ namespace milefen.Court.Client.Service
 
         public async Task<JObject> QuerySignatureResult(string topicId, string userId)
         {
-            // No slash is inserted after the base url here, unlike the legal queries, so the base
-            // must already end with one.
+            // No slash is inserted after the base url, so the base must already end with one.
             string url = this.url + "sign/detail/queryOne/" + topicId + "/" + userId;
             HttpWebResponse response = await HttpHelper.CreateGetHttpResponse(url, null, null, null);
             string str = this.ReadFromRespone(response, true, "QuerySignatureResult");

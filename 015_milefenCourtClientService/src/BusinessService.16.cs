@@ -4,13 +4,9 @@ using System.ComponentModel.Composition;
 using System.Configuration;
 
 using System.Threading.Tasks;
-using milefen.Court.Client.AbutmentService.Service;
-using milefen.Court.Client.Core.Model;
-using Microsoft.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Linq;
-using milefen.Court.Client.AbutmentService.Util;
 
 namespace milefen.Court.Client.Service
 {
@@ -58,25 +54,6 @@ namespace milefen.Court.Client.Service
             return imgList;
         }
 
-        /// <summary>
-        /// 查询证据列表
-        /// </summary>
-        /// <param name="jObject"></param>
-        /// <returns></returns>
-        async public Task<string> QueryEvidence(JObject jObject)
-        {
-
-            // Unlike the other calls, this one uses the "E-RecordUrl" app setting rather than the
-            // service base url. If the setting is missing, the address becomes the relative
-            // "/efile/collection".
-            string serviceAddress = System.Configuration.ConfigurationManager.AppSettings["E-RecordUrl"] + "/efile/collection";
-
-            var webResponse = await HttpHelper.CreatePostHttpResponse(serviceAddress, jObject.ToString(), null, true);
-
-            var resultStr = this.ReadFromRespone(webResponse, true, "QueryEvidence");
-
-            return resultStr;
-        }
 
 
         /// <summary>
@@ -118,24 +95,6 @@ namespace milefen.Court.Client.Service
         }
 
 
-        /// <summary>
-        /// 上传html和标记生成pdf
-        /// </summary>
-        /// <param name="data"></param>
-        /// <returns></returns>
-        async public Task<JObject> UploadPageHtmlAndMark(dynamic data)
-        {
-            // This uses the same "efile/collection" path as QueryEvidence, but against this.url,
-            // so the two calls may reach different servers.
-            string serviceAddress = this.url + "efile/collection";
-
-            var webResponse = await HttpHelper.CreatePostHttpResponse(serviceAddress
-            , Newtonsoft.Json.JsonConvert.SerializeObject(data), null, true);
-
-            var resultStr = this.ReadFromRespone(webResponse, true, "UploadPageHtmlAndMark");
-
-            return JObject.Parse(resultStr);
-        }
     }
 
 

@@ -1,8 +1,4 @@
 using milefen.Court.Client.AbutmentService;
-using milefen.Court.Client.AbutmentService.Dao;
-using milefen.Court.Client.Core.Api;
-using milefen.Court.Client.ProtocolService;
-using milefen.Court.Client.Service.Dao;
 using milefen.Court.Client.Service.Entity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -72,21 +68,6 @@ namespace milefen.Court.Client.Service
 
         #region 文字转语音。
 
-        /// <summary>
-        /// 文字转语音、
-        /// </summary>
-        /// <param name="data"></param>
-        /// <returns></returns>
-        public async Task<JObject> GetTTSAudioUrl(Object data)
-        {
-            var getUrl = url + "tuling/tts/v2/mp3";
-            // The text-to-speech request is the serialized data object; the reply is parsed as
-            // JSON and returned as is.
-            var res = await HttpHelper.CreatePostHttpResponse(getUrl, JsonConvert.SerializeObject(data));
-            var str = ReadFromRespone(res, true, "GetTTSAudioUrl");
-            var jo = JObject.Parse(str);
-            return jo;
-        }
         #endregion
 
         #region 文件请求

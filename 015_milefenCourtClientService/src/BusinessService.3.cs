@@ -218,33 +218,7 @@ namespace milefen.Court.Client.Service
             ReadFromRespone(result,false);
         }
 
-        /// <summary>
-        /// 上传打卡日志
-        /// </summary>
-        /// <param name="data"></param>
-        /// <returns></returns>
-        public async Task<JObject> UploadUserOperation(object data)
-        {
-            string requestUrl = this.url + "userOperations/uploadName";
-            var result = await HttpHelper.CreatePostHttpResponse(requestUrl, JsonConvert.SerializeObject(data));
-            string retString = this.ReadFromRespone(result);
-            var retInfo = JObject.Parse(retString);
-            return retInfo;
-        }
 
-        /// <summary>
-        /// 上传标记
-        /// </summary>
-        /// <param name="data"></param>
-        /// <returns></returns>
-        public async Task<JObject> UploadPartternTime(object data)
-        {
-            string requestUrl = this.url + "downloadMark/time";
-            var result = await HttpHelper.CreatePostHttpResponse(requestUrl, JsonConvert.SerializeObject(data));
-            string retString = this.ReadFromRespone(result);
-            var retInfo = JObject.Parse(retString);
-            return retInfo;
-        }
 
         /// <summary>
         /// 上传页面原生html与插入标记
@@ -274,20 +248,6 @@ namespace milefen.Court.Client.Service
             return JObject.Parse(retString);
         }
 
-        /// <summary>
-        /// 获取声音模板
-        /// </summary>
-        /// <returns></returns>
-        public async Task<JObject> GetTemplates()
-        {
-            string requestUrl = this.url + "voice/templates";
-            // The backend expects a JSON body even though it takes no parameters, so an empty
-            // object is sent.
-            var result = await HttpHelper.CreatePostHttpResponse(requestUrl, "{}");
-            string retString = this.ReadFromRespone(result);
-            var retInfo = JObject.Parse(retString);
-            return retInfo;
-        }
 
         #region TTS服务
 
@@ -338,59 +298,6 @@ namespace milefen.Court.Client.Service
 
         #region 模糊词服务
 
-        /// <summary>
-        /// 获取模糊词
-        /// </summary>
-        /// <param name="courtId"></param>
-        /// <param name="caseId"></param>
-        /// <returns></returns>
-        public async Task<JObject> GetFuzzyWords(string courtId,string caseId)
-        {
-            // courtId and caseId are placed into the path exactly as given, without escaping.
-            string requestUrl = this.url + "cases/"+courtId+"/"+caseId+"/replaces";
-            HttpWebResponse webResponse = null;
-            string retString = null;
-            JObject retInfo;
-            try
-            {
-                // This is the only GET in this class; the other calls post JSON.
-                webResponse = await HttpHelper.CreateGetHttpResponse(requestUrl);
-                retString = this.ReadFromRespone(webResponse);
-                retInfo = JObject.Parse(retString);
-            }
-            catch (WebException wex)
-            {
-                // Only WebException is caught here, and it is rethrown; parse errors propagate as
-                // they are.
-                throw wex;
-            }
-            return retInfo;
-        }
-
-        /// <summary>
-        ///  更新模糊词
-        /// </summary>
-        /// <param name="caseId"></param>
-        /// <param name="data"></param>
-        /// <returns></returns>
-        public async Task<JObject> UpdateFuzzyWords(string caseId, object data)
-        {
-            string requestUrl = this.url + "cases/" + caseId + "/replaces";
-            HttpWebResponse webResponse = null;
-            string retString = null;
-            JObject retInfo;
-            try
-            {
-                webResponse = await HttpHelper.CreatePostHttpResponse(requestUrl, JsonConvert.SerializeObject(data));
-                retString = this.ReadFromRespone(webResponse);
-                retInfo = JObject.Parse(retString);
-            }
-            catch (WebException wex)
-            {
-                throw wex;
-            }
-            return retInfo;
-        }
         #endregion
 
         #region 私有方法
@@ -511,7 +418,7 @@ namespace milefen.Court.Client.Service
                             }
                             throw new RalraTecException(this.EnginerError(resultOf, "(" + resultOf + ")服务异常！"), OpStatusType.文件上传格式错误);
                         }
-                        catch (Exception e)
+                        catch (Exception e) when (!(e is RalraTecException))
                         {
                             throw new RalraTecException(string.Format("文件上传失败，服务出错（{0}）", response.StatusCode.ToString()), OpStatusType.文件上传失败);
                         }
@@ -553,7 +460,7 @@ namespace milefen.Court.Client.Service
                             }
                             throw new RalraTecException(this.EnginerError(resultOf, "(" + resultOf + ")服务异常！"), OpStatusType.文件上传格式错误);
                         }
-                        catch (Exception e)
+                        catch (Exception e) when (!(e is RalraTecException))
                         {
                             throw new RalraTecException(string.Format("文件上传失败，服务出错（{0}）", response.StatusCode.ToString()), OpStatusType.文件上传失败);
                         }

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using milefen.Court.Client.AbutmentService;
 using System.Management;
-using Microsoft.Runtime.CompilerServices;
 using milefen.Court.Client;
 
 namespace milefen.Court.Client.Service

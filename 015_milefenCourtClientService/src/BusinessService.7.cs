@@ -1,5 +1,4 @@
 using milefen.Court.Client.Core;
-using milefen.Court.Client.Core.Model;
 using milefen.Court.Client.Service.Enums;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

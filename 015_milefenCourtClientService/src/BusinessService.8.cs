@@ -1,7 +1,5 @@
 using milefen.Court.Client.AbutmentService;
-using milefen.Court.Client.Core.Common;
 using milefen.Court.Client.Service.Entity;
-using Microsoft.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -151,7 +149,7 @@ namespace milefen.Court.Client.Service
 		/// <returns></returns>
 		public async Task<LoginResultInfo> Login(string userName, string password, int timeOut, int status)
         {
-            var requestUrl = url + "/users/login";
+            var requestUrl = url + "users/login";
             LoginParamarInfo loginParamar = new LoginParamarInfo
             {
                 userName = userName,
@@ -159,8 +157,7 @@ namespace milefen.Court.Client.Service
                 status = status,
                 timeOut = timeOut.ToString(),
             };
-            // Result starts true and is cleared only on a WebException. Any other exception is
-            // swallowed, so the caller gets Result true with a null Token.
+            // Result starts true and is cleared on any failure; a refusal also carries the server's error.
             var loginResult = new LoginResultInfo()
             {
                 Result = true
@@ -184,7 +181,7 @@ namespace milefen.Court.Client.Service
             catch (Exception ex)
             {
                 // Non-web failures are caught here and never reach the caller.
-                var exp = ex;
+                loginResult.Result = false;
             }
 
 

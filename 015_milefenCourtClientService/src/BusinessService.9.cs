@@ -7,7 +7,6 @@ using Newtonsoft.Json.Linq;
 using System.ComponentModel.Composition;
 using milefen.Court.Client.Service.Entity;
 using milefen.Court.Client.Core;
-using Microsoft.Runtime.CompilerServices;
 
 namespace milefen.Court.Client.Service
 {

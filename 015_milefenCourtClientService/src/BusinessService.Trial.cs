@@ -1,4 +1,3 @@
-using Microsoft.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using milefen.Court.Client.Core;
@@ -25,7 +24,7 @@ namespace milefen.Court.Client.Service
             // parse errors reach the caller unchanged.
             string beginTrialUrl = url + "trial/begin";
             var response = await HttpHelper.CreatePostHttpResponse(beginTrialUrl, data);
-            string result = this.ReadFromRespone(response, isLogResponse: true, logTag: "BeginTrial");
+            string result = this.ReadFromRespone(response, writeToLog: true, funcName: "BeginTrial");
             // JObject.Parse throws if the response body is not a JSON object, for example an empty
             // body.
             JObject jo = JObject.Parse(result);
@@ -44,7 +43,7 @@ namespace milefen.Court.Client.Service
             // The suspend call uses PUT and sends the courtId string as the request body.
             string suspendTrialUrl=url+"trial/suspend";
             var response = await HttpHelper.CreatePutHttpResponse(suspendTrialUrl,courtId);
-            string result = this.ReadFromRespone(response, isLogResponse: true, logTag: "SuspendTrial");
+            string result = this.ReadFromRespone(response, writeToLog: true, funcName: "SuspendTrial");
             JObject jo = JObject.Parse(result);
             return jo;
         }
@@ -60,7 +59,7 @@ namespace milefen.Court.Client.Service
             // Resume is also a PUT, matching suspend, while begin and end use POST.
             string recoveryTrialUrl= url + "trial/recovery";
             var response = await HttpHelper.CreatePutHttpResponse(recoveryTrialUrl, data);
-            string result = this.ReadFromRespone(response, isLogResponse: true, logTag: "RecoveryTrial");
+            string result = this.ReadFromRespone(response, writeToLog: true, funcName: "RecoveryTrial");
             JObject jo = JObject.Parse(result);
             return jo;
         }
@@ -75,7 +74,7 @@ namespace milefen.Court.Client.Service
         {
              string closeTrialUrl = url + "trial/end";
              var response = await HttpHelper.CreatePostHttpResponse(closeTrialUrl, data);
-             string result = this.ReadFromRespone(response, isLogResponse: true, logTag: "CloseTrial");
+             string result = this.ReadFromRespone(response, writeToLog: true, funcName: "CloseTrial");
              JObject jo = JObject.Parse(result);
              return jo;
         }
@@ -89,7 +88,7 @@ namespace milefen.Court.Client.Service
         {
             string hotWordTrialUrl = url + "trial/hotWord";
             var response = await HttpHelper.CreatePostHttpResponse(hotWordTrialUrl, data);
-            string result = this.ReadFromRespone(response, isLogResponse:true, logTag: "HotWordTrial");
+            string result = this.ReadFromRespone(response, writeToLog:true, funcName: "HotWordTrial");
             JObject jo = JObject.Parse(result);
             return jo;
         }
@@ -113,7 +112,7 @@ namespace milefen.Court.Client.Service
                     // The request object is serialized to JSON here, whereas the single-judge
                     // methods take an already serialized string.
                     var response = await HttpHelper.CreatePostHttpResponse(beginTrialUrl, JsonConvert.SerializeObject(data));
-                    string result = this.ReadFromRespone(response, isLogResponse: true, logTag: "BeginTrialMix");
+                    string result = this.ReadFromRespone(response, writeToLog: true, funcName: "BeginTrialMix");
                     JObject jo = JObject.Parse(result);
                     return jo;
                 }
@@ -133,7 +132,7 @@ namespace milefen.Court.Client.Service
                         case WebExceptionStatus.ProtocolError:
                             // A ProtocolError means the server answered with an error status, so
                             // its body is read and logged to pick the user message.
-                            var re = this.ReadFromRespone(ex.Response as HttpWebResponse, isLogResponse: true, logTag: "BeginTrialMix");
+                            var re = this.ReadFromRespone(ex.Response as HttpWebResponse, writeToLog: true, funcName: "BeginTrialMix");
                             LogManager.SystemLogger.Debug("WebException:" + re);
                             // The order matters: a server body containing both "未配置" and "声卡" is
                             // reported as a configuration fault, not a connection fault.
@@ -159,7 +158,7 @@ namespace milefen.Court.Client.Service
                     throw new RalraTecException("系统出现未知异常，请联系本院技术人员或将此信息拍照发至‘示例服务中心’公众号", OpStatusType.未知系统异常, ex);
                 }
             }
-            ,retryCount: 3,errCondition:(ex)=> {
+            ,time: 3, func_checkEx:(ex)=> {
                 // Both sound-card messages thrown above contain "声卡", so this test stops retries
                 // for sound-card faults and lets every other wrapped failure be retried. Changing
                 // the wording of those messages changes which failures retry.
@@ -192,7 +191,7 @@ namespace milefen.Court.Client.Service
                     string suspendUrl = url + "trialMix/suspend";
                     // The suspend call uses PUT with the JSON-serialized request object.
                     var response = await HttpHelper.CreatePutHttpResponse(suspendUrl, JsonConvert.SerializeObject(data));
-                    string result = this.ReadFromRespone(response, isLogResponse: true, logTag: "SuspendTrialMix");
+                    string result = this.ReadFromRespone(response, writeToLog: true, funcName: "SuspendTrialMix");
                     JObject jo = JObject.Parse(result);
                     return jo;
                 }
@@ -207,7 +206,7 @@ namespace milefen.Court.Client.Service
                         case WebExceptionStatus.ConnectFailure:
                             throw new RalraTecException("服务连接异常，请检查网络状态", OpStatusType.服务连接异常, ex);
                         case WebExceptionStatus.ProtocolError:
-                            var re = this.ReadFromRespone(ex.Response as HttpWebResponse, isLogResponse: true, logTag: "SuspendTrialMix");
+                            var re = this.ReadFromRespone(ex.Response as HttpWebResponse, writeToLog: true, funcName: "SuspendTrialMix");
                             LogManager.SystemLogger.Debug("WebException:" + re);
                             if (re.Contains("未配置"))
                             {
@@ -230,7 +229,7 @@ namespace milefen.Court.Client.Service
                 {
                     throw new RalraTecException("系统出现未知异常，请联系本院技术人员或将此信息拍照发至‘示例服务中心’公众号", OpStatusType.未知系统异常, ex);
                 }
-            }, retryCount: 3);
+            }, time: 3);
         }
     }
 }

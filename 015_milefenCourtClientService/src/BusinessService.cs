@@ -1,6 +1,5 @@
 using milefen.Court.Client.Core;
 using milefen.Court.Client.Service.Entity;
-using milefen.Court.Client.Service.Upload;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -52,108 +51,6 @@ namespace milefen.Court.Client.Service
             this.url = url;
         }
         /// <summary>
-        /// Retries excute until it succeeds or the attempts run out. With time = 3 it makes up to
-        /// three attempts, waiting 3 s after each failure. A time of 0 or less still makes one
-        /// attempt. When func_checkEx returns false for an exception, the retries stop and
-        /// default(T) is returned with no exception.
-        /// </summary>
-        public async Task<T> TryDoAsync<T>(Func<Task<T>> excute, int time = 3, Func<Exception, bool> func_checkEx = null)
-        {
-            T t = default(T);
-            await Task.Run(async () =>
-            {
-                do
-                {
-                    // The counter drops before each attempt, so the last failure arrives with time
-                    // <= 0 and is rethrown instead of waited on.
-                    time--;
-                    try
-                    {
-                        t = await excute();
-                    }
-                    catch (Exception e)
-                    {
-                        if (func_checkEx == null)
-                        {
-                            if (time <= 0)
-                            {
-                                 
-                                LogManager.BusinessLogger.Info("（服务调用异常）: " + e.Message + "（准备重试）");
-                                throw(e);
-                            }
-                            else
-                            {
-                                // Waiting 3 s per failed attempt means three failing attempts cost
-                                // about 6 s of delay before the exception surfaces.
-                                await Task.Delay(3000);
-                                continue;
-                            }
-                        }
-                        else
-                        {
-                            if (func_checkEx(e))
-                            {
-                                if (time <= 0)
-                                {
-                                    LogManager.BusinessLogger.Info("（服务调用异常）: " + e.Message + "（准备重试）");
-                                    throw (e);
-                                }
-                                else
-                                {
-                                    await Task.Delay(3000);
-                                    continue;
-                                }
-                            }
-                            else
-                            {
-                                // A rejected exception is swallowed here, so callers get null or 0
-                                // and have to treat that as failure.
-                                t = default(T);
-                                LogManager.BusinessLogger.Info("（服务调用异常，被确认为可以放弃重试）: " + e.Message);
-                                break;
-                            }
-                        }
-                    }
-                    // Reached only after a successful attempt and ends the loop, so excute never
-                    // runs again once it has returned.
-                    break;
-                } while (time > 0);
-            });
-            return t;
-        }
-        /// <summary>
-        /// 通用的调用
-        /// </summary>
-        /// <param name="time">如果服务调用异常，重试的次数，小于1不重试</param>
-        public async Task TryDoAsync(Func<Task> excute, int time = 3)
-        {
-            await Task.Run(async () =>
-            {
-                do
-                {
-                    time--;
-                    try
-                    {
-                        await excute();
-                    }
-                    catch (Exception e)
-                    {
-                        if (time <= 0)
-                        {
-                            LogManager.BusinessLogger.Info("（服务调用异常）: " + e.Message + "（准备重试）");
-                            throw (e);
-                        }
-                        else
-                        {
-                            await Task.Delay(3000);
-                            continue;
-                        }
-                    }
-                    break;
-                } while (time > 0);
-            });
-        }
-        /// <summary>
         /// Synchronous version that blocks the calling thread for 500 ms between attempts. With
         /// time = 3 it adds at most 1 s of sleeping. It never logs.
         /// </summary>
@@ -183,59 +80,6 @@ namespace milefen.Court.Client.Service
             } while (time > 0);
             return t;
         }
-        /// <summary>
-        /// 开庭：根据案号获取案件信息
-        /// </summary>
-        /// <param name="caseNo">案号</param>
-        public async Task<JObject> QueryCase(string caseNo)
-        {
-            string resultUrl = url + "caseInfo/caseNo/" + caseNo;
-            // The request is sent and the response obtained on the caller's thread. Only reading
-            // the body is moved to the thread pool. The same pattern applies to the other methods
-            // here.
-            HttpWebResponse webresponse = HttpHelper.CreateGetHttpResponse2(resultUrl, null, null, null);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse, true, "QueryCase"));
-            // The cast assumes the body is a JSON object. An array body makes it throw
-            // InvalidCastException, and an empty body makes it return null.
-            return (JObject)JsonConvert.DeserializeObject(resultdata);
-        }
-
-        /// <summary>
-        /// 开庭：根据案由、案件简称、案件类型、案件审理阶段、当事人等获取获取案件信息
-        /// </summary>
-        public async Task<JObject> QueryMergeCase(object data)
-        {
-            string resultUrl = url + "caseInfo/merge";
-            HttpWebResponse webresponse = HttpHelper.CreatePostHttpResponse(resultUrl, JsonConvert.SerializeObject(data), null);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse));
-            return (JObject)JsonConvert.DeserializeObject(resultdata);
-        }
-
-        public async Task<JObject> BeginCasesTrial(Object data)
-        {
-            string resultUrl = url + "caseInfo/toTrial";
-            HttpWebResponse webresponse = HttpHelper.CreatePostHttpResponse(resultUrl, JsonConvert.SerializeObject(data), null);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse));
-            return (JObject)JsonConvert.DeserializeObject(resultdata);
-        }
-
-        public async Task<String> EndTrial(Object data)
-        {
-            string resultUrl = url + "caseInfo/endTrial";
-            HttpWebResponse webresponse = HttpHelper.CreatePostHttpResponse(resultUrl, JsonConvert.SerializeObject(data), null);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse));
-            return resultdata;
-        }
-
-        public async Task<JObject> AddScheduling(string userName, int trialNum,string caseName)
-        {
-            // The three values go into the query string unescaped, so they must not contain '&',
-            // '=' or '#'.
-            string resultUrl = url + "scheduling?userName=" + userName + "&serialNumber=" + trialNum + "&appName=" + caseName + "";
-            HttpWebResponse webresponse = HttpHelper.CreatePostHttpResponse2(resultUrl, "",null,null);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse, true, "AddScheduling"));
-            return (JObject)JsonConvert.DeserializeObject(resultdata);
-        }
 
         /// <summary>
         ///登录
@@ -251,16 +95,6 @@ namespace milefen.Court.Client.Service
         }
 
 
-        /// <summary>
-        /// 删除指定TOKEN
-        /// </summary>
-        public JObject Logout(string token)
-        {
-            string loginUrl = url + "sup/user/logout";
-            HttpWebResponse webresponse = HttpHelper.CreatePostHttpResponse2(loginUrl, "", null,token);
-            string resultdata = ReadFromRespone(webresponse, true, "Logout");
-            return JObject.Parse(resultdata);
-        }
 
 
         /// <summary>
@@ -277,123 +111,11 @@ namespace milefen.Court.Client.Service
 
         #region 活页笔录
 
-        /// <summary>
-        /// 根据中央法院ID获取案件集合
-        /// 条件：案件结束时间为空，在开庭时间当日且在当前时间前1小时内的记录
-        /// </summary>
-        public async Task<JObject> QueryCaseList(Object data)
-        {
-            string resultUrl = url + "caseInfo/leaflet";
-            HttpWebResponse webresponse = HttpHelper.CreatePostHttpResponse(resultUrl, JsonConvert.SerializeObject(data), null);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse));
-            return (JObject)JsonConvert.DeserializeObject(resultdata);
-        }
-
-        /// <summary>
-        /// 改变话筒角色
-        /// </summary>
-        /// <param name="data">传输对象</param>
-        public async Task<JObject> MicRoleControl(object data)
-        {
-            string resultUrl = url + "caseInfo/micRoleControl";
-            HttpWebResponse webresponse = HttpHelper.CreatePostHttpResponse(resultUrl, JsonConvert.SerializeObject(data), null);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse));
-            return (JObject)JsonConvert.DeserializeObject(resultdata);
-        }
         #endregion
 
         #region 互联网开庭
-        ///<summary>
-        ///传出互联网ID
-        ///</summary>
-        ///<param name="data">传输对象</param>
-        public async Task<JObject> UploadHYCourtId(Object data)
-        {
-
-            string resultUrl = url + "caseInfo/interingct";
-            HttpWebResponse webresponse = HttpHelper.CreatePostHttpResponse(resultUrl, JsonConvert.SerializeObject(data), null);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse));
-            return (JObject)JsonConvert.DeserializeObject(resultdata);
-        }
         #endregion
         #region 电子卷宗
-        /// <summary>
-        /// 全国电子卷宗上传服务接口。
-        /// </summary>
-        /// <param name="caseNumber">案号</param>
-        public async Task QuerykdTdh(string caseNumber)
-        {
-            await Task.Run(() =>
-            {
-                //调用接口获取数据
-                string resultUrl = url + "caseInfo/cjArchive/tdh";
-                // The case number is spliced into the JSON text, so a quote or backslash in it
-                // would produce invalid JSON.
-                string param = "{\"kdh\":\"" + caseNumber + "\"}";
-                HttpWebResponse webresponse = HttpHelper.CreatePostHttpResponse(resultUrl, param, null);
-                string kdhresult = ReadFromRespone(webresponse, true, "QuerykdTdh");
-                // An empty or null reply counts as a failed lookup and is reported through the
-                // exception below.
-                if (!(kdhresult == null || kdhresult.Length == 0))
-                {
-                    Newtonsoft.Json.Linq.JObject json = JObject.Parse(kdhresult);
-                    // A missing "code" property throws NullReferenceException here instead of
-                    // BusinessServiceException.
-                    string code = json.Property("code").Value.ToString();
-                    if (code == "0")
-                    {
-                        // "content" arrives as a JSON string holding an object, so it is parsed a
-                        // second time.
-                        Newtonsoft.Json.Linq.JObject content = JObject.Parse(json.Property("content").Value.ToString());
-                        string tdh = content.Property("tdh").Value.ToString();
-                        string filenumber = content.Property("fileNumber").Value.ToString();
-                        string tbpath = content.Property("tbPath").Value.ToString();
-                        string filepath = content.Property("filepath").Value.ToString();
-
-                        // These values are stored globally before the download and the image step
-                        // run, so they stay set even if those steps throw.
-                        DataCenter.Instance.CaseNoForKDT = tdh;
-                        DataCenter.Instance.KDTArchive.ArchiveType = "MS";
-                        LogManager.BusinessLogger.Info("准备上传电子卷宗：地铁号" + tdh);
-                        DownloadZip(tdh, filenumber);
-                        if (filepath != null && filepath.Length > 0)
-                        {
-                            // The first 10 characters of tdh are taken as the court id. tdh must
-                            // be at least 26 characters long, or this and the Substring(22, 4)
-                            // below throw ArgumentOutOfRangeException.
-                            string courtid = tdh.Substring(0, 10);
-                            string ajxh = "";
-                            // Example: a 31-character tdh with caseNumber "...12345" gives ajxh =
-                            // "12345", and the key passed on is 10 + 4 + 5 = 19 characters. For
-                            // other lengths, caseNumber must be at least 18 characters long, and
-                            // exactly 18 gives an empty ajxh.
-                            if (tdh.Length == 31)
-                            {
-                                ajxh = caseNumber.Substring(caseNumber.Length - 5);
-                            }
-                            else
-                            {
-                                ajxh = caseNumber.Substring(18);
-                            }
-                            string sfajh = tdh.Substring(22, 4);
-                            string pqfnPath = pqfnUpload.Instance.AnalysisImageFile(filepath, courtid + sfajh + ajxh, courtid);
-                            LogManager.BusinessLogger.Debug("从服务器下载庭审笔录图片到本地, " + filepath + "-->" + pqfnPath);
-                        }
-                    }
-                    else
-                    {
-                        // A non-"0" code is passed through together with the server's message. A
-                        // missing "message" property throws NullReferenceException instead.
-                        throw new BusinessServiceException(Enums.OpStatusType.业务异常.ToString(), code, json.Property("message").Value.ToString());
-                    }
-                }
-                else
-                {
-                    LogManager.BusinessLogger.Debug("通过案件号查询地铁号失败：案号" + caseNumber);
-                    throw new BusinessServiceException(Enums.OpStatusType.业务异常.ToString(), Enums.OpStatusType.电子卷宗下载失败.ToString(), "通过案件号查询地铁号失败！");
-                }
-            });
-        }
         /// <summary>
         /// dzjz保存卷宗中内容服务接口。
         /// </summary>
@@ -435,16 +157,6 @@ namespace milefen.Court.Client.Service
 
         #region 上传庭审资料
 
-        /// <summary>
-        /// 从文书系统加载下载户
-        /// </summary>
-        public async Task<string> LoadFromWenshu(string caseInfoId)
-        {
-            string resultUrl = string.Format("{0}caseInfo/new/case/cyber-trial?caseInfoId={1}", url, caseInfoId);
-            HttpWebResponse webresponse = HttpHelper.CreateGetHttpResponse(resultUrl);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse));
-            return resultdata;
-        }
         public async Task<string> PatchTest(string caseInfoId)
         {
             string patchUrl = url + "common/patchtest";
@@ -474,16 +186,6 @@ namespace milefen.Court.Client.Service
             HttpWebResponse webresponse = HttpHelper.CreatePostHttpResponse(patchUrl, data, null);
             string resultdata = await Task.Run(() => ReadFromRespone(webresponse));
             return resultdata;
-        }
-        /// <summary>
-        /// 根据案件获取临时版本
-        /// </summary>
-        public async Task<JObject> QueryCaseUrl(int jzId)
-        {
-            string patchUrl = url + "simpleCase/caseInfo/updateUrl?jzId=" + jzId;
-            HttpWebResponse webresponse = HttpHelper.CreateGetHttpResponse(patchUrl);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse));
-            return JObject.Parse(resultdata);
         }
 
 
@@ -552,19 +254,6 @@ namespace milefen.Court.Client.Service
         #endregion
 
         #region 材料流转
-        /// <summary>
-        /// 获取文件是否可以下载
-        /// </summary>
-        public async Task<bool> CaseDownloadState(string caseInfoId)
-        {
-            string resultUrl = string.Format("{0}material/cases/{1}/state", url, caseInfoId);
-            HttpWebResponse webresponse = HttpHelper.CreateGetHttpResponse(resultUrl);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse));
-            JObject obj = (JObject)JsonConvert.DeserializeObject(resultdata);
-            // Only "1" or "true" (any letter case) counts as downloadable, and any other content
-            // gives false. A missing "content" property throws NullReferenceException.
-            return (obj["content"].ToString() == "1" || obj["content"].ToString().Equals("true", StringComparison.OrdinalIgnoreCase));
-        }
         #endregion
 
         #region 庭审卷宗
@@ -578,36 +267,6 @@ namespace milefen.Court.Client.Service
             return JArray.Parse(resultdata);
         }
 
-        public async Task<JObject> QueryCaseTreeByIdForMeeting(string topicId, string serviceUrl = "")
-        {
-            // A non-empty serviceUrl replaces the shared base address permanently, so every later
-            // call on this instance, through GetService too, goes to that server.
-            if (serviceUrl != "") url = serviceUrl;
-            string resultUrl = url + "caseInfo/metting/tree?topicId=" + topicId;
-            HttpWebResponse webresponse = HttpHelper.CreateGetHttpResponse2(resultUrl, null, null, null);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse, true, "QueryCaseTreeByIdForMeeting"));
-            return (JObject)JsonConvert.DeserializeObject(resultdata);
-        }
-
-        public async Task<JObject> QueryLocalTreeByTopicIdForMeeting(string topicId, string serviceUrl = "")
-        {
-            // Same permanent base-address replacement as QueryCaseTreeByIdForMeeting.
-            if (serviceUrl != "") url = serviceUrl;
-            string resultUrl = url + "dossierMaterial/slbgTree/" + topicId;
-            HttpWebResponse webresponse = HttpHelper.CreateGetHttpResponse2(resultUrl, null, null, null);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse, true, "QueryLocalTreeByTopicIdForMeeting"));
-            return (JObject)JsonConvert.DeserializeObject(resultdata);
-        }
-
-        public async Task<JObject> QuerySycTreeByTopicIdForMeeting(string topicId, string serviceUrl = "")
-        {
-            // Same permanent base-address replacement as QueryCaseTreeByIdForMeeting.
-            if (serviceUrl != "") url = serviceUrl;
-            string resultUrl = url + "dossierMaterial/sycTree/" + topicId;
-            HttpWebResponse webresponse = HttpHelper.CreateGetHttpResponse2(resultUrl, null, null, null);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse, true, "QuerySycTreeByTopicIdForMeeting"));
-            return (JObject)JsonConvert.DeserializeObject(resultdata);
-        }
         public JObject QueryCasePPTByIdForMeeting(string topicId, string serviceUrl = "")
         {
             // Same permanent base-address replacement, and this one runs fully synchronously.
@@ -644,41 +303,10 @@ namespace milefen.Court.Client.Service
         #endregion
 
         #region 入场/退场
-        /// <summary>
-        /// 迁移管理 入场，退场
-        /// </summary>
-        public async Task<JObject> PatchStatusMaterial(string caseInfoId)
-        {
-            string patchUrl = url + "casePeople/status";
-            string data = JsonConvert.SerializeObject(new { caseInfoId = caseInfoId });
-            HttpWebResponse webresponse = HttpHelper.CreatePostHttpResponse(patchUrl, data, null);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse));
-            return (JObject)JsonConvert.DeserializeObject(resultdata);
-        }
         #endregion
 
         #region 话筒设置
 
-        /// <summary>话筒设置，获取话筒信息.</summary>
-        public async Task<JArray> GetMicrPhoneInfo(string courtId)
-        {
-            string resultUrl = url + "mic";
-            Dictionary<string, string> param = new Dictionary<string, string>();
-            param.Add("courtId", courtId);
-            HttpWebResponse webresponse = HttpHelper.CreateGetHttpResponse(resultUrl, param);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse));
-            //这里获取的是JObject, 实际上通信时返回的是一个Array. 
-            JObject result = (JObject)JsonConvert.DeserializeObject(resultdata);
-            // The "as" cast yields null when "content" is missing or is not an array, so callers
-            // must check for null.
-            return result["content"] as JArray;
-        }
-
-
-        /// <summary>话筒设置，重命名话筒.</summary>
-        public void RenameMicName(string micId, string newName)
-        {
-        }
         #endregion
 
         /// <summary>
@@ -753,17 +381,5 @@ namespace milefen.Court.Client.Service
             return JArray.Parse(resultdata);
         }
 
-        /// <summary>
-        /// 修改话筒信息.
-        /// </summary>
-        public async Task<string> PutMicrPhoneInfo(string courtId, IEnumerable<Entity.Microphone> data)
-        {
-            string resultUrl = url + "mic?courtId=" + courtId;
-            // This is the only request here with an explicit timeout, set to 5 in HttpHelper's own
-            // units. The whole collection is sent as one JSON array.
-            HttpWebResponse webresponse = HttpHelper.CreatePutHttpResponseWithTimeout(resultUrl, JsonConvert.SerializeObject(data), 5);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse));
-            return resultdata;
-        }
     }
 }

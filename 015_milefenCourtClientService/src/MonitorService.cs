@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Runtime.InteropServices;
 using System.IO;
-using milefen.Court.Client.Core.LogManager;
+using milefen.Court.Client.Core;
 using System.Net;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
@@ -287,8 +287,7 @@ namespace milefen.Court.Client.Service
             byte[] boundayinfo = System.Text.Encoding.UTF8.GetBytes("\r\n--" + boundary + "\r\n");
             byte[] endinfo = System.Text.Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
             
-            // Only a backslash is taken as the separator when the file name is cut out.
-            int lastIndex = path.LastIndexOf(@"\");
+            int lastIndex = path.LastIndexOfAny(new[] { '\\', '/' });
             string name = path.Substring(lastIndex + 1);                       //文件名
 
             StringBuilder strBuilder = new StringBuilder(string.Format("Content-Disposition:form-data;name=\"file\";filename=\"{0}\"\r\nContent-Type:application/octet-stream\r\n\r\n", name));

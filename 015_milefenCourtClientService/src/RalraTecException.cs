@@ -20,6 +20,11 @@ namespace milefen.Court.Client.Service
             this.status = status;
         }
 
+        public RalraTecException(string message, OpStatusType status) : base(message)
+        {
+            this.status = status;
+        }
+
         public OpStatusType status { get; set; }
     }
 }

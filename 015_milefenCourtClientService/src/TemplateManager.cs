@@ -1,4 +1,4 @@
-using milefen.Court.Client.Core.LogManager;
+using static milefen.Court.Client.Core.LogManager;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using milefen.Court.Client.AbutmentService.Entity;
 using System.Collections.Generic;
 
 namespace milefen.Court.Client.Service.Entity
@@ -31,6 +30,9 @@ namespace milefen.Court.Client.Service.Entity
     {
         public List<DossierMaterialPageInfo> success { get; set; }
         public List<UploadErrorInfo> failed { get; set; }
+        /// <summary>False when the server refused the upload; FailedFileNameString then holds its message.</summary>
+        public bool Result { get; set; } = true;
+        public string FailedFileNameString { get; set; }
     }
 
     public class UploadErrorInfo

@@ -15,5 +15,8 @@ namespace milefen.Court.Client.Service.Enums
         后台服务异常 = 104,
         DNS解析失败 = 105,
         未知系统异常=106,
+        证据取证服务异常 = 107,
+        文件上传格式错误 = 108,
+        文件上传失败 = 109,
     }
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace milefen.Court.Client.Service.StateEntity
 {
-    public class UpdateMeetInfoMessage
+    public partial class UpdateMeetInfoMessage
     {
         /// <summary>
         /// Always returns an object. Fields read before a failing key are kept, so a partial record

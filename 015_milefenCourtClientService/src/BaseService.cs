@@ -1,0 +1,7 @@
+namespace milefen.Court.Client.Service
+{
+    /// <summary>Base of the service classes (BusinessService.16.cs); it adds nothing of its own.</summary>
+    public abstract class BaseService
+    {
+    }
+}
