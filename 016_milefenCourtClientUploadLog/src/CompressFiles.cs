@@ -1,5 +1,5 @@
 using milefen.Court.Client.Core;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 using System;
 using System.IO;
@@ -98,7 +98,7 @@ namespace milefen.Court.Client.UploadLog
 
                     byte[] buffer = new byte[fs.Length];
                     fs.Read(buffer, 0, buffer.Length);
-                    ZipEntry entry = new ZipEntry(file.Substring(staticFile.LastIndexOf("\\") + 1));
+                    ZipEntry entry = new ZipEntry(file.Substring(staticFile.LastIndexOf(Path.DirectorySeparatorChar) + 1));
 
                     entry.DateTime = DateTime.Now;
                     // Size and CRC are set before PutNextEntry so the entry header carries them.
