@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using milefen.Court.Client.Core.Entity;
 
 namespace milefen.Court.Client.Service.Entity
 {

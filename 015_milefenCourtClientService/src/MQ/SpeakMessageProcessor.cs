@@ -1,4 +1,4 @@
-using milefen.Court.Client.Core.LogManager;
+using static milefen.Court.Client.Core.LogManager;
 using milefen.Court.Client.Service.Entity;
 using Newtonsoft.Json;
 using System;
