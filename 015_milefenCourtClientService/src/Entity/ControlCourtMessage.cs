@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace milefen.Court.Client.Service.Entity
@@ -43,8 +44,11 @@ namespace milefen.Court.Client.Service.Entity
         /// <summary>
         /// 案件号
         /// </summary>
+        [JsonProperty("caseNo")]
         public string CaseNo
         { get; set; }
+
+        [JsonProperty("courtId")]
 
         public string CourtId
         { get; set; }

@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace milefen.Court.Client.Service.Entity
@@ -7,6 +8,7 @@ namespace milefen.Court.Client.Service.Entity
     /// </summary>
     public class DeleteSignatureMessage
     {
+        [JsonProperty("topicId")]
         public string TopicId { get; set; }
 
         public DeleteSignatureMessage()

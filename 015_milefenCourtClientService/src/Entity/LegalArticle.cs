@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
@@ -64,31 +65,37 @@ namespace milefen.Court.Client.Service.Entity
         /// <summary>
         /// Id
         /// </summary>
+        [JsonProperty("gid")]
         public string GId { get; set; }
 
         /// <summary>
         /// 生效日期
         /// </summary>
+        [JsonProperty("pdate")]
         public string Pdate { get; set; }
 
         /// <summary>
         /// ArticleId
         /// </summary>
+        [JsonProperty("articleID")]
         public string ArticleID { get; set; }
 
         /// <summary>
         /// 废弃日期
         /// </summary>
+        [JsonProperty("fdate")]
         public string Fdate { get; set; }
 
         /// <summary>
         /// 条数——名字
         /// </summary>
+        [JsonProperty("name")]
         public string Name { get; set; }
 
         /// <summary>
         /// 法条内容
         /// </summary>
+        [JsonProperty("content")]
         public string Content { get; set; }
 
 
@@ -105,6 +112,7 @@ namespace milefen.Court.Client.Service.Entity
         /// <summary>
         /// 侧边栏展示
         /// </summary>
+        [JsonProperty("twsyVoList")]
         public List<LegalInterpretation> LegalInterpretationList { get; set; }
 
         //UI交互

@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace milefen.Court.Client.Service.Entity
@@ -26,30 +27,35 @@ namespace milefen.Court.Client.Service.Entity
         /// <summary>
         /// 法条注解解析内容
         /// </summary>
+        [JsonProperty("twsy_content")]
         public string Content
         { get; set; }
 
         /// <summary>
         /// 法条注解id
         /// </summary>
+        [JsonProperty("twsy_id")]
         public string Id
         { get; set; }
 
         /// <summary>
         ///法条注解标题 
         /// </summary>
+        [JsonProperty("twsy_title")]
         public string Title
         { get; set; }
 
         /// <summary>
         /// 法条注解发表者
         /// </summary>
+        [JsonProperty("twsy_author")]
         public string Author
         { get; set; }
 
         /// <summary>
         /// 法条注解发来源
         /// </summary>
+        [JsonProperty("twsy_comefrom")]
         public string Comefrom
         { get; set; }
     }

@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
@@ -45,18 +46,21 @@ namespace milefen.Court.Client.Service.Entity
         /// <summary>
         /// 一部法律名称
         /// </summary>
+        [JsonProperty("legal")]
         public string LegalName
         { get; set; }
 
         /// <summary>
         /// 大屏播放时，一部法律或一部法律下某一法条的Id
         /// </summary>
+        [JsonProperty("articleID")]
         public string ArticleId
         { get; set; }
 
         /// <summary>
         /// 法律下所有法条
         /// </summary>
+        [JsonProperty("legalArticleVo")]
         public List<LegalArticle> LegalArticleList
         { get; set; }
     }

@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace milefen.Court.Client.Service.Entity
@@ -32,11 +33,13 @@ namespace milefen.Court.Client.Service.Entity
         /// <summary>
         /// 用户Id
         /// </summary>
+        [JsonProperty("userId")]
         public string UserId { get; set; }
 
         /// <summary>
         /// 本机地址
         /// </summary>
+        [JsonProperty("localUrl")]
         public string LocalUrl { get; set; }
     }
 }

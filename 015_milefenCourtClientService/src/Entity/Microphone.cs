@@ -139,7 +139,7 @@ namespace milefen.Court.Client.Service.Entity
                     Microphone mp = new Microphone();
                     mp.MicId = item["micId"].Value<string>();
                     mp.Name = item["micName"].Value<string>();
-                    if(item["micType"] != null && item["micType"].HasValues)
+                    if(item["micType"] != null && item["micType"].Type != JTokenType.Null)
                         mp.Type = item["micType"].Value<int>();
                     mp.State = MicrophoneState.NoMute_NotUse;
                     list.Add(mp);
@@ -164,7 +164,7 @@ namespace milefen.Court.Client.Service.Entity
                     Microphone mp = new Microphone();
                     mp.MicId = item["micId"].Value<string>();
                     mp.Name = item["micName"].Value<string>();
-                    if (item["micType"] != null && item["micType"].HasValues)
+                    if (item["micType"] != null && item["micType"].Type != JTokenType.Null)
                         mp.Type = item["micType"].Value<int>();
                     mp.State = MicrophoneState.NoMute_NotUse;
                     list.Add(mp);

@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -12,9 +13,13 @@ namespace milefen.Court.Client.Service.Entity
         /// <summary>
         /// 案件Id
         /// </summary>
+        [JsonProperty("topicId")]
         public string TopicId { get; set; }
+        [JsonProperty("type")]
         public string Type { get; set; }
+        [JsonProperty("userId")]
         public string UserId { get; set; }
+        [JsonProperty("voteOptions")]
         public List<VoteOption> VoteOptions { get; set; }
 
         public StartVotingMessage()

@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace milefen.Court.Client.Service.Entity
@@ -7,21 +8,25 @@ namespace milefen.Court.Client.Service.Entity
         /// <summary>
         /// 用户
         /// </summary>
+        [JsonProperty("userName")]
         public string UserName { get; set; }
 
         /// <summary>
         /// 用户id
         /// </summary>
+        [JsonProperty("userId")]
         public string UserId { get; set; }
 
         /// <summary>
         /// 法庭id
         /// </summary>
+        [JsonProperty("courtId")]
         public string CourtId { get; set; }
 
         /// <summary>
         /// 操作类型
         /// </summary>
+        [JsonProperty("type")]
         public string Type { get; set; }
 
         /// <summary>

@@ -139,7 +139,7 @@ namespace milefen.Court.Client.Service.MQ
                 if (session != null)
                 {
 
-                    InitProcessor(topic, processer as MessageProcesserBase<TMessage>);
+                    InitProcessor(topic, processer as MessageProcesserBase);
                 }
             }
             catch (Exception e)

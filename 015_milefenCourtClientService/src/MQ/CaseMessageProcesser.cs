@@ -65,9 +65,8 @@ namespace milefen.Court.Client.Service.MQ
                 CaseMessage.TryParse(c, out  jb);//转换
                 ja.Add(jb);
             }
-            // Outgoing page is one less than ToPage, while incoming "page" is stored unchanged, so
-            // a page sent as 3 goes out as 2.
-            jo.Add("page", message.ToPage - 1);
+            // The page goes out as ToPage, the value OnListener reads back.
+            jo.Add("page", message.ToPage);
             jo.Add("type", "filevo");
             jo.Add("filevo", ja);
             jo.Add("courtId", ScreenConfigService.CourtId);

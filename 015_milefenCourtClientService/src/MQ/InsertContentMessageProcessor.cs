@@ -26,7 +26,7 @@ namespace milefen.Court.Client.Service.MQ
             var request = Producer.CreateTextMessage();
             // The payload is wrapped with its type name so receivers can tell message kinds apart
             // on one queue.
-            request.Text = JsonConvert.SerializeObject(new { _TYPE_NAME = "InsertContentMessage", messageMap = message });
+            request.Text = JsonConvert.SerializeObject(new { messageType = "InsertContentMessage", messageMap = message });
             Producer.Send(request);
         }
     }

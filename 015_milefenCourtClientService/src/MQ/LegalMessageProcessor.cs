@@ -26,7 +26,7 @@ namespace milefen.Court.Client.Service.MQ
             if (message == null) return;
             var request = Producer.CreateTextMessage();
             // Same envelope shape as insert-content messages, differing only in the type name.
-            request.Text = JsonConvert.SerializeObject(new { _TYPE_NAME = "LegalArticle", messageMap = message });
+            request.Text = JsonConvert.SerializeObject(new { messageType = "LegalArticle", messageMap = message });
             Producer.Send(request);
         }
     }

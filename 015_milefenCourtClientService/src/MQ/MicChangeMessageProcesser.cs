@@ -22,7 +22,6 @@ namespace milefen.Court.Client.Service.MQ
                 // throwing.
                 if (m.messageType == "MicChangeMessage")
                 {
-                    // Receivers read from "messageMap", while Send writes under "message".
                     OnMessageRecieved(new MicChangeMessage { Resend = m.messageMap.Resend });
                 }
                
@@ -42,7 +41,7 @@ namespace milefen.Court.Client.Service.MQ
             //生产消息并设置消息内容
             ITextMessage request = Producer.CreateTextMessage();
 
-            request.Text = JsonConvert.SerializeObject(new { messageType = "MicChangeMessage", message = message });
+            request.Text = JsonConvert.SerializeObject(new { messageType = "MicChangeMessage", messageMap = message });
             Producer.Send(request);
         }
         /// <summary>

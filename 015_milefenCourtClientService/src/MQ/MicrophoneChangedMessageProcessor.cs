@@ -43,7 +43,7 @@ namespace milefen.Court.Client.Service.MQ
 			ITextMessage request = Producer.CreateTextMessage();
 
 			// The type tag must match the string checked in OnListener for receivers to accept it.
-			request.Text = JsonConvert.SerializeObject(new { messageType = "MicrophoneChangedMessage", message = message });
+			request.Text = JsonConvert.SerializeObject(new { messageType = "MicrophoneChangedMessage", messageMap = message });
 			Producer.Send(request);
 		}
     }

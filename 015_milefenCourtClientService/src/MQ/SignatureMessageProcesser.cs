@@ -34,7 +34,7 @@ namespace milefen.Court.Client.Service.MQ
         {
             if (message == null) return;
             var o = Producer.CreateTextMessage();
-            o.Text = JsonConvert.SerializeObject(new { messageType = "BroSignSend", messageMap = message });
+            o.Text = JsonConvert.SerializeObject(new { messageType = "BroSignSend", messageMap = new { topicId = message.TopicId, meetingId = message.MeetingId, courtId = message.CourtId, sendUserIds = string.Join(",", message.SendUserIds) } });
             Producer.Send(o);
         }
     }

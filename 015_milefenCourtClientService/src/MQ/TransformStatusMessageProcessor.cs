@@ -13,8 +13,8 @@ namespace milefen.Court.Client.Service.MQ
             // case-sensitive.
             if (d.messageType == "transformState")
             {              
-                // isOpen reaches the bool handler as a dynamic value.
-                OnMessageRecieved(d.messageMap.isOpen);
+                // isOpen is converted to bool for the handler.
+                OnMessageRecieved((bool)d.messageMap.isOpen);
             }
         }
 
@@ -27,7 +27,7 @@ namespace milefen.Court.Client.Service.MQ
             textMessage.Text = JsonConvert.SerializeObject(new
             {
                 messageType = "transformState",
-                messageMap = message
+                messageMap = new { isOpen = message }
             });
             Producer.Send(textMessage);
         }

@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using milefen.Court.Client.Service.Enums;
 using Newtonsoft.Json.Linq;
 
@@ -25,9 +26,13 @@ namespace milefen.Court.Client.Service.StateEntity
                 return utm;
             }
         }
+        [JsonProperty("topicId")]
         public string TopicId { get; set; }
+        [JsonProperty("courtId")]
         public string CourtId { get; set; }
+        [JsonProperty("meetingId")]
         public string MeetingId { get; set; }
+        [JsonProperty("optType")]
         public string OptType { get; set; }
     }
 

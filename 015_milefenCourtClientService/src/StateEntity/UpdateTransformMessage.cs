@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace milefen.Court.Client.Service.StateEntity
@@ -22,7 +23,9 @@ namespace milefen.Court.Client.Service.StateEntity
                 return utm;
             }
         }
+        [JsonProperty("topicId")]
         public string TopicId { get; set; }
+        [JsonProperty("courtId")]
         public string CourtId { get; set; }
     }
 }
