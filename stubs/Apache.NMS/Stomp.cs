@@ -3,6 +3,7 @@
 // (broker URI e.g. tcp://127.0.0.1:61613). A SEND without content-length is a text message to
 // ActiveMQ; a MESSAGE frame with content-length arrives as a bytes message, one without as text.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
@@ -54,6 +55,7 @@ namespace Apache.NMS.ActiveMQ
         private readonly object writeLock = new object();
         private readonly Dictionary<string, MessageConsumer> consumers = new Dictionary<string, MessageConsumer>();
         private readonly Dictionary<string, StompFrame[]> receipts = new Dictionary<string, StompFrame[]>();
+        private readonly BlockingCollection<Action> deliveries = new BlockingCollection<Action>();
         private int nextId;
         private volatile bool closed;
         private volatile bool closing;
@@ -89,6 +91,8 @@ namespace Apache.NMS.ActiveMQ
             }
             tcp.ReceiveTimeout = 0;
             new Thread(ReadLoop) { IsBackground = true, Name = "STOMP reader" }.Start();
+            // Listeners run on their own thread, as in NMS, so that they may call the broker themselves.
+            new Thread(() => { foreach (var d in deliveries.GetConsumingEnumerable()) d(); }) { IsBackground = true, Name = "STOMP delivery" }.Start();
         }
 
         public ISession CreateSession()
@@ -192,7 +196,7 @@ namespace Apache.NMS.ActiveMQ
                         IMessage message = frame.Header("content-length") != null
                             ? (IMessage)new BytesMessage(frame.Body)
                             : new TextMessage { Text = Encoding.UTF8.GetString(frame.Body) };
-                        consumer?.Deliver(message);
+                        if (consumer != null) deliveries.Add(() => consumer.Deliver(message));
                     }
                     else if (frame.Header("receipt-id") != null)
                     {
@@ -211,6 +215,7 @@ namespace Apache.NMS.ActiveMQ
             {
                 failure = ex;
             }
+            deliveries.CompleteAdding();
             if (closed || closing) return;
             closed = true;
             tcp.Close();

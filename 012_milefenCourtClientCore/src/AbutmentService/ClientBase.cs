@@ -13,6 +13,7 @@ namespace milefen.Court.Client.AbutmentService
     public abstract class ClientBase : DisposableObject
     {
         private readonly ServerBase server;
+        private readonly object sendLock = new object();
         private TcpClient tcp;
         private Stream stream;
 
@@ -73,7 +74,7 @@ namespace milefen.Court.Client.AbutmentService
         {
             try
             {
-                lock (this) stream.Write(buffer, 0, buffer.Length);
+                lock (sendLock) stream.Write(buffer, 0, buffer.Length);
             }
             catch (Exception ex)
             {
