@@ -483,7 +483,6 @@ namespace Microsoft.Office.Interop.Word
         public Selection Selection => doc.Sel;
         public View View => this;
         public Pane ActivePane => this;
-        public int Hwnd => doc.App.Hwnd;
         public void ScrollIntoView(object obj, ref object Start) { if (obj is RangeImpl r && r.S == doc.Main) doc.App.Scroll(r.s); }
         public WdViewType Type { get; set; } = WdViewType.wdPrintView;
         public bool ShowComments { get; set; } = true;

@@ -67,6 +67,11 @@ namespace Microsoft.Office.Interop.Word
         /// <summary>Replaces [s,e) with text; the range self then covers the new text.</summary>
         public void Replace(int s, int e, string text, RangeImpl self, List<Fmt> formats = null)
         {
+            lock (Doc) ReplaceLocked(s, e, text, self, formats);   // Word serves one call at a time
+        }
+
+        private void ReplaceLocked(int s, int e, string text, RangeImpl self, List<Fmt> formats)
+        {
             text = (text ?? "").Replace("\r\n", "\r").Replace('\n', '\r').Replace('\v', '\r');
             Clamp(ref s, ref e);
             if (e == T.Length && e > s) e--;   // the last paragraph mark stays
@@ -105,6 +110,11 @@ namespace Microsoft.Office.Interop.Word
 
         public void Format(int s, int e, Action<Fmt> change)
         {
+            lock (Doc) FormatLocked(s, e, change);
+        }
+
+        private void FormatLocked(int s, int e, Action<Fmt> change)
+        {
             Clamp(ref s, ref e);
             if (s >= e) return;
             var changed = F.GetRange(s, e - s).Select(f => { var c = f.Clone(); change(c); return c; }).ToList();
@@ -116,9 +126,12 @@ namespace Microsoft.Office.Interop.Word
 
         public void ParaFormat(int s, int e, Action<Para> change)
         {
-            Doc.BeforeEdit(this);
-            foreach (var p in Paras(s, e)) { var m = p.Item2 - 1; var f = F[m].Clone(); f.P = f.P.Clone(); change(f.P); F[m] = f; }
-            Doc.Changed(this);
+            lock (Doc)
+            {
+                Doc.BeforeEdit(this);
+                foreach (var p in Paras(s, e)) { var m = p.Item2 - 1; var f = F[m].Clone(); f.P = f.P.Clone(); change(f.P); F[m] = f; }
+                Doc.Changed(this);
+            }
         }
 
         public void Clamp(ref int s, ref int e)
@@ -173,7 +186,7 @@ namespace Microsoft.Office.Interop.Word
 
         public int PageOf(int pos) => PageStarts().Count(p => p <= pos);
 
-        public string Text(int s, int e) { Clamp(ref s, ref e); return T.ToString(s, e - s); }
+        public string Text(int s, int e) { lock (Doc) { Clamp(ref s, ref e); return T.ToString(s, e - s); } }
     }
 
     internal class RangeImpl : Range

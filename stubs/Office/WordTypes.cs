@@ -66,7 +66,6 @@ namespace Microsoft.Office.Interop.Word
         VBProject VBProject { get; }
         WdSaveFormat SaveFormat { get; }
         string WordOpenXML { get; }
-        bool Saved { get; set; }
         bool SpellingChecked { get; set; }
         bool ShowSpellingErrors { get; set; }
         bool GrammarChecked { get; set; }
@@ -307,7 +306,6 @@ namespace Microsoft.Office.Interop.Word
         Selection Selection { get; }
         View View { get; }
         Pane ActivePane { get; }
-        int Hwnd { get; }
         void ScrollIntoView(object obj, [Optional] ref object Start);
     }
 
