@@ -38,11 +38,13 @@ namespace milefen.Court.Client.WordToHtml.Tests
             {
                 var option = "{caseId:c12,trialNum:2,type:1,openmarkList:[{mark:m1,page:1,beginTime:10},{mark:m3,page:3,beginTime:95}]}";
                 var exe = Path.Combine(bin, "milefen.Court.Client.WordToHtml.exe");
-                using (var run = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" \"{option}\" http://127.0.0.1:{port}/ 3 \"{docPath}\"") { UseShellExecute = false }))
+                using (var run = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" \"{option}\" http://127.0.0.1:{port}/ 3 \"{docPath}\"") { UseShellExecute = false, RedirectStandardError = true }))
                 {
+                    var errors = run.StandardError.ReadToEndAsync();
                     bool exited = run.WaitForExit(60000);
                     if (!exited) run.Kill();
                     Assert.True(exited, "the program exits once the pages are uploaded");
+                    Assert.True(run.ExitCode == 0, errors.Result);
                 }
 
                 var uploaded = Path.Combine(data, "pages", "c12", "2");
