@@ -196,6 +196,12 @@ namespace VisualBackground
                 {
                     return;
                 }
+                isStart = false;
+                if(task!=null)
+                {
+                    task.Wait();
+
+                }
                 var res = CaptureStop(handle);
                 checkResult(res, "停止采集");
                 CaptureClose(handle);
@@ -203,12 +209,6 @@ namespace VisualBackground
                 CaptureDestroyInstance(handle);
                 checkResult(res, "释放采集");
                 
-                isStart = false;
-                if(task!=null)
-                {
-                    task.Wait();
-
-                }
             }
         }
     }

@@ -24,12 +24,12 @@ namespace VisualBackground
             var server = new WebSocketServer("ws://0.0.0.0:"+port, true);
             server.Start(socket =>
             { 
-                socket.OnOpen = () => { webSocketConnections.Add(socket);
+                socket.OnOpen = () => { lock (webSocketConnections) webSocketConnections.Add(socket);
                     Console.WriteLine("Open!");
                 
                 };
                 socket.OnClose = () => { 
-                    webSocketConnections.Remove(socket);
+                    lock (webSocketConnections) webSocketConnections.Remove(socket);
                     if(webSocketConnections.Count==0)
                     {
                         pickPicture.stop();
@@ -37,7 +37,7 @@ namespace VisualBackground
                     Console.WriteLine("Close!");
                 };
                 socket.OnError = (ex) =>{
-                    webSocketConnections.Remove(socket);
+                    lock (webSocketConnections) webSocketConnections.Remove(socket);
                     if (webSocketConnections.Count == 0)
                     {
                         pickPicture.stop();
@@ -97,7 +97,8 @@ namespace VisualBackground
                         try
                         {
                             Console.WriteLine("Exit in");
-                            
+                            // Mono may abort at exit while the capture loop still calls into the SDK: stop it first.
+                            pickPicture.stop();
                             System.Environment.Exit(0);
                         }
                         catch (Exception e)
@@ -133,7 +134,7 @@ namespace VisualBackground
 
         private void Picture_OnDataCome(PickPicture camera,VideoInfo videoInfo,MsgType msgType, byte[] data)
         {
-            webSocketConnections.ForEach(socket => {
+            lock (webSocketConnections) webSocketConnections.ForEach(socket => {
                 VideoInfoMsg<Object> msg = new VideoInfoMsg<object>();
                 msg.Code = msgType;
                 socket.Send(JsonConvert.SerializeObject(msg));

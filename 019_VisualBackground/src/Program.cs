@@ -17,7 +17,8 @@ namespace VisualBackground
             PictureSend pictureSend = new PictureSend();
             pictureSend.Start(websocketPort);
 
-            Console.ReadLine();
+            // Started by VisualCourt's Camera with no console input, ReadLine returns at once: then the server runs until EXIT.
+            if (Console.ReadLine() == null) System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }
 
     }

@@ -133,9 +133,8 @@ namespace VisualCourt {
                 return;
             }
 
-            // Up to 100 attempts. The 100 ms pause only follows an exception, so refused connects
-            // that do not throw retry at once. A fresh socket and handler set is made on each
-            // attempt.
+            // Up to 100 attempts, 100 ms apart (a refused connect does not throw). A fresh socket
+            // and handler set is made on each attempt.
             for (int i = 0; i < 100; i++) {
                 try {
                     _webSocket = new WebSocket("ws://127.0.0.1:" + port);
@@ -150,6 +149,7 @@ namespace VisualCourt {
                         Console.WriteLine("Connect success");
                         break;
                     }
+                    Thread.Sleep(100);
                 } catch (Exception) {
                     Thread.Sleep(100);
                     continue;
@@ -335,10 +335,10 @@ namespace VisualCourt {
             // process.
             if (Environment.Is64BitOperatingSystem) {
                 //64位系统
-                sysPath = AppDomain.CurrentDomain.BaseDirectory + "VisualBackgroundService_x64\\";
+                sysPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VisualBackgroundService_x64/");
             } else {
                 //32位系统
-                sysPath = AppDomain.CurrentDomain.BaseDirectory + "VisualBackgroundService_x86\\";
+                sysPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VisualBackgroundService_x86/");
 
             }
 
@@ -346,7 +346,8 @@ namespace VisualCourt {
             ProcessStartInfo processStartInfo = new System.Diagnostics.ProcessStartInfo();
             processStartInfo.WorkingDirectory = sysPath;
             processStartInfo.Domain = sysPath;
-            processStartInfo.FileName = processName + ".exe";
+            processStartInfo.FileName = sysPath + processName + ".exe";
+            processStartInfo.Arguments = port.ToString();
             processStartInfo.WindowStyle = isDebug == true ? ProcessWindowStyle.Normal : ProcessWindowStyle.Hidden;
             Process.Start(processStartInfo);
 
