@@ -1,0 +1,162 @@
+// Stand-in for the DevExpress.XtraEditors members (DevExpress WinForms editors) that the client (011)
+// and the window types of this stand-in use: the user control and form bases, the plain button, text
+// edit, scroll bar and splitter, built on their System.Windows.Forms counterparts, and the repository
+// items (editor settings) that bar edit items carry.
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using DevExpress.Utils;
+
+namespace DevExpress.XtraEditors.Controls
+{
+    public enum BorderStyles { Default = 0, NoBorder = 1, Simple = 2, Flat = 3, HotFlat = 4, UltraFlat = 5, Style3D = 6, Office2003 = 7 }
+}
+
+namespace DevExpress.XtraEditors
+{
+    using DevExpress.XtraEditors.Controls;
+
+    public enum ImageLocation { Default = 0, TopCenter = 1, TopLeft = 2, TopRight = 3, MiddleCenter = 4, MiddleLeft = 5, MiddleRight = 6, BottomCenter = 7, BottomLeft = 8, BottomRight = 9 }
+
+    /// <summary>Base of the client's views: a UserControl (MVVMContext's container).</summary>
+    [DesignerCategory("")]
+    public class XtraUserControl : UserControl { }
+
+    [DesignerCategory("")]
+    public class XtraForm : Form { }
+
+    public class SimpleButtonImageOptions
+    {
+        internal event EventHandler Changed;
+        Image image;
+        ImageLocation location;
+        public Image Image { get => image; set { image = value; Changed?.Invoke(this, EventArgs.Empty); } }
+        public ImageLocation Location { get => location; set { location = value; Changed?.Invoke(this, EventArgs.Empty); } }
+    }
+
+    /// <summary>A button whose colours follow Appearance, AppearanceHovered and AppearanceDisabled.</summary>
+    [DesignerCategory("")]
+    public class SimpleButton : Button
+    {
+        BorderStyles buttonStyle;
+        bool hovered;
+
+        public SimpleButton()
+        {
+            foreach (var a in new[] { Appearance, AppearanceHovered, AppearanceDisabled, AppearancePressed }) a.Changed += (s, e) => ApplyAppearance();
+            ImageOptions.Changed += (s, e) =>
+            {
+                Image = ImageOptions.Image;
+                ImageAlign = ImageOptions.Location == ImageLocation.MiddleLeft ? ContentAlignment.MiddleLeft : ContentAlignment.MiddleCenter;
+            };
+        }
+
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+        public AppearanceObject AppearanceHovered { get; } = new AppearanceObject();
+        public AppearanceObject AppearanceDisabled { get; } = new AppearanceObject();
+        public AppearanceObject AppearancePressed { get; } = new AppearanceObject();
+        public SimpleButtonImageOptions ImageOptions { get; } = new SimpleButtonImageOptions();
+        public bool AllowFocus { get; set; } = true;
+
+        public BorderStyles ButtonStyle
+        {
+            get => buttonStyle;
+            set
+            {
+                buttonStyle = value;
+                FlatStyle = value == BorderStyles.NoBorder ? FlatStyle.Flat : FlatStyle.Standard;
+                FlatAppearance.BorderSize = value == BorderStyles.NoBorder ? 0 : 1;
+            }
+        }
+
+        void ApplyAppearance()
+        {
+            Appearance.ApplyTo(this);
+            if (!Enabled) AppearanceDisabled.ApplyTo(this);
+            else if (hovered) AppearanceHovered.ApplyTo(this);
+        }
+
+        protected override void OnMouseEnter(EventArgs e) { hovered = true; ApplyAppearance(); base.OnMouseEnter(e); }
+        protected override void OnMouseLeave(EventArgs e) { hovered = false; ApplyAppearance(); base.OnMouseLeave(e); }
+        protected override void OnEnabledChanged(EventArgs e) { ApplyAppearance(); base.OnEnabledChanged(e); }
+    }
+
+    /// <summary>A one-line text editor; the text box inside is MaskBox, its settings Properties.</summary>
+    [DesignerCategory("")]
+    public class TextEdit : Control
+    {
+        public TextEdit()
+        {
+            MaskBox = new TextBox { Dock = DockStyle.Fill, BorderStyle = BorderStyle.None };
+            Controls.Add(MaskBox);
+            Size = new Size(100, 20);
+            MaskBox.TextChanged += (s, e) => { OnTextChanged(e); EditValueChanged?.Invoke(this, e); };
+            MaskBox.KeyDown += (s, e) => OnKeyDown(e);
+            MaskBox.KeyPress += (s, e) => OnKeyPress(e);
+            Properties.Appearance.Changed += (s, e) => Properties.Appearance.ApplyTo(MaskBox);
+        }
+
+        public TextBox MaskBox { get; }
+        public Repository.RepositoryItemTextEdit Properties { get; } = new Repository.RepositoryItemTextEdit();
+        public event EventHandler EditValueChanged;
+        public override string Text { get => MaskBox.Text; set => MaskBox.Text = value; }
+        public object EditValue { get => Text; set => Text = Convert.ToString(value); }
+        protected override void OnFontChanged(EventArgs e) { MaskBox.Font = Font; base.OnFontChanged(e); }
+        protected override void OnGotFocus(EventArgs e) { MaskBox.Focus(); base.OnGotFocus(e); }
+    }
+
+    /// <summary>A vertical scroll bar (the rich edit exposes one that follows its text).</summary>
+    [DesignerCategory("")]
+    public class VScrollBar : System.Windows.Forms.VScrollBar
+    {
+        internal void RaiseScroll(ScrollEventArgs e) => OnScroll(e);
+    }
+
+    /// <summary>A bar that resizes the control docked next to it.</summary>
+    [DesignerCategory("")]
+    public class SplitterControl : Splitter { }
+}
+
+namespace DevExpress.XtraEditors.Repository
+{
+    using DevExpress.XtraEditors.Controls;
+
+    /// <summary>Settings of an editor, shared by the bar items and cells that show one.</summary>
+    [DesignerCategory("")]
+    public class RepositoryItem : Component, ISupportInitialize
+    {
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+        public BorderStyles BorderStyle { get; set; }
+        public bool AutoHeight { get; set; } = true;
+        public string Name { get; set; }
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    [DesignerCategory("")]
+    public class RepositoryItemTextEdit : RepositoryItem
+    {
+        public string NullValuePrompt { get; set; }
+        public bool NullValuePromptShowForEmptyValue { get; set; }
+    }
+
+    [DesignerCategory("")]
+    public class RepositoryItemProgressBar : RepositoryItem
+    {
+        public int Minimum { get; set; }
+        public int Maximum { get; set; } = 100;
+        public bool ShowTitle { get; set; }
+    }
+
+    [DesignerCategory("")]
+    public class RepositoryItemLookUpEdit : RepositoryItemTextEdit
+    {
+        public object DataSource { get; set; }
+        public string DisplayMember { get; set; }
+        public string ValueMember { get; set; }
+    }
+
+    [DesignerCategory("")]
+    public class RepositoryItemCheckedComboBoxEdit : RepositoryItemTextEdit { }
+}
