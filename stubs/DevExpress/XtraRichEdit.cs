@@ -1,7 +1,8 @@
 // Stand-in for DevExpress.XtraRichEdit (the DevExpress WinForms rich-text editor): RichEditControl
 // keeps a Document (text, character formatting, bookmarks; see XtraRichEditApi.cs) and shows it in a
 // System.Windows.Forms RichTextBox; the user's typing goes back into the document. It loads and saves
-// .docx (Open XML, with bookmarks and colours), .rtf (through the RichTextBox: text, fonts, colours),
+// .docx (Open XML, with bookmarks and colours), .rtf (written with bookmarks and colours, read through
+// the RichTextBox: text, font sizes and styles, colours),
 // .html (save) and plain text; the right-click menu is raised through PopupMenuShowing; the vertical
 // scroll bar (a non-public VerticalScrollBar, as DevExpress has it) follows the text's scrolling.
 using System;
@@ -473,23 +474,55 @@ namespace DevExpress.XtraRichEdit
         static Color ParseHex(string hex) =>
             hex != null && hex.Length == 6 && int.TryParse(hex, System.Globalization.NumberStyles.HexNumber, null, out var v) ? Color.FromArgb(255, Color.FromArgb(v)) : Color.Empty;
 
-        /// <summary>RTF as the RichTextBox writes it (text, fonts, colours).</summary>
+        /// <summary>RTF: font and colour tables, a group per run (font, size, bold, italic, underline,
+        /// colour, highlight), \par between paragraphs, {\*\bkmkstart} / {\*\bkmkend} for bookmarks.</summary>
         string WriteRtf()
         {
-            using (var temp = new RichTextBox())
+            var text = Document.RawText;
+            var runs = Document.Runs(0, text.Length).ToList();
+            var fontNames = runs.Select(r => r.Format.FontName).Append(Document.DefaultFormat.FontName).Distinct().ToList();
+            var colors = runs.SelectMany(r => new[] { r.Format.ForeColor, r.Format.BackColor }).Where(c => !c.IsEmpty && c.A != 0).Select(c => c.ToArgb()).Distinct().ToList();
+            var rtf = new StringBuilder(@"{\rtf1\ansi\deff0{\fonttbl");
+            for (int i = 0; i < fontNames.Count; i++) rtf.Append(@"{\f").Append(i).Append(' ').Append(Escape(fontNames[i])).Append(";}");
+            rtf.Append(@"}{\colortbl;");
+            foreach (var c in colors.Select(Color.FromArgb)) rtf.Append($@"\red{c.R}\green{c.G}\blue{c.B};");
+            rtf.Append("}\r\n");
+            var starts = Document.Bookmarks.ToLookup(b => b.Range.Start.Offset, b => b.Name);
+            var ends = Document.Bookmarks.ToLookup(b => b.Range.End.Offset, b => b.Name);
+            foreach (var (start, length, f) in runs)
             {
-                temp.Text = Document.RawText;
-                foreach (var run in Document.Runs(0, Document.Length))
+                rtf.Append(@"{\f").Append(fontNames.IndexOf(f.FontName)).Append(@"\fs").Append((int)Math.Round(f.FontSize * 2));
+                if (f.Bold) rtf.Append(@"\b");
+                if (f.Italic) rtf.Append(@"\i");
+                if (f.Underline != UnderlineType.None) rtf.Append(f.Underline == UnderlineType.Double ? @"\uldb" : @"\ul");
+                if (!f.ForeColor.IsEmpty) rtf.Append(@"\cf").Append(colors.IndexOf(f.ForeColor.ToArgb()) + 1);
+                if (!f.BackColor.IsEmpty && f.BackColor.A != 0) rtf.Append(@"\highlight").Append(colors.IndexOf(f.BackColor.ToArgb()) + 1);
+                rtf.Append(' ');
+                for (int i = start; i < start + length; i++)
                 {
-                    temp.Select(run.Start, run.Length);
-                    temp.SelectionFont = FontOf(run.Format);
-                    if (!run.Format.ForeColor.IsEmpty) temp.SelectionColor = run.Format.ForeColor;
+                    foreach (var name in ends[i].Where(n => i > 0)) rtf.Append(@"{\*\bkmkend ").Append(Escape(name)).Append('}');
+                    foreach (var name in starts[i]) rtf.Append(@"{\*\bkmkstart ").Append(Escape(name)).Append('}');
+                    rtf.Append(text[i] == '\n' ? "\\par\r\n" : Escape(text[i].ToString()));
                 }
-                return temp.Rtf;
+                rtf.Append('}');
             }
+            foreach (var name in ends[text.Length]) rtf.Append(@"{\*\bkmkend ").Append(Escape(name)).Append('}');
+            return rtf.Append('}').ToString();
         }
 
-        /// <summary>RTF read by the RichTextBox: its text, fonts and colours go into the document.</summary>
+        static string Escape(string value)
+        {
+            var sb = new StringBuilder();
+            foreach (var ch in value)
+                if (ch == '\\' || ch == '{' || ch == '}') sb.Append('\\').Append(ch);
+                else if (ch == '\t') sb.Append(@"\tab ");
+                else if (ch < 128) sb.Append(ch);
+                else sb.Append(@"\u").Append((short)ch).Append('?');
+            return sb.ToString();
+        }
+
+        /// <summary>RTF read by the RichTextBox: its text, fonts and colours go into the document (it keeps no
+        /// bookmarks or highlights, and names fonts by the families it found).</summary>
         void ReadRtf(string rtf)
         {
             using (var temp = new RichTextBox())
@@ -527,7 +560,6 @@ namespace DevExpress.XtraRichEdit
             foreach (var (pStart, pEnd) in ParagraphSpans())
             {
                 html.Append("<p style=\"margin:0\">");
-                foreach (var name in anchors[pStart]) html.Append("<a name=\"").Append(WebUtility.HtmlEncode(name)).Append("\"></a>");
                 if (pEnd > pStart)
                     foreach (var (start, length, f) in Document.Runs(pStart, pEnd))
                     {
@@ -540,12 +572,16 @@ namespace DevExpress.XtraRichEdit
                         html.Append("<span style=\"").Append(style).Append("\">");
                         for (int i = start; i < start + length; i++)
                         {
-                            if (i > start) foreach (var name in anchors[i]) html.Append("<a name=\"").Append(WebUtility.HtmlEncode(name)).Append("\"></a>");
+                            foreach (var name in anchors[i]) html.Append("<a name=\"").Append(WebUtility.HtmlEncode(name)).Append("\"></a>");
                             html.Append(WebUtility.HtmlEncode(text[i].ToString()));
                         }
                         html.Append("</span>");
                     }
-                else html.Append("&nbsp;");
+                else
+                {
+                    foreach (var name in anchors[pStart]) html.Append("<a name=\"").Append(WebUtility.HtmlEncode(name)).Append("\"></a>");
+                    html.Append("&nbsp;");
+                }
                 html.Append("</p>\r\n");
             }
             return html.Append("</body></html>\r\n").ToString();
