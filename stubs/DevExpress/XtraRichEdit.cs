@@ -5,6 +5,7 @@
 // the RichTextBox: text, font sizes and styles, colours),
 // .html (save) and plain text; the right-click menu is raised through PopupMenuShowing; the vertical
 // scroll bar (a non-public VerticalScrollBar, as DevExpress has it) follows the text's scrolling.
+// Mono's RichTextBox does not paint back colours: they are kept in the document and in saved files.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -87,6 +88,8 @@ namespace DevExpress.XtraRichEdit
             box.MouseClick += (s, e) => OnMouseClick(e);
             box.MouseUp += (s, e) => { if (e.Button == MouseButtons.Right) ShowPopupMenu(e.Location); };
             box.GotFocus += (s, e) => OnGotFocus(e);
+            // Mono's RichTextBox drops formatting set before its window exists: paint it again then.
+            box.HandleCreated += (s, e) => box.BeginInvoke(new Action(() => ((IDocumentView)this).Formatted(0, Document.FormatsOf(Document.Range).Take(Document.Length).ToList())));
             box.KeyDown += (s, e) => OnKeyDown(e);
             Document.ContentChanged += (s, e) => { Modified = true; ContentChanged?.Invoke(this, EventArgs.Empty); };
             Document.Sections[0].Margins.Changed += (s, e) =>
@@ -111,7 +114,7 @@ namespace DevExpress.XtraRichEdit
         public DragDropMode DragDropMode { get; set; }
         public IDXMenuManager MenuManager { get; set; }
         public bool Modified { get; set; }
-        public bool ReadOnly { get => box.ReadOnly; set => box.ReadOnly = value; }
+        public bool ReadOnly { get => box.ReadOnly; set { box.ReadOnly = value; box.BackColor = SystemColors.Window; } }
         public new bool Focused => box.Focused || base.Focused;
         public event PopupMenuShowingEventHandler PopupMenuShowing;
         public event EventHandler ContentChanged;
