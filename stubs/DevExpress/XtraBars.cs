@@ -94,6 +94,7 @@ namespace DevExpress.XtraBars
         public int Id { get; set; }
         public object Tag { get; set; }
         public BarManager Manager { get; set; }
+        public Ribbon.RibbonItemStyles RibbonStyle { get; set; }
         public event ItemClickEventHandler ItemClick;
 
         /// <summary>Clicks the item as a user would; a disabled item ignores it.</summary>
@@ -139,9 +140,11 @@ namespace DevExpress.XtraBars
             view.Text = Caption;
             view.Enabled = Enabled;
             view.Visible = Visibility != BarItemVisibility.Never;
-            view.Image = ImageOptions.LargeImage ?? ImageOptions.Image;
+            bool small = (RibbonStyle & Ribbon.RibbonItemStyles.Large) == 0 && RibbonStyle != Ribbon.RibbonItemStyles.Default;
+            view.Image = small ? ImageOptions.Image ?? ImageOptions.LargeImage : ImageOptions.LargeImage ?? ImageOptions.Image;
             view.ToolTipText = Hint;
-            view.TextImageRelation = TextImageRelation.ImageAboveText;
+            view.DisplayStyle = RibbonStyle == Ribbon.RibbonItemStyles.SmallWithoutText && view.Image != null ? ToolStripItemDisplayStyle.Image : ToolStripItemDisplayStyle.ImageAndText;
+            view.TextImageRelation = small ? TextImageRelation.ImageBeforeText : TextImageRelation.ImageAboveText;
         }
     }
 
@@ -341,6 +344,7 @@ namespace DevExpress.XtraBars
         public PopupMenu(BarManager manager) { Manager = manager; }
 
         public BarManager Manager { get; set; }
+        public Ribbon.RibbonControl Ribbon { get; set; }
         public string Name { get; set; }
         public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
         public bool Visible => strip != null && strip.Visible;

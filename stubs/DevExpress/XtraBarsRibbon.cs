@@ -123,6 +123,8 @@ namespace DevExpress.XtraBars.Ribbon
         public RibbonCollection<RibbonPage> Pages { get; } = new RibbonCollection<RibbonPage>();
     }
 
+    public enum RibbonItemStyles { Default = 0, Large = 1, SmallWithText = 2, SmallWithoutText = 4, All = 7 }
+
     public class RibbonQuickAccessToolbar
     {
         public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
@@ -143,11 +145,10 @@ namespace DevExpress.XtraBars.Ribbon
             Height = 140;
             Controls.Add(tabs);
             Controls.Add(header);
-            EventHandler changed = (s, e) => ScheduleRebuild();
-            Pages.Changed += (s, e) => { foreach (var p in Pages) { p.Changed -= changed; p.Changed += changed; HookGroups(p, changed); } changed(s, e); };
-            PageCategories.Changed += (s, e) => { foreach (var c in PageCategories) { c.Changed -= changed; c.Changed += changed; foreach (var p in c.Pages) { p.Changed -= changed; p.Changed += changed; HookGroups(p, changed); } } changed(s, e); };
-            PageHeaderItemLinks.Changed += changed;
-            Toolbar.ItemLinks.Changed += changed;
+            Pages.Changed += OnStructureChanged;
+            PageCategories.Changed += OnStructureChanged;
+            PageHeaderItemLinks.Changed += OnStructureChanged;
+            Toolbar.ItemLinks.Changed += OnStructureChanged;
             tabs.SelectedIndexChanged += (s, e) =>
             {
                 if (building) return;
@@ -156,9 +157,17 @@ namespace DevExpress.XtraBars.Ribbon
             };
         }
 
-        void HookGroups(RibbonPage page, EventHandler changed)
+        /// <summary>Something shown changed: listen to every page, category and group again and show them anew.</summary>
+        void OnStructureChanged(object sender, EventArgs e)
         {
-            foreach (var g in page.Groups) { g.Changed -= changed; g.Changed += changed; }
+            foreach (var category in PageCategories) { category.Changed -= OnStructureChanged; category.Changed += OnStructureChanged; }
+            foreach (var page in Pages.Concat(PageCategories.SelectMany(c => c.Pages)))
+            {
+                page.Changed -= OnStructureChanged;
+                page.Changed += OnStructureChanged;
+                foreach (var group in page.Groups) { group.Changed -= OnStructureChanged; group.Changed += OnStructureChanged; }
+            }
+            ScheduleRebuild();
         }
 
         public RibbonCollection<RibbonPage> Pages { get; } = new RibbonCollection<RibbonPage>();
