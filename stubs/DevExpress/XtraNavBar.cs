@@ -68,23 +68,21 @@ namespace DevExpress.XtraNavBar
             building = true;
             SuspendLayout();
             foreach (Control c in Controls.Cast<Control>().ToArray()) if (c is Button) { Controls.Remove(c); c.Dispose(); }
-            // Docked to the top in reverse order, so the first group stands at the top.
-            for (int i = Groups.Count - 1; i >= 0; i--)
+            // Docking runs from the back of the z-order, so bringing each header, then its container, to the
+            // front in group order stacks them top to bottom.
+            foreach (var group in Groups)
             {
-                var group = Groups[i];
-                var container = group.ControlContainer;
-                if (container != null)
-                {
-                    if (container.Parent != this) Controls.Add(container);
-                    container.Dock = DockStyle.Top;
-                    container.Height = group.GroupClientHeight;
-                    container.Visible = group.Visible && group.Expanded;
-                    container.BringToFront();
-                }
                 var header = new Button { Text = group.Caption, Dock = DockStyle.Top, Height = 26, FlatStyle = FlatStyle.Flat, TextAlign = ContentAlignment.MiddleLeft, Image = group.SmallImage, ImageAlign = ContentAlignment.MiddleLeft, TextImageRelation = TextImageRelation.ImageBeforeText, Visible = group.Visible };
                 header.Click += (s, e) => { ActiveGroup = group; group.Expanded = !group.Expanded; };
                 Controls.Add(header);
                 header.BringToFront();
+                var container = group.ControlContainer;
+                if (container == null) continue;
+                if (container.Parent != this) Controls.Add(container);
+                container.Dock = DockStyle.Top;
+                container.Height = group.GroupClientHeight;
+                container.Visible = group.Visible && group.Expanded;
+                container.BringToFront();
             }
             ResumeLayout(true);
             building = false;
