@@ -1,4 +1,3 @@
-using milefen.Court.Client.Core.Entity;
 using Newtonsoft.Json.Linq;
 
 namespace milefen.Court.Client.Service.Entity
