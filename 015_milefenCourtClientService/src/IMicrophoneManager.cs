@@ -26,5 +26,10 @@ namespace milefen.Court.Client.Service
         /// 麦克风更新
         /// </summary>
         event EventHandler MicrophoneChnaged;
+
+        /// <summary>
+        /// 声卡通道数
+        /// </summary>
+        int ChannelCount { get; set; }
     }
 }

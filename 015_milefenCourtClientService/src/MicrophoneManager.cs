@@ -58,5 +58,7 @@ namespace milefen.Court.Client.Service
         /// 话筒通道id--语种
         /// </summary>
         public Dictionary<string, string> MicLanguage { get; set; }
+
+        public int ChannelCount { get; set; }
     }
 }

@@ -17,5 +17,9 @@ namespace milefen.Court.Client.Service.Entity
 
         Topic_Started=4,//开庭
 
+        Idle=5,//空闲：尚未加载庭审
+
+        Sleep=6,//待机：已加载、延续此前开始的庭审
+
     }
 }

@@ -145,6 +145,11 @@ namespace milefen.Court.Client.Service.Entity
         public bool CaseType { get; set; }
 
         /// <summary>
+        /// 法庭ID
+        /// </summary>
+        public string CourtId { get; set; }
+
+        /// <summary>
         /// 开庭表的的id
         /// </summary>
         public string KtxxId { get; set; }

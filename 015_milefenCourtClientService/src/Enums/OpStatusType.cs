@@ -18,5 +18,9 @@ namespace milefen.Court.Client.Service.Enums
         证据取证服务异常 = 107,
         文件上传格式错误 = 108,
         文件上传失败 = 109,
+        GuaranteeReject = 110,//拒绝执行（当前状态不允许）
+        CaseTrialExisted = 111,//案件已开庭
+        operationNotSupported = 112,//服务端拒绝该操作
+        AuthError = 113,
     }
 }

@@ -33,5 +33,23 @@ namespace milefen.Court.Client.Service.Enums
         Edit,
         [Description("格式")]
         Format,
+        [Description("工具栏")]
+        Toolbar,
+        [Description("菜单")]
+        Menu,
+        [Description("系统按钮")]
+        SystemButton,
+        [Description("事件处理")]
+        事件处理,
+        [Description("客户端菜单")]
+        clientMenu,
+        [Description("业务区域")]
+        ServiceArea,
+        [Description("笔录上传")]
+        笔录上传,
+        [Description("案件资料")]
+        Culture,
+        [Description("设置界面")]
+        SettingUI,
     }
 }

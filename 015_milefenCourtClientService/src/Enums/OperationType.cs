@@ -155,6 +155,10 @@ namespace milefen.Court.Client.Service.Enums
         Skilled,
         [Description("学习模式")]
         Learning,
+        [Description("点击")]
+        Click,
+        [Description("停止跟随")]
+        Trackstop,
 
     }
 }
