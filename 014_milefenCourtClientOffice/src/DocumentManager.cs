@@ -318,14 +318,14 @@ namespace milefen.Court.Client.Office
             LogManager.SystemLogger.Debug($"结束替换文本 {DateTime.Now:HH:mm:ss.ffff}");
         }
 
-        public void InsertText(string text, bool withPrefix = false)
+        public void InsertText(string text, bool isTransform = false)
         {
             try
             {
                 if (app.Selection != null)
                 {
                     // The prefix is appended after the text, not before it.
-                    if (withPrefix)
+                    if (isTransform)
                     {
                         text += prefix;
                     }

@@ -862,7 +862,7 @@ namespace milefen.Court.Client.Office
         /// <summary>
         /// Does nothing, so calls to it have no effect.
         /// </summary>
-        public void Select(bool select = true)
+        public void Select(bool update = true)
         {
         }
 
