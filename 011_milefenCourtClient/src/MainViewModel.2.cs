@@ -4,28 +4,16 @@ using milefen.Court.Client.Core;
 using milefen.Court.Client.Events;
 using milefen.Court.Client.Infrastructure;
 using milefen.Court.Client.Messages;
-using milefen.Court.Client.Repository;
-using milefen.Court.Client.Resources;
 using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.Abutment;
-using milefen.Court.Client.Service.Backup;
-using milefen.Court.Client.Service.Cache;
-using milefen.Court.Client.Service.Configration;
-using milefen.Court.Client.Service.Contract;
-using milefen.Court.Client.Service.Download;
 using milefen.Court.Client.Service.Enums;
-using milefen.Court.Client.Service.HttpClient;
 using milefen.Court.Client.Service.Local;
-using milefen.Court.Client.Service.Log;
 using milefen.Court.Client.Service.State;
-using milefen.Court.Client.Service.Upload;
-using milefen.Court.Client.Service.WebClient;
 using System;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using milefen.Court.Client.Service.Entity;
-using milefen.Court.Client.Contract.ReportModel;
 using Newtonsoft.Json;
 
 namespace milefen.Court.Client
@@ -71,7 +59,7 @@ namespace milefen.Court.Client
             try
             {
                 //菜单数据埋点
-                DataBuryingManager.AddOperationData(OperationType.PatternChanged, OperationArea.Menu);
+                DataBuryingManager.AddOperationData(OperationType.IdentifyPattern, OperationArea.Menu);
                 OnPartternChanged(x.Message);
                 // The mode times are summed on a worker thread, so dateTimeNow, learningTime and
                 // skilledTime are touched off the UI thread.
@@ -80,7 +68,7 @@ namespace milefen.Court.Client
                     if (x.IsLearning)
                     {
                         //菜单数据埋点
-                        DataBuryingManager.AddOperationData(OperationType.Skill, OperationArea.Menu);
+                        DataBuryingManager.AddOperationData(OperationType.Skilled, OperationArea.Menu);
                         // IsLearning adds to skilledTime and IsSkilled adds to learningTime, so
                         // each flag names the mode being entered and the elapsed span is credited
                         // to the mode being left.
@@ -89,7 +77,7 @@ namespace milefen.Court.Client
                     if (x.IsSkilled)
                     {
                         //菜单数据埋点
-                        DataBuryingManager.AddOperationData(OperationType.Study, OperationArea.Menu);
+                        DataBuryingManager.AddOperationData(OperationType.Learning, OperationArea.Menu);
                         learningTime += (DateTime.Now - dateTimeNow).TotalMinutes;
                     }
                     // Resetting the mark after either branch starts the next span here; without it
@@ -132,7 +120,7 @@ namespace milefen.Court.Client
                 //赋值语音播报内容
                 micLanguage = x.MicLanguage;
                 //获取语速
-                speak = BroadcastManager.GetInt(BroadcastType.SpeadRate);
+                speak = BroadcastManager.GetInt(BroadcastType.Speak);
                 //初始化语速
                 Task.Factory.StartNew(() => TtsService.SetSpeed(speak * 6553));
             }
@@ -147,7 +135,7 @@ namespace milefen.Court.Client
             try
             {
                 //系统按钮埋点
-                DataBuryingManager.AddOperationData(OperationType.ChangedTreeMenu, OperationArea.SystemButton);
+                DataBuryingManager.AddOperationData(OperationType.ShrinkageLeftView, OperationArea.SystemButton);
                 IsVisible = x.IsClosed;
                 this.RaisePropertyChanged(() => IsVisible);
             }

@@ -6,11 +6,7 @@ using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.Abutment;
 using milefen.Court.Client.Service.Entity;
 using milefen.Court.Client.Service.Enums;
-using milefen.Court.Client.Service.Enums.Web;
-using milefen.Court.Client.Service.LogService.Entity;
-using milefen.Court.Client.Service.LogService.Interface;
 using milefen.Court.Client.Service.State;
-using milefen.Court.Client.Service.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -46,7 +42,7 @@ namespace milefen.Court.Client
                 replyFunc.Invoke(new WsProcessOpRes(status, msg, new WsProcessControlResEntity(e.ProcessControlType, FormHandle)));
                 ProcessControlCallBack = null;
             };
-            if (e.ProcessControlType == ProcessControlType.Lanch)//拉起法院
+            if (e.ProcessControlType == ProcessControlType.Start)//拉起法院
             {
                 Temp_LogEntity.caseName = e.StartMessage.CaseName;
                 Temp_LogEntity.soundCardMac = e.StartMessage.CaseData.soundCardMac;
@@ -131,7 +127,7 @@ namespace milefen.Court.Client
                     catch (Exception ex)
                     {
                         LogManager.SystemLogger.Error(ex, "一键拉起查询案件信息失败！");
-                        ProcessControlCallBack?.Invoke(OpStatusType.ErrorException, "后台服务异常，请联系本院技术人员或将此信息拍照发至‘示例服务中心’公众号");
+                        ProcessControlCallBack?.Invoke(OpStatusType.后台服务异常, "后台服务异常，请联系本院技术人员或将此信息拍照发至‘示例服务中心’公众号");
                         SendViewLoadCompleted(false);
                         return;
                     }
@@ -174,7 +170,7 @@ namespace milefen.Court.Client
                     catch (Exception ex)
                     {
                         LogManager.SystemLogger.Error(ex, "一键拉起新建开庭失败！");
-                        ProcessControlCallBack?.Invoke(OpStatusType.ErrorException, "后台服务异常，请联系本院技术人员或将此信息拍照发至‘示例服务中心’公众号");
+                        ProcessControlCallBack?.Invoke(OpStatusType.后台服务异常, "后台服务异常，请联系本院技术人员或将此信息拍照发至‘示例服务中心’公众号");
                         SendViewLoadCompleted(false);
                         return;
                     }
@@ -228,7 +224,7 @@ namespace milefen.Court.Client
                         ConfigurationService.IsInitCourtId = true;
                         EventAggregator.Notify(new CourtIdInitMessage { CourtId = courtId });
                     }
-                    ProcessControlCallBack?.Invoke(OpStatusType.Success, "执行成功");
+                    ProcessControlCallBack?.Invoke(OpStatusType.成功, "执行成功");
                     #endregion 拉起开庭成功
                 }
                 else
@@ -240,7 +236,7 @@ namespace milefen.Court.Client
                         // the start.
                         if (lastStartMessage == tempStartMessage)//上一次与现在一致
                         {
-                            ProcessControlCallBack?.Invoke(OpStatusType.Success, "执行成功");
+                            ProcessControlCallBack?.Invoke(OpStatusType.成功, "执行成功");
                             //通知前端视图加载已经完成
                             ViewLoadCompleted?.Invoke(this, new EventArgs<string>()
                             {
@@ -258,7 +254,7 @@ namespace milefen.Court.Client
                             LogManager.SystemLogger.Error($"已处于拉起状态，请等待窗体加载完成消息");
                             // A different start while one is loading still replies Success, but
                             // then reports a failed view load.
-                            ProcessControlCallBack?.Invoke(OpStatusType.Success, $"已处于拉起状态，请等待窗体加载完成消息");
+                            ProcessControlCallBack?.Invoke(OpStatusType.成功, $"已处于拉起状态，请等待窗体加载完成消息");
                             SendViewLoadCompleted(false);
                         }
                     }
@@ -271,7 +267,7 @@ namespace milefen.Court.Client
                     }
                 }
             }
-            else if (e.ProcessControlType == ProcessControlType.Quit)//退出
+            else if (e.ProcessControlType == ProcessControlType.Closed)//退出
             {
                 DispatcherService.BeginInvoke(() =>
                 {
@@ -281,9 +277,9 @@ namespace milefen.Court.Client
                     RaisePropertyChanged(() => State);
                 });
 
-                ProcessControlCallBack?.Invoke(OpStatusType.Success, "执行成功");
+                ProcessControlCallBack?.Invoke(OpStatusType.成功, "执行成功");
             }
-            else if (e.ProcessControlType == ProcessControlType.Reboot)//重启
+            else if (e.ProcessControlType == ProcessControlType.Restart)//重启
             {
                 DispatcherService.BeginInvoke(() =>
                 {
@@ -294,7 +290,7 @@ namespace milefen.Court.Client
                     RaisePropertyChanged(() => State);
                 });
 
-                ProcessControlCallBack?.Invoke(OpStatusType.Success, "执行成功");
+                ProcessControlCallBack?.Invoke(OpStatusType.成功, "执行成功");
             }
             else
             {

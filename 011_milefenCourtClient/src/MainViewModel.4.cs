@@ -1,29 +1,9 @@
-using DevExpress.Data.Helpers;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
-using DevExpress.XtraEditors;
-using DevExpress.XtraGrid.Columns;
-using milefen.Attributes;
 using milefen.Court.Client.Core;
-using milefen.Court.Client.Core.Extensions;
-using milefen.Court.Client.Core.Util;
-using milefen.Court.Client.Core.Views;
-using milefen.Court.Client.Domain.Controls;
-using milefen.Court.Client.Domain.DataRepair;
-using milefen.Court.Client.Domain.General;
-using milefen.Court.Client.Domain.Help;
-using milefen.Court.Client.Domain.JudgeDocument;
-using milefen.Court.Client.Domain.Login;
-using milefen.Court.Client.Domain.PersonalInfo;
-using milefen.Court.Client.Domain.RecordLibrary;
-using milefen.Court.Client.Domain.Signature;
-using milefen.Court.Client.HttpService;
-using milefen.Court.Client.Models;
-using milefen.Court.Client.Office.Helper;
 using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.Entity;
 using milefen.Court.Client.Service.Enums;
-using milefen.Court.Client.Service.Training;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -119,7 +99,7 @@ namespace milefen.Court.Client
                         // not from the trial just started.
                         var lastCaseTrial = currentCase.CaseTrialList.Where(x => x.TrialSessionId != null).FirstOrDefault();
                         // 本地开庭笔录 获取成功后 填充相应的数据
-                        var notes = await TrialNotesManager.GetNote(ConfigurationService.CourtId, TrialNotesType.Text, currentTrial);
+                        var notes = await TrialNotesManager.GetNote(ConfigurationService.CourtId, TrialNotesType.Summary, currentTrial);
                         var notes2 = await TrialNotesManager.GetNote(ConfigurationService.CourtId, TrialNotesType.Transform, currentTrial);
 
                         // A null note leaves the matching URL untouched, so a missing summary or
@@ -151,7 +131,7 @@ namespace milefen.Court.Client
                     // them.
                     if (options.newTrial)
                     {
-                        TrialNotesManager.Clear(TrialNotesType.Text, currentTrial);
+                        TrialNotesManager.Clear(TrialNotesType.Summary, currentTrial);
                         TrialNotesManager.Clear(TrialNotesType.Transform, currentTrial);
                     }
                 }

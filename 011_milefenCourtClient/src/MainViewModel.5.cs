@@ -6,27 +6,20 @@ using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.XtraRichEdit;
 using Newtonsoft.Json.Linq;
-using Microsoft.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using System.Linq.Expressions;
-using milefen.Court.Client.BLL;
-using milefen.Court.Client.BLL.Service;
 using milefen.Court.Client.Core;
 using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.Entity;
 using milefen.Court.Client.Service.Local;
 using milefen.Court.Client.Service.MQ;
-using milefen.Court.Client.Service.Local.InputDevice;
 using milefen.Court.Client.Service.Enums;
-using HWSignatureCore;
-using milefen.Court.Client.mileFenPlatform;
 
 namespace milefen.Court.Client
 {
     /// <summary>
     /// 主界面
     /// </summary>
-    [POCOViewModel]
     public partial class MainViewModel : ViewModelBase
     {
         #region 事件处理
@@ -36,7 +29,7 @@ namespace milefen.Court.Client
         /// </summary>
         public async Task SendBtnEvidence()
         {
-            DataBuryingManager.AddOperationData(OperationType.BtnClick, OperationArea.事件处理);
+            DataBuryingManager.AddOperationData(OperationType.Evidence, OperationArea.事件处理);
             try
             {
                 switch (BtnEvidenceText)

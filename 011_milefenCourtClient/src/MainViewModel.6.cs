@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 
 namespace milefen.Court.Client
 {
-    [POCOViewModel]
     public partial class MainViewModel : ViewModelBase
     {
         #region 正式开庭
@@ -24,7 +23,7 @@ namespace milefen.Court.Client
         {
             try
             {
-                DataBuryingManager.AddOperationData(OperationType.beginTrial, OperationArea.clientMenu);
+                DataBuryingManager.AddOperationData(OperationType.OpenCourt, OperationArea.clientMenu);
                 // A microphone language already chosen is kept. The court default is fetched only
                 // while it is still null.
                 micLanguage = micLanguage ?? await DefaultMicLanguageManager.GetDefaultLanguage(courtId);//校级默认语言
@@ -71,7 +70,7 @@ namespace milefen.Court.Client
                         IsOpen = false
                     });
                     ProcessMessageText("正式开庭");
-                    if (callBack != null) callBack(OpStatusType.normal, "开庭成功");
+                    if (callBack != null) callBack(OpStatusType.成功, "开庭成功");
                     Transform();
                 }
             }
@@ -85,7 +84,7 @@ namespace milefen.Court.Client
             {
                 //系统日志
                 ProcessErrorMessageText("开庭失败", ex);
-                if (callBack != null) callBack(OpStatusType.internalServerError, "系统出现未知异常，请联系本院技术人员或将此信息拍照发至‘示例服务中心’公众号");
+                if (callBack != null) callBack(OpStatusType.未知系统异常, "系统出现未知异常，请联系本院技术人员或将此信息拍照发至‘示例服务中心’公众号");
             }
             finally
             {

@@ -1,14 +1,8 @@
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
-using DevExpress.RichEdit.Export;
-using DevExpress.RichEdit.Export.Rtf;
 using DevExpress.Utils;
-using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
-using DevExpress.XtraRichEdit.Commands;
-using DevExpress.XtraRichEdit.Commands.Internal;
-using DevExpress.XtraRichEdit.Utils;
 using milefen.Court.Client.Core;
 using milefen.Court.Client.Infrastructure.Notify;
 using milefen.Court.Client.Messages;
@@ -17,8 +11,6 @@ using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.Entity;
 using milefen.Court.Client.Service.Enums;
 using milefen.Court.Client.Service.Local;
-using milefen.Court.Client.Service.Notes;
-using milefen.Court.Client.Structure;
 using Newtonsoft.Json.Linq;
 using System;
 using System.IO;
@@ -139,7 +131,7 @@ namespace milefen.Court.Client
                     //语音播报
                     this.ProcessMessageText("现在休庭");
 
-                    callBack?.Invoke(Service.Enums.OpStatusType.Success, "休庭成功");
+                    callBack?.Invoke(Service.Enums.OpStatusType.成功, "休庭成功");
                 }
                 catch (RalraTecException icex)
                 {
@@ -270,7 +262,7 @@ namespace milefen.Court.Client
                     //语音播报
                     this.ProcessMessageText("现在闭庭");
 
-                    callBack?.Invoke(Service.Enums.OpStatusType.Success, "闭庭成功");
+                    callBack?.Invoke(Service.Enums.OpStatusType.成功, "闭庭成功");
                 }
                 catch (RalraTecException icex)
                 {

@@ -2,21 +2,9 @@ namespace milefen.Court.Client
 {
     using DevExpress.Mvvm;
     using DevExpress.Mvvm.DataAnnotations;
-    using DevExpress.Mvvm.Native;
     using DevExpress.Utils;
     using DevExpress.XtraBars;
-    using DevExpress.XtraEditors;
-    using DevExpress.XtraEditors.Repository;
     using milefen.Court.Client.Core;
-    using milefen.Court.Client.Core.Component.Pattern.Strategy;
-    using milefen.Court.Client.Core.Component.Periphery.BarcodeReader;
-    using milefen.Court.Client.Core.Component.Resource;
-    using milefen.Court.Client.Core.Config;
-    using milefen.Court.Client.Core.Entity;
-    using milefen.Court.Client.Core.Exception;
-    using milefen.Court.Client.Core.Net.Tcp;
-    using milefen.Court.Client.Core.Properties;
-    using milefen.Court.Client.Core.Util;
     using milefen.Court.Client.Infrastructure;
     using milefen.Court.Client.Service;
     using Newtonsoft.Json;
@@ -27,22 +15,12 @@ namespace milefen.Court.Client
     using System.Threading.Tasks;
     using System.Windows.Forms;
     using System.Xml.Serialization;
-    using milefen.Court.Client.Service.Task;
 
-    using Button = DevExpress.XtraEditors.SimpleButton;
     using Process = System.Diagnostics.Process;
-    using milefen.Court.Client.Office.Renderer;
-    using milefen.Court.Client.Office.Renderer.Form;
     using milefen.Court.Client.Office;
-    using milefen.Court.Client.Office.Component;
-    using milefen.Court.Client.Office.Component.Table;
-    using milefen.Court.Client.Office.Info;
-    using milefen.Court.Client.Office.Util;
     using Newtonsoft.Json.Converters;
     using SignatureCore;
-    using DevExpress.XtraRichEdit.Export.OpenDocument;
 
-    [POCOViewModel]
     public partial class MainViewModel : ViewModelBase
     {
         /// <summary>
@@ -55,7 +33,7 @@ namespace milefen.Court.Client
             {
                 if (!courtState.CanClose)
                 {
-                    if (courtState.Status == TrialStatus.TrialInProgress)
+                    if (courtState.Status == CourtState.Started)
                     {
                         string tempNotesFilePath = trialNotesManager.GetTempFile();
 

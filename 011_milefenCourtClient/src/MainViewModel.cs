@@ -5,7 +5,6 @@ using milefen.Court.Client.Events;
 using milefen.Court.Client.Infrastructure.Notify;
 using milefen.Court.Client.Messages;
 using milefen.Court.Client.Office;
-using milefen.Court.Client.Properties;
 using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.Entity;
 using milefen.Court.Client.Service.Enums;
@@ -37,7 +36,7 @@ namespace milefen.Court.Client
         {
             // The click is recorded even if the dialog is cancelled. The import is recorded only
             // when a template is actually opened.
-            DataBuryingManager.AddOperationData(OperationType.OpenTemplateAndClick, OperationArea.Toolbar);
+            DataBuryingManager.AddOperationData(OperationType.TemplateLibrary, OperationArea.Toolbar);
 
             var form = new TemplateManagerView();
             if (DialogResult.OK == form.ShowDialog())
@@ -250,7 +249,7 @@ namespace milefen.Court.Client
                 StopTransform();
                 var msg = new ControlMessage
                 {
-                    ControlContent = ControlType.CloseClient,
+                    ControlContent = ControlType.ClientClosed,
                     SystemDescription = screenConfig == null ? string.Empty : screenConfig.SystemName
                 };
                 ctrlProcesser.Send(msg);
@@ -561,13 +560,13 @@ namespace milefen.Court.Client
                 {
                     if (!trialNotesManager.Exist())
                     {
-                        trialNotesManager.CreateFile(TrialNotesType.Record, null);
+                        trialNotesManager.CreateFile(TrialNotesType.Summary, null);
                     }
                 }
                 else
                 {
                     //解决批量导入生成多余json问题
-                    trialNotesManager.CreateFile(TrialNotesType.Record, filePath);
+                    trialNotesManager.CreateFile(TrialNotesType.Summary, filePath);
                 }
 
                 //是法官时复制默认模板

@@ -1,7 +1,6 @@
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm.POCO;
-using milefen.Court.Client.Commands;
 using milefen.Court.Client.Service;
 using milefen.Court.Client.Events;
 using milefen.Court.Client.Messages;
@@ -14,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
-using DevExpress.Mvvm.UI;
 namespace milefen.Court.Client.Html
 {
     /// <summary>
@@ -105,7 +103,7 @@ namespace milefen.Court.Client.Html
                                    // m can be null here. Any exception in this block is swallowed,
                                    // and the untranslated text is still passed on.
                                    var lang = this.micLanguage.Where(y => y.Key == m.MicId).FirstOrDefault();
-                                   if (lang.Value == MicLanguageType.Uyghur.ToString())
+                                   if (lang.Value == MicLanguageType.uygur.ToString())
                                    {
                                        var sp = new { Text = e.Data.Text, Language = "ugcn" };
                                        string result = businessService.TransMicLanguage(sp);
@@ -116,7 +114,7 @@ namespace milefen.Court.Client.Html
                                        e.Data.Text = result;
 
                                    }
-                                   else if(lang.Value == MicLanguageType.Mainlang.ToString()) //2016-12-13 日常使用需求，目前用户要求针对同传翻译
+                                   else if(lang.Value == MicLanguageType.english.ToString()) //2016-12-13 日常使用需求，目前用户要求针对同传翻译
                                    {
                                        var sp = new { Text = e.Data.Text, Language = "encn" };
                                        string result = businessService.TransMicLanguage(sp);

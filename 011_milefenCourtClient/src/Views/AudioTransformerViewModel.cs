@@ -7,7 +7,6 @@ using milefen.Court.Client.Infrastructure.Notify;
 using milefen.Court.Client.Messages;
 using milefen.Court.Client.Office;
 using milefen.Court.Client.Office.Model;
-using milefen.Court.Client.Office.OfficeHelper;
 using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.Abutment;
 using milefen.Court.Client.Service.Enums;
@@ -37,6 +36,7 @@ using System.Diagnostics;
 using DevExpress.XtraRichEdit;
 using Keys = System.Windows.Forms.Keys;
 using Timer = System.Threading.Timer;
+using SignMessage = milefen.Court.Client.Messages.SignMessage;
 
 namespace milefen.Court.Client.Views
 {
@@ -338,7 +338,7 @@ namespace milefen.Court.Client.Views
                     // Text is inserted only when the microphone is unknown or in one of these four
                     // states; messages from a microphone in any other state are dropped but still
                     // count toward judge time below.
-                    if (mic == null || (mic.State == MicrophoneState.IdentifyPassed || mic.State == MicrophoneState.Accepted || mic.State == MicrophoneState.Locked || mic.State == MicrophoneState.Off))
+                    if (mic == null || (mic.State == MicrophoneState.NoMute_InUse || mic.State == MicrophoneState.NoMute_NotUse || mic.State == MicrophoneState.NoMute_InWeakUse || mic.State == MicrophoneState.NoMute_InWarningUse))
                     {
                         try
                         {
@@ -354,7 +354,7 @@ namespace milefen.Court.Client.Views
                                         // A microphone missing from micLanguage yields a default
                                         // pair with a null Value, which matches neither language
                                         // and leaves the text as received.
-                                        if (micFirstOrDefault.Value == MicLanguageType.CHUA.ToString())
+                                        if (micFirstOrDefault.Value == MicLanguageType.uygur.ToString())
                                         {
                                             var transString = businessService.TransMicLanguage(new { text = e.Data.Text, type = "ugcn" });
                                             // The translation result is cut at square brackets and
@@ -362,7 +362,7 @@ namespace milefen.Court.Client.Views
                                             transString = transString.Split(new[] { '[', ']' }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault();
                                             e.Data.Text = transString;
                                         }
-                                        else if (micFirstOrDefault.Value == MicLanguageType.ENUS.ToString())
+                                        else if (micFirstOrDefault.Value == MicLanguageType.english.ToString())
                                         {
                                             var transString = businessService.TransMicLanguage(new { text = e.Data.Text, type = "encn" });
                                             transString = transString.Split(new[] { '[', ']' }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault();
@@ -929,7 +929,7 @@ namespace milefen.Court.Client.Views
 
             eventAggregator.Subscribe<ListenBackMessage>(x =>
             {
-                DataBuryingManager.AddOperationData(OperationType.WordListenback, OperationArea.ToolBar);
+                DataBuryingManager.AddOperationData(OperationType.ListenBack, OperationArea.Toolbar);
 
                 if (x.IsWordBookMark)
                     ListenBack();
@@ -1171,7 +1171,7 @@ namespace milefen.Court.Client.Views
             eventAggregator.Subscribe<FuzzySearchMessage>(x =>
             {
                 FuzzySearchVisible = true;
-                DataBuryingManager.AddOperationData(OperationType.MoreFuzzyCheck, OperationArea.ToolBar);
+                DataBuryingManager.AddOperationData(OperationType.FuzzySearch, OperationArea.Toolbar);
                 RaisePropertyChanged(() => FuzzySearchVisible);
             });
 
@@ -1793,9 +1793,9 @@ namespace milefen.Court.Client.Views
                         {
                             editControl.DocumentManager.ScrollToCurrentPosition();
                         }
-                        catch (Exception e)
+                        catch (Exception err)
                         {
-                            LogManager.SystemLogger.Error(e, "保存跳转当前位置失败！");
+                            LogManager.SystemLogger.Error(err, "保存跳转当前位置失败！");
                         }
                     }
                     catch (Exception ex)
@@ -1911,7 +1911,7 @@ namespace milefen.Court.Client.Views
         }
         public void Folow()
         {
-            DataBuryingManager.AddOperationData(OperationType.Trackstop, OperationArea.ToolBar);
+            DataBuryingManager.AddOperationData(OperationType.Trackstop, OperationArea.Toolbar);
             editControl.DocumentManager.IsFolow = !editControl.DocumentManager.IsFolow;
             this.IsChecked = editControl.DocumentManager.IsFolow;
             RaisePropertyChanged(() => IsChecked);
@@ -1921,7 +1921,7 @@ namespace milefen.Court.Client.Views
         {
             try
             {
-                DataBuryingManager.AddOperationData(OperationType.BeginWordTransform, OperationArea.ToolBar);
+                DataBuryingManager.AddOperationData(OperationType.StartTransform, OperationArea.Toolbar);
                 editControl.DocumentManager.InsertTransformMark(range);
                 // Removing the handler before adding it keeps exactly one subscription however
                 // often transcription starts.
@@ -1978,7 +1978,7 @@ namespace milefen.Court.Client.Views
         {
             try
             {
-                DataBuryingManager.AddOperationData(OperationType.StopWordTransform, OperationArea.ToolBar);
+                DataBuryingManager.AddOperationData(OperationType.StopTransform, OperationArea.Toolbar);
                 StateBase.IsTransforming = false;
                 editControl.DocumentManager.ChangeDocumentTextMenu(StopTransformMenu, StateBase.IsTransforming);
                 editControl.DocumentManager.ClearTransformMark();
@@ -2007,7 +2007,7 @@ namespace milefen.Court.Client.Views
         {
             try
             {
-                DataBuryingManager.AddOperationData(OperationType.WordMark, OperationArea.ToolBar);
+                DataBuryingManager.AddOperationData(OperationType.Mark, OperationArea.Toolbar);
                 var message = "当前位置不在转写区域，无法标记";
                 var range = editControl.DocumentManager.GetCurrentBookMark();
                 if (range != null)
@@ -2041,7 +2041,7 @@ namespace milefen.Court.Client.Views
         {
             try
             {
-                DataBuryingManager.AddOperationData(OperationType.WordMarkDel, OperationArea.ToolBar);
+                DataBuryingManager.AddOperationData(OperationType.CancelMark, OperationArea.Toolbar);
                 var message = "当前位置不在转写区域，无法取消标记！";
                 var range = editControl.DocumentManager.GetCurrentBookMark();
                 if (range != null)

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
-using DevExpress.Mvvm.Native;
 using milefen.Court.Client.Core;
 using milefen.Court.Client.Events;
 using milefen.Court.Client.Infrastructure.Notify;
@@ -18,11 +17,9 @@ using milefen.Court.Client.Service.Enums;
 using milefen.Court.Client.Service.Local;
 using milefen.Court.Client.Service.MQ;
 using milefen.Court.Client.Service.State;
-using Microsoft.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
 using System.Threading.Tasks;
 using System.Threading;
-using DevExpress.XtraEditors.DXErrorProvider;
 
 namespace milefen.Court.Client.Views
 {
@@ -142,7 +139,7 @@ namespace milefen.Court.Client.Views
         {
             // The operation is recorded before the busy check, so rejected attempts are counted
             // too.
-            DataBuryingManager.AddOperationData(OperationType.导入案件, OperationArea.Culture);
+            DataBuryingManager.AddOperationData(OperationType.ImportCaseData, OperationArea.Culture);
             if (!isEnabled)
             {
                 eventAggregator.Notify(new NotificationMessage()

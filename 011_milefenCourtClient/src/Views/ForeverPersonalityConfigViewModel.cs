@@ -1,10 +1,7 @@
 using DevExpress.Mvvm;
-using Microsoft.Threading.Tasks; 
 using milefen.Court.Client.Core;
 using milefen.Court.Client.Events;
 using milefen.Court.Client.Messages;
-using milefen.Court.Client.Models;
-using milefen.Court.Client.Properties;
 using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.MQ;
 using System;
@@ -99,7 +96,7 @@ namespace milefen.Court.Client.Views
                 {
                     List<HotWordSplit> hws = new List<HotWordSplit>();
                     // Any type other than Person reads the place fields.
-                    if (EnumType == EnumHelper.HotwordsEunmType.Person)
+                    if (EnumType == EnumHelper.HotwordsEunmType.PersonName)
                     {
                         if (!string.IsNullOrEmpty(allHotWords.PersonName))
                         {
@@ -228,7 +225,7 @@ namespace milefen.Court.Client.Views
                     string hwsNormal = string.Join(",", HotWords.Where(item => object.Equals(false, item.IsAuto)).Select(item => item.Hotword).ToList());
                     string hwsAuto = string.Join(",", HotWords.Where(item => object.Equals(true, item.IsAuto)).Select(item => item.Hotword).ToList());
 
-                    if (EnumType == EnumHelper.HotwordsEunmType.Person)
+                    if (EnumType == EnumHelper.HotwordsEunmType.PersonName)
                     {
                         //业务层
                         var par = new
@@ -246,10 +243,10 @@ namespace milefen.Court.Client.Views
                             placeNameAuto = reSearch.placeNameAuto,
                             othersNameAuto = reSearch.othersNameAuto
                         };
-                        await busiService.SyncHotWords(par);
+                        await busiService.SyncHotWordsTrialMix(par);
 
                     }
-                    else if (EnumType == EnumHelper.HotwordsEunmType.Place)
+                    else if (EnumType == EnumHelper.HotwordsEunmType.PlaceName)
                     {
                         // Only the place fields come from the local list. All other categories are
                         // passed back as the server returned them.
@@ -268,7 +265,7 @@ namespace milefen.Court.Client.Views
                             placeNameAuto = hwsAuto,
                             othersNameAuto = reSearch.othersNameAuto
                         };
-                        await busiService.SyncHotWords(par);
+                        await busiService.SyncHotWordsTrialMix(par);
 
                     }
 
@@ -300,7 +297,7 @@ namespace milefen.Court.Client.Views
                     type = "update"
                 };
                 // If the lookup fails, the merge below goes ahead with local words only.
-                hotServiceText = await busiService.SearchDefaultHotWord(helper);
+                hotServiceText = await busiService.SearchDefaultHotWordTrailMix(helper);
             }
             catch
             {
@@ -324,7 +321,7 @@ namespace milefen.Court.Client.Views
             };
             try
             {
-                JObject re = await busiService.HotWordTrialMix(par);
+                JObject re = await busiService.GetHotWordTrialMix(par);
                 if (re.Property("error") != null && re.Property("error").ToString() != "")
                 {
                     var errorObj = re["error"].Value<JToken>();
@@ -361,7 +358,7 @@ namespace milefen.Court.Client.Views
                     type = "update"
                 };
                 // This call goes to the control center address, not the default service.
-                JObject re = await busiService.HotWordTrialMix(par);
+                JObject re = await busiService.GetHotWordTrialMix(par);
                 if (re.Property("error") != null && re.Property("error").ToString() != "")
                 {
                     var errorObj = re["error"].Value<JToken>();

@@ -93,12 +93,12 @@ namespace milefen.Court.Client.Views
             {
                 switch (x.State.Status)
                 {
-                    case CourtState.Pause:
-                    case CourtState.NoStart:
+                    case CourtState.Paused:
+                    case CourtState.Ready:
                     case CourtState.Closed:
                         this.IsHide = true;
                         break;
-                    case CourtState.Start:
+                    case CourtState.Started:
                         this.IsHide = false;
                         break;
                 }

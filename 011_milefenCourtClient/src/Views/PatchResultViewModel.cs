@@ -50,7 +50,7 @@ namespace milefen.Court.Client.Views
                         courtNum = ConfigurationService.CourtCode,
                         courtId = ConfigurationService.CourtId,
                     };
-                    dynamic hotWord = await businessService.GetHotWords(temp);
+                    dynamic hotWord = await businessService.GetHotWordTrialMix(temp);
                     if (hotWord != null)
                     {
                         hotWordInfo = new HotWordInfo

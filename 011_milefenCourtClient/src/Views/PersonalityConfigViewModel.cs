@@ -14,7 +14,6 @@ using milefen.Court.Client.Events;
 using milefen.Court.Client.Messages;
 using milefen.Court.Client.Service.Local;
 using milefen.Court.Client.Core;
-using milefen.Court.Client.Service.Connect;
 using milefen.Court.Client.Service;
 using System.IO;
 using milefen.Court.Client.Service.MQ;
@@ -132,7 +131,7 @@ namespace milefen.Court.Client.Views
                     }
                     //添加集合均在UI线程，故使用集合CollectionChanged可行
                     if (this.HotWords.Any())
-                        CollectionChanged?.Invoke(ListOperation.Clear, -1);
+                        CollectionChanged?.Invoke(ListOperation.Init, -1);
                 });
                 this.EventAggregator.Subscribe<milefen.Court.Client.Messages.PatchResultMessage>(async msg =>
                 {
@@ -178,7 +177,7 @@ namespace milefen.Court.Client.Views
                     courtId = ConfigurationService.CourtId,
                     cmd = "update"
                 };
-                HotWordsInService = await busiService.SearchDefaultHotWord(requestDefaultHotWord);
+                HotWordsInService = await busiService.SearchDefaultHotWordTrailMix(requestDefaultHotWord);
             }
             catch
             {
@@ -201,7 +200,7 @@ namespace milefen.Court.Client.Views
             };
             try
             {
-                var result = await busiService.HotWordTrialMix(request);
+                var result = await busiService.GetHotWordTrialMix(request);
 
                 if (result.Property("error") != null && result.Property("error").ToString() != "")
                 {
@@ -238,7 +237,7 @@ namespace milefen.Court.Client.Views
                     data = String.IsNullOrEmpty(HotText) ? milefen : HotText,
                     cmd = "update"
                 };
-                var result = await busiService.HotWordTrialMix(request);
+                var result = await busiService.GetHotWordTrialMix(request);
 
                 if (result.Property("error") != null && result.Property("error").ToString() != "")
                 {
@@ -364,7 +363,7 @@ namespace milefen.Court.Client.Views
                     caseInfoId = caseInfoId,
                     data = string.IsNullOrEmpty(foecehotword) ? "" :foecehotword
                 };
-                await busiService.SyncForceHotWords(requestforeceHotWord);
+                await busiService.SyncForceHotWordsTrialMix(requestforeceHotWord);
             }
         }
         /// <summary>
@@ -399,7 +398,7 @@ namespace milefen.Court.Client.Views
                     placeNameAuto = model_user.placeNameAuto,
                     othersNameAuto = model_user.othersNameAuto
                 };
-                await busiService.SyncHotWords(requestUpdate);
+                await busiService.SyncHotWordsTrialMix(requestUpdate);
             }
         }
         /// <summary>
@@ -415,7 +414,7 @@ namespace milefen.Court.Client.Views
                 courtId = ConfigurationService.CourtId,
                 foeHotword = string.IsNullOrEmpty(foeHotText) ? "" : foeHotText
             };
-            await busiService.SyncHotWords(requestFoeHotWord);
+            await busiService.SyncHotWordsTrialMix(requestFoeHotWord);
         }
         /// <summary>
         /// 获取服务端个性化热词内容集合
@@ -438,7 +437,7 @@ namespace milefen.Court.Client.Views
                 };
                 try
                 {
-                    result = await busiService.GetHotWords(request);
+                    result = await busiService.GetHotWordTrialMix(request);
                 }
                 catch (Exception ex)
                 {
@@ -559,7 +558,7 @@ namespace milefen.Court.Client.Views
                     HotWords.RemoveAt(oldIndex);
                     HotWords.Insert(0, s);
                     // The old index is passed; the new index is always 0.
-                    CollectionChanged?.Invoke(ListOperation.Move2Index, oldIndex);
+                    CollectionChanged?.Invoke(ListOperation.BringToFront, oldIndex);
                 }
             }
             catch (Exception ex)
@@ -611,7 +610,7 @@ namespace milefen.Court.Client.Views
                 if(s != null)
                 {
                     s.Hotword = newValue;
-                    CollectionChanged?.Invoke(ListOperation.Update, HotWords.IndexOf(s));
+                    CollectionChanged?.Invoke(ListOperation.Change, HotWords.IndexOf(s));
                 }
                 await SyncHotWordsService();
                 await AddHotWordsTotalToService();
@@ -639,7 +638,7 @@ namespace milefen.Court.Client.Views
                 if(s != null)
                 {
                     s.IsFoeHotword = true;
-                    CollectionChanged?.Invoke(ListOperation.ConvertToFoe, HotWords.IndexOf(s));
+                    CollectionChanged?.Invoke(ListOperation.ToFoeHotword, HotWords.IndexOf(s));
                     await SyncHotWordsService();
                     await AddHotWordsTotalToService();
                 }

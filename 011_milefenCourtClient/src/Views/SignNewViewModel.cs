@@ -13,6 +13,7 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Drawing.Imaging;
 using System.Collections.Generic;
+using SignMessage = milefen.Court.Client.Messages.SignMessage;
 
 namespace milefen.Court.Client.Views
 {
