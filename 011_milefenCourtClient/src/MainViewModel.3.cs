@@ -146,6 +146,7 @@ namespace milefen.Court.Client
                             courtName = ConfigurationService.CourtName,
                             lastTrialSeq,
                             isNewCourt,
+                            newTrial = isNewCourt,
                             caseType = string.IsNullOrEmpty(currentCase.CaseInfoId) ? 1 : 2,
                             caseKey = string.IsNullOrEmpty(currentCase.CaseInfoId) ? caseName : currentCase.CaseInfoId,
                             courtCode = ConfigurationService.CourtCode,

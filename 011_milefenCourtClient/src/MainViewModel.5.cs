@@ -73,7 +73,7 @@ namespace milefen.Court.Client
         /// <summary>
         /// 打开法庭
         /// </summary>
-        public async Task OpenCourtSession()
+        public async Task OpenCourt()
         {
             // Null is passed through unchanged to the shared open routine.
             await OpenCourt_Inner(null);

@@ -19,7 +19,7 @@ namespace milefen.Court.Client
         /// null. When courtState.CanStart is false, nothing is requested and callBack is never
         /// invoked.
         /// </summary>
-        public async Task Open(Action<OpStatusType, string> callBack = null)
+        public async Task OpenCourt_Inner(Action<OpStatusType, string> callBack = null)
         {
             try
             {
@@ -45,7 +45,7 @@ namespace milefen.Court.Client
                     }
                     else//不调用市中院开庭
                     {
-                        workDataJson = await bussinessService.RecoveryTrialMix(requestObject);
+                        workDataJson = await bussinessService.RecoveryTrialMixAsync(requestObject);
                         sid = workDataJson.result.sid;
                     }
 

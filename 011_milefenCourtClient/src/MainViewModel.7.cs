@@ -86,7 +86,7 @@ namespace milefen.Court.Client
                         }
                         else
                         {
-                            dynamic recoveryResult = await this.bussinessService.RecoveryTrialMix(param);  //恢复庭审
+                            dynamic recoveryResult = await this.bussinessService.RecoveryTrialMixAsync(param);  //恢复庭审
                             sid = recoveryResult.result.sid;
                         }
                     }
@@ -175,7 +175,7 @@ namespace milefen.Court.Client
                 // Outside the Host executable the user must confirm with Yes; answering No returns
                 // before any state change, server call or wait form. Under the Host the prompt is
                 // skipped entirely.
-                if ((System.Windows.Forms.Application.ExecutablePath.Contains("milefen.Court.Client.Host") == false) && (MessageBoxService.ShowMessage("是否结束本次庭审？", System.Windows.Forms.MessageBoxButtons.YesNo) == DialogResult.No))
+                if ((System.Windows.Forms.Application.ExecutablePath.Contains("milefen.Court.Client.Host") == false) && (Infrastructure.Notify.MessageBoxService.ShowMessage("是否结束本次庭审？", System.Windows.Forms.MessageBoxButtons.YesNo) == DialogResult.No))
                     return;
 
                 try
@@ -231,7 +231,7 @@ namespace milefen.Court.Client
                     };
 
                     //关庭
-                    await this.bussinessService.EndTrialMix(param);
+                    await this.bussinessService.EndTrialMixAsync(param);
 
                     // Unlike pausing, a null note here is silently ignored; only thrown errors are
                     // shown to the user.

@@ -108,7 +108,7 @@ namespace milefen.Court.Client
         /// <param name="summaryPath"></param>
         /// <param name="isArchive"></param>
         /// <param name="transformPath"></param>
-        public async Task<string> UploadNotes(string summaryPath, string transformPath, Messages.GetWordCharacterCountMessage msg, bool isArchive = false)
+        public async Task<string> UploadNotes(string summaryPath, string transformPath, Messages.GetWordCharacterCountMessage msg = null, bool isArchive = false)
         {
             // The lambda is passed to EasyOp.TryDoAsync with 3. If that call repeats the lambda,
             // both uploads are sent again on each run.

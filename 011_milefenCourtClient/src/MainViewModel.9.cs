@@ -33,7 +33,7 @@ namespace milefen.Court.Client
             {
                 if (!courtState.CanClose)
                 {
-                    if (courtState.Status == CourtState.Started)
+                    if (courtState.Status == Service.Entity.CourtState.Started)
                     {
                         string tempNotesFilePath = trialNotesManager.GetTempFile();
 

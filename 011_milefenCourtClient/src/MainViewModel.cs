@@ -1,5 +1,6 @@
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
+using DevExpress.Mvvm.POCO;
 using milefen.Court.Client.Core;
 using milefen.Court.Client.Events;
 using milefen.Court.Client.Infrastructure.Notify;
@@ -283,7 +284,7 @@ namespace milefen.Court.Client
                 {
                     //闭庭
                     Task.WaitAll(Task.Factory.StartNew(() => {
-                        return bussinessService.Finish(options);
+                        return bussinessService.EndTrialMixAsync(options).Result;
                     }));
 
                     GetPartternTime();
@@ -397,10 +398,6 @@ namespace milefen.Court.Client
             return false;
         }
 
-        private async Task UploadHtmlNotes()
-        {
-        }
-
         private void Export(string filePath)
         {
             // The open document is saved first. If the summary file is missing, nothing is copied
@@ -436,7 +433,7 @@ namespace milefen.Court.Client
             // held up.
             Task.Factory.StartNew(() =>
             {
-                SendStateChangedMessage();
+                NotifyStateChanged();
             });
         }
         #endregion
@@ -461,6 +458,7 @@ namespace milefen.Court.Client
                 });
 
                 message.CourtStateDescription = GetDescription(courtState.Status);
+                csmProcesser.Send(message);
             }
             catch (Exception ex)
             {
@@ -739,7 +737,7 @@ namespace milefen.Court.Client
                     {
                         var jo = await Task.Factory.StartNew(() =>
                         {
-                            return TimeOut<JObject>.GetResult(() => bussinessService.GetTrialInfo(msg), null);
+                            return TimeOut<JObject>.GetResult(() => bussinessService.GetTDWYCaseNoAsync(msg.CourtId).Result, null);
                         });
 
                         // A null result from the time-limited call ends the method after logging.
@@ -821,6 +819,7 @@ namespace milefen.Court.Client
                         var ex = new Exception();
                         ProcessErrorMessageText(msg.Text, ex);
                         break;
+                    case ProcessingState.Clear:
                     case ProcessingState.WarningShow:
                         ShowOrCloseWarningForm(msg.IsWarningShow, msg.Text);
                         break;

@@ -269,9 +269,8 @@ namespace milefen.Court.Client.Views
             //注册处理器
             messageConsumer.RegisterProcesser<SpeakMessage>(courtId, smProcesser);
             messageConsumer.RegisterProcesser<MarkSpeakMessage>(courtId, msmProcesser);
-            // The sound-card close processor is registered under MarkSpeakMessage on the court
-            // topic, alongside the mark processor.
-            messageConsumer.RegisterProcesser<MarkSpeakMessage>(courtId, scwscmProcesser);
+            // The sound-card close processor listens on the court topic, alongside the mark processor.
+            messageConsumer.RegisterProcesser<SoundCardWebSocketCloseMessage>(courtId, scwscmProcesser);
             messageConsumer.RegisterProcesser<CommentMessage>(ConfigurationService.ScreenTopic, cmProcesser);
             messageConsumer.RegisterProcesser<CommentMessage>(ConfigurationService.ScreenTopic, crmProcesser);
             messageConsumer.RegisterProcesser<RequestNoteInfo>(ConfigurationService.ScreenTopicNew, nrqmProcessor);
@@ -388,7 +387,7 @@ namespace milefen.Court.Client.Views
                         catch (WordOperationTimeOutException ex)
                         {
                             LogManager.SystemLogger.Error(ex, "word插入转写操作超时！");
-                            var info = "ChsIME.exe";
+                            var info = "ChsIME";
                             Process[] ps = Process.GetProcessesByName(info);
                             foreach (var item in ps)
                             {
@@ -940,6 +939,8 @@ namespace milefen.Court.Client.Views
             });
             eventAggregator.Subscribe<PlayAudioMessage>(x =>
             {
+                // The hearing's audio so far goes into the player for listening back.
+                dispatcherService.BeginInvoke(() => audioPlayerControl?.Open(x.Url));
             });
             eventAggregator.Subscribe<TransMicMessage>(x =>
             {
@@ -1454,7 +1455,7 @@ namespace milefen.Court.Client.Views
                             LogManager.SystemLogger.Debug("定时_保存原始笔录 End");
                             if (!isXmlSaved)
                             {
-                                var xmlFullNotesContent = fullEditControl.OpenXmlBytes.ToString();
+                                var xmlFullNotesContent = Convert.ToBase64String(fullEditControl.OpenXmlBytes);
                                 TrialNotesManager.SaveMemoryXmlFile(xmlFullNotesContent);
                                 LogManager.SystemLogger.Debug("定时_保存原始笔录 XML");
                             }

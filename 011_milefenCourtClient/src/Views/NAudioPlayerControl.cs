@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using milefen.Court.Client.Core;
 using NAudio.Wave;
@@ -51,23 +52,45 @@ namespace milefen.Court.Client.Views
 
         public int Duration => reader == null ? 0 : (int)reader.TotalTime.TotalSeconds;
 
-        /// <summary>Loads the audio (stopping what plays); an empty url just closes the player.</summary>
+        /// <summary>
+        /// Loads the audio (stopping what plays); an empty url just closes the player. A URL is
+        /// downloaded in the background; failures are logged.
+        /// </summary>
         public void Open(string url)
         {
             CloseAudio();
             Url = url;
             if (string.IsNullOrEmpty(url)) return;
-            var path = url;
-            if (Uri.TryCreate(url, UriKind.Absolute, out var uri) && !uri.IsFile)
+            if (!Uri.TryCreate(url, UriKind.Absolute, out var uri) || uri.IsFile)
             {
-                path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TempFile", "Audio", Path.GetFileName(uri.LocalPath));
+                Load(url);
+                return;
+            }
+            var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TempFile", "Audio", Path.GetFileName(uri.LocalPath));
+            Task.Run(() =>
+            {
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
                 using (var client = new WebClient())
                     client.DownloadFile(uri, path);
+            }).ContinueWith(t =>
+            {
+                if (t.IsFaulted) LogManager.SystemLogger.Error(t.Exception.InnerException, "音频下载失败：" + url);
+                else BeginInvokeIfNeeded(() => { if (Url == url) Load(path); });
+            });
+        }
+
+        private void Load(string path)
+        {
+            try
+            {
+                reader = OpenReader(path);
+                trackBar.Maximum = Math.Max(0, Duration);
+                UpdatePosition();
             }
-            reader = OpenReader(path);
-            trackBar.Maximum = Math.Max(0, Duration);
-            UpdatePosition();
+            catch (Exception ex)
+            {
+                LogManager.SystemLogger.Error(ex, "音频打开失败：" + path);
+            }
         }
 
         /// <summary>Plays from a position (seconds).</summary>

@@ -276,6 +276,7 @@ namespace milefen.Court.Client.Views
         /// <returns></returns>
         public async Task AddHotWordsTotalToService()
         {
+            await AddAllWordTextService(getHotTextOfStr());
         }
 
         /// <summary>
