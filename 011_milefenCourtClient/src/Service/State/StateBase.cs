@@ -73,6 +73,7 @@ namespace milefen.Court.Client.Service.State
         public override CourtState Status => CourtState.Sleep;
         public override string Description => "待机";
         public override bool CanStart => true;
+        public override bool CanPause => true;
         public override bool CanImport => true;
     }
 
