@@ -4,7 +4,7 @@ using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraRichEdit;
 using milefen.Court.Client.Core;
-using milefen.Court.Client.Core.LogManager;
+using static milefen.Court.Client.Core.LogManager;
 using milefen.Court.Client.Core.Security;
 using milefen.Court.Client.Infrastructure.Helper;
 using milefen.Court.Client.Properties;

@@ -10,7 +10,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using milefen.Court.Client.Core;
-using milefen.Court.Client.Core.LogManager;
+using static milefen.Court.Client.Core.LogManager;
 
 namespace milefen.Court.Client
 {
