@@ -1,28 +1,12 @@
-using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.XtraRichEdit.API.Native;
-using milefen.Court.Client.Common;
-using milefen.Court.Client.Common.GlobalCaptrue;
-using milefen.Court.Client.Common.Msg;
 using milefen.Court.Client.Core;
-using milefen.Court.Client.Download;
-using milefen.Court.Client.Helper;
 using milefen.Court.Client.Html;
 using milefen.Court.Client.Infrastructure;
 using milefen.Court.Client.Infrastructure.Notify;
-using milefen.Court.Client.Model.Callback;
-using milefen.Court.Client.Model.Case;
-using milefen.Court.Client.Model.Force;
-using milefen.Court.Client.Model.License;
-using milefen.Court.Client.Model.Show;
 using milefen.Court.Client.Office.Controls;
 using milefen.Court.Client.Office.Model;
 using milefen.Court.Client.Properties;
 using milefen.Court.Client.Service;
-using milefen.Court.Client.Service.Callback;
-using milefen.Court.Client.Service.Case;
-using milefen.Court.Client.Service.Evidence;
-using milefen.Court.Client.Service.Signature;
-using milefen.Court.Client.SocketServer;
 using Newtonsoft.Json;
 using System;
 using System.Drawing;
@@ -38,7 +22,6 @@ using BrowseCompareModel = milefen.Court.Client.Callback.BrowseCompareModel;
 using BrowseSpeechModel = milefen.Court.Client.Callback.BrowseSpeechModel;
 using BrowseFileEntity = milefen.Court.Client.Model.Case.BrowseFileEntity;
 using milefen.Court.Client.Office;
-using milefen.Court.Client.Model.License.Enum;
 using System.Resources;
 
 namespace milefen.Court.Client

@@ -5,7 +5,6 @@ using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraRichEdit;
 using milefen.Court.Client.Core;
 using static milefen.Court.Client.Core.LogManager;
-using milefen.Court.Client.Core.Security;
 using milefen.Court.Client.Infrastructure.Helper;
 using milefen.Court.Client.Properties;
 using milefen.Court.Client.Service;

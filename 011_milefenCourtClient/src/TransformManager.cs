@@ -5,7 +5,6 @@ using DevExpress.XtraRichEdit;
 using DevExpress.Utils.Menu;
 using milefen.Court.Client.Service.Entity;
 using DevExpress.XtraRichEdit.API.Native;
-using DevExpress.Office.Utils;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;

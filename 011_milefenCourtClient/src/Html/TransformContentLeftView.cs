@@ -4,7 +4,6 @@ using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
-using DevExpress.XtraRichEdit.Commands;
 using milefen.Court.Client.Core;
 using milefen.Court.Client.Events;
 using milefen.Court.Client.Messages;
