@@ -13,14 +13,6 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Size = System.Drawing.Size;
-using OperationResult = milefen.Court.Client.Model.OperationResult;
-using Utils = milefen.Court.Client.Helper.Utils;
-using HashHelper = milefen.Court.Client.Helper.HashHelper;
-using UserPrivilegeEntity = milefen.Court.Client.Model.Case.UserPrivilegeEntity;
-using ToolbarType = milefen.Court.Client.Model.ToolbarType;
-using BrowseCompareModel = milefen.Court.Client.Callback.BrowseCompareModel;
-using BrowseSpeechModel = milefen.Court.Client.Callback.BrowseSpeechModel;
-using BrowseFileEntity = milefen.Court.Client.Model.Case.BrowseFileEntity;
 using milefen.Court.Client.Office;
 using System.Resources;
 
