@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 
 namespace milefen.Court.Client
 {
-    [POCOViewModel]
     public partial class MainViewModel : ViewModelBase
     {
         #region 正式开庭
@@ -20,11 +19,11 @@ namespace milefen.Court.Client
         /// null. When courtState.CanStart is false, nothing is requested and callBack is never
         /// invoked.
         /// </summary>
-        public async Task Open(Action<OpStatusType, string> callBack = null)
+        public async Task OpenCourt_Inner(Action<OpStatusType, string> callBack = null)
         {
             try
             {
-                DataBuryingManager.AddOperationData(OperationType.beginTrial, OperationArea.clientMenu);
+                DataBuryingManager.AddOperationData(OperationType.OpenCourt, OperationArea.clientMenu);
                 // A microphone language already chosen is kept. The court default is fetched only
                 // while it is still null.
                 micLanguage = micLanguage ?? await DefaultMicLanguageManager.GetDefaultLanguage(courtId);//校级默认语言
@@ -46,7 +45,7 @@ namespace milefen.Court.Client
                     }
                     else//不调用市中院开庭
                     {
-                        workDataJson = await bussinessService.RecoveryTrialMix(requestObject);
+                        workDataJson = await bussinessService.RecoveryTrialMixAsync(requestObject);
                         sid = workDataJson.result.sid;
                     }
 
@@ -71,7 +70,7 @@ namespace milefen.Court.Client
                         IsOpen = false
                     });
                     ProcessMessageText("正式开庭");
-                    if (callBack != null) callBack(OpStatusType.normal, "开庭成功");
+                    if (callBack != null) callBack(OpStatusType.成功, "开庭成功");
                     Transform();
                 }
             }
@@ -85,7 +84,7 @@ namespace milefen.Court.Client
             {
                 //系统日志
                 ProcessErrorMessageText("开庭失败", ex);
-                if (callBack != null) callBack(OpStatusType.internalServerError, "系统出现未知异常，请联系本院技术人员或将此信息拍照发至‘示例服务中心’公众号");
+                if (callBack != null) callBack(OpStatusType.未知系统异常, "系统出现未知异常，请联系本院技术人员或将此信息拍照发至‘示例服务中心’公众号");
             }
             finally
             {

@@ -1,14 +1,8 @@
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
-using DevExpress.RichEdit.Export;
-using DevExpress.RichEdit.Export.Rtf;
 using DevExpress.Utils;
-using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
-using DevExpress.XtraRichEdit.Commands;
-using DevExpress.XtraRichEdit.Commands.Internal;
-using DevExpress.XtraRichEdit.Utils;
 using milefen.Court.Client.Core;
 using milefen.Court.Client.Infrastructure.Notify;
 using milefen.Court.Client.Messages;
@@ -17,8 +11,6 @@ using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.Entity;
 using milefen.Court.Client.Service.Enums;
 using milefen.Court.Client.Service.Local;
-using milefen.Court.Client.Service.Notes;
-using milefen.Court.Client.Structure;
 using Newtonsoft.Json.Linq;
 using System;
 using System.IO;
@@ -94,7 +86,7 @@ namespace milefen.Court.Client
                         }
                         else
                         {
-                            dynamic recoveryResult = await this.bussinessService.RecoveryTrialMix(param);  //恢复庭审
+                            dynamic recoveryResult = await this.bussinessService.RecoveryTrialMixAsync(param);  //恢复庭审
                             sid = recoveryResult.result.sid;
                         }
                     }
@@ -139,7 +131,7 @@ namespace milefen.Court.Client
                     //语音播报
                     this.ProcessMessageText("现在休庭");
 
-                    callBack?.Invoke(Service.Enums.OpStatusType.Success, "休庭成功");
+                    callBack?.Invoke(Service.Enums.OpStatusType.成功, "休庭成功");
                 }
                 catch (RalraTecException icex)
                 {
@@ -183,7 +175,7 @@ namespace milefen.Court.Client
                 // Outside the Host executable the user must confirm with Yes; answering No returns
                 // before any state change, server call or wait form. Under the Host the prompt is
                 // skipped entirely.
-                if ((System.Windows.Forms.Application.ExecutablePath.Contains("milefen.Court.Client.Host") == false) && (MessageBoxService.ShowMessage("是否结束本次庭审？", System.Windows.Forms.MessageBoxButtons.YesNo) == DialogResult.No))
+                if ((System.Windows.Forms.Application.ExecutablePath.Contains("milefen.Court.Client.Host") == false) && (Infrastructure.Notify.MessageBoxService.ShowMessage("是否结束本次庭审？", System.Windows.Forms.MessageBoxButtons.YesNo) == DialogResult.No))
                     return;
 
                 try
@@ -239,7 +231,7 @@ namespace milefen.Court.Client
                     };
 
                     //关庭
-                    await this.bussinessService.EndTrialMix(param);
+                    await this.bussinessService.EndTrialMixAsync(param);
 
                     // Unlike pausing, a null note here is silently ignored; only thrown errors are
                     // shown to the user.
@@ -270,7 +262,7 @@ namespace milefen.Court.Client
                     //语音播报
                     this.ProcessMessageText("现在闭庭");
 
-                    callBack?.Invoke(Service.Enums.OpStatusType.Success, "闭庭成功");
+                    callBack?.Invoke(Service.Enums.OpStatusType.成功, "闭庭成功");
                 }
                 catch (RalraTecException icex)
                 {

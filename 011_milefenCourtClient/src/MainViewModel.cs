@@ -1,11 +1,11 @@
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
+using DevExpress.Mvvm.POCO;
 using milefen.Court.Client.Core;
 using milefen.Court.Client.Events;
 using milefen.Court.Client.Infrastructure.Notify;
 using milefen.Court.Client.Messages;
 using milefen.Court.Client.Office;
-using milefen.Court.Client.Properties;
 using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.Entity;
 using milefen.Court.Client.Service.Enums;
@@ -37,7 +37,7 @@ namespace milefen.Court.Client
         {
             // The click is recorded even if the dialog is cancelled. The import is recorded only
             // when a template is actually opened.
-            DataBuryingManager.AddOperationData(OperationType.OpenTemplateAndClick, OperationArea.Toolbar);
+            DataBuryingManager.AddOperationData(OperationType.TemplateLibrary, OperationArea.Toolbar);
 
             var form = new TemplateManagerView();
             if (DialogResult.OK == form.ShowDialog())
@@ -250,7 +250,7 @@ namespace milefen.Court.Client
                 StopTransform();
                 var msg = new ControlMessage
                 {
-                    ControlContent = ControlType.CloseClient,
+                    ControlContent = ControlType.ClientClosed,
                     SystemDescription = screenConfig == null ? string.Empty : screenConfig.SystemName
                 };
                 ctrlProcesser.Send(msg);
@@ -284,7 +284,7 @@ namespace milefen.Court.Client
                 {
                     //闭庭
                     Task.WaitAll(Task.Factory.StartNew(() => {
-                        return bussinessService.Finish(options);
+                        return bussinessService.EndTrialMixAsync(options).Result;
                     }));
 
                     GetPartternTime();
@@ -398,10 +398,6 @@ namespace milefen.Court.Client
             return false;
         }
 
-        private async Task UploadHtmlNotes()
-        {
-        }
-
         private void Export(string filePath)
         {
             // The open document is saved first. If the summary file is missing, nothing is copied
@@ -437,7 +433,7 @@ namespace milefen.Court.Client
             // held up.
             Task.Factory.StartNew(() =>
             {
-                SendStateChangedMessage();
+                NotifyStateChanged();
             });
         }
         #endregion
@@ -462,6 +458,7 @@ namespace milefen.Court.Client
                 });
 
                 message.CourtStateDescription = GetDescription(courtState.Status);
+                csmProcesser.Send(message);
             }
             catch (Exception ex)
             {
@@ -561,13 +558,13 @@ namespace milefen.Court.Client
                 {
                     if (!trialNotesManager.Exist())
                     {
-                        trialNotesManager.CreateFile(TrialNotesType.Record, null);
+                        trialNotesManager.CreateFile(TrialNotesType.Summary, null);
                     }
                 }
                 else
                 {
                     //解决批量导入生成多余json问题
-                    trialNotesManager.CreateFile(TrialNotesType.Record, filePath);
+                    trialNotesManager.CreateFile(TrialNotesType.Summary, filePath);
                 }
 
                 //是法官时复制默认模板
@@ -740,7 +737,7 @@ namespace milefen.Court.Client
                     {
                         var jo = await Task.Factory.StartNew(() =>
                         {
-                            return TimeOut<JObject>.GetResult(() => bussinessService.GetTrialInfo(msg), null);
+                            return TimeOut<JObject>.GetResult(() => bussinessService.GetTDWYCaseNoAsync(msg.CourtId).Result, null);
                         });
 
                         // A null result from the time-limited call ends the method after logging.
@@ -822,6 +819,7 @@ namespace milefen.Court.Client
                         var ex = new Exception();
                         ProcessErrorMessageText(msg.Text, ex);
                         break;
+                    case ProcessingState.Clear:
                     case ProcessingState.WarningShow:
                         ShowOrCloseWarningForm(msg.IsWarningShow, msg.Text);
                         break;

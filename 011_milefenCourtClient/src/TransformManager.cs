@@ -5,12 +5,11 @@ using DevExpress.XtraRichEdit;
 using DevExpress.Utils.Menu;
 using milefen.Court.Client.Service.Entity;
 using DevExpress.XtraRichEdit.API.Native;
-using DevExpress.Office.Utils;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using milefen.Court.Client.Core;
-using milefen.Court.Client.Core.LogManager;
+using static milefen.Court.Client.Core.LogManager;
 
 namespace milefen.Court.Client
 {

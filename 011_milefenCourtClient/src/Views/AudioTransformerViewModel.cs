@@ -7,7 +7,6 @@ using milefen.Court.Client.Infrastructure.Notify;
 using milefen.Court.Client.Messages;
 using milefen.Court.Client.Office;
 using milefen.Court.Client.Office.Model;
-using milefen.Court.Client.Office.OfficeHelper;
 using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.Abutment;
 using milefen.Court.Client.Service.Enums;
@@ -37,6 +36,7 @@ using System.Diagnostics;
 using DevExpress.XtraRichEdit;
 using Keys = System.Windows.Forms.Keys;
 using Timer = System.Threading.Timer;
+using SignMessage = milefen.Court.Client.Messages.SignMessage;
 
 namespace milefen.Court.Client.Views
 {
@@ -269,9 +269,8 @@ namespace milefen.Court.Client.Views
             //注册处理器
             messageConsumer.RegisterProcesser<SpeakMessage>(courtId, smProcesser);
             messageConsumer.RegisterProcesser<MarkSpeakMessage>(courtId, msmProcesser);
-            // The sound-card close processor is registered under MarkSpeakMessage on the court
-            // topic, alongside the mark processor.
-            messageConsumer.RegisterProcesser<MarkSpeakMessage>(courtId, scwscmProcesser);
+            // The sound-card close processor listens on the court topic, alongside the mark processor.
+            messageConsumer.RegisterProcesser<SoundCardWebSocketCloseMessage>(courtId, scwscmProcesser);
             messageConsumer.RegisterProcesser<CommentMessage>(ConfigurationService.ScreenTopic, cmProcesser);
             messageConsumer.RegisterProcesser<CommentMessage>(ConfigurationService.ScreenTopic, crmProcesser);
             messageConsumer.RegisterProcesser<RequestNoteInfo>(ConfigurationService.ScreenTopicNew, nrqmProcessor);
@@ -338,7 +337,7 @@ namespace milefen.Court.Client.Views
                     // Text is inserted only when the microphone is unknown or in one of these four
                     // states; messages from a microphone in any other state are dropped but still
                     // count toward judge time below.
-                    if (mic == null || (mic.State == MicrophoneState.IdentifyPassed || mic.State == MicrophoneState.Accepted || mic.State == MicrophoneState.Locked || mic.State == MicrophoneState.Off))
+                    if (mic == null || (mic.State == MicrophoneState.NoMute_InUse || mic.State == MicrophoneState.NoMute_NotUse || mic.State == MicrophoneState.NoMute_InWeakUse || mic.State == MicrophoneState.NoMute_InWarningUse))
                     {
                         try
                         {
@@ -354,7 +353,7 @@ namespace milefen.Court.Client.Views
                                         // A microphone missing from micLanguage yields a default
                                         // pair with a null Value, which matches neither language
                                         // and leaves the text as received.
-                                        if (micFirstOrDefault.Value == MicLanguageType.CHUA.ToString())
+                                        if (micFirstOrDefault.Value == MicLanguageType.uygur.ToString())
                                         {
                                             var transString = businessService.TransMicLanguage(new { text = e.Data.Text, type = "ugcn" });
                                             // The translation result is cut at square brackets and
@@ -362,7 +361,7 @@ namespace milefen.Court.Client.Views
                                             transString = transString.Split(new[] { '[', ']' }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault();
                                             e.Data.Text = transString;
                                         }
-                                        else if (micFirstOrDefault.Value == MicLanguageType.ENUS.ToString())
+                                        else if (micFirstOrDefault.Value == MicLanguageType.english.ToString())
                                         {
                                             var transString = businessService.TransMicLanguage(new { text = e.Data.Text, type = "encn" });
                                             transString = transString.Split(new[] { '[', ']' }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault();
@@ -388,7 +387,7 @@ namespace milefen.Court.Client.Views
                         catch (WordOperationTimeOutException ex)
                         {
                             LogManager.SystemLogger.Error(ex, "word插入转写操作超时！");
-                            var info = "ChsIME.exe";
+                            var info = "ChsIME";
                             Process[] ps = Process.GetProcessesByName(info);
                             foreach (var item in ps)
                             {
@@ -929,7 +928,7 @@ namespace milefen.Court.Client.Views
 
             eventAggregator.Subscribe<ListenBackMessage>(x =>
             {
-                DataBuryingManager.AddOperationData(OperationType.WordListenback, OperationArea.ToolBar);
+                DataBuryingManager.AddOperationData(OperationType.ListenBack, OperationArea.Toolbar);
 
                 if (x.IsWordBookMark)
                     ListenBack();
@@ -940,6 +939,8 @@ namespace milefen.Court.Client.Views
             });
             eventAggregator.Subscribe<PlayAudioMessage>(x =>
             {
+                // The hearing's audio so far goes into the player for listening back.
+                dispatcherService.BeginInvoke(() => audioPlayerControl?.Open(x.Url));
             });
             eventAggregator.Subscribe<TransMicMessage>(x =>
             {
@@ -1171,7 +1172,7 @@ namespace milefen.Court.Client.Views
             eventAggregator.Subscribe<FuzzySearchMessage>(x =>
             {
                 FuzzySearchVisible = true;
-                DataBuryingManager.AddOperationData(OperationType.MoreFuzzyCheck, OperationArea.ToolBar);
+                DataBuryingManager.AddOperationData(OperationType.FuzzySearch, OperationArea.Toolbar);
                 RaisePropertyChanged(() => FuzzySearchVisible);
             });
 
@@ -1454,7 +1455,7 @@ namespace milefen.Court.Client.Views
                             LogManager.SystemLogger.Debug("定时_保存原始笔录 End");
                             if (!isXmlSaved)
                             {
-                                var xmlFullNotesContent = fullEditControl.OpenXmlBytes.ToString();
+                                var xmlFullNotesContent = Convert.ToBase64String(fullEditControl.OpenXmlBytes);
                                 TrialNotesManager.SaveMemoryXmlFile(xmlFullNotesContent);
                                 LogManager.SystemLogger.Debug("定时_保存原始笔录 XML");
                             }
@@ -1793,9 +1794,9 @@ namespace milefen.Court.Client.Views
                         {
                             editControl.DocumentManager.ScrollToCurrentPosition();
                         }
-                        catch (Exception e)
+                        catch (Exception err)
                         {
-                            LogManager.SystemLogger.Error(e, "保存跳转当前位置失败！");
+                            LogManager.SystemLogger.Error(err, "保存跳转当前位置失败！");
                         }
                     }
                     catch (Exception ex)
@@ -1911,7 +1912,7 @@ namespace milefen.Court.Client.Views
         }
         public void Folow()
         {
-            DataBuryingManager.AddOperationData(OperationType.Trackstop, OperationArea.ToolBar);
+            DataBuryingManager.AddOperationData(OperationType.Trackstop, OperationArea.Toolbar);
             editControl.DocumentManager.IsFolow = !editControl.DocumentManager.IsFolow;
             this.IsChecked = editControl.DocumentManager.IsFolow;
             RaisePropertyChanged(() => IsChecked);
@@ -1921,7 +1922,7 @@ namespace milefen.Court.Client.Views
         {
             try
             {
-                DataBuryingManager.AddOperationData(OperationType.BeginWordTransform, OperationArea.ToolBar);
+                DataBuryingManager.AddOperationData(OperationType.StartTransform, OperationArea.Toolbar);
                 editControl.DocumentManager.InsertTransformMark(range);
                 // Removing the handler before adding it keeps exactly one subscription however
                 // often transcription starts.
@@ -1978,7 +1979,7 @@ namespace milefen.Court.Client.Views
         {
             try
             {
-                DataBuryingManager.AddOperationData(OperationType.StopWordTransform, OperationArea.ToolBar);
+                DataBuryingManager.AddOperationData(OperationType.StopTransform, OperationArea.Toolbar);
                 StateBase.IsTransforming = false;
                 editControl.DocumentManager.ChangeDocumentTextMenu(StopTransformMenu, StateBase.IsTransforming);
                 editControl.DocumentManager.ClearTransformMark();
@@ -2007,7 +2008,7 @@ namespace milefen.Court.Client.Views
         {
             try
             {
-                DataBuryingManager.AddOperationData(OperationType.WordMark, OperationArea.ToolBar);
+                DataBuryingManager.AddOperationData(OperationType.Mark, OperationArea.Toolbar);
                 var message = "当前位置不在转写区域，无法标记";
                 var range = editControl.DocumentManager.GetCurrentBookMark();
                 if (range != null)
@@ -2041,7 +2042,7 @@ namespace milefen.Court.Client.Views
         {
             try
             {
-                DataBuryingManager.AddOperationData(OperationType.WordMarkDel, OperationArea.ToolBar);
+                DataBuryingManager.AddOperationData(OperationType.CancelMark, OperationArea.Toolbar);
                 var message = "当前位置不在转写区域，无法取消标记！";
                 var range = editControl.DocumentManager.GetCurrentBookMark();
                 if (range != null)
