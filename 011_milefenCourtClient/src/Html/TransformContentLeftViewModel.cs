@@ -105,7 +105,7 @@ namespace milefen.Court.Client.Html
                                    // m can be null here. Any exception in this block is swallowed,
                                    // and the untranslated text is still passed on.
                                    var lang = this.micLanguage.Where(y => y.Key == m.MicId).FirstOrDefault();
-                                   if (lang.Value == MicLanguageType.Uyghur.ToString())
+                                   if (lang.Value == MicLanguageType.uygur.ToString())
                                    {
                                        var sp = new { Text = e.Data.Text, Language = "ugcn" };
                                        string result = businessService.TransMicLanguage(sp);
@@ -116,7 +116,7 @@ namespace milefen.Court.Client.Html
                                        e.Data.Text = result;
 
                                    }
-                                   else if(lang.Value == MicLanguageType.Mainlang.ToString()) //2016-12-13 日常使用需求，目前用户要求针对同传翻译
+                                   else if(lang.Value == MicLanguageType.english.ToString()) //2016-12-13 日常使用需求，目前用户要求针对同传翻译
                                    {
                                        var sp = new { Text = e.Data.Text, Language = "encn" };
                                        string result = businessService.TransMicLanguage(sp);

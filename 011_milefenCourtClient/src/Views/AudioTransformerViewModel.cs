@@ -354,7 +354,7 @@ namespace milefen.Court.Client.Views
                                         // A microphone missing from micLanguage yields a default
                                         // pair with a null Value, which matches neither language
                                         // and leaves the text as received.
-                                        if (micFirstOrDefault.Value == MicLanguageType.CHUA.ToString())
+                                        if (micFirstOrDefault.Value == MicLanguageType.uygur.ToString())
                                         {
                                             var transString = businessService.TransMicLanguage(new { text = e.Data.Text, type = "ugcn" });
                                             // The translation result is cut at square brackets and
@@ -362,7 +362,7 @@ namespace milefen.Court.Client.Views
                                             transString = transString.Split(new[] { '[', ']' }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault();
                                             e.Data.Text = transString;
                                         }
-                                        else if (micFirstOrDefault.Value == MicLanguageType.ENUS.ToString())
+                                        else if (micFirstOrDefault.Value == MicLanguageType.english.ToString())
                                         {
                                             var transString = businessService.TransMicLanguage(new { text = e.Data.Text, type = "encn" });
                                             transString = transString.Split(new[] { '[', ']' }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault();

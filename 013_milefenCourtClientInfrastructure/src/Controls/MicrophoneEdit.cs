@@ -44,41 +44,41 @@ namespace milefen.Court.Client.Infrastructure.Controls
             comboBoxLanguage.Properties.Items.Clear();
             switch (index)
             {
-                case 0: comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.Mandarin)); comboBoxLanguage.SelectedIndex = 0; break;
-                case 1: comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.Mandarin));
-                    comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.Uygur));
+                case 0: comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.mandarin)); comboBoxLanguage.SelectedIndex = 0; break;
+                case 1: comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.mandarin));
+                    comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.uygur));
                     if (text != null)
                     {
                         // text is compared with the enum name, the form GetEnumString returns, not
                         // the displayed label. Any non-null value other than Mandarin selects the
                         // second language.
-                        if (text == MicLanguageType.Mandarin.ToString()) { comboBoxLanguage.SelectedIndex = 0; }
+                        if (text == MicLanguageType.mandarin.ToString()) { comboBoxLanguage.SelectedIndex = 0; }
                         else comboBoxLanguage.SelectedIndex = 1;
                     }
                     else comboBoxLanguage.SelectedIndex = 0; break;
-                case 2: comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.Uygur)); comboBoxLanguage.SelectedIndex = 0; break;
-                case 3: comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.Mandarin));
-                    comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.Tibetan));
+                case 2: comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.uygur)); comboBoxLanguage.SelectedIndex = 0; break;
+                case 3: comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.mandarin));
+                    comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.tibetan));
                     if (text != null)
                     {
-                        if (text == MicLanguageType.Mandarin.ToString()) { comboBoxLanguage.SelectedIndex = 0; }
+                        if (text == MicLanguageType.mandarin.ToString()) { comboBoxLanguage.SelectedIndex = 0; }
                         else comboBoxLanguage.SelectedIndex = 1;
                     }
                     else comboBoxLanguage.SelectedIndex = 0; break;
-                case 4: comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.Tibetan)); comboBoxLanguage.SelectedIndex = 0; break;
-                case 5: comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.Mandarin));
-                    comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.Cantonese));
+                case 4: comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.tibetan)); comboBoxLanguage.SelectedIndex = 0; break;
+                case 5: comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.mandarin));
+                    comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.cantonese));
                     if (text != null)
                     {
-                        if (text == MicLanguageType.Mandarin.ToString()) { comboBoxLanguage.SelectedIndex = 0; }
+                        if (text == MicLanguageType.mandarin.ToString()) { comboBoxLanguage.SelectedIndex = 0; }
                         else comboBoxLanguage.SelectedIndex = 1;
                     }
                     else comboBoxLanguage.SelectedIndex = 0; break;
-                case 6: comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.Mandarin));
-                    comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.English));
+                case 6: comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.mandarin));
+                    comboBoxLanguage.Properties.Items.Add(EnumToString.ToFriendlyString(MicLanguageType.english));
                     if (text != null)
                     {
-                        if (text == MicLanguageType.Mandarin.ToString()) { comboBoxLanguage.SelectedIndex = 0; }
+                        if (text == MicLanguageType.mandarin.ToString()) { comboBoxLanguage.SelectedIndex = 0; }
                         else comboBoxLanguage.SelectedIndex = 1;
                     }
                     else comboBoxLanguage.SelectedIndex = 0; break;
@@ -128,11 +128,11 @@ namespace milefen.Court.Client.Infrastructure.Controls
             // as null.
             switch (s)
             {
-                case "普通话": return MicLanguageType.Mandarin.ToString();
-                case "维语": return MicLanguageType.Uygur.ToString();
-                case "藏语": return MicLanguageType.Tibetan.ToString();
-                case "粤语": return MicLanguageType.Cantonese.ToString();
-                case "英语": return MicLanguageType.English.ToString();
+                case "普通话": return MicLanguageType.mandarin.ToString();
+                case "维语": return MicLanguageType.uygur.ToString();
+                case "藏语": return MicLanguageType.tibetan.ToString();
+                case "粤语": return MicLanguageType.cantonese.ToString();
+                case "英语": return MicLanguageType.english.ToString();
                 default:return null;
             }
         }
