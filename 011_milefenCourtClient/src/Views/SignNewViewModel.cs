@@ -40,7 +40,7 @@ namespace milefen.Court.Client.Views
     /// 远程协同签名的ViewModel类
     /// </summary>
     [POCOViewModel]
-    public class SignNewViewModel:ViewModelBase
+    public class SignViewModel:ViewModelBase
     {
         /// <summary>
         /// Read once when the instance is created, so a later change to the configured court does
@@ -61,7 +61,7 @@ namespace milefen.Court.Client.Views
         /// 签名的路劲
         /// </summary>
         private static string imagePath = "TempFile/SignImage.png";
-        public SignNewViewModel()
+        public SignViewModel()
         {
            
             // Must be created before the handler below is attached, since the handler adds to it.
