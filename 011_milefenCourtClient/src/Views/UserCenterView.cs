@@ -15,7 +15,7 @@ namespace milefen.Court.Client.Views
         private MVVMContext mvvmContext1;
         private Label labUserName;
         private TextEdit textPhone;
-        private MemoEdit memoDescription;
+        private TextBox memoDescription;
         private ListBoxControl listFiles;
         private SimpleButton btnImport;
         private SimpleButton btnDelete;
@@ -78,7 +78,7 @@ namespace milefen.Court.Client.Views
             this.mvvmContext1 = new MVVMContext(this.components);
             this.labUserName = new Label();
             this.textPhone = new TextEdit();
-            this.memoDescription = new MemoEdit();
+            this.memoDescription = new TextBox();
             this.listFiles = new ListBoxControl();
             this.btnImport = new SimpleButton();
             this.btnDelete = new SimpleButton();
@@ -104,9 +104,8 @@ namespace milefen.Court.Client.Views
             // memoDescription
             // 
             this.memoDescription.Location = new System.Drawing.Point(15, 45);
+            this.memoDescription.Multiline = true;
             this.memoDescription.Name = "memoDescription";
-            this.memoDescription.Properties.NullValuePrompt = "问题描述";
-            this.memoDescription.Properties.NullValuePromptShowForEmptyValue = true;
             this.memoDescription.Size = new System.Drawing.Size(440, 150);
             // 
             // listFiles
