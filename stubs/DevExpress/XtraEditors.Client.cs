@@ -1,7 +1,8 @@
 // Stand-in for the DevExpress.XtraEditors members (DevExpress WinForms editors) that the client (011)
-// and the window types of this stand-in use: the user control and form bases, the plain button, text
-// edit, scroll bar and splitter, built on their System.Windows.Forms counterparts, and the repository
-// items (editor settings) that bar edit items carry.
+// and the window types of this stand-in use: the user control and form bases, the plain button,
+// scroll bar and splitter, built on their System.Windows.Forms counterparts, and the repository
+// items (editor settings) that bar edit items carry (TextEdit and RepositoryItem: XtraEditors.cs,
+// XtraEditorsRepository.cs).
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -82,30 +83,6 @@ namespace DevExpress.XtraEditors
         protected override void OnEnabledChanged(EventArgs e) { ApplyAppearance(); base.OnEnabledChanged(e); }
     }
 
-    /// <summary>A one-line text editor; the text box inside is MaskBox, its settings Properties.</summary>
-    [DesignerCategory("")]
-    public class TextEdit : Control
-    {
-        public TextEdit()
-        {
-            MaskBox = new TextBox { Dock = DockStyle.Fill, BorderStyle = BorderStyle.None };
-            Controls.Add(MaskBox);
-            Size = new Size(100, 20);
-            MaskBox.TextChanged += (s, e) => { OnTextChanged(e); EditValueChanged?.Invoke(this, e); };
-            MaskBox.KeyDown += (s, e) => OnKeyDown(e);
-            MaskBox.KeyPress += (s, e) => OnKeyPress(e);
-            Properties.Appearance.Changed += (s, e) => Properties.Appearance.ApplyTo(MaskBox);
-        }
-
-        public TextBox MaskBox { get; }
-        public Repository.RepositoryItemTextEdit Properties { get; } = new Repository.RepositoryItemTextEdit();
-        public event EventHandler EditValueChanged;
-        public override string Text { get => MaskBox.Text; set => MaskBox.Text = value; }
-        public object EditValue { get => Text; set => Text = Convert.ToString(value); }
-        protected override void OnFontChanged(EventArgs e) { MaskBox.Font = Font; base.OnFontChanged(e); }
-        protected override void OnGotFocus(EventArgs e) { MaskBox.Focus(); base.OnGotFocus(e); }
-    }
-
     /// <summary>A vertical scroll bar (the rich edit exposes one that follows its text).</summary>
     [DesignerCategory("")]
     public class VScrollBar : System.Windows.Forms.VScrollBar
@@ -121,25 +98,6 @@ namespace DevExpress.XtraEditors
 namespace DevExpress.XtraEditors.Repository
 {
     using DevExpress.XtraEditors.Controls;
-
-    /// <summary>Settings of an editor, shared by the bar items and cells that show one.</summary>
-    [DesignerCategory("")]
-    public class RepositoryItem : Component, ISupportInitialize
-    {
-        public AppearanceObject Appearance { get; } = new AppearanceObject();
-        public BorderStyles BorderStyle { get; set; }
-        public bool AutoHeight { get; set; } = true;
-        public string Name { get; set; }
-        public void BeginInit() { }
-        public void EndInit() { }
-    }
-
-    [DesignerCategory("")]
-    public class RepositoryItemTextEdit : RepositoryItem
-    {
-        public string NullValuePrompt { get; set; }
-        public bool NullValuePromptShowForEmptyValue { get; set; }
-    }
 
     [DesignerCategory("")]
     public class RepositoryItemProgressBar : RepositoryItem

@@ -58,7 +58,9 @@ namespace DevExpress.XtraEditors
             MaskBox = new TextBox { Dock = DockStyle.Fill };
             Controls.Add(MaskBox);
             Size = new Size(100, 20);
-            MaskBox.TextChanged += (s, e) => OnTextChanged(e);
+            MaskBox.TextChanged += (s, e) => { OnTextChanged(e); EditValueChanged?.Invoke(this, e); };
+            MaskBox.KeyPress += (s, e) => OnKeyPress(e);
+            Properties.Appearance.Changed += (s, e) => Properties.Appearance.ApplyTo(MaskBox);
             MaskBox.MouseEnter += (s, e) => OnMouseEnter(e);
             MaskBox.KeyDown += (s, e) =>
             {
@@ -72,6 +74,7 @@ namespace DevExpress.XtraEditors
 
         /// <summary>The text box inside the editor, which holds the keyboard focus.</summary>
         public TextBox MaskBox { get; }
+        public event EventHandler EditValueChanged;
 
         public override string Text
         {

@@ -13,6 +13,9 @@ namespace DevExpress.XtraEditors.Repository
         public virtual string EditorTypeName => "BaseEdit";
         public BaseEdit OwnerEdit { get; internal set; }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
+        public BorderStyles BorderStyle { get; set; }
+        public bool AutoHeight { get; set; } = true;
+        public string Name { get; set; }
 
         public void BeginInit() { }
 
@@ -27,6 +30,8 @@ namespace DevExpress.XtraEditors.Repository
         private int maxLength;
         public override string EditorTypeName => "TextEdit";
         public bool ValidateOnEnterKey { get; set; }
+        public string NullValuePrompt { get; set; }
+        public bool NullValuePromptShowForEmptyValue { get; set; }
 
         /// <summary>Most characters that can be typed; 0 means no limit.</summary>
         public int MaxLength
