@@ -1,5 +1,5 @@
-// Stand-in for DevExpress.XtraBars.Ribbon (DevExpress WinForms ribbon): the ribbon form (a Form),
-// the ribbon (a control docked at the top: a tab per page, on each page its groups side by side,
+// Stand-in for DevExpress.XtraBars.Ribbon (DevExpress WinForms ribbon): the ribbon form (a Form; CloseBox false
+// gives it the CS_NOCLOSE class style), the ribbon (a control docked at the top: a tab per page, on each page its groups side by side,
 // each group a tool strip of its items over its caption, with the caption button when shown), pages,
 // page categories, page groups and the status bar (a StatusStrip of items). Changes to pages, groups
 // and links show on the next layout pass; item changes show at once.
@@ -292,5 +292,23 @@ namespace DevExpress.XtraBars.Ribbon
         }
 
         public bool AllowFormGlass { get; set; }
+
+        /// <summary>Whether the title bar shows a close button (false: the window class gets CS_NOCLOSE).</summary>
+        public bool CloseBox
+        {
+            get => closeBox;
+            set { closeBox = value; if (IsHandleCreated) RecreateHandle(); }
+        }
+        bool closeBox = true;
+
+        protected override CreateParams CreateParams
+        {
+            get
+            {
+                var cp = base.CreateParams;
+                if (!closeBox) cp.ClassStyle |= 0x200;
+                return cp;
+            }
+        }
     }
 }
