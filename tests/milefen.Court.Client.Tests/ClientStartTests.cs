@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Xml.Linq;
+using Apache.NMS;
+using Apache.NMS.ActiveMQ;
+using Apache.NMS.Util;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using WebSocketSharp;
+using Xunit;
+
+namespace milefen.Court.Client.Tests
+{
+    /// <summary>
+    /// The client as a program (mono milefen.Court.Client.exe, on the display the tests run under),
+    /// with the ActiveMQ broker of stubs/ActiveMQ and a CourtServer, from a copy of its files whose
+    /// settings name free ports and a court of its own.
+    /// </summary>
+    public class ClientStartTests
+    {
+        [Fact]
+        public void TheClientShowsItsWindowListensToTheHostSubscribesToItsCourtAndClosesOnTheHostsCommand()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "client-" + Guid.NewGuid().ToString("N"));
+            string courtId = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int listenPort = FreePort(), wsPort = FreePort(), courtPort = FreePort();
+            bool brokerStartedHere = !Answers(61613);
+            if (brokerStartedHere) Script("start.sh");
+            var court = new CourtServer.Server(courtPort, Path.Combine(dir, "court"));
+            court.Start();
+            Process client = null;
+            try
+            {
+                client = StartClient(dir, courtId, listenPort, wsPort, $"http://127.0.0.1:{courtPort}/");
+                var deadline = DateTime.Now.AddSeconds(60);
+                while (!Answers(listenPort))
+                {
+                    Assert.False(client.HasExited, "the client ended before it listened on ListenPort");
+                    Assert.True(DateTime.Now < deadline, "the client did not listen on ListenPort");
+                    Thread.Sleep(200);
+                }
+
+                using (var tcp = new TcpClient("127.0.0.1", listenPort) { ReceiveTimeout = 20000 })
+                {
+                    var stream = tcp.GetStream();
+                    var reader = new JsonTextReader(new StreamReader(stream, Encoding.UTF8)) { SupportMultipleContent = true };
+                    Action<string> send = text => { var b = Encoding.UTF8.GetBytes(text); stream.Write(b, 0, b.Length); };
+                    Func<JObject> read = () => { Assert.True(reader.Read()); return JObject.Load(reader); };
+
+                    // The main window answers with its handle.
+                    send("{\"operation\":\"exportFunc\",\"funcName\":\"getWindowHandle\"}");
+                    var handle = read();
+                    Assert.Equal("getWindowHandle", (string)handle["functionName"]);
+                    Assert.True(long.Parse((string)handle["msg"]["windowHandle"]) != 0);
+
+                    // The WebSocket side of the host channel greets with the service state.
+                    var greetings = new BlockingCollection<string>();
+                    using (var ws = new WebSocket($"ws://127.0.0.1:{wsPort}/"))
+                    {
+                        ws.OnMessage += (s, e) => greetings.Add(e.IsText ? e.Data : Encoding.UTF8.GetString(e.RawData));
+                        ws.Connect();
+                        Assert.True(greetings.TryTake(out var greeting, 10000), "no greeting on WebSocketListenPort");
+                        Assert.Equal("serviceStart", (string)JObject.Parse(greeting)["action"]);
+                    }
+
+                    // A text on the court's topic reaches the client's subscription (which logs it).
+                    string text = "{\"probe\":\"" + Guid.NewGuid().ToString("N") + "\"}";
+                    var connection = new ConnectionFactory("tcp://127.0.0.1:61613").CreateConnection();
+                    try
+                    {
+                        var session = connection.CreateSession();
+                        connection.Start();
+                        var producer = session.CreateProducer(SessionUtil.GetDestination(session, "topic://" + courtId));
+                        var message = producer.CreateTextMessage();
+                        message.Text = text;
+                        producer.Send(message);
+                    }
+                    finally { connection.Close(); }
+                    var mqLog = Path.Combine(dir, "Log", DateTime.Now.ToString("yyyy-MM-dd"), "MQ.log");
+                    deadline = DateTime.Now.AddSeconds(10);
+                    while (!(File.Exists(mqLog) && ReadShared(mqLog).Contains(text)) && DateTime.Now < deadline) Thread.Sleep(200);
+                    Assert.Contains(text, File.Exists(mqLog) ? ReadShared(mqLog) : "");
+
+                    // Quit: the window closes and the program ends, freeing its ports.
+                    send("{\"operation\":\"processControl\",\"controlType\":2}");
+                    var reply = read();
+                    Assert.Equal(("success", 2), ((string)reply["result"], (int)reply["data"]["controlType"]));
+                }
+                Assert.True(client.WaitForExit(30000), "the client did not end after the host's quit");
+                Assert.Equal(0, client.ExitCode);
+                Assert.False(Answers(listenPort));
+            }
+            finally
+            {
+                if (client != null && !client.HasExited) client.Kill();
+                court.Stop();
+                if (brokerStartedHere) Script("stop.sh");
+                try { Directory.Delete(dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+            }
+        }
+
+        /// <summary>The client's files beside the tests, copied with its settings on these ports.</summary>
+        private static Process StartClient(string dir, string courtId, int listenPort, int wsPort, string url)
+        {
+            var bin = AppDomain.CurrentDomain.BaseDirectory;
+            Directory.CreateDirectory(dir);
+            foreach (var file in Directory.GetFiles(bin).Where(f => f.EndsWith(".dll") || f.EndsWith(".exe") || f.EndsWith(".config")))
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)), true);
+            var config = XDocument.Load(Path.Combine(bin, "client.config"));
+            foreach (var add in config.Root.Element("appSettings").Elements("add"))
+            {
+                switch ((string)add.Attribute("key"))
+                {
+                    case "CourtId": add.SetAttributeValue("value", courtId); break;
+                    case "ListenPort": add.SetAttributeValue("value", listenPort); break;
+                    case "WebSocketListenPort": add.SetAttributeValue("value", wsPort); break;
+                    case "URL": add.SetAttributeValue("value", url); break;
+                }
+            }
+            config.Save(Path.Combine(dir, "milefen.Court.Client.exe.config"));
+            var info = new ProcessStartInfo("mono", "milefen.Court.Client.exe")
+            {
+                WorkingDirectory = dir,
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            var process = Process.Start(info);
+            process.OutputDataReceived += (s, e) => { };
+            process.ErrorDataReceived += (s, e) => { };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            return process;
+        }
+
+        private static string ReadShared(string path)
+        {
+            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
+            using (var reader = new StreamReader(stream, Encoding.UTF8))
+                return reader.ReadToEnd();
+        }
+
+        private static bool Answers(int port)
+        {
+            try { using (new TcpClient("127.0.0.1", port)) return true; }
+            catch (SocketException) { return false; }
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>Runs stubs/ActiveMQ/start.sh or stop.sh of the repository.</summary>
+        private static void Script(string name)
+        {
+            var dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "stubs", "ActiveMQ", name))) dir = Path.GetDirectoryName(dir);
+            using (var p = Process.Start(new ProcessStartInfo("bash", Path.Combine(dir, "stubs", "ActiveMQ", name)) { UseShellExecute = false }))
+            {
+                Assert.True(p.WaitForExit(90000), name + " did not finish");
+                Assert.Equal(0, p.ExitCode);
+            }
+        }
+    }
+}
