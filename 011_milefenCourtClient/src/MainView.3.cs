@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using DevExpress.Mvvm;
 using DevExpress.Utils.MVVM;
@@ -115,6 +116,18 @@ namespace milefen.Court.Client
         {
             base.OnLoad(e);
             InitCatchLog();
+        }
+
+        /// <summary>Keys the keyboard-hook helper (hookProcess) sends as WM_COPYDATA (MyStruct) go to the view models.</summary>
+        protected override void WndProc(ref Message m)
+        {
+            if (m.Msg == WM_COPYDATA)
+            {
+                var data = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
+                var key = (MyStruct)Marshal.PtrToStructure(data.lpData, typeof(MyStruct));
+                ServiceContainer.Default.GetService<IEventAggregator>()?.Notify(new KeyboardHookMessage { Key = (Keys)key.Number, Alt = key.Alt, Ctrl = key.Ctrl });
+            }
+            base.WndProc(ref m);
         }
 
         void OnUI(Action action)
