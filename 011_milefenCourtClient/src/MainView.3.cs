@@ -43,6 +43,8 @@ namespace milefen.Court.Client
             fluent.BindCommand(btnImport, x => x.Import());
             fluent.BindCommand(btnExport, x => x.Export());
             fluent.BindCommand(barButtonItem4, x => x.Export());
+            fluent.BindCommand(barButtonItem9, x => x.ExportTransform());
+            fluent.BindCommand(barButtonItem10, x => x.ExportPdf());
             fluent.BindCommand(barButtonItem5, x => x.UploadFile());
             fluent.BindCommand(btnSave, x => x.Save());
             barButtonItem1.ItemClick += (s, e) => vm.Broadcast(BroadcastType.TrailRules);

@@ -154,6 +154,35 @@ namespace milefen.Court.Client
             }
         }
 
+        /// <summary>Saves a copy of the full transcript where the user chooses.</summary>
+        public void ExportTransform()
+        {
+            DataBuryingManager.AddOperationData(OperationType.ExportSummaryNote, OperationArea.File);
+            using (var dialog = new SaveFileDialog { Filter = "RTF 文档|*.rtf", FileName = (currentTrial?.CaseNo ?? "笔录") + ".rtf" })
+            {
+                if (dialog.ShowDialog() != DialogResult.OK) return;
+                EventAggregator.Notify(new SaveFileMessage());
+                if (File.Exists(trialNotesManager.TransformFilePath))
+                    File.Copy(trialNotesManager.TransformFilePath, dialog.FileName, true);
+            }
+        }
+
+        /// <summary>Saves the record as a PDF where the user chooses.</summary>
+        public void ExportPdf()
+        {
+            DataBuryingManager.AddOperationData(OperationType.ExportSummaryNote, OperationArea.File);
+            using (var dialog = new SaveFileDialog { Filter = "PDF 文档|*.pdf", FileName = (currentTrial?.CaseNo ?? "笔录") + ".pdf" })
+            {
+                if (dialog.ShowDialog() != DialogResult.OK) return;
+                EventAggregator.Notify(new SaveFileMessage());
+                EventAggregator.Notify(new SaveAsHtmlMessage { WordSourcePath = Path.GetFullPath(trialNotesManager.SummaryFilePath), PDfFilePath = dialog.FileName });
+            }
+        }
+
+        public bool CanExportTransform() => CanExport();
+
+        public bool CanExportPdf() => CanExport();
+
         /// <summary>Adds the record to the templates under a name the user gives (TempFile/Templates).</summary>
         public void SaveAsTemplate()
         {

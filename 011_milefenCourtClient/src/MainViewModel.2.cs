@@ -37,6 +37,8 @@ namespace milefen.Court.Client
             this.RaiseCanExecuteChanged(x => x.UploadFile());
             this.RaiseCanExecuteChanged(x => x.Save());
             this.RaiseCanExecuteChanged(x => x.Export());
+            this.RaiseCanExecuteChanged(x => x.ExportTransform());
+            this.RaiseCanExecuteChanged(x => x.ExportPdf());
             this.RaiseCanExecuteChanged(x => x.OpenCourt());
             this.RaiseCanExecuteChanged(x => x.CloseCourt());
             this.RaiseCanExecuteChanged(x => x.PauseCourt());
@@ -213,6 +215,8 @@ namespace milefen.Court.Client
         private void RaiseTransformCommandsCanExecuteChanged()
         {
             this.RaiseCanExecuteChanged(x => x.Export());
+            this.RaiseCanExecuteChanged(x => x.ExportTransform());
+            this.RaiseCanExecuteChanged(x => x.ExportPdf());
             this.RaiseCanExecuteChanged(x => x.SaveAsTemplate());
             this.RaiseCanExecuteChanged(x => x.StopTransform());
             this.RaiseCanExecuteChanged(x => x.Transform());

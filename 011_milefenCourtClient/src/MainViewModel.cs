@@ -417,6 +417,8 @@ namespace milefen.Court.Client
             this.RaiseCanExecuteChanged(x => x.OpenCourt());
             this.RaiseCanExecuteChanged(x => x.Import());
             this.RaiseCanExecuteChanged(x => x.Export());
+            this.RaiseCanExecuteChanged(x => x.ExportTransform());
+            this.RaiseCanExecuteChanged(x => x.ExportPdf());
             this.RaiseCanExecuteChanged(x => x.PauseCourt());
             this.RaiseCanExecuteChanged(x => x.CloseCourt());
             this.RaiseCanExecuteChanged(x => x.Transform());
