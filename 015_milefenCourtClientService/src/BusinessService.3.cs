@@ -381,7 +381,7 @@ namespace milefen.Court.Client.Service
                 {
                     content.Add(fileinfo);
                 }
-                foreach (var kv in this.GetFormDataByteArrayContent(data))
+                foreach (var kv in this.GetFormDataByteArrayContent(data ?? new Dictionary<string, string>()))
                 {
                     content.Add(kv);
                 }

@@ -56,6 +56,7 @@ namespace milefen.Court.Client.Service
                 {
                     var requestUrl = this.url + "trialMix/forceHotWord";
                     var forceHotWord = await HttpHelper.CreatePostHttpResponse(requestUrl, JsonConvert.SerializeObject(data), null, true);
+                    forceHotWord.Close();
                 }
                 catch (WebException webEx)
                 {
@@ -85,6 +86,7 @@ namespace milefen.Court.Client.Service
                 {
                 var requestUrl = url + "trialMix/updateHotWord";
                     var forceHotWord = await HttpHelper.CreatePostHttpResponse(requestUrl, JsonConvert.SerializeObject(data), null, true);
+                    forceHotWord.Close();
                 }
                 catch (WebException webEx)
                 {

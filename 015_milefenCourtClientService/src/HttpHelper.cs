@@ -17,6 +17,13 @@ namespace milefen.Court.Client.Service
     {
         private const string JsonType = "application/json;charset=UTF-8";
 
+        static HttpHelper()
+        {
+            // Calls whose answer nobody reads keep their connection until collected; the framework's
+            // default of two per server would then stall every later call.
+            ServicePointManager.DefaultConnectionLimit = 100;
+        }
+
         private static HttpWebRequest Create(string method, string url, int? timeout, string token)
         {
             var request = (HttpWebRequest)WebRequest.Create(url);

@@ -298,9 +298,10 @@ namespace CourtServer
             return Reply.Json(new { success = 0, data });
         }
 
+        /// <summary>A file under the folder; name may hold sub-folders ("a/b.txt").</summary>
         private Reply ServeFile(string folder, string name)
         {
-            var path = Data(folder, Uri.UnescapeDataString(name));
+            var path = Data(new[] { folder }.Concat(name.Split('/').Select(Uri.UnescapeDataString)).ToArray());
             return File.Exists(path) ? Reply.Bytes(File.ReadAllBytes(path)) : Error(404, "文件不存在：" + name);
         }
 

@@ -37,6 +37,14 @@ namespace milefen.Court.Client.Service.Tests
 
         public string Path_(params string[] parts) => Path.Combine(Folder, Path.Combine(parts));
 
+        /// <summary>Puts a file into the server's data folder.</summary>
+        public void Put(string relative, string content)
+        {
+            var path = Path.Combine(Folder, relative);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, content);
+        }
+
         public void Dispose()
         {
             Server.Stop();
