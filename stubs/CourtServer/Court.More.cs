@@ -91,6 +91,23 @@ namespace CourtServer
             Route("POST", "/upload/archiveImport", r => Record("archive", "imported", JToken.Parse(r.BodyText)));
             Route("POST", "/cases/getCaseNo", r => Text((string)OpenCase(r.BodyText.Trim())?["caseNo"] ?? ""));
             Route("GET", "/thirdCaseInfo/courtTrial/query", r => Ok(OpenCase(r.Query("courtId"))));
+            // the rest of the back end's paths
+            Route("POST", "/sup/user/login", Login);
+            Route("POST", "/sup/user/logoutbyaccount", LogoutAccount);
+            Route("POST", "/caseInfo/notesList", r => Ok(Load(Data("notes", (string)BodyJson(r)["caseInfoId"], "uploads.json"), new JArray())));
+            Route("POST", "/caseInfo/notes/upload", r => Record("notes/" + BodyJson(r)["caseInfoId"], "audios", BodyJson(r)));
+            Route("POST", "/notesVoiceHandle/query/", r => Record("stats", "analysis", BodyJson(r)));
+            Route("POST", "/clientLogs/uploadLogsSingle", r => Record("stats", "clientLogs", BodyJson(r)));
+            Route("POST", "/clientLogs/uploadLogs", r => StoreUpload(r, "logs", "courtId", true));
+            Route("POST", "/argus/problem", r => Record("stats", "problems", JObject.FromObject(ParseForm(r).Fields)));
+            Route("POST", "/pqxx/addToPqxx/*", Schedule);
+            Route("POST", "/pqxx/list", r => Ok(new JArray(Load(Data("schedule.json"), new JArray())
+                .Where(e => BodyJson(r)["userName"] == null || (string)e["userName"] == (string)BodyJson(r)["userName"]))));
+            Route("POST", "/trialMixThird/saveCourtIdMapper", r => { Save(Data("courts", (string)BodyJson(r)["courtId"] + ".json"), BodyJson(r)); return Ok(BodyJson(r)); });
+            Route("PUT", "/cases/*", ReadyToStore);
+            foreach (var step in new[] { "begin", "suspend", "recovery", "end" })
+                Route(step == "begin" || step == "end" ? "POST" : "PUT", "/trial/" + step, r => TrialSession(new JObject { ["courtId"] = CourtOf(r) }, step, "trial", CourtOf(r)));
+            Route("POST", "/trial/hotWord", r => { Save(Data("hotwords", CourtOf(r) + ".trial.json"), JToken.Parse(r.BodyText)); return Ok(JToken.Parse(r.BodyText)); });
             // configuration centre, full-link monitor
             Route("GET", "/app/*", r => Reply.Json(Profiles(r.Path.Split('/')[2])));
             Route("GET", "/ver/*", r => ConfigFile(r, "version.json"));
@@ -103,9 +120,10 @@ namespace CourtServer
         private static Reply Text(string text) =>
             new Reply { Body = Encoding.UTF8.GetBytes(text), ContentType = "text/plain; charset=utf-8" };
 
+        /// <summary>Appends the value to folder/kind.json (folder may hold sub-folders, "a/b").</summary>
         private Reply Record(string folder, string kind, JToken value)
         {
-            var path = Data(folder, kind + ".json");
+            var path = Data(folder.Split('/').Concat(new[] { kind + ".json" }).ToArray());
             var all = Load(path, new JArray());
             all.Add(new JObject { ["time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), ["value"] = value });
             Save(path, all);
@@ -583,6 +601,53 @@ namespace CourtServer
         private JObject OpenCase(string courtId) =>
             Cases().FirstOrDefault(c => Load(Data("trials", (string)c["caseInfoId"] + ".json"), new JArray())
                 .Any(t => t["endTime"].Type == JTokenType.Null && (string)t["courtId"] == courtId));
+
+        // ---- the rest ----
+
+        private Reply LogoutAccount(Request r)
+        {
+            var tokens = Load(Data("tokens.json"), new JObject());
+            var mine = tokens.Properties().Where(p => (string)p.Value == (string)BodyJson(r)["userName"]).ToList();
+            mine.ForEach(p => p.Remove());
+            Save(Data("tokens.json"), tokens);
+            return Ok(mine.Count);
+        }
+
+        /// <summary>pqxx/addToPqxx/{user}/{trial number}?ah={case}: puts the hearing on the schedule.</summary>
+        private Reply Schedule(Request r)
+        {
+            var parts = r.Path.Split('/').Select(Uri.UnescapeDataString).ToArray();
+            var entry = new JObject { ["userName"] = parts[3], ["serialNumber"] = int.Parse(parts[4]), ["ah"] = r.Query("ah") };
+            var all = Load(Data("schedule.json"), new JArray());
+            all.Add(entry);
+            Save(Data("schedule.json"), all);
+            return Ok(entry);
+        }
+
+        /// <summary>cases/{case}/macReadyToStore: the files named must all be in the case's material; the missing ones are refused.</summary>
+        private Reply ReadyToStore(Request r)
+        {
+            var parts = r.Path.Split('/');
+            if (parts.Length != 4 || parts[3] != "macReadyToStore")
+                return Error(404, "no such path");
+            var caseId = Uri.UnescapeDataString(parts[2]);
+            var held = Entries(caseId).Select(e => (string)e["file"]).ToList();
+            var missing = JArray.Parse(r.BodyText).Select(n => (string)n).Where(n => !held.Contains(n)).ToList();
+            if (missing.Count > 0)
+                return Error(400, string.Join(",", missing));
+            var index = Load(Data("dossier", caseId, "index.json"), new JArray());
+            foreach (var entry in index)
+                entry["stored"] = true;
+            Save(Data("dossier", caseId, "index.json"), index);
+            return Ok(index.Count);
+        }
+
+        /// <summary>The court of a single-judge call: its JSON body's courtId, or the body itself (trial/suspend sends the bare id).</summary>
+        private static string CourtOf(Request r)
+        {
+            var text = r.BodyText.Trim();
+            return text.StartsWith("{") ? (string)JObject.Parse(text)["courtId"] : text;
+        }
 
         // ---- configuration centre, monitor ----
 

@@ -170,11 +170,12 @@ namespace CourtServer
         /// Panel hearing: begin makes a session (sid, deputySid) for the case; suspend, recovery and
         /// end move it on and answer its ids. A step its state does not allow is refused.
         /// </summary>
-        private Reply MixTrial(Request r, string step)
+        private Reply MixTrial(Request r, string step) => TrialSession(BodyJson(r), step, "trialMix", (string)BodyJson(r)["caseInfoId"]);
+
+        /// <summary>The session of a case (panel hearing, trialMix/) or of a court (single judge, trial/).</summary>
+        private Reply TrialSession(JObject body, string step, string folder, string key)
         {
-            var body = BodyJson(r);
-            var caseInfoId = (string)body["caseInfoId"];
-            var path = Data("trialMix", caseInfoId + ".json");
+            var path = Data(folder, key + ".json");
             var session = Load(path, new JObject());
             var state = (string)session["state"];
             var allowed = new Dictionary<string, string[]>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -245,6 +246,43 @@ namespace milefen.Court.Client.Service.Tests
             var monitor = TempFile("monitor1.json", "{\"a\":1}\n{\"a\":2}\n");
             Assert.Equal("已接收monitor1.json，2条", MonitorService.HttpUploadFile(court.Url + "monitor/upload", monitor));
             Assert.Equal(File.ReadAllText(monitor), File.ReadAllText(court.Path_("monitor", "monitor1.json")));
+        }
+
+        [Fact]
+        public async Task TheOtherCalls()
+        {
+            var token = (string)service.Login(new { userName = "judge", passWord = "secret" })["token"];
+            Assert.Equal(1, (int)service.LogoutCurrent(new { userName = "judge" })["data"]);
+            Assert.Null(JObject.Parse(File.ReadAllText(court.Path_("tokens.json")))[token]);
+
+            await service.uploadNotes(new Dictionary<string, string> { { "caseInfoId", "c2" } }, new[] { TempFile("笔录.html", "n") });
+            Assert.Equal("笔录.html", (string)(await service.QueryNotes(new { caseInfoId = "c2" }))["data"][0]["files"][0]);
+            await service.UploadAudios(new { caseInfoId = "c2", audio = "a.wav" });
+            Assert.Contains("a.wav", File.ReadAllText(court.Path_("notes", "c2", "audios.json")));
+            Assert.Equal(1, (int)(await service.CourtAnalysis(new { finishTime = "10:00", cost = 3 }))["total"]);
+            service.WriteLogToServer(new WriteLogToServerEntity());
+            Assert.True(File.Exists(court.Path_("stats", "clientLogs.json")));
+            await service.UploadLogFile(new[] { TempFile("client.log", "log") }, new Dictionary<string, string> { { "courtId", "court1" } });
+            Assert.Equal("log", File.ReadAllText(court.Path_("logs", "court1", "client.log")));
+            await service.UploadToKonwlage("t1", "", new Dictionary<string, string> { { "problem", "话筒无声" } }, new string[0]);
+            Assert.Contains("话筒无声", File.ReadAllText(court.Path_("stats", "problems.json")));
+
+            await service.AddScheduling("judge", 2, "(2024)京0101民初2号");
+            Assert.Equal(2, (int)(await service.QueryCaseList(new { userName = "judge" }))["data"].Single()["serialNumber"]);
+            await service.UploadHYCourtId(new { courtId = "court1", courtNo = "01", courtName = "第一法庭" });
+            Assert.True(File.Exists(court.Path_("courts", "court1.json")));
+
+            await service.UploadDossierMaterialAsync("c2", new[] { TempFile("a.wav", "a") });
+            Assert.True((await service.ReStoreDossier("c2", new[] { "a.wav" })).Result);
+            var refused = await service.ReStoreDossier("c2", new[] { "a.wav", "b.wav" });
+            Assert.Equal((false, "b.wav"), (refused.Result, refused.FailedFileNameString));
+
+            var sid = (string)(await service.BeginTrial("{\"courtId\":\"court5\"}"))["result"]["sid"];
+            Assert.Equal(sid, (string)(await service.SuspendTrial("court5"))["result"]["sid"]);
+            Assert.Equal(sid, (string)(await service.RecoveryTrial("{\"courtId\":\"court5\"}"))["result"]["sid"]);
+            Assert.Equal("end", (string)(await service.CloseTrial("{\"courtId\":\"court5\"}"))["result"]["state"]);
+            await Assert.ThrowsAsync<WebException>(() => service.SuspendTrial("court5"));
+            Assert.Equal("甲", (string)(await service.HotWordTrial("{\"courtId\":\"court5\",\"words\":\"甲\"}"))["data"]["words"]);
         }
 
         [Fact]
