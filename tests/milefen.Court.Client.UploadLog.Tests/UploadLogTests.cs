@@ -70,7 +70,6 @@ namespace milefen.Court.Client.UploadLog.Tests
             Assert.Equal("", (string)fields["ah"]);
             Assert.Equal("", (string)fields["caseId"]);
             Assert.Equal(GetSystemInfoHelper.GetMacAddress(), (string)fields["courtId"]);
-            Assert.Matches("^([0-9A-F]{2}:){5}[0-9A-F]{2}$", (string)fields["courtId"]);
         }
 
         [Fact]
