@@ -5,7 +5,8 @@
 //   meetings/<meeting>.json              meetings with their topics and vote options; signs/<meeting>.json
 //   records/<topic>_<type>.json          topic transcripts; legal.json: articles {lawName, articleNo, content}
 //   soundcards/<court>.json, voices/<court>.json, translations/<type>.json {"word": "translation"}
-//   version.json, archive/, config/<project>/<version>/{version,config}.json, stats/, marks/, monitor/
+//   version.json, archive/, config/<project>/<version>/{version,config}.json, stats/, monitor/
+// (downloadMark/uploadHtmlMark, the page upload, is PageHtml.cs's.)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,7 +69,6 @@ namespace CourtServer
             Route("POST", "/trial/screen/control", ShowEvidence);
             foreach (var kind in new[] { "behavior", "modelTime", "mac" })
                 Route("POST", "/argus/" + kind, r => Record("stats", kind, BodyJson(r)));
-            Route("POST", "/downloadMark/uploadHtmlMark", HtmlMark);
             // microphones and sound card
             Route("POST", "/mic/limit/witness", Witness);
             Route("GET", "/soundCardUrl/*", r => Reply.Json(Load(Data("soundcards", Tail(r.Path) + ".json"), new JArray())));
@@ -484,18 +484,6 @@ namespace CourtServer
             state["evidence"] = body;
             Save(path, state);
             return Ok(body);
-        }
-
-        /// <summary>Keeps the page's HTML (sent as Base64) and its marks.</summary>
-        private Reply HtmlMark(Request r)
-        {
-            var body = BodyJson(r);
-            var name = $"{body["trialNum"]}_{body["docType"]}";
-            var html = Encoding.UTF8.GetString(Convert.FromBase64String((string)body["pageHtml"]));
-            Directory.CreateDirectory(Data("marks", (string)body["caseId"]));
-            File.WriteAllText(Data("marks", (string)body["caseId"], name + ".html"), html);
-            Save(Data("marks", (string)body["caseId"], name + ".json"), body["pagesMarks"] ?? new JArray());
-            return Ok(name);
         }
 
         // ---- microphones and sound card ----

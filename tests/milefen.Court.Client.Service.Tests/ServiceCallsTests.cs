@@ -182,8 +182,8 @@ namespace milefen.Court.Client.Service.Tests
             Assert.Equal(1, (int)(await service.UploadPartternTime(new { userId = "u1", mode = "庭审", seconds = 30 }))["total"]);
             Assert.Equal(1, (int)service.UploadMacAddress(new { courtId = "court1", mac = "00:11:22:33:44:55" })["total"]);
             var html = Convert.ToBase64String(Encoding.UTF8.GetBytes("<p>第1页</p>"));
-            await service.UploadPageHtmlAndMark(new { caseId = "c1", pageHtml = html, pagesMarks = new[] { new { page = 1, mark = "重点" } }, trialNum = 1, docType = "notes" });
-            Assert.Equal("<p>第1页</p>", File.ReadAllText(court.Path_("marks", "c1", "1_notes.html")));
+            await service.UploadPageHtmlAndMark(new { caseId = "c1", pageHtml = new[] { html }, pagesMarks = new[] { new { page = "1", mark = "重点" } }, trialNum = "1", docType = "notes" });
+            Assert.Equal("<p>第1页</p>", File.ReadAllText(court.Path_("pages", "c1", "1", "1.html")));
         }
 
         [Fact]
