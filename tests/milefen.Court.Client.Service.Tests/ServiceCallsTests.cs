@@ -63,7 +63,7 @@ namespace milefen.Court.Client.Service.Tests
 
         private static void WaitFor(Func<bool> condition)
         {
-            for (var i = 0; i < 50 && !condition(); i++)
+            for (var i = 0; i < 100 && !condition(); i++)
                 Thread.Sleep(100);
         }
 
@@ -243,9 +243,21 @@ namespace milefen.Court.Client.Service.Tests
             Assert.Equal("tcp://127.0.0.1:61613", (string)centre.ConfigurationInfo("1.0.1")["MQHost"]);
             Assert.Throws<WebException>(() => centre.ConfigurationInfo("9.9.9"));
 
-            var monitor = TempFile("monitor1.json", "{\"a\":1}\n{\"a\":2}\n");
-            Assert.Equal("已接收monitor1.json，2条", MonitorService.HttpUploadFile(court.Url + "monitor/upload", monitor));
-            Assert.Equal(File.ReadAllText(monitor), File.ReadAllText(court.Path_("monitor", "monitor1.json")));
+            // The client starts the monitor with its FullLinkPath setting; every 5 s it writes what it
+            // holds to Monitor/monitor<ticks>.json, and the send (every FileTimeInterval) uploads that file and deletes it.
+            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Monitor");
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+            MonitorService.Start(court.Url + "monitor/upload");
+            MonitorService.CacheData("{\"step\":1}");
+            MonitorService.CacheData("{\"step\":2}");
+            WaitFor(() => Directory.Exists(folder) && Directory.GetFiles(folder).Any(f => File.ReadAllText(f).Contains("step\":2")));
+            var written = Directory.GetFiles(folder).Single(f => File.ReadAllText(f).Contains("step\":2"));
+            MonitorService.SendFileData();
+            WaitFor(() => !File.Exists(written));
+            MonitorService.stop();
+            Assert.False(File.Exists(written));
+            Assert.Equal("{\"step\":1}\n{\"step\":2}\n", File.ReadAllText(court.Path_("monitor", Path.GetFileName(written))));
         }
 
         [Fact]
