@@ -47,6 +47,7 @@ namespace milefen.Court.Client.Service.Tests
             var found = await service.QueryCase("(2024)京0101民初1号");
             Assert.Equal("c1", (string)found["caseInfoId"]);
             Assert.Equal("借款合同纠纷", (string)found["caseName"]);
+            Assert.Equal("c1", (string)(await service.QueryCaseByNo("(2024)京0101民初1号"))["caseInfoId"]);
 
             var missing = await Assert.ThrowsAsync<RalraTecException>(() => service.QueryCase("(2024)京0101民初999号"));
             Assert.Equal(OpStatusType.后台服务异常, missing.status);
@@ -66,6 +67,10 @@ namespace milefen.Court.Client.Service.Tests
             var trial = (await service.QueryCase("(2024)京0101民初1号"))["caseTrialList"].Last;
             Assert.Equal((string)begun["trialSessionId"], (string)trial["trialSessionId"]);
             Assert.NotEqual(JTokenType.Null, trial["endTime"].Type);
+
+            // A meeting's hearing ends through cases/endTrial/{case}/{meeting}.
+            var second = await service.BeginCasesTrial(new { caseInfoId = "c1", courtId = "court1" });
+            Assert.Contains((string)second["trialSessionId"], await service.EndTrial("c1", "m1"));
         }
 
         [Fact]
