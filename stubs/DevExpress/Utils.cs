@@ -1,8 +1,10 @@
 // Stand-in for DevExpress.Utils and DevExpress.Utils.Menu (DevExpress WinForms utilities): the
+// super tooltip a gallery item carries (its lines are shown as the item's tooltip), the
 // appearance settings of controls (colours and font, applied by the controls that own them), the
 // three-state boolean, and the menu items that a rich edit's context menu holds (shown as a
 // System.Windows.Forms ContextMenuStrip).
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -10,6 +12,12 @@ using System.Windows.Forms;
 namespace DevExpress.Utils
 {
     public enum DefaultBoolean { True = 0, False = 1, Default = 2 }
+
+    public class SuperToolTip
+    {
+        public int MaxWidth { get; set; }
+        public List<string> Items { get; } = new List<string>();
+    }
 
     public class AppearanceOptions
     {
