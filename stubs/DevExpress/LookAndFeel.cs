@@ -8,6 +8,7 @@ namespace DevExpress.LookAndFeel
     {
         public string SkinName { get; set; } = "Office 2016 Colorful";
         public void SetSkinStyle(string skinName) => SkinName = skinName;
+        public bool UseDefaultLookAndFeel { get; set; } = true;
     }
 
     [DesignerCategory("")]

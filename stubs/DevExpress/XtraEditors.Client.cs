@@ -83,6 +83,22 @@ namespace DevExpress.XtraEditors
         protected override void OnEnabledChanged(EventArgs e) { ApplyAppearance(); base.OnEnabledChanged(e); }
     }
 
+    /// <summary>A list of items (a ListBox) whose font and colours follow Appearance.</summary>
+    [DesignerCategory("")]
+    public class ListBoxControl : ListBox, ISupportInitialize
+    {
+        public ListBoxControl()
+        {
+            Appearance.Changed += (s, e) => Appearance.ApplyTo(this);
+        }
+
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+        public bool HotTrackItems { get; set; }
+        public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel();
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
     /// <summary>A vertical scroll bar (the rich edit exposes one that follows its text).</summary>
     [DesignerCategory("")]
     public class VScrollBar : System.Windows.Forms.VScrollBar
