@@ -6,7 +6,8 @@
 //   records/<topic>_<type>.json          topic transcripts; legal.json: articles {lawName, articleNo, content}
 //   soundcards/<court>.json, voices/<court>.json, translations/<type>.json {"word": "translation"}
 //   version.json, archive/, config/<project>/<version>/{version,config}.json, stats/, monitor/
-// (downloadMark/uploadHtmlMark, the page upload, is PageHtml.cs's.)
+//   hotwords/<case>.json (or <court>.json)  a case's hot-word record, tts/ the speech it made
+// (downloadMark/uploadHtmlMark, the page upload, is PageHtml.cs's; the client's own paths Court.Client.cs's.)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,7 +24,6 @@ namespace CourtServer
             // dossier material
             Route("POST", "/dossierMaterial/upload/*", r => DossierUpload(r, Tail(r.Path), true));
             Route("POST", "/caseInfo/uploads/*", r => DossierUpload(r, Tail(r.Path), false));
-            Route("POST", "/caseInfo/files/uploads", r => DossierUpload(r, null, false));
             Route("GET", "/dossierMaterial/queryCaseTreeById/*", r => Reply.Json(CaseTree(Tail(r.Path))));
             Route("GET", "/dossierMaterial/queryLocalFileTree", r => Ok(TopicMaterial(r, "local")));
             Route("GET", "/dossierMaterial/querySycFileTree", r => Ok(TopicMaterial(r, "wenshu")));
@@ -90,12 +90,10 @@ namespace CourtServer
             Route("POST", "/cases/saveContent", r => Record("archive", "saved", JToken.Parse(r.BodyText)));
             Route("POST", "/upload/archiveImport", r => Record("archive", "imported", JToken.Parse(r.BodyText)));
             Route("POST", "/cases/getCaseNo", r => Text((string)OpenCase(r.BodyText.Trim())?["caseNo"] ?? ""));
-            Route("GET", "/thirdCaseInfo/courtTrial/query", r => Ok(OpenCase(r.Query("courtId"))));
+            Route("GET", "/thirdCaseInfo/courtTrial/query", r => CourtTrial(r.Query("courtId")));
             // the rest of the back end's paths
             Route("POST", "/sup/user/login", Login);
             Route("POST", "/sup/user/logoutbyaccount", LogoutAccount);
-            Route("POST", "/caseInfo/notesList", r => Ok(Load(Data("notes", (string)BodyJson(r)["caseInfoId"], "uploads.json"), new JArray())));
-            Route("POST", "/caseInfo/notes/upload", r => Record("notes/" + BodyJson(r)["caseInfoId"], "audios", BodyJson(r)));
             Route("POST", "/notesVoiceHandle/query/", r => Record("stats", "analysis", BodyJson(r)));
             Route("POST", "/clientLogs/uploadLogsSingle", r => Record("stats", "clientLogs", BodyJson(r)));
             Route("POST", "/clientLogs/uploadLogs", r => StoreUpload(r, "logs", "courtId", true));
@@ -166,7 +164,8 @@ namespace CourtServer
             return entry;
         }
 
-        /// <summary>Files of a multipart upload become material of the case: {success[{jzid,file,type}], failed[]}.</summary>
+        /// <summary>Files of a multipart upload become material of the case: {success[{jzid,file,type,fileSize}], failed[],
+        /// data{caseDocmentList, failedFiles "a,b"}} (the client reads data).</summary>
         private Reply DossierUpload(Request r, string caseId, bool base64Names)
         {
             var form = ParseForm(r);
@@ -179,9 +178,10 @@ namespace CourtServer
                 if (file.Value.Length == 0)
                     failed.Add(new JObject { ["name"] = name, ["code"] = 400 });
                 else
-                    success.Add(AddEntry(caseId, name, file.Value, "local"));
+                    success.Add(AddEntry(caseId, name, file.Value, "local", new JObject { ["fileSize"] = file.Value.Length }));
             }
-            return Reply.Json(new JObject { ["success"] = success, ["failed"] = failed });
+            var data = new JObject { ["caseDocmentList"] = success, ["failedFiles"] = string.Join(",", failed.Select(f => (string)f["name"])) };
+            return Reply.Json(new JObject { ["success"] = success, ["failed"] = failed, ["data"] = data });
         }
 
         private Reply Page(string caseId, int pageNumber, int pageSize)
@@ -495,14 +495,21 @@ namespace CourtServer
             return Ok(body);
         }
 
-        /// <summary>Replaces the words of the type's glossary in the text (longest first).</summary>
+        /// <summary>
+        /// Replaces the words of the type's glossary in the text (longest first). It cannot translate
+        /// more: for a type it has no glossary of, it answers the text marked with the type. (The notes
+        /// send {text, type}, the side panel {Text, Language}.)
+        /// </summary>
         private Reply Translate(Request r)
         {
             var body = BodyJson(r);
-            var glossary = Load(Data("translations", (string)body["type"] + ".json"), new JObject());
+            var type = (string)(body["type"] ?? body["Language"]);
+            var text = (string)(body["text"] ?? body["Text"]) ?? "";
+            if (string.IsNullOrEmpty(type))
+                return Error(400, "没有翻译类型");
+            var glossary = Load(Data("translations", type + ".json"), new JObject());
             if (!glossary.HasValues)
-                return Error(400, "不支持的翻译类型：" + body["type"]);
-            var text = (string)body["text"] ?? "";
+                return Text($"〔{type}〕{text}");
             foreach (var word in glossary.Properties().OrderByDescending(p => p.Name.Length))
                 text = text.Replace(word.Name, (string)word.Value);
             return Text(text);
@@ -510,29 +517,38 @@ namespace CourtServer
 
         // ---- hot words ----
 
-        private string HotWordPath(JObject body) =>
-            Data("hotwords", (string)body["caseInfoId"] ?? (string)body["courtId"] ?? (string)body["Data"]?["courtId"] ?? "unknown") + ".json";
+        /// <summary>The hot words of the case the body names (caseInfoId or caseId), else of the case on trial in
+        /// the court it names, else of the court.</summary>
+        private string HotWordPath(JObject body)
+        {
+            var courtId = (string)body["courtId"] ?? (string)body["Data"]?["courtId"];
+            var caseId = (string)body["caseInfoId"] ?? (string)body["caseId"] ?? (courtId == null ? null : (string)OpenCase(courtId)?["caseInfoId"]);
+            return Data("hotwords", (caseId ?? courtId ?? "unknown") + ".json");
+        }
 
         private JObject HotWordRecord(JObject body) => Load(HotWordPath(body), new JObject());
 
-        /// <summary>cmd "update" keeps the posted words as the case's hot words; any call answers what is held.</summary>
+        /// <summary>cmd (or type) "update" keeps the posted words (data or hotWords) as the case's hot words; any
+        /// call answers what is held, under data and at the top (where the view models read it).</summary>
         private Reply HotWords(Request r)
         {
             var body = BodyJson(r);
             var record = HotWordRecord(body);
-            if ((string)body["cmd"] == "update")
+            if (((string)body["cmd"] ?? (string)body["type"]) == "update")
             {
-                record["hotword"] = body["data"];
+                record["hotword"] = body["data"] ?? body["hotWords"];
                 Save(HotWordPath(body), record);
             }
-            return Ok(record);
+            var reply = (JObject)record.DeepClone();
+            reply.Merge(new JObject { ["success"] = 0, ["code"] = "0", ["data"] = record });
+            return Reply.Json(reply);
         }
 
         /// <summary>Merges the posted vocabulary fields (forceHotWord sends its words as "data").</summary>
         private Reply UpdateHotWords(JObject body, string dataField)
         {
             var record = HotWordRecord(body);
-            foreach (var p in body.Properties().Where(p => p.Name != "caseInfoId" && p.Name != "courtId"))
+            foreach (var p in body.Properties().Where(p => p.Name != "caseInfoId" && p.Name != "caseId" && p.Name != "courtId"))
                 record[p.Name == "data" && dataField != null ? dataField : p.Name] = p.Value;
             Save(HotWordPath(body), record);
             return Ok(record);
@@ -546,13 +562,15 @@ namespace CourtServer
             return Ok(body.Count());
         }
 
-        /// <summary>A WAV file for the text (one short tone per character), kept under tts/ and served from there.</summary>
+        /// <summary>A WAV file for the text (one short tone per character, shorter as speed rises from 0 to 65535),
+        /// kept under tts/ and served from there.</summary>
         private Reply Speech(Request r)
         {
             var text = (string)BodyJson(r)["text"];
             if (string.IsNullOrEmpty(text))
                 return Error(400, "text为空");
-            const int rate = 8000, perChar = 1600;
+            const int rate = 8000;
+            var perChar = 1600 * 49152 / (16384 + ((int?)BodyJson(r)["speed"] ?? 32767));
             var samples = new byte[text.Length * perChar];
             for (var i = 0; i < samples.Length; i++)
                 samples[i] = (byte)(128 + 60 * Math.Sin(2 * Math.PI * (300 + text[i / perChar] % 500) * i / rate));
@@ -589,6 +607,17 @@ namespace CourtServer
         private JObject OpenCase(string courtId) =>
             Cases().FirstOrDefault(c => Load(Data("trials", (string)c["caseInfoId"] + ".json"), new JArray())
                 .Any(t => t["endTime"].Type == JTokenType.Null && (string)t["courtId"] == courtId));
+
+        /// <summary>The hearing open in the court: its case with the open trial's caseNums, trialSessionId and courtId; code "500" when there is none.</summary>
+        private Reply CourtTrial(string courtId)
+        {
+            var found = OpenCase(courtId);
+            if (found == null)
+                return Reply.Json(new { code = "500", msg = "法庭没有正在进行的庭审：" + courtId });
+            found.Merge(Load(Data("trials", (string)found["caseInfoId"] + ".json"), new JArray())
+                .Last(t => t["endTime"].Type == JTokenType.Null && (string)t["courtId"] == courtId));
+            return Ok(found);
+        }
 
         // ---- the rest ----
 

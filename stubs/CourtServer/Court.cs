@@ -5,9 +5,9 @@
 //   cases/*.json           the cases it knows (one object each, with caseInfoId and caseNo)
 //   trials/<case>.json     the hearings it opened for a case (cases/beginTrial, cases/endTrial)
 //   trialMix/<case>.json   the panel-hearing session it made for a case (trialMix/*)
-//   notes/<case>/...       uploaded notes and their form fields
+//   notes/<case>/...       uploaded notes and their form fields (a trial's under <case>/<caseNum>/, Court.Client.cs)
 //   templates/*            template files it lists and serves
-//   mics/<court>.json      the court's microphones
+//   mics/<court>.json      the court's microphones (each may carry its "language", e.g. "uygur")
 //   logs/<court>/...       uploaded log archives
 using System;
 using System.Collections.Generic;
@@ -32,8 +32,8 @@ namespace CourtServer
             Route("PUT", "/trialMix/suspend", r => MixTrial(r, "suspend"));
             Route("PUT", "/trialMix/recovery", r => MixTrial(r, "recovery"));
             Route("PUT", "/trialMix/end", r => MixTrial(r, "end"));
-            Route("POST", "/caseInfo/notes/uploads", r => StoreUpload(r, "notes", "caseInfoId", false));
-            Route("POST", "/notesVoiceHandle/uploadNotes/", r => StoreUpload(r, "notes", "caseInfoId", true));
+            Route("POST", "/caseInfo/notes/uploads", r => StoreUpload(r, "notes", "caseInfoId", false, trialField: "caseNum"));
+            Route("POST", "/notesVoiceHandle/uploadNotes/", r => StoreUpload(r, "notes", "caseInfoId", true, trialField: "caseNum"));
             Route("POST", "/upload/daily/log", r => StoreUpload(r, "logs", "courtId", false));
             Route("GET", "/cases/getTemplate", Templates);
             Route("GET", "/templates/*", r => ServeFile("templates", r.Path.Substring("/templates/".Length)));
@@ -194,7 +194,7 @@ namespace CourtServer
             session["state"] = step;
             ((JArray)session["steps"]).Add(new JObject { ["step"] = step, ["time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") });
             Save(path, session);
-            return Reply.Json(new { success = 0, result = new { sid = session["sid"], deputySid = session["deputySid"], state = step } });
+            return Reply.Json(new { success = 0, result = new { sid = session["sid"], deputySid = session["deputySid"], state = step, msg = "" } });
         }
 
         // ---- uploads ----
@@ -261,19 +261,21 @@ namespace CourtServer
 
         /// <summary>
         /// Keeps the files of a multipart upload under folder/&lt;key field&gt;/ (names sent as
-        /// Base64 where the client encodes them) and records the form fields beside them.
+        /// Base64 where the client encodes them; in a sub-folder named by the trial field when it is
+        /// sent) and records the form fields beside them.
         /// </summary>
-        private Reply StoreUpload(Request r, string folder, string keyField, bool base64Names, string key = null)
+        private Reply StoreUpload(Request r, string folder, string keyField, bool base64Names, string key = null, string trialField = null)
         {
             var form = ParseForm(r);
             if (form.Files.Count == 0)
                 return Error(400, "没有上传文件");
             key = key ?? (form.Fields.TryGetValue(keyField, out var k) && k != "" ? k : "unknown");
+            var trial = trialField != null && form.Fields.TryGetValue(trialField, out var t) && t != "" ? t : null;
             var names = new JArray();
             foreach (var file in form.Files)
             {
                 var name = base64Names ? Encoding.UTF8.GetString(Convert.FromBase64String(file.Key)) : file.Key;
-                var path = Data(folder, key, Path.GetFileName(name));
+                var path = trial == null ? Data(folder, key, Path.GetFileName(name)) : Data(folder, key, trial, Path.GetFileName(name));
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
                 File.WriteAllBytes(path, file.Value);
                 names.Add(Path.GetFileName(name));
@@ -312,8 +314,14 @@ namespace CourtServer
         private Reply Microphones(Request r) =>
             Reply.Json(Load(Data("mics", Tail(r.Path) + ".json"), new JArray()));
 
+        /// <summary>Keeps the posted list; a microphone keeps what the server holds of it and the client does not send (its language).</summary>
         private Reply SaveMicrophones(string courtId, JArray mics)
         {
+            var held = Load(Data("mics", courtId + ".json"), new JArray());
+            foreach (var mic in mics.OfType<JObject>())
+                foreach (var p in (held.FirstOrDefault(m => (string)m["micId"] == (string)mic["micId"]) as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
+                    if (mic[p.Name] == null)
+                        mic[p.Name] = p.Value;
             Save(Data("mics", courtId + ".json"), mics);
             return Reply.Json(new { success = 0, count = mics.Count });
         }

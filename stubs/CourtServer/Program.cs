@@ -52,11 +52,13 @@ namespace CourtServer
             RegisterCourtRoutes();
             RegisterProxyRoutes();
             RegisterPageRoutes();
+            RegisterClientRoutes();
         }
 
         partial void RegisterCourtRoutes();
         partial void RegisterProxyRoutes();
         partial void RegisterPageRoutes();
+        partial void RegisterClientRoutes();
 
         /// <summary>Routes "METHOD /path"; a path ending in '*' matches every path that starts with it.</summary>
         public void Route(string method, string path, Func<Request, Reply> handler)

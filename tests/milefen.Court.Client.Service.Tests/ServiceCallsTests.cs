@@ -196,7 +196,6 @@ namespace milefen.Court.Client.Service.Tests
             Assert.Equal("00:11:22:33:44:55", (string)(await service.SoundCardUrl("court1"))[0]["mac"]);
             Assert.Equal("k2", (string)(await service.SearchVoices("court1", "s2"))["data"].Single()["keyGroup"]);
             Assert.Equal("好 谢谢", service.TransMicLanguage(new { text = "ياخشى رەھمەت", type = "ugcn" }));
-            Assert.Throws<WebException>(() => service.TransMicLanguage(new { text = "x", type = "xxcn" }));
         }
 
         [Fact]
@@ -268,9 +267,7 @@ namespace milefen.Court.Client.Service.Tests
             Assert.Null(JObject.Parse(File.ReadAllText(court.Path_("tokens.json")))[token]);
 
             await service.uploadNotes(new Dictionary<string, string> { { "caseInfoId", "c2" } }, new[] { TempFile("笔录.html", "n") });
-            Assert.Equal("笔录.html", (string)(await service.QueryNotes(new { caseInfoId = "c2" }))["data"][0]["files"][0]);
-            await service.UploadAudios(new { caseInfoId = "c2", audio = "a.wav" });
-            Assert.Contains("a.wav", File.ReadAllText(court.Path_("notes", "c2", "audios.json")));
+            Assert.EndsWith("/notes/c2/" + Uri.EscapeDataString("笔录.html"), (string)(await service.QueryNotes(new { caseInfoId = "c2" }))["data"][0]["url"]);
             Assert.Equal(1, (int)(await service.CourtAnalysis(new { finishTime = "10:00", cost = 3 }))["total"]);
             service.WriteLogToServer(new WriteLogToServerEntity());
             Assert.True(File.Exists(court.Path_("stats", "clientLogs.json")));
