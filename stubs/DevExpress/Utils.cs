@@ -1,7 +1,7 @@
 // Stand-in for DevExpress.Utils and DevExpress.Utils.Menu (DevExpress WinForms utilities): the
+// super tooltip a gallery item carries (its lines are shown as the item's tooltip), the
 // appearance settings of controls (colours and font, applied by the controls that own them), the
-// three-state boolean, the super tooltip that a gallery item carries (its lines are shown as the
-// item's tooltip), and the menu items that a rich edit's context menu holds (shown as a
+// three-state boolean, and the menu items that a rich edit's context menu holds (shown as a
 // System.Windows.Forms ContextMenuStrip).
 using System;
 using System.Collections.Generic;

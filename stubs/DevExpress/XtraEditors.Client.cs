@@ -1,8 +1,8 @@
 // Stand-in for the DevExpress.XtraEditors members (DevExpress WinForms editors) that the client (011)
 // and the window types of this stand-in use: the user control and form bases, the plain button,
 // scroll bar and splitter, built on their System.Windows.Forms counterparts, and the repository
-// items (editor settings) that bar edit items carry (TextEdit and RepositoryItem: XtraEditors.cs,
-// XtraEditorsRepository.cs).
+// items (editor settings) that bar edit items carry (TextEdit and the base items are in
+// XtraEditors.cs and XtraEditorsRepository.cs).
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -81,6 +81,22 @@ namespace DevExpress.XtraEditors
         protected override void OnMouseEnter(EventArgs e) { hovered = true; ApplyAppearance(); base.OnMouseEnter(e); }
         protected override void OnMouseLeave(EventArgs e) { hovered = false; ApplyAppearance(); base.OnMouseLeave(e); }
         protected override void OnEnabledChanged(EventArgs e) { ApplyAppearance(); base.OnEnabledChanged(e); }
+    }
+
+    /// <summary>A list of items (a ListBox) whose font and colours follow Appearance.</summary>
+    [DesignerCategory("")]
+    public class ListBoxControl : ListBox, ISupportInitialize
+    {
+        public ListBoxControl()
+        {
+            Appearance.Changed += (s, e) => Appearance.ApplyTo(this);
+        }
+
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+        public bool HotTrackItems { get; set; }
+        public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel();
+        public void BeginInit() { }
+        public void EndInit() { }
     }
 
     /// <summary>A vertical scroll bar (the rich edit exposes one that follows its text).</summary>

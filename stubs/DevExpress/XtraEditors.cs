@@ -59,9 +59,9 @@ namespace DevExpress.XtraEditors
             Controls.Add(MaskBox);
             Size = new Size(100, 20);
             MaskBox.TextChanged += (s, e) => { OnTextChanged(e); EditValueChanged?.Invoke(this, e); };
+            MaskBox.MouseEnter += (s, e) => OnMouseEnter(e);
             MaskBox.KeyPress += (s, e) => OnKeyPress(e);
             Properties.Appearance.Changed += (s, e) => Properties.Appearance.ApplyTo(MaskBox);
-            MaskBox.MouseEnter += (s, e) => OnMouseEnter(e);
             MaskBox.KeyDown += (s, e) =>
             {
                 OnKeyDown(e);
@@ -71,10 +71,10 @@ namespace DevExpress.XtraEditors
 
         public override string EditorTypeName => "TextEdit";
         public new RepositoryItemTextEdit Properties => (RepositoryItemTextEdit)base.Properties;
+        public event EventHandler EditValueChanged;
 
         /// <summary>The text box inside the editor, which holds the keyboard focus.</summary>
         public TextBox MaskBox { get; }
-        public event EventHandler EditValueChanged;
 
         public override string Text
         {
@@ -94,6 +94,12 @@ namespace DevExpress.XtraEditors
         {
             base.OnGotFocus(e);
             MaskBox.Focus();
+        }
+
+        protected override void OnFontChanged(EventArgs e)
+        {
+            MaskBox.Font = Font;
+            base.OnFontChanged(e);
         }
     }
 

@@ -8,14 +8,14 @@ using DevExpress.XtraEditors.Controls;
 
 namespace DevExpress.XtraEditors.Repository
 {
-    public class RepositoryItem : ISupportInitialize
+    public class RepositoryItem : Component, ISupportInitialize
     {
         public virtual string EditorTypeName => "BaseEdit";
-        public BaseEdit OwnerEdit { get; internal set; }
-        public AppearanceObject Appearance { get; } = new AppearanceObject();
         public BorderStyles BorderStyle { get; set; }
         public bool AutoHeight { get; set; } = true;
         public string Name { get; set; }
+        public BaseEdit OwnerEdit { get; internal set; }
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
 
         public void BeginInit() { }
 
