@@ -79,6 +79,9 @@ namespace milefen.Court.Client.Views
 
         private void timer1_Tick(object sender, EventArgs e)
         {
+            // The hearing's clock and autosave start once its transcript file is open; before a
+            // hearing is loaded there is no file to save to.
+            if (string.IsNullOrEmpty(fullEditControl.Options.DocumentSaveOptions.CurrentFileName)) return;
             mvvmContext1.OfType<AudioTransformerViewModel>().ViewModel.IncreaseDuration();
         }
 
