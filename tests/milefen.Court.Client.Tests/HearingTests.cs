@@ -6,6 +6,9 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using Apache.NMS;
+using Apache.NMS.ActiveMQ;
+using Apache.NMS.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -36,10 +39,29 @@ namespace milefen.Court.Client.Tests
             }
         }
 
+        [Fact]
+        public void TheHostOpensPausesResumesAndClosesTheCourtAndEachStateIsPublished()
+        {
+            using (var h = new Hearing())
+            {
+                h.Launch();
+                foreach (var type in new[] { 1, 2, 3, 4 })
+                {
+                    h.Send(new { operation = "courtControl", controlType = type });
+                    var reply = h.Next(Hearing.Answer(type), 60);
+                    Assert.True("success" == (string)reply["result"], reply.ToString() + h.Log("System"));
+                }
+                var session = JObject.Parse(File.ReadAllText(Path.Combine(h.Data, "trialMix", "1001.json")));
+                Assert.Equal(new[] { "begin", "suspend", "recovery", "end" }, session["steps"].Select(s => (string)s["step"]));
+                h.Topic(m => (string)m["messageType"] == "CourtState", 10);
+            }
+        }
+
         /// <summary>A client with its own court, a CourtServer that knows case 1001 and the host's TCP connection.</summary>
         internal sealed class Hearing : IDisposable
         {
-            public readonly string Dir = Path.Combine(Path.GetTempPath(), "hearing-" + Guid.NewGuid().ToString("N"));
+            // The host's copy of the client (milefen.Court.Client.Host…): closing asks no confirmation there.
+            public readonly string Dir = Path.Combine(Path.GetTempPath(), "milefen.Court.Client.Host-" + Guid.NewGuid().ToString("N"));
             public readonly string CourtId = "H" + Guid.NewGuid().ToString("N").Substring(0, 8);
             public const string CaseNo = "（2026）测民初1001号";
             public string Data => Path.Combine(Dir, "court");
@@ -47,7 +69,9 @@ namespace milefen.Court.Client.Tests
             private readonly CourtServer.Server court;
             private readonly TcpClient tcp;
             private readonly bool brokerStartedHere;
-            private readonly BlockingCollection<JObject> received = new BlockingCollection<JObject>();
+            private readonly BlockingCollection<JObject> received = new BlockingCollection<JObject>(), published = new BlockingCollection<JObject>();
+            private readonly IConnection broker;
+            private Exception readError;
 
             public Hearing()
             {
@@ -58,6 +82,10 @@ namespace milefen.Court.Client.Tests
                 if (brokerStartedHere) Script("start.sh");
                 court = new CourtServer.Server(courtPort, Data);
                 court.Start();
+                broker = new ConnectionFactory("tcp://127.0.0.1:61613").CreateConnection();
+                var session = broker.CreateSession();
+                session.CreateConsumer(SessionUtil.GetDestination(session, "topic://" + CourtId)).Listener += m => published.Add(JObject.Parse(((ITextMessage)m).Text));
+                broker.Start();
                 Client = StartClient(Dir, CourtId, listenPort, wsPort, $"http://127.0.0.1:{courtPort}/");
                 var deadline = DateTime.Now.AddSeconds(60);
                 while (!Answers(listenPort))
@@ -71,7 +99,7 @@ namespace milefen.Court.Client.Tests
                 {
                     var reader = new JsonTextReader(new StreamReader(tcp.GetStream(), Encoding.UTF8)) { SupportMultipleContent = true };
                     try { while (reader.Read()) received.Add(JObject.Load(reader)); }
-                    catch (Exception) { }
+                    catch (Exception ex) { readError = ex; }
                 }) { IsBackground = true }.Start();
             }
 
@@ -82,12 +110,17 @@ namespace milefen.Court.Client.Tests
             }
 
             /// <summary>The next message from the client that matches (others are skipped).</summary>
-            public JObject Next(Func<JObject, bool> match, int seconds)
+            public JObject Next(Func<JObject, bool> match, int seconds) => Take(received, match, seconds);
+
+            /// <summary>The next message on the court's topic that matches.</summary>
+            public JObject Topic(Func<JObject, bool> match, int seconds) => Take(published, match, seconds);
+
+            private JObject Take(BlockingCollection<JObject> from, Func<JObject, bool> match, int seconds)
             {
                 var deadline = DateTime.Now.AddSeconds(seconds);
-                while (received.TryTake(out var m, Math.Max(0, (int)(deadline - DateTime.Now).TotalMilliseconds)))
+                while (from.TryTake(out var m, Math.Max(0, (int)(deadline - DateTime.Now).TotalMilliseconds)))
                     if (match(m)) return m;
-                throw new TimeoutException("no matching message from the client; log: " + Log("System"));
+                throw new TimeoutException($"no matching message ({readError}); log: " + Log("System"));
             }
 
             /// <summary>The client's answer to a command of this control type (not the receipt sent first).</summary>
@@ -112,6 +145,7 @@ namespace milefen.Court.Client.Tests
             public void Dispose()
             {
                 tcp?.Close();
+                broker?.Close();
                 if (Client != null && !Client.HasExited) Client.Kill();
                 court.Stop();
                 if (brokerStartedHere) Script("stop.sh");
