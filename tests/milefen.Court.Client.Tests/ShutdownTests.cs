@@ -1,0 +1,194 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using DevExpress.Utils.MVVM;
+using milefen.Court.Client.Core;
+using milefen.Court.Client.Events;
+using milefen.Court.Client.Infrastructure.Notify;
+using milefen.Court.Client.Messages;
+using milefen.Court.Client.Service;
+using milefen.Court.Client.Service.Local;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace milefen.Court.Client.Tests
+{
+    /// <summary>Issue 15: announcements, notices and the log upload at exit.</summary>
+    public class ShutdownTests
+    {
+        [Fact]
+        public void AnAnnouncementIsSpokenFromTheServersSpeechAndStoppingEndsIt()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "court-" + Guid.NewGuid().ToString("N"));
+            var court = new CourtServer.Server(ClientStartTests.FreePort(), dir);
+            court.Start();
+            var client = InProcessClient.Start($"http://127.0.0.1:{court.Port}/");
+            try
+            {
+                // 20 characters of court rules: 4 s of speech at the middle speed.
+                Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TempFile"));
+                client.Run(() => BroadcastManager.Save(new string('肃', 20), "证人到庭", "审判长入庭", "5"));
+                client.Run(() => client.Click("barButtonItem1"));
+                var wav = Until(() => Directory.Exists(Path.Combine(dir, "tts")) ? Directory.GetFiles(Path.Combine(dir, "tts")).FirstOrDefault() : null, 10000);
+                Assert.NotNull(wav);
+                Assert.True(Until(() => client.Get(() => client.Model.Broadcasting), 5000), "the announcement is not playing");
+                Thread.Sleep(1000);
+                Assert.True(client.Get(() => client.Model.Broadcasting), "the announcement ended before its audio");
+                var stopped = Stopwatch.StartNew();
+                TtsService.Stop();
+                Assert.True(Until(() => !client.Get(() => client.Model.Broadcasting), 5000), "stopping did not end the announcement");
+                Assert.True(stopped.ElapsedMilliseconds < 2000);
+            }
+            finally
+            {
+                client.Close();
+                court.Stop();
+            }
+        }
+
+        [Fact]
+        public void WaitAndWarningBoxesAndNoticesShowAndCloseAsTheViewModelAsks()
+        {
+            var client = InProcessClient.Start("http://127.0.0.1:1/");
+            try
+            {
+                var vm = client.Model;
+                vm.ShowOrCloseWaitForm(true);
+                Assert.Contains("请稍候……", client.Notices());
+                vm.ShowOrCloseWaitForm(false);
+                Assert.DoesNotContain("请稍候……", client.Notices());
+
+                client.Run(() => vm.EventAggregator.Notify(new NotificationMessage { State = ProcessingState.WarningShow, IsWarningShow = true, Text = "音频中断" }));
+                Assert.True(Until(() => client.Notices().Contains("音频中断"), 5000), "no warning box");
+                client.Run(() => vm.EventAggregator.Notify(new NotificationMessage { State = ProcessingState.Clear, IsWarningShow = false }));
+                Assert.True(Until(() => !client.Notices().Contains("音频中断"), 5000), "the warning box stayed");
+
+                client.Run(() => vm.EventAggregator.Notify(new NotificationMessage { Text = "上传成功" }));
+                client.Run(() => vm.EventAggregator.Notify(new NotificationMessage { State = ProcessingState.Error, Text = "上传失败" }));
+                Assert.True(Until(() => client.Notices().Contains("上传成功") && client.Notices().Contains("上传失败"), 5000), "no notices");
+                Assert.True(Until(() => client.Notices().Length == 0, 8000), "the notices did not close by themselves");
+            }
+            finally { client.Close(); }
+        }
+
+        [Fact]
+        public void AfterTheClientExitsItsLogUploadHelperSendsTheDaysLogsToTheServer()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "client-" + Guid.NewGuid().ToString("N"));
+            int listenPort = ClientStartTests.FreePort(), courtPort = ClientStartTests.FreePort();
+            bool brokerStartedHere = !ClientStartTests.Answers(61613);
+            if (brokerStartedHere) ClientStartTests.Script("start.sh");
+            var court = new CourtServer.Server(courtPort, Path.Combine(dir, "court"));
+            court.Start();
+            var url = $"http://127.0.0.1:{courtPort}/";
+            Process client = null;
+            try
+            {
+                client = ClientStartTests.StartClient(dir, "T" + Guid.NewGuid().ToString("N").Substring(0, 8), listenPort, ClientStartTests.FreePort(), url);
+                Assert.True(Until(() => ClientStartTests.Answers(listenPort) || client.HasExited, 60000) && !client.HasExited, "the client did not start");
+
+                // The helper runs beside the client with the client's process id and the server's address.
+                var helper = Path.Combine(dir, "milefen.Court.Client.UploadLog.exe");
+                var args = Until(() => Directory.GetDirectories("/proc").Select(p => Read(Path.Combine(p, "cmdline")).Split('\0'))
+                    .FirstOrDefault(a => a.Contains(helper)), 10000);
+                Assert.NotNull(args);
+                var inArgs = UploadLogInArgs.ParseBase64(args[Array.IndexOf(args, helper) + 1]);
+                Assert.Equal((client.Id, url), (inArgs.ProcessId, inArgs.ControlCenterURL));
+
+                using (var tcp = new System.Net.Sockets.TcpClient("127.0.0.1", listenPort))
+                {
+                    var quit = Encoding.UTF8.GetBytes("{\"operation\":\"processControl\",\"controlType\":2}");
+                    tcp.GetStream().Write(quit, 0, quit.Length);
+                    Assert.True(client.WaitForExit(30000), "the client did not end");
+                }
+
+                var zipName = "Log_" + DateTime.Now.ToString("yyyy-MM-dd") + ".zip";
+                var uploaded = Until(() => Directory.Exists(Path.Combine(dir, "court", "logs"))
+                    ? Directory.GetFiles(Path.Combine(dir, "court", "logs"), zipName, SearchOption.AllDirectories).FirstOrDefault() : null, 20000);
+                Assert.NotNull(uploaded);
+                using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(uploaded))
+                    Assert.Contains(zip.Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>(), e => e.Name.EndsWith(".log"));
+            }
+            finally
+            {
+                if (client != null && !client.HasExited) client.Kill();
+                court.Stop();
+                if (brokerStartedHere) ClientStartTests.Script("stop.sh");
+                try { Directory.Delete(dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+            }
+        }
+
+        private static string Read(string path)
+        {
+            try { return File.ReadAllText(path); } catch (Exception) { return ""; }
+        }
+
+        private static T Until<T>(Func<T> get, int ms)
+        {
+            var deadline = DateTime.Now.AddMilliseconds(ms);
+            T value;
+            while (Equals(value = get(), default(T)) && DateTime.Now < deadline) Thread.Sleep(100);
+            return value;
+        }
+
+        /// <summary>
+        /// The main window and its view model in this process, on a UI thread of their own, with the
+        /// services Program registers; the window is not shown, so no log-upload helper starts.
+        /// </summary>
+        private class InProcessClient
+        {
+            private static InProcessClient current;
+            private MainView view;
+            public MainViewModel Model;
+
+            public static InProcessClient Start(string url)
+            {
+                ConfigurationService.LoadFormAppconfig();
+                ConfigurationService.ControlCenterURL = url;
+                if (current != null) return current;
+                var client = new InProcessClient();
+                Exception error = null;
+                var ready = new ManualResetEvent(false);
+                var thread = new Thread(() =>
+                {
+                    try
+                    {
+                        var ui = new Control { Visible = false };
+                        var handle = ui.Handle;
+                        MVVMContext.RegisterDefaultService(new EventAggregator(new ControlDispatcherFacade(ui)));
+                        MVVMContext.RegisterDefaultService(new Service.MQ.ActiveMQMessageService());
+                        MVVMContext.RegisterDefaultService(new MicrophoneManager());
+                        client.view = new MainView();
+                        handle = client.view.Handle;
+                        var context = (MVVMContext)typeof(MainView).GetField("mvvmContext1", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(client.view);
+                        client.Model = context.GetViewModel<MainViewModel>();
+                    }
+                    catch (Exception ex) { error = ex; }
+                    ready.Set();
+                    if (error == null) Application.Run();
+                }) { IsBackground = true };
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.Start();
+                Assert.True(ready.WaitOne(60000), "the main window was not made");
+                Assert.Null(error);
+                return current = client;
+            }
+
+            public void Run(Action action) => view.Invoke(action);
+
+            public T Get<T>(Func<T> get) => (T)view.Invoke(get);
+
+            public void Click(string item) =>
+                ((DevExpress.XtraBars.BarItem)typeof(MainView).GetField(item, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(view)).PerformClick();
+
+            /// <summary>The texts of the notice boxes open now.</summary>
+            public string[] Notices() => Get(() => Application.OpenForms.OfType<MessageProcessBox>().Select(b => b.Controls["lbMessage"].Text).ToArray());
+
+            public void Close() => Run(() => { foreach (var box in Application.OpenForms.OfType<MessageProcessBox>().ToList()) box.Close(); });
+        }
+    }
+}
