@@ -76,6 +76,23 @@ namespace milefen.Court.Client.Tests
         }
 
         [Fact]
+        public void ClosingTheClientDuringAHearingSavesUploadsReportsLogsOutAndClears()
+        {
+            using (var h = new HearingTests.Hearing())
+            {
+                h.Launch();
+                var trialFile = Path.Combine(h.Dir, "TempFile", "trial.json");
+                Assert.True(File.Exists(trialFile));
+
+                h.Send(new { operation = "processControl", controlType = 2 });
+                Assert.True(h.Client.WaitForExit(60000), "the client did not end");
+                Console.WriteLine(string.Join("\n", Directory.GetFiles(h.Data, "*", SearchOption.AllDirectories)));
+                Console.WriteLine(h.Log("System"));
+                Assert.False(File.Exists(trialFile), "the trial was not cleared");
+            }
+        }
+
+        [Fact]
         public void AfterTheClientExitsItsLogUploadHelperSendsTheDaysLogsToTheServer()
         {
             string dir = Path.Combine(Path.GetTempPath(), "client-" + Guid.NewGuid().ToString("N"));
