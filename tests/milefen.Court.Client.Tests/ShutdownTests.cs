@@ -5,12 +5,16 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using Apache.NMS;
+using Apache.NMS.ActiveMQ;
+using Apache.NMS.Util;
 using DevExpress.Utils.MVVM;
 using milefen.Court.Client.Core;
 using milefen.Court.Client.Events;
 using milefen.Court.Client.Infrastructure.Notify;
 using milefen.Court.Client.Messages;
 using milefen.Court.Client.Service;
+using milefen.Court.Client.Service.Entity;
 using milefen.Court.Client.Service.Local;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -76,18 +80,46 @@ namespace milefen.Court.Client.Tests
         }
 
         [Fact]
-        public void ClosingTheClientDuringAHearingSavesUploadsReportsLogsOutAndClears()
+        public void ClosingTheClientDuringAHearingEndsItTellsTheCourtUploadsReportsAndClears()
         {
             using (var h = new HearingTests.Hearing())
             {
-                h.Launch();
+                // The launch as Hearing.Launch sends it; its reply and the view-loaded notice come in either order.
+                h.Send(new { operation = "processControl", controlType = 1, caseName = HearingTests.Hearing.CaseNo, caseData = new { xyId = h.CourtId, soundCardMac = "AA-BB-CC-DD-EE-FF" }, templateUrl = "" });
+                Func<JObject, bool> answer = HearingTests.Hearing.Answer(1), loaded = m => (string)m["type"] == "viewLoadStatus";
+                var first = h.Next(m => answer(m) || loaded(m), 60);
+                var second = h.Next(answer(first) ? loaded : answer, 60);
+                Assert.Equal(("success", "success"), ((string)(first["result"] ?? first["status"]), (string)(second["result"] ?? second["status"])));
                 var trialFile = Path.Combine(h.Dir, "TempFile", "trial.json");
                 Assert.True(File.Exists(trialFile));
+                h.Send(new { operation = "courtControl", controlType = 1 });
+                Assert.Equal("success", (string)h.Next(m => (string)m["action"] == "reply" && (string)m["msg"] == "开庭成功" || (string)m["result"] == "failed", 60)["result"]);
 
-                h.Send(new { operation = "processControl", controlType = 2 });
-                Assert.True(h.Client.WaitForExit(60000), "the client did not end");
-                Console.WriteLine(string.Join("\n", Directory.GetFiles(h.Data, "*", SearchOption.AllDirectories)));
-                Console.WriteLine(h.Log("System"));
+                var connection = new ConnectionFactory("tcp://127.0.0.1:61613").CreateConnection();
+                try
+                {
+                    var session = connection.CreateSession();
+                    var heard = new System.Collections.Concurrent.BlockingCollection<string>();
+                    session.CreateConsumer(SessionUtil.GetDestination(session, "topic://" + h.CourtId)).Listener += m => heard.Add(((ITextMessage)m).Text);
+                    connection.Start();
+
+                    h.Send(new { operation = "processControl", controlType = 2 });
+                    Assert.True(h.Client.WaitForExit(60000), "the client did not end");
+                    Assert.Equal(0, h.Client.ExitCode);
+                    string closed = null;
+                    while (closed == null && heard.TryTake(out var text, 5000))
+                        if (text.Contains("\"Control\"")) closed = text;
+                    Assert.NotNull(closed);
+                    Assert.Equal((int)ControlType.ClientClosed, (int)JObject.Parse(closed)["messageMap"]["ControlContent"]);
+                }
+                finally { connection.Close(); }
+
+                Assert.Equal("end", (string)JObject.Parse(File.ReadAllText(Path.Combine(h.Data, "trialMix", "1001.json")))["state"]);
+                var report = (JObject)JArray.Parse(File.ReadAllText(Path.Combine(h.Data, "stats", "analysis.json"))).Last["value"];
+                Assert.Equal(("1001", h.CourtId), ((string)report["caseInfoId"], (string)report["courtId"]));
+                var upload = JArray.Parse(File.ReadAllText(Path.Combine(h.Data, "notes", "1001", "uploads.json"))).Last;
+                Assert.Equal(("1", "Transform.rtf"), ((string)upload["fields"]["notesType"], (string)upload["files"][0]));
+                Assert.True(File.Exists(Path.Combine(h.Data, "notes", "1001", "1", "Transform.rtf")));
                 Assert.False(File.Exists(trialFile), "the trial was not cleared");
             }
         }
