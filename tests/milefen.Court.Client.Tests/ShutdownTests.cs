@@ -36,9 +36,14 @@ namespace milefen.Court.Client.Tests
                 // 20 characters of court rules: 4 s of speech at the middle speed.
                 Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TempFile"));
                 client.Run(() => BroadcastManager.Save(new string('肃', 20), "证人到庭", "审判长入庭", "5"));
+                // Stopped while its speech is still being fetched: it ends and does not start later.
+                client.Run(() => { client.Click("barButtonItem1"); TtsService.Stop(); });
+                Assert.True(Until(() => !client.Get(() => client.Model.Broadcasting), 1000), "stopping before the audio came did not end the announcement");
+                Thread.Sleep(1500);
+                Assert.False(client.Get(() => client.Model.Broadcasting), "the stopped announcement played");
+
                 client.Run(() => client.Click("barButtonItem1"));
-                var wav = Until(() => Directory.Exists(Path.Combine(dir, "tts")) ? Directory.GetFiles(Path.Combine(dir, "tts")).FirstOrDefault() : null, 10000);
-                Assert.NotNull(wav);
+                Assert.True(Until(() => Directory.Exists(Path.Combine(dir, "tts")) && Directory.GetFiles(Path.Combine(dir, "tts")).Length == 2, 10000), "the server made no speech");
                 Assert.True(Until(() => client.Get(() => client.Model.Broadcasting), 5000), "the announcement is not playing");
                 Thread.Sleep(1000);
                 Assert.True(client.Get(() => client.Model.Broadcasting), "the announcement ended before its audio");

@@ -11,13 +11,16 @@ namespace milefen.Court.Client.Service.Local
     /// <summary>
     /// Spoken announcements: the server turns the text into audio (tts, at the speed set) and the
     /// client plays it. BroadcastStarted and BroadcastCompleted frame each announcement; a new one
-    /// or Stop ends the one playing.
+    /// or Stop ends the one playing or still being fetched.
     /// </summary>
     public static class TtsService
     {
         private static readonly object sync = new object();
         private static IWavePlayer output;
         private static WaveStream audio;
+        /// <summary>Counts Play and Stop calls; a fetch whose count has moved on is not played.</summary>
+        private static int generation;
+        private static bool pending;
 
         public static event EventHandler BroadcastStarted;
         public static event EventHandler BroadcastCompleted;
@@ -35,6 +38,8 @@ namespace milefen.Court.Client.Service.Local
         {
             if (string.IsNullOrEmpty(text)) return;
             Stop();
+            int mine;
+            lock (sync) { mine = ++generation; pending = true; }
             BroadcastStarted?.Invoke(null, EventArgs.Empty);
             Task.Run(async () =>
             {
@@ -42,13 +47,14 @@ namespace milefen.Court.Client.Service.Local
                 {
                     var reply = await new BusinessService().GetTTSAudioUrl(new { text, speed = Speed });
                     var url = (string)(reply["data"]?["url"] ?? reply["url"]);
-                    var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TempFile", "tts.wav");
-                    Directory.CreateDirectory(Path.GetDirectoryName(path));
+                    byte[] wav;
                     using (var client = new WebClient())
-                        client.DownloadFile(url, path);
+                        wav = client.DownloadData(url);
                     lock (sync)
                     {
-                        audio = new WaveFileReader(path);
+                        if (mine != generation) return;
+                        pending = false;
+                        audio = new WaveFileReader(new MemoryStream(wav));
                         output = NAudioPlayerControl.CreateOutput(audio);
                         output.PlaybackStopped += (s, e) => Finish(s as IWavePlayer);
                         output.Play();
@@ -57,6 +63,11 @@ namespace milefen.Court.Client.Service.Local
                 catch (Exception ex)
                 {
                     LogManager.SystemLogger.Error(ex, "语音播报失败");
+                    lock (sync)
+                    {
+                        if (mine != generation) return;
+                        pending = false;
+                    }
                     Finish(null);
                 }
             });
@@ -65,8 +76,16 @@ namespace milefen.Court.Client.Service.Local
         public static void Stop()
         {
             IWavePlayer playing;
-            lock (sync) playing = output;
-            playing?.Stop();
+            bool fetching;
+            lock (sync)
+            {
+                generation++;
+                playing = output;
+                fetching = pending;
+                pending = false;
+            }
+            if (playing != null) playing.Stop();
+            else if (fetching) BroadcastCompleted?.Invoke(null, EventArgs.Empty);
         }
 
         private static void Finish(IWavePlayer player)
