@@ -113,7 +113,6 @@ namespace milefen.Court.Client.Views
                 this.EventAggregator.Subscribe<milefen.Court.Client.Messages.PersonalityConfigViewMessage>(async msg =>
                 {
                     var AllHotwords = msg.AllHotwords;
-                    await AddHotWordsTotalToService();
                     // Server lists are appended after any terms already in the list. They are not
                     // merged or deduplicated against them. TmyHotword entries become ordinary
                     // terms and FoeHotword entries become foe terms.
@@ -132,11 +131,27 @@ namespace milefen.Court.Client.Views
                     //添加集合均在UI线程，故使用集合CollectionChanged可行
                     if (this.HotWords.Any())
                         CollectionChanged?.Invoke(ListOperation.Init, -1);
+                    // Uploaded once the case's words are in the list, not the empty list before them.
+                    await AddHotWordsTotalToService();
+                });
+                // The hearing is loaded: its case, whose hot words go to this list and the vocabularies.
+                this.EventAggregator.Subscribe<milefen.Court.Client.Messages.DoInitializationMessage>(async msg =>
+                {
+                    this.caseInfoId = (Thread.CurrentPrincipal as LoginPrincipal)?.TrialInfo.CaseInfoId;
+                    this.caseNo = (Thread.CurrentPrincipal as LoginPrincipal)?.TrialInfo.CaseNo;
+                    var words = await GetHotwordsFromService();
+                    if (words == null)
+                        return;
+                    var info = words.ToObject<HotWordInfo>();
+                    info.TmyHotword = (string)words["hotword"];
+                    EventAggregator.Notify(new milefen.Court.Client.Messages.PersonalityConfigViewMessage { AllHotwords = info });
+                    EventAggregator.Notify(new milefen.Court.Client.Messages.ForPersonalityConfigViewMessage { AllHotwords = info });
                 });
                 this.EventAggregator.Subscribe<milefen.Court.Client.Messages.PatchResultMessage>(async msg =>
                 {
                     // This blocks the handling thread for five seconds before the full upload.
                     Thread.Sleep(5000);
+                    this.patchResultHotWord = msg.PatchResultHotWord;
                     await AddHotWordsTotalToService();
                 });
             }
