@@ -55,13 +55,14 @@ namespace milefen.Court.Client.Tests
         private JObject Held(params string[] path)
         {
             var file = Path.Combine(new[] { dir, "court" }.Concat(path).ToArray());
-            return File.Exists(file) ? JObject.Parse(File.ReadAllText(file)) : new JObject();
+            try { return JObject.Parse(File.ReadAllText(file)); }
+            catch (Exception ex) when (ex is IOException || ex is Newtonsoft.Json.JsonException) { return new JObject(); } // not there yet, or being written
         }
 
         private static void WaitFor(Func<bool> done, string what)
         {
             var deadline = DateTime.Now.AddSeconds(20);
-            while (!done() && DateTime.Now < deadline) Thread.Sleep(100);
+            while (!done() && DateTime.Now < deadline) { Application.DoEvents(); Thread.Sleep(100); }
             Assert.True(done(), what);
         }
 
@@ -99,6 +100,57 @@ namespace milefen.Court.Client.Tests
             events.Notify(new KeyboardHookMessage { Key = Keys.F1 });
             Assert.Equal("证人", inserted.Last());
             WaitFor(() => (string)Held("hotwords", "C1.json")["forceHotword"] == "证人", "the force word was not synced");
+        }
+
+        [Fact]
+        public void TheTrainedHotWordsAreShownAndTheKeptOnesGoUpWithTheCaseHotWords()
+        {
+            Directory.CreateDirectory(Path.Combine(dir, "court", "hotwords"));
+            File.WriteAllText(Path.Combine(dir, "court", "hotwords", "C1.json"), "{\"hotword\":\"原告\",\"personNameAuto\":\"张三,李四\",\"placeNameAuto\":\"北京\"}");
+            var personality = ViewModelSource.Create<PersonalityConfigViewModel>();
+            var caseConfig = ViewModelSource.Create<CaseConfigViewModel>();
+            events.Notify(new DoInitializationMessage());
+            WaitFor(() => personality.HotWords.Count == 1, "the case's hot words were not listed");
+
+            string kept;
+            using (var view = new PatchResultView())
+            {
+                WaitFor(() => view.HotWord != "", "the trained words were not shown");
+                kept = view.HotWord;
+            }
+            Assert.Equal("张三,李四,北京", kept);
+            caseConfig.SendPatchResultMessage(kept);
+            WaitFor(() => (string)Held("hotwords", "C1.json")["hotword"] == "原告,张三,李四,北京", "the trained words were not sent on");
+            WaitFor(() => HotWordManager.GetHotText() == "原告,张三,李四,北京", "the trained words were not saved");
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task FeedbackWithAttachmentsReachesTheServerAndTheLimitsAreRefusedWithTheirMessages()
+        {
+            Directory.CreateDirectory(dir);
+            var files = Enumerable.Range(1, 4).Select(i => Path.Combine(dir, i + ".txt")).ToArray();
+            foreach (var f in files) File.WriteAllText(f, "附件" + f);
+            var big = Path.Combine(dir, "big.txt");
+            File.WriteAllBytes(big, new byte[11 * 1024 * 1024]);
+            var vm = ViewModelSource.Create<UserCenterViewModel>();
+            var check = typeof(UserCenterViewModel).GetMethod("CheckValidate", BindingFlags.NonPublic | BindingFlags.Instance);
+            Func<string[], bool> choose = chosen => (bool)check.Invoke(vm, new object[] { chosen });
+
+            Assert.False(choose(files));
+            Assert.Equal("最多可以导入3个文件,已达上限!", vm.ErrorText);
+            Assert.False(choose(new[] { big }));
+            Assert.Equal("最多可以导入文件大小为10M,现已达到上限!", vm.ErrorText);
+            Assert.True(choose(files.Take(2).ToArray()));
+            foreach (var f in files.Take(2)) vm.CaseDocments.Add(f);
+
+            vm.Description = new string('问', 600);
+            vm.Phone = "13800000000";
+            await vm.Commit();
+            Assert.True(vm.IsSuccess, vm.ErrorText);
+            var sent = (JObject)JArray.Parse(File.ReadAllText(Path.Combine(dir, "court", "feedback", "feedback.json")))[0];
+            Assert.Equal(500, ((string)sent["fields"]["problemDescribe"]).Length);
+            Assert.Equal(new[] { "1.txt", "2.txt" }, sent["files"].Select(f => (string)f));
+            Assert.Equal(File.ReadAllText(files[1]), File.ReadAllText(Path.Combine(dir, "court", "feedback", "1", "2.txt")));
         }
     }
 }
