@@ -152,5 +152,32 @@ namespace milefen.Court.Client.Tests
             Assert.Equal(new[] { "1.txt", "2.txt" }, sent["files"].Select(f => (string)f));
             Assert.Equal(File.ReadAllText(files[1]), File.ReadAllText(Path.Combine(dir, "court", "feedback", "1", "2.txt")));
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task ThePersonVocabularyIsListedFromTheCaseHotWordsAndKeepsItsAdditions()
+        {
+            Directory.CreateDirectory(Path.Combine(dir, "court", "hotwords"));
+            File.WriteAllText(Path.Combine(dir, "court", "hotwords", "C1.json"), "{\"personName\":\"张三\",\"personNameAuto\":\"李四,李四\",\"placeName\":\"北京\"}");
+            ViewModelSource.Create<PersonalityConfigViewModel>();
+            var persons = ViewModelSource.Create<ForeverPersonalityConfigViewModel>();
+            persons.EnumType = EnumHelper.HotwordsEunmType.PersonName;
+            events.Notify(new DoInitializationMessage());
+            WaitFor(() => persons.HotWords.Count == 2, "the person names were not listed");
+            Assert.Equal(new[] { ("张三", false), ("李四", true) }, persons.HotWords.Select(w => (w.Hotword, w.IsAuto)));
+            await persons.Add("王五");
+            Assert.Equal("王五", persons.HotWords.Last().Hotword);
+        }
+
+        [Fact]
+        public void TheLitigantAndBystanderPagesAreTheSettingsAddressesWithTheTrialCode()
+        {
+            // The tests run with the client's settings (App.config).
+            var settings = System.Configuration.ConfigurationManager.AppSettings;
+            var vm = ViewModelSource.Create<AuthenticationViewModel>();
+            vm.InitWeb();
+            WaitFor(() => vm.BystanderUrl != null, "the pages' addresses were not made");
+            Assert.Equal(settings["LitigantUrl"] + "T7", vm.LitigantUrl.ToString());
+            Assert.Equal(settings["BystanderUrl"] + "T7", vm.BystanderUrl.ToString());
+        }
     }
 }
