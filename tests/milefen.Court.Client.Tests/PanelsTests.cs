@@ -179,5 +179,20 @@ namespace milefen.Court.Client.Tests
             Assert.Equal(settings["LitigantUrl"] + "T7", vm.LitigantUrl.ToString());
             Assert.Equal(settings["BystanderUrl"] + "T7", vm.BystanderUrl.ToString());
         }
+
+        [Fact]
+        public void TheCaseEarlierSummaryRecordsAreListed()
+        {
+            var court = Path.Combine(dir, "court");
+            foreach (var d in new[] { "cases", "trials", Path.Combine("notes", "C1", "1") }) Directory.CreateDirectory(Path.Combine(court, d));
+            File.WriteAllText(Path.Combine(court, "cases", "C1.json"), "{\"caseInfoId\":\"C1\",\"caseNo\":\"(2026)1号\"}");
+            File.WriteAllText(Path.Combine(court, "trials", "C1.json"), "[{\"caseInfoId\":\"C1\",\"caseNums\":1}]");
+            File.WriteAllText(Path.Combine(court, "notes", "C1", "uploads.json"), "[{\"fields\":{\"caseNum\":\"1\",\"notesType\":\"2\"},\"files\":[\"summary.docx\"]}]");
+            File.WriteAllText(Path.Combine(court, "notes", "C1", "1", "summary.docx"), "笔录");
+            var vm = ViewModelSource.Create<AssistEditViewModel>();
+            vm.DownloadFile();
+            WaitFor(() => vm.SummaryUrl.Count == 1, "the earlier record was not listed");
+            Assert.EndsWith("/notes/C1/1/summary.docx", vm.SummaryUrl[0]);
+        }
     }
 }
