@@ -194,5 +194,29 @@ namespace milefen.Court.Client.Tests
             WaitFor(() => vm.SummaryUrl.Count == 1, "the earlier record was not listed");
             Assert.EndsWith("/notes/C1/1/summary.docx", vm.SummaryUrl[0]);
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task CaseMaterialGoesUpWholeOrInChunksAndAFileOverTheLimitIsRefused()
+        {
+            Directory.CreateDirectory(dir);
+            string doc = Path.Combine(dir, "起诉状.pdf"), audio = Path.Combine(dir, "庭审.mp3"), huge = Path.Combine(dir, "huge.mp4");
+            File.WriteAllText(doc, "起诉状");
+            var sound = new byte[25 * 1024 * 1024 + 7];
+            new Random(1).NextBytes(sound);
+            File.WriteAllBytes(audio, sound);
+            using (var f = new FileStream(huge, FileMode.Create)) f.SetLength(6L * 1024 * 1024 * 1024);
+            var vm = ViewModelSource.Create<CaseConfigViewModel>();
+            Func<string, object[], object> call = (name, args) =>
+                typeof(CaseConfigViewModel).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, args);
+
+            Assert.False((bool)call("checkValidate", new object[] { new[] { doc, huge } }));
+            Assert.Contains("单个文件大小不可超过5G，请重新导入!", notices);
+            Assert.True((bool)call("checkValidate", new object[] { new[] { doc, audio } }));
+            await (System.Threading.Tasks.Task)call("upLoadDoc", new object[] { new[] { doc } });
+            Assert.Equal(1, await (System.Threading.Tasks.Task<int>)call("UploadAudio", new object[] { new List<string> { audio } }));
+            var held = Path.Combine(dir, "court", "dossier", "C1", "files");
+            Assert.Equal("起诉状", File.ReadAllText(Path.Combine(held, "1_起诉状.pdf")));
+            Assert.Equal(sound, File.ReadAllBytes(Path.Combine(held, "2_庭审.mp3")));
+        }
     }
 }
