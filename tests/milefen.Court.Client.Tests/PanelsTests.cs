@@ -11,6 +11,7 @@ using milefen.Court.Client.Events;
 using milefen.Court.Client.Messages;
 using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.Entity;
+using milefen.Court.Client.Service.Local;
 using milefen.Court.Client.Views;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -217,6 +218,35 @@ namespace milefen.Court.Client.Tests
             var held = Path.Combine(dir, "court", "dossier", "C1", "files");
             Assert.Equal("起诉状", File.ReadAllText(Path.Combine(held, "1_起诉状.pdf")));
             Assert.Equal(sound, File.ReadAllBytes(Path.Combine(held, "2_庭审.mp3")));
+        }
+
+        [Fact]
+        public void TheModeSwitchesKeepTheTimeInEachModeWhichIsReportedAndTheTtsSpeedFollowsTheSettings()
+        {
+            var temp = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TempFile");
+            Directory.CreateDirectory(temp);
+            File.WriteAllText(Path.Combine(temp, "broadcast.json"), "[{\"Type\":3,\"Value\":\"4\"}]");
+            var vm = ViewModelSource.Create<MainViewModel>();
+            var fields = typeof(MainViewModel);
+            Action<string, object> set = (name, value) => fields.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(vm, value);
+            Func<string, double> minutes = name => (double)fields.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(vm);
+            set("currentTrial", new TrialInfoObject { CaseNo = "(2026)1号", CaseNums = 2 });
+
+            // 30 minutes in learning mode, then skilled; 15 minutes later back to learning.
+            set("dateTimeNow", DateTime.Now.AddMinutes(-30));
+            events.Notify(new SystemSettingsChangedMessage { Message = new SystemSettings { Pattern = 0 }, IsSkilled = true });
+            Assert.False(vm.IsPatternVisible);
+            WaitFor(() => minutes("learningTime") > 29, "the learning time was not kept");
+            set("dateTimeNow", DateTime.Now.AddMinutes(-15));
+            events.Notify(new SystemSettingsChangedMessage { Message = new SystemSettings { Pattern = 1 }, IsLearning = true });
+            Assert.True(vm.IsPatternVisible);
+            WaitFor(() => minutes("skilledTime") > 14, "the skilled time was not kept");
+            fields.GetMethod("UploadPartternTime", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, null);
+            var sent = JArray.Parse(File.ReadAllText(Path.Combine(dir, "court", "stats", "modelTime.json")))[0]["value"];
+            Assert.Equal(("(2026)1号", 2, 30.0, 15.0), ((string)sent["caseNo"], (int)sent["caseNums"], Math.Round((double)sent["learningTime"]), Math.Round((double)sent["skilledTime"])));
+
+            events.Notify(new MicLanguageMessage { MicLanguage = new Dictionary<string, string> { ["m1"] = "english" } });
+            WaitFor(() => TtsService.Speed == 4 * 6553, "the TTS speed did not follow the settings");
         }
     }
 }
