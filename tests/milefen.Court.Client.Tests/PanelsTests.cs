@@ -248,5 +248,19 @@ namespace milefen.Court.Client.Tests
             events.Notify(new MicLanguageMessage { MicLanguage = new Dictionary<string, string> { ["m1"] = "english" } });
             WaitFor(() => TtsService.Speed == 4 * 6553, "the TTS speed did not follow the settings");
         }
+
+        [Fact]
+        public void TheCollapseStripFoldsTheLeftColumnsAwayAndBack()
+        {
+            var vm = ViewModelSource.Create<MainViewModel>();
+            using (var strip = new Html.BtnControl())
+            {
+                var click = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
+                click.Invoke(strip, new object[] { EventArgs.Empty });
+                Assert.True(vm.IsVisible);
+                click.Invoke(strip, new object[] { EventArgs.Empty });
+                Assert.False(vm.IsVisible);
+            }
+        }
     }
 }

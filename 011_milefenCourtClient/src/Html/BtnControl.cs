@@ -1,10 +1,22 @@
+using System.Windows.Forms;
+using DevExpress.Mvvm;
+using milefen.Court.Client.Events;
+using milefen.Court.Client.Messages;
+
 namespace milefen.Court.Client.Html
 {
     /// <summary>
-    /// Item of the main window's layout. No view model or caller of it stands in the code, so it is
-    /// an empty control.
+    /// The collapse strip of the main window's layout: a click folds the left columns away or
+    /// brings them back (OpenOrClosedLeftMessage, which MainViewModel turns into IsVisible).
     /// </summary>
     public class BtnControl : DevExpress.XtraEditors.XtraUserControl
     {
+        private bool isClosed;
+
+        public BtnControl()
+        {
+            Cursor = Cursors.Hand;
+            Click += (s, e) => ServiceContainer.Default.GetService<IEventAggregator>()?.Notify(new OpenOrClosedLeftMessage { IsClosed = isClosed = !isClosed });
+        }
     }
 }
