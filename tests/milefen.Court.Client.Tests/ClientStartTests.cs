@@ -147,7 +147,7 @@ namespace milefen.Court.Client.Tests
                 return reader.ReadToEnd();
         }
 
-        private static bool Answers(int port)
+        internal static bool Answers(int port)
         {
             try { using (new TcpClient("127.0.0.1", port)) return true; }
             catch (SocketException) { return false; }
@@ -163,7 +163,7 @@ namespace milefen.Court.Client.Tests
         }
 
         /// <summary>Runs stubs/ActiveMQ/start.sh or stop.sh of the repository.</summary>
-        private static void Script(string name)
+        internal static void Script(string name)
         {
             var dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "stubs", "ActiveMQ", name))) dir = Path.GetDirectoryName(dir);

@@ -1,4 +1,7 @@
 using System;
+using Apache.NMS;
+using Apache.NMS.ActiveMQ;
+using Apache.NMS.Util;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -12,6 +15,7 @@ using milefen.Court.Client.Messages;
 using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.Entity;
 using milefen.Court.Client.Service.Local;
+using milefen.Court.Client.Service.MQ;
 using milefen.Court.Client.Views;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -40,7 +44,7 @@ namespace milefen.Court.Client.Tests
             court = new CourtServer.Server(port, Path.Combine(dir, "court"));
             court.Start();
             ConfigurationService.ControlCenterURL = $"http://127.0.0.1:{port}/";
-            ConfigurationService.CourtId = "P1";
+            ConfigurationService.CourtId = "P" + Guid.NewGuid().ToString("N").Substring(0, 8);
             ConfigurationService.CourtCode = "PC";
             MVVMContext.RegisterDefaultService(events);
             events.Subscribe<NotificationMessage>(n => { lock (notices) notices.Add(n.Text); });
@@ -218,6 +222,40 @@ namespace milefen.Court.Client.Tests
             var held = Path.Combine(dir, "court", "dossier", "C1", "files");
             Assert.Equal("起诉状", File.ReadAllText(Path.Combine(held, "1_起诉状.pdf")));
             Assert.Equal(sound, File.ReadAllBytes(Path.Combine(held, "2_庭审.mp3")));
+        }
+
+        [Fact]
+        public void AfterAnUploadTheCaseMaterialListIsRefreshedOnTheCourtsPsTopic()
+        {
+            bool brokerStartedHere = !ClientStartTests.Answers(61613);
+            if (brokerStartedHere) ClientStartTests.Script("start.sh");
+            var mq = new ActiveMQMessageService();
+            var connection = new ConnectionFactory("tcp://127.0.0.1:61613").CreateConnection();
+            try
+            {
+                mq.Open("tcp://127.0.0.1:61613");
+                MVVMContext.RegisterDefaultService(mq);
+                ConfigurationService.IsInitCourtId = true;
+                var vm = ViewModelSource.Create<CaseConfigViewModel>();
+                var got = new System.Collections.Concurrent.BlockingCollection<string>();
+                var session = connection.CreateSession();
+                session.CreateConsumer(SessionUtil.GetDestination(session, "topic://" + ConfigurationService.CourtId + "PS")).Listener += m => got.Add(((ITextMessage)m).Text);
+                connection.Start();
+                string text = null;
+                for (int i = 0; i < 10 && text == null; i++)
+                {
+                    vm.SendRefreshListMessage();
+                    got.TryTake(out text, 1000);
+                }
+                Assert.Equal(("Communication", "C1"), ((string)JObject.Parse(text)["messageType"], (string)JObject.Parse(text)["messageMap"]["CommunicationContent"]));
+            }
+            finally
+            {
+                ConfigurationService.IsInitCourtId = false;
+                connection.Close();
+                mq.Close();
+                if (brokerStartedHere) ClientStartTests.Script("stop.sh");
+            }
         }
 
         [Fact]
