@@ -85,6 +85,12 @@ namespace milefen.Court.Client.Tests
             Assert.Equal(new[] { "原告", "被告", "误词" }, vm.HotWords.Select(w => w.Hotword));
             Assert.True(vm.HotWords[2].IsFoeHotword);
 
+            // An imported .txt gives its trimmed, distinct, non-blank lines (Import adds them space-joined).
+            var txt = Path.Combine(dir, "词.txt");
+            File.WriteAllText(txt, " 鉴定人 \r\n\r\n鉴定人\r\n书记员\r\n", System.Text.Encoding.UTF8);
+            var read = typeof(PersonalityConfigViewModel).GetMethod("ReadText", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal(new[] { "鉴定人", "书记员" }, (List<string>)read.Invoke(vm, new object[] { txt }));
+
             // A word already held is refused with its message; the new one is added, synced and saved.
             vm.Add("证人 原告");
             Assert.Contains("原告 已经存在！", notices);
