@@ -48,17 +48,23 @@ namespace milefen.Court.Client.Infrastructure.Tests
                 string shown = null;
                 Ui.Run(async () =>
                 {
-                    var timer = new System.Windows.Forms.Timer { Interval = 100 };
+                    var timer = new System.Windows.Forms.Timer { Interval = 300 };
                     timer.Tick += (s, e) =>
                     {
                         var form = Application.OpenForms.OfType<ConfirmMessageBox>().FirstOrDefault();
                         if (form == null) return;
-                        timer.Dispose();
                         shown = form.Controls.Find("lbMessage", true)[0].Text;
-                        Ui.Click(form.Controls.Find("btn" + press, true)[0] is Control b ? b.PointToScreen(Ui.Center(b.ClientRectangle)) : Point.Empty);
+                        if (form.Location != Ui.Place)
+                        {
+                            form.Location = Ui.Place;
+                            return;
+                        }
+                        var button = form.Controls.Find("btn" + press, true)[0];
+                        Ui.Click(button.PointToScreen(Ui.Center(button.ClientRectangle)));
                     };
                     timer.Start();
-                    result = MessageBoxService.ShowMessage("当前签名未完成，是否关闭本次签名？", buttons);
+                    try { result = MessageBoxService.ShowMessage("当前签名未完成，是否关闭本次签名？", buttons); }
+                    finally { timer.Dispose(); }
                 });
                 Assert.Equal(press, result);
                 Assert.Equal("当前签名未完成，是否关闭本次签名？", shown);
@@ -79,7 +85,7 @@ namespace milefen.Court.Client.Infrastructure.Tests
 
                 var box = new MessageProcessBox(ProcessingState.SUCCESS, new Point(400, 300), "签名成功");
                 box.Show();
-                await Ui.Settle();
+                Assert.True(await Ui.Until(() => box.Visible));
                 Assert.Equal("签名成功", box.Controls.Find("lbMessage", true)[0].Text);
                 Assert.Equal((400, 300), (box.Left + box.Width / 2, box.Top));
                 await Task.Delay(3500);
@@ -121,19 +127,16 @@ namespace milefen.Court.Client.Infrastructure.Tests
                 gallery.Gallery.Groups.Add(group);
                 var renamed = new List<GalleryItem>();
                 gallery.GalleryItemTextChanged += (s, e) => renamed.Add(e.Data);
-                using (var form = new Form { StartPosition = FormStartPosition.Manual, Location = new Point(20, 20), Size = new Size(400, 300) })
+                using (var form = new Form { StartPosition = FormStartPosition.Manual, Location = Ui.Place, Size = new Size(400, 300) })
                 {
                     form.Controls.Add(gallery);
                     form.Show();
-                    await Ui.Settle();
                     var info = ((EditableGallery)gallery.Gallery).GetItemInfo(item);
-                    Ui.Click(gallery.PointToScreen(Ui.Center(info.TextBounds)), 2);
-                    await Ui.Settle();
-                    var editor = gallery.Client.Controls.OfType<TextEdit>().Single();
+                    await Ui.Input(() => Ui.Click(gallery.PointToScreen(Ui.Center(info.TextBounds)), 2), () => gallery.Client.Controls.Count == 1, "double click on the caption");
+                    var editor = (TextEdit)gallery.Client.Controls[0];
                     Assert.Equal(("1号麦", "temp"), (editor.Text, item.Caption));
                     editor.Text = "证人席";
-                    Ui.PressReturn();
-                    await Ui.Settle();
+                    await Ui.Input(Ui.PressReturn, () => renamed.Count > 0, "Return in the editor");
                     Assert.Equal(new[] { item }, renamed);
                     Assert.Equal("证人席", item.Caption);
                     Assert.Empty(gallery.Client.Controls);
@@ -143,15 +146,12 @@ namespace milefen.Court.Client.Infrastructure.Tests
                 slider.Properties.Maximum = 2;
                 slider.Properties.ShowLabels = true;
                 slider.Properties.Labels.AddRange(new[] { new TrackBarLabel("小", 0), new TrackBarLabel("中", 1), new TrackBarLabel("大", 2) });
-                using (var form = new Form { StartPosition = FormStartPosition.Manual, Location = new Point(20, 20), Size = new Size(400, 200) })
+                using (var form = new Form { StartPosition = FormStartPosition.Manual, Location = Ui.Place, Size = new Size(400, 200) })
                 {
                     form.Controls.Add(slider);
                     form.Show();
-                    await Ui.Settle();
                     var label = slider.ViewInfo.LabelsInfo.Single(l => l.Label.Value == 2);
-                    Ui.Click(slider.PointToScreen(Ui.Center(label.Bounds)));
-                    await Ui.Settle();
-                    Assert.Equal(2, slider.Value);
+                    await Ui.Input(() => Ui.Click(slider.PointToScreen(Ui.Center(label.Bounds))), () => slider.Value == 2, "click on the label");
                 }
             });
         }

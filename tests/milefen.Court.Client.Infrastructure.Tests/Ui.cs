@@ -1,10 +1,14 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
+
+// The watchdog test starts and kills processes; the form tests send real input: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace milefen.Court.Client.Infrastructure.Tests
 {
@@ -20,17 +24,23 @@ namespace milefen.Court.Client.Infrastructure.Tests
         private static SynchronizationContext Start()
         {
             SynchronizationContext context = null;
+            Exception error = null;
             var ready = new ManualResetEventSlim();
             var thread = new Thread(() =>
             {
-                context = new WindowsFormsSynchronizationContext();
-                SynchronizationContext.SetSynchronizationContext(context);
-                ready.Set();
-                Application.Run();
+                try
+                {
+                    context = new WindowsFormsSynchronizationContext();
+                    SynchronizationContext.SetSynchronizationContext(context);
+                }
+                catch (Exception e) { error = e; } // no display: the tests fail with this error instead of waiting
+                finally { ready.Set(); }
+                if (error == null) Application.Run();
             }) { IsBackground = true };
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             ready.Wait();
+            if (error != null) throw error;
             return context;
         }
 
@@ -47,8 +57,27 @@ namespace milefen.Court.Client.Infrastructure.Tests
             done.Task.GetAwaiter().GetResult();
         }
 
-        /// <summary>Lets the UI thread handle what is queued (input, paints) for a while.</summary>
-        public static Task Settle(int ms = 300) => Task.Delay(ms);
+        /// <summary>Where the tests put their windows: a corner of the 1280x1024 Xvfb screen that other tests' windows leave free.</summary>
+        public static readonly Point Place = new Point(860, 620);
+
+        /// <summary>On the UI thread: waits, handling messages, until the condition holds; false after ms.</summary>
+        public static async Task<bool> Until(Func<bool> condition, int ms = 5000)
+        {
+            for (var watch = Stopwatch.StartNew(); !condition(); await Task.Delay(50))
+                if (watch.ElapsedMilliseconds > ms) return false;
+            return true;
+        }
+
+        /// <summary>Sends input until its effect shows (input sent before a window is on screen is lost).</summary>
+        public static async Task Input(Action input, Func<bool> effect, string what)
+        {
+            for (int i = 0; i < 5; i++)
+            {
+                input();
+                if (await Until(effect, 2000)) return;
+            }
+            Assert.True(false, "no effect of the input: " + what);
+        }
 
         [DllImport("libX11.so.6")] private static extern IntPtr XOpenDisplay(IntPtr name);
         [DllImport("libX11.so.6")] private static extern int XFlush(IntPtr display);
