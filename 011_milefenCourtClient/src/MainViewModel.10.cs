@@ -254,6 +254,12 @@ namespace milefen.Court.Client
             EventAggregator.Notify(new DoInitializationMessage());
             EventAggregator.Notify(new OpenTransformFileMessage { FilePath = trialNotesManager.TransformFilePath });
             if (wordLoaded) tu(new WordLoadFinishMessage());
+            // The server's templates, for the template dialog (TempFile/Templates).
+            Task.Run(async () =>
+            {
+                try { TemplateManager.DownloadTemplates(await bussinessService.GetTemplates()); }
+                catch (Exception ex) { LogManager.SystemLogger.Error(ex, "模板列表获取失败"); }
+            });
         }
 
         /// <summary>Ends the Word process a previous run left behind.</summary>

@@ -197,7 +197,7 @@ namespace milefen.Court.Client
                        ShowMainView = true;
                        KillProcess();
                        RaisePropertiesChanged(() => TrailInfo, () => ShowMainView);
-                       // TemplateUrl is set only for the duration of Init and cleared right after,
+                       // TemplateUrl is set for Init and the record it opens, then cleared,
                        // so later initialisations do not reuse this template.
                        TrialNotesManager.TemplateUrl = e.StartMessage.TemplateUrl;
                        Init();//后台一键拉起开庭
@@ -205,8 +205,9 @@ namespace milefen.Court.Client
                        {
                            //通知华宇，初始化完成
                            SendViewLoadCompleted(true);
+                           // Cleared after the record is opened, which Init queues on this dispatcher too.
+                           TrialNotesManager.TemplateUrl = string.Empty;
                        }));
-                       TrialNotesManager.TemplateUrl = string.Empty;
                        // bool.Parse throws when the OpenCourt setting is missing or not
                        // "true"/"false".
                        bool itemValue = bool.Parse(ConfigurationManager.AppSettings["OpenCourt"]);
