@@ -254,6 +254,12 @@ namespace milefen.Court.Client
             EventAggregator.Notify(new DoInitializationMessage());
             EventAggregator.Notify(new OpenTransformFileMessage { FilePath = trialNotesManager.TransformFilePath });
             if (wordLoaded) tu(new WordLoadFinishMessage());
+            // The court's microphones (speaker names) for the transcription; the missing microphone view filled them.
+            Task.Run(async () =>
+            {
+                try { if (Microphone.TryParse(await bussinessService.GetMicrPhoneInfo(courtId), out IList<Microphone> mics)) MicrophoneManager.Refresh(mics); }
+                catch (Exception ex) { LogManager.SystemLogger.Error(ex, "话筒列表获取失败"); }
+            });
             // The server's templates, for the template dialog (TempFile/Templates).
             Task.Run(async () =>
             {

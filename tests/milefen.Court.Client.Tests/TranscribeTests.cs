@@ -1,0 +1,103 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using DocumentFormat.OpenXml.Packaging;
+using W = DocumentFormat.OpenXml.Wordprocessing;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace milefen.Court.Client.Tests
+{
+    /// <summary>
+    /// Issue 11: live transcription during a hearing the host launched; the speech platform stand-in
+    /// (stubs/SpeechPlatform) publishes on the court's topic.
+    /// </summary>
+    public class TranscribeTests
+    {
+        [Fact]
+        public void FinalTextsOfTwoMicrophonesReachTheNotesAndTheFullTranscriptWhileTranscribingUyghurTranslated()
+        {
+            using (var h = new HearingTests.Hearing())
+            {
+                Directory.CreateDirectory(Path.Combine(h.Data, "mics"));
+                File.WriteAllText(Path.Combine(h.Data, "mics", h.CourtId + ".json"),
+                    "[{\"micId\":\"m-1-1\",\"micName\":\"审判长\"},{\"micId\":\"m-1-2\",\"micName\":\"原告\"},{\"micId\":\"m-1-3\",\"micName\":\"证人\",\"language\":\"uygur\"}]");
+                Directory.CreateDirectory(Path.Combine(h.Data, "translations"));
+                File.WriteAllText(Path.Combine(h.Data, "translations", "ugcn.json"), "{\"yaxshimusiz\":\"你好\"}");
+                Directory.CreateDirectory(Path.Combine(h.Data, "templates"));
+                File.WriteAllText(Path.Combine(h.Data, "templates", "record.txt"), "庭审笔录\n");
+                var port = new Uri(Regex.Match(File.ReadAllText(Path.Combine(h.Dir, "milefen.Court.Client.exe.config")), "key=\"URL\" value=\"([^\"]+)\"").Groups[1].Value).Port;
+
+                h.Send(new { operation = "processControl", controlType = 1, caseName = HearingTests.Hearing.CaseNo, caseData = new { xyId = h.CourtId, soundCardMac = "" }, templateUrl = $"http://127.0.0.1:{port}/templates/record.txt" });
+                Assert.Equal("success", (string)h.Next(HearingTests.Hearing.Answer(1), 60)["result"]);
+                Assert.Equal("success", (string)h.Next(m => (string)m["type"] == "viewLoadStatus", 60)["status"]);
+                var folder = Path.Combine(h.Dir, "TempFile", "Notes", h.CourtId, "1001_1");
+                var deadline = DateTime.Now.AddSeconds(30);
+                while (!h.Log("System").Contains("LoadFile,File Path:") && DateTime.Now < deadline) Thread.Sleep(200);
+                Control(h, 1);
+
+                Control(h, 5); // the host's start, as the ribbon's 开始转写 and Alt+Q (Transform)
+                Speak(h, "say m-1-1 原告陈述事实", "say m-1-2 我方不同意", "say m-1-3 yaxshimusiz");
+                // Each text of the Uyghur microphone waits for its translation on the server.
+                deadline = DateTime.Now.AddSeconds(30);
+                while (!h.Log("ElapsedTime").Contains("1-你好") && DateTime.Now < deadline) Thread.Sleep(200);
+                Control(h, 6); // StopTransform
+                Speak(h, "say m-1-1 停止后的话");
+                Thread.Sleep(3000);
+                Control(h, 2); // the adjournment saves the record and the full transcript
+
+                deadline = DateTime.Now.AddSeconds(20);
+                string text = "";
+                string[] marks = new string[0];
+                while (DateTime.Now < deadline)
+                {
+                    try
+                    {
+                        using (var doc = WordprocessingDocument.Open(Path.Combine(folder, "Summary.docx"), false))
+                        {
+                            text = string.Join("\n", doc.MainDocumentPart.Document.Body.Elements<W.Paragraph>().Select(p => p.InnerText));
+                            marks = doc.MainDocumentPart.Document.Body.Descendants<W.BookmarkStart>().Select(b => b.Name.Value).ToArray();
+                        }
+                        if (text.Contains("证人")) break;
+                    }
+                    catch (IOException) { }
+                    Thread.Sleep(500);
+                }
+                Assert.Contains("审判长：原告陈述事实", text);
+                Assert.Contains("原告：我方不同意", text);
+                Assert.Contains("证人：你好", text);
+                Assert.DoesNotContain("停止后的话", text);
+                Assert.Contains(marks, m => m.StartsWith("BKm11_"));
+                Assert.Contains(marks, m => m.StartsWith("BKm12_"));
+
+                var rtf = Regex.Replace(File.ReadAllText(Path.Combine(folder, "Transform", "Transform.rtf")), @"\\u(-?\d+)\?", m => ((char)(short)int.Parse(m.Groups[1].Value)).ToString());
+                Assert.Contains("原告陈述事实", rtf);
+                Assert.Contains("我方不同意", rtf);
+            }
+        }
+
+        private static void Control(HearingTests.Hearing h, int controlType)
+        {
+            h.Send(new { operation = "courtControl", controlType });
+            Assert.Equal("success", (string)h.Next(HearingTests.Hearing.Answer(controlType), 30)["result"]);
+        }
+
+        /// <summary>Runs the speech platform stand-in of the repository with these script lines.</summary>
+        private static void Speak(HearingTests.Hearing h, params string[] lines)
+        {
+            var dir = AppDomain.CurrentDomain.BaseDirectory;
+            var exe = Path.Combine("stubs", "SpeechPlatform", "bin", "Debug", "net48", "SpeechPlatform.exe");
+            while (!File.Exists(Path.Combine(dir, exe))) dir = Path.GetDirectoryName(dir);
+            var script = Path.Combine(h.Dir, "speech.txt");
+            File.WriteAllLines(script, lines);
+            using (var p = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(dir, exe)}\" tcp://127.0.0.1:61613 {h.CourtId} \"{script}\"") { UseShellExecute = false }))
+            {
+                Assert.True(p.WaitForExit(30000), "the speech platform did not finish");
+                Assert.Equal(0, p.ExitCode);
+            }
+        }
+    }
+}
