@@ -22,8 +22,10 @@ namespace milefen.Court.Client.Tests
         {
             using (var h = new HearingTests.Hearing())
             {
+                // The host names the hearing's court (xyId) other than the client's setting; speech comes on its topic.
+                var xyId = "X" + h.CourtId.Substring(1);
                 Directory.CreateDirectory(Path.Combine(h.Data, "mics"));
-                File.WriteAllText(Path.Combine(h.Data, "mics", h.CourtId + ".json"),
+                File.WriteAllText(Path.Combine(h.Data, "mics", xyId + ".json"),
                     "[{\"micId\":\"m-1-1\",\"micName\":\"审判长\"},{\"micId\":\"m-1-2\",\"micName\":\"原告\"},{\"micId\":\"m-1-3\",\"micName\":\"证人\",\"language\":\"uygur\"}]");
                 Directory.CreateDirectory(Path.Combine(h.Data, "translations"));
                 File.WriteAllText(Path.Combine(h.Data, "translations", "ugcn.json"), "{\"yaxshimusiz\":\"你好\"}");
@@ -31,21 +33,21 @@ namespace milefen.Court.Client.Tests
                 File.WriteAllText(Path.Combine(h.Data, "templates", "record.txt"), "庭审笔录\n");
                 var port = new Uri(Regex.Match(File.ReadAllText(Path.Combine(h.Dir, "milefen.Court.Client.exe.config")), "key=\"URL\" value=\"([^\"]+)\"").Groups[1].Value).Port;
 
-                h.Send(new { operation = "processControl", controlType = 1, caseName = HearingTests.Hearing.CaseNo, caseData = new { xyId = h.CourtId, soundCardMac = "" }, templateUrl = $"http://127.0.0.1:{port}/templates/record.txt" });
+                h.Send(new { operation = "processControl", controlType = 1, caseName = HearingTests.Hearing.CaseNo, caseData = new { xyId, soundCardMac = "" }, templateUrl = $"http://127.0.0.1:{port}/templates/record.txt" });
                 Assert.Equal("success", (string)h.Next(HearingTests.Hearing.Answer(1), 60)["result"]);
                 Assert.Equal("success", (string)h.Next(m => (string)m["type"] == "viewLoadStatus", 60)["status"]);
-                var folder = Path.Combine(h.Dir, "TempFile", "Notes", h.CourtId, "1001_1");
+                var folder = Path.Combine(h.Dir, "TempFile", "Notes", xyId, "1001_1");
                 var deadline = DateTime.Now.AddSeconds(30);
                 while (!h.Log("System").Contains("LoadFile,File Path:") && DateTime.Now < deadline) Thread.Sleep(200);
                 Control(h, 1);
 
                 Control(h, 5); // the host's start, as the ribbon's 开始转写 and Alt+Q (Transform)
-                Speak(h, "say m-1-1 原告陈述事实", "say m-1-2 我方不同意", "say m-1-3 yaxshimusiz");
+                Speak(h, xyId, "say m-1-1 原告陈述事实", "say m-1-2 我方不同意", "say m-1-3 yaxshimusiz");
                 // Each text of the Uyghur microphone waits for its translation on the server.
                 deadline = DateTime.Now.AddSeconds(30);
                 while (!h.Log("ElapsedTime").Contains("1-你好") && DateTime.Now < deadline) Thread.Sleep(200);
                 Control(h, 6); // StopTransform
-                Speak(h, "say m-1-1 停止后的话");
+                Speak(h, xyId, "say m-1-1 停止后的话");
                 Thread.Sleep(3000);
                 Control(h, 2); // the adjournment saves the record and the full transcript
 
@@ -86,14 +88,14 @@ namespace milefen.Court.Client.Tests
         }
 
         /// <summary>Runs the speech platform stand-in of the repository with these script lines.</summary>
-        private static void Speak(HearingTests.Hearing h, params string[] lines)
+        private static void Speak(HearingTests.Hearing h, string courtId, params string[] lines)
         {
             var dir = AppDomain.CurrentDomain.BaseDirectory;
             var exe = Path.Combine("stubs", "SpeechPlatform", "bin", "Debug", "net48", "SpeechPlatform.exe");
             while (!File.Exists(Path.Combine(dir, exe))) dir = Path.GetDirectoryName(dir);
             var script = Path.Combine(h.Dir, "speech.txt");
             File.WriteAllLines(script, lines);
-            using (var p = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(dir, exe)}\" tcp://127.0.0.1:61613 {h.CourtId} \"{script}\"") { UseShellExecute = false }))
+            using (var p = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(dir, exe)}\" tcp://127.0.0.1:61613 {courtId} \"{script}\"") { UseShellExecute = false }))
             {
                 Assert.True(p.WaitForExit(30000), "the speech platform did not finish");
                 Assert.Equal(0, p.ExitCode);

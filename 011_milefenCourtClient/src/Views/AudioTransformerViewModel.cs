@@ -271,6 +271,15 @@ namespace milefen.Court.Client.Views
             messageConsumer.RegisterProcesser<MarkSpeakMessage>(courtId, msmProcesser);
             // The sound-card close processor listens on the court topic, alongside the mark processor.
             messageConsumer.RegisterProcesser<SoundCardWebSocketCloseMessage>(courtId, scwscmProcesser);
+            // The host's launch names the court (its xyId); the court-topic processors follow it, as the other views' do.
+            eventAggregator.Subscribe<CourtIdInitMessage>(x =>
+            {
+                if (x.CourtId == courtId) return;
+                courtId = x.CourtId;
+                messageConsumer.RegisterProcesser<SpeakMessage>(courtId, smProcesser);
+                messageConsumer.RegisterProcesser<MarkSpeakMessage>(courtId, msmProcesser);
+                messageConsumer.RegisterProcesser<SoundCardWebSocketCloseMessage>(courtId, scwscmProcesser);
+            });
             messageConsumer.RegisterProcesser<CommentMessage>(ConfigurationService.ScreenTopic, cmProcesser);
             messageConsumer.RegisterProcesser<CommentMessage>(ConfigurationService.ScreenTopic, crmProcesser);
             messageConsumer.RegisterProcesser<RequestNoteInfo>(ConfigurationService.ScreenTopicNew, nrqmProcessor);
