@@ -24,27 +24,13 @@ namespace milefen.Court.Client.Tests
             {
                 // The host names the hearing's court (xyId) other than the client's setting; speech comes on its topic.
                 var xyId = "X" + h.CourtId.Substring(1);
-                Directory.CreateDirectory(Path.Combine(h.Data, "mics"));
-                File.WriteAllText(Path.Combine(h.Data, "mics", xyId + ".json"),
-                    "[{\"micId\":\"m-1-1\",\"micName\":\"审判长\"},{\"micId\":\"m-1-2\",\"micName\":\"原告\"},{\"micId\":\"m-1-3\",\"micName\":\"证人\",\"language\":\"uygur\"}]");
-                Directory.CreateDirectory(Path.Combine(h.Data, "translations"));
-                File.WriteAllText(Path.Combine(h.Data, "translations", "ugcn.json"), "{\"yaxshimusiz\":\"你好\"}");
-                Directory.CreateDirectory(Path.Combine(h.Data, "templates"));
-                File.WriteAllText(Path.Combine(h.Data, "templates", "record.txt"), "庭审笔录\n");
-                var port = new Uri(Regex.Match(File.ReadAllText(Path.Combine(h.Dir, "milefen.Court.Client.exe.config")), "key=\"URL\" value=\"([^\"]+)\"").Groups[1].Value).Port;
-
-                h.Send(new { operation = "processControl", controlType = 1, caseName = HearingTests.Hearing.CaseNo, caseData = new { xyId, soundCardMac = "" }, templateUrl = $"http://127.0.0.1:{port}/templates/record.txt" });
-                Assert.Equal("success", (string)h.Next(HearingTests.Hearing.Answer(1), 60)["result"]);
-                Assert.Equal("success", (string)h.Next(m => (string)m["type"] == "viewLoadStatus", 60)["status"]);
-                var folder = Path.Combine(h.Dir, "TempFile", "Notes", xyId, "1001_1");
-                var deadline = DateTime.Now.AddSeconds(30);
-                while (!h.Log("System").Contains("LoadFile,File Path:") && DateTime.Now < deadline) Thread.Sleep(200);
+                var folder = Launch(h, xyId);
                 Control(h, 1);
 
                 Control(h, 5); // the host's start, as the ribbon's 开始转写 and Alt+Q (Transform)
                 Speak(h, xyId, "say m-1-1 原告陈述事实", "say m-1-2 我方不同意", "say m-1-3 yaxshimusiz");
                 // Each text of the Uyghur microphone waits for its translation on the server.
-                deadline = DateTime.Now.AddSeconds(30);
+                var deadline = DateTime.Now.AddSeconds(30);
                 while (!h.Log("ElapsedTime").Contains("1-你好") && DateTime.Now < deadline) Thread.Sleep(200);
                 Control(h, 6); // StopTransform
                 Speak(h, xyId, "say m-1-1 停止后的话");
@@ -79,6 +65,53 @@ namespace milefen.Court.Client.Tests
                 Assert.Contains("原告陈述事实", rtf);
                 Assert.Contains("我方不同意", rtf);
             }
+        }
+
+
+        [Fact]
+        public void TheHearingsAudioForListeningBackComesFromTheServersUrlWhenTheCourtAdjourns()
+        {
+            using (var h = new HearingTests.Hearing())
+            {
+                // One second of 8 kHz 16-bit mono silence, the hearing's audio of trial 1 (notesType 0).
+                var wav = new byte[44 + 16000];
+                Action<int, string> text = (at, s) => System.Text.Encoding.ASCII.GetBytes(s).CopyTo(wav, at);
+                Action<int, int> int32 = (at, v) => BitConverter.GetBytes(v).CopyTo(wav, at);
+                text(0, "RIFF"); int32(4, wav.Length - 8); text(8, "WAVEfmt "); int32(16, 16); int32(20, 1 | 1 << 16);
+                int32(24, 8000); int32(28, 16000); int32(32, 2 | 16 << 16); text(36, "data"); int32(40, 16000);
+                Directory.CreateDirectory(Path.Combine(h.Data, "notes", "1001", "1"));
+                File.WriteAllBytes(Path.Combine(h.Data, "notes", "1001", "1", "hearing.wav"), wav);
+                File.WriteAllText(Path.Combine(h.Data, "notes", "1001", "uploads.json"), "[{\"fields\":{\"caseNum\":\"1\",\"notesType\":\"0\"},\"files\":[\"hearing.wav\"],\"time\":\"2026-01-01 09:00:00\"}]");
+                Launch(h, h.CourtId);
+                Control(h, 1);
+                Control(h, 2);
+
+                var audio = Path.Combine(h.Dir, "TempFile", "Audio", "hearing.wav");
+                var deadline = DateTime.Now.AddSeconds(20);
+                while (!(File.Exists(audio) && new FileInfo(audio).Length == wav.Length) && DateTime.Now < deadline) Thread.Sleep(200);
+                Assert.Equal(wav, File.ReadAllBytes(audio));
+            }
+        }
+
+        /// <summary>The host's start of case 1001 in court xyId, with the court's microphones and a record template on the server; gives the trial's notes folder.</summary>
+        private static string Launch(HearingTests.Hearing h, string xyId)
+        {
+            Directory.CreateDirectory(Path.Combine(h.Data, "mics"));
+            File.WriteAllText(Path.Combine(h.Data, "mics", xyId + ".json"),
+                "[{\"micId\":\"m-1-1\",\"micName\":\"审判长\"},{\"micId\":\"m-1-2\",\"micName\":\"原告\"},{\"micId\":\"m-1-3\",\"micName\":\"证人\",\"language\":\"uygur\"}]");
+            Directory.CreateDirectory(Path.Combine(h.Data, "translations"));
+            File.WriteAllText(Path.Combine(h.Data, "translations", "ugcn.json"), "{\"yaxshimusiz\":\"你好\"}");
+            Directory.CreateDirectory(Path.Combine(h.Data, "templates"));
+            File.WriteAllText(Path.Combine(h.Data, "templates", "record.txt"), "庭审笔录\n");
+            var port = new Uri(Regex.Match(File.ReadAllText(Path.Combine(h.Dir, "milefen.Court.Client.exe.config")), "key=\"URL\" value=\"([^\"]+)\"").Groups[1].Value).Port;
+
+            h.Send(new { operation = "processControl", controlType = 1, caseName = HearingTests.Hearing.CaseNo, caseData = new { xyId, soundCardMac = "" }, templateUrl = $"http://127.0.0.1:{port}/templates/record.txt" });
+            Assert.Equal("success", (string)h.Next(HearingTests.Hearing.Answer(1), 60)["result"]);
+            Assert.Equal("success", (string)h.Next(m => (string)m["type"] == "viewLoadStatus", 60)["status"]);
+            var folder = Path.Combine(h.Dir, "TempFile", "Notes", xyId, "1001_1");
+            var deadline = DateTime.Now.AddSeconds(30);
+            while (!h.Log("System").Contains("LoadFile,File Path:") && DateTime.Now < deadline) Thread.Sleep(200);
+            return folder;
         }
 
         private static void Control(HearingTests.Hearing h, int controlType)
