@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 using DocumentFormat.OpenXml.Packaging;
@@ -91,6 +92,44 @@ namespace milefen.Court.Client.Tests
                 while (!(File.Exists(audio) && new FileInfo(audio).Length == wav.Length) && DateTime.Now < deadline) Thread.Sleep(200);
                 Assert.Equal(wav, File.ReadAllBytes(audio));
             }
+        }
+
+        [Fact]
+        public void TheSoundCardsLossShowsTheWarning()
+        {
+            using (var h = new HearingTests.Hearing())
+            {
+                Launch(h, h.CourtId);
+                Control(h, 1);
+                Thread.Sleep(4000); // notices of the opening close after 3 s
+                var before = ShownWindows();
+                Speak(h, h.CourtId, "close");
+                var deadline = DateTime.Now.AddSeconds(3);
+                while (!ShownWindows().Except(before).Any() && DateTime.Now < deadline) Thread.Sleep(100);
+                Assert.NotEmpty(ShownWindows().Except(before));
+            }
+        }
+
+        [DllImport("libX11.so.6")] private static extern IntPtr XOpenDisplay(string name);
+        [DllImport("libX11.so.6")] private static extern int XCloseDisplay(IntPtr display);
+        [DllImport("libX11.so.6")] private static extern IntPtr XDefaultRootWindow(IntPtr display);
+        [DllImport("libX11.so.6")] private static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
+        [DllImport("libX11.so.6")] private static extern int XGetWindowAttributes(IntPtr display, IntPtr window, byte[] attributes);
+        [DllImport("libX11.so.6")] private static extern int XFree(IntPtr data);
+
+        /// <summary>The top-level windows shown on the display the tests and the client share (map_state IsViewable).</summary>
+        private static IntPtr[] ShownWindows()
+        {
+            var display = XOpenDisplay(null);
+            try
+            {
+                XQueryTree(display, XDefaultRootWindow(display), out _, out _, out var children, out var count);
+                var windows = new IntPtr[count];
+                if (count > 0) { Marshal.Copy(children, windows, 0, count); XFree(children); }
+                var attributes = new byte[256];
+                return windows.Where(w => XGetWindowAttributes(display, w, attributes) != 0 && BitConverter.ToInt32(attributes, 92) == 2).ToArray();
+            }
+            finally { XCloseDisplay(display); }
         }
 
         /// <summary>The host's start of case 1001 in court xyId, with the court's microphones and a record template on the server; gives the trial's notes folder.</summary>
