@@ -55,10 +55,8 @@ namespace milefen.Court.Client.Tests
                     catch (IOException) { }
                     Thread.Sleep(500);
                 }
-                Assert.Contains("审判长：原告陈述事实", text);
-                Assert.Contains("原告：我方不同意", text);
-                Assert.Contains("证人：你好", text);
-                Assert.DoesNotContain("停止后的话", text);
+                // Interim texts were replaced by the finals; nothing came after the stop.
+                Assert.Equal("庭审笔录\n审判长：原告陈述事实\n原告：我方不同意\n证人：你好", text.Trim());
                 Assert.Contains(marks, m => m.StartsWith("BKm11_"));
                 Assert.Contains(marks, m => m.StartsWith("BKm12_"));
 
