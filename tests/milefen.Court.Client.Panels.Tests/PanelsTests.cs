@@ -3,6 +3,8 @@ using Apache.NMS;
 using Apache.NMS.ActiveMQ;
 using Apache.NMS.Util;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Net.Sockets;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -62,6 +64,23 @@ namespace milefen.Court.Client.Tests
             var file = Path.Combine(new[] { dir, "court" }.Concat(path).ToArray());
             try { return JObject.Parse(File.ReadAllText(file)); }
             catch (Exception ex) when (ex is IOException || ex is Newtonsoft.Json.JsonException) { return new JObject(); } // not there yet, or being written
+        }
+
+        private static bool Answers(int port)
+        {
+            try { using (new TcpClient("127.0.0.1", port)) return true; }
+            catch (SocketException) { return false; }
+        }
+
+        private static void Script(string name)
+        {
+            var dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "stubs", "ActiveMQ", name))) dir = Path.GetDirectoryName(dir);
+            using (var p = Process.Start(new ProcessStartInfo("bash", Path.Combine(dir, "stubs", "ActiveMQ", name)) { UseShellExecute = false }))
+            {
+                Assert.True(p.WaitForExit(90000), name + " did not finish");
+                Assert.Equal(0, p.ExitCode);
+            }
         }
 
         private static void WaitFor(Func<bool> done, string what)
@@ -233,8 +252,8 @@ namespace milefen.Court.Client.Tests
         [Fact]
         public void AfterAnUploadTheCaseMaterialListIsRefreshedOnTheCourtsPsTopic()
         {
-            bool brokerStartedHere = !ClientStartTests.Answers(61613);
-            if (brokerStartedHere) ClientStartTests.Script("start.sh");
+            bool brokerStartedHere = !Answers(61613);
+            if (brokerStartedHere) Script("start.sh");
             var mq = new ActiveMQMessageService();
             var connection = new ConnectionFactory("tcp://127.0.0.1:61613").CreateConnection();
             try
@@ -260,7 +279,7 @@ namespace milefen.Court.Client.Tests
                 ConfigurationService.IsInitCourtId = false;
                 connection.Close();
                 mq.Close();
-                if (brokerStartedHere) ClientStartTests.Script("stop.sh");
+                if (brokerStartedHere) Script("stop.sh");
             }
         }
 
