@@ -31,7 +31,7 @@ namespace milefen.Court.Client
                 if (courtState.CanStart)
                 {
                     ShowOrCloseWaitForm(true);
-                    var requestObject = new { appId, caseInfoId = currentTrial.CaseInfoId, caseNO = currentTrial.CaseNo, courtId, courtCode, trialSessionId = currentTrial.TrialSessionId, sid, caseNums = currentTrial.CaseNums, soundCardMac, micLanguage = JsonConvert.SerializeObject(micLanguage) };
+                    var requestObject = new { appId, caseInfoId = currentTrial.CaseInfoId, caseNo = currentTrial.CaseNo, courtId, courtCode, trialSessionId = currentTrial.TrialSessionId, sid, caseNums = currentTrial.CaseNums, mac = soundCardMac, micLanguage = JsonConvert.SerializeObject(micLanguage) };
                     dynamic workDataJson;
                     // An empty sid means the server has no session yet, so a new trial is begun.
                     // Otherwise the existing session is resumed.

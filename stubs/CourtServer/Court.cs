@@ -190,7 +190,7 @@ namespace CourtServer
                 return Error(409, $"庭审状态为{state ?? "未开庭"}，不能{step}");
             if (step == "begin")
             {
-                session = new JObject { ["sid"] = NewId(), ["deputySid"] = NewId(), ["courtId"] = body["courtId"], ["steps"] = new JArray() };
+                session = new JObject { ["sid"] = NewId(), ["deputySid"] = NewId(), ["courtId"] = body["courtId"], ["caseNo"] = body["caseNo"], ["mac"] = body["mac"], ["steps"] = new JArray() };
             }
             session["state"] = step;
             ((JArray)session["steps"]).Add(new JObject { ["step"] = step, ["time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") });

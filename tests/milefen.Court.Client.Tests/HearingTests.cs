@@ -28,7 +28,7 @@ namespace milefen.Court.Client.Tests
             using (var h = new Hearing())
             {
                 h.Send(new { operation = "processControl", controlType = 1, caseName = "（2026）未知1号", caseData = new { xyId = h.CourtId, soundCardMac = "" }, templateUrl = "" });
-                var failed = h.Next(Hearing.Answer(1), 60);
+                var failed = h.Next(Hearing.Answer(1, true), 60);
                 Assert.Equal("failed", (string)failed["result"]);
                 h.Next(m => (string)m["type"] == "viewLoadStatus" && (string)m["status"] == "error", 10);
 
@@ -53,6 +53,11 @@ namespace milefen.Court.Client.Tests
                 }
                 var session = JObject.Parse(File.ReadAllText(Path.Combine(h.Data, "trialMix", "1001.json")));
                 Assert.Equal(new[] { "begin", "suspend", "recovery", "end" }, session["steps"].Select(s => (string)s["step"]));
+                Assert.Equal((Hearing.CaseNo, "AABBCCDDEEFF"), ((string)session["caseNo"], (string)session["mac"]));
+                // Closing pushed the notes' links to the host and uploaded the notes.
+                var notes = h.Next(m => (string)m["type"] == "notes" && ((string)m["recordContent"]).Contains("trilNum=1&type=2"), 20);
+                Assert.Contains("caseId=1001", (string)notes["result"]);
+                Assert.NotEmpty(Directory.GetFiles(Path.Combine(h.Data, "notes", "1001"), "*", SearchOption.AllDirectories));
                 h.Topic(m => (string)m["messageType"] == "CourtState", 10);
             }
         }
@@ -72,6 +77,7 @@ namespace milefen.Court.Client.Tests
             private readonly BlockingCollection<JObject> received = new BlockingCollection<JObject>(), published = new BlockingCollection<JObject>();
             private readonly IConnection broker;
             private Exception readError;
+            private readonly StringBuilder seen = new StringBuilder();
 
             public Hearing()
             {
@@ -119,21 +125,24 @@ namespace milefen.Court.Client.Tests
             {
                 var deadline = DateTime.Now.AddSeconds(seconds);
                 while (from.TryTake(out var m, Math.Max(0, (int)(deadline - DateTime.Now).TotalMilliseconds)))
+                {
+                    seen.AppendLine(m.ToString(Formatting.None));
                     if (match(m)) return m;
-                throw new TimeoutException($"no matching message ({readError}); log: " + Log("System"));
+                }
+                throw new TimeoutException($"no matching message ({readError}) after:\n{seen}log: " + Log("System"));
             }
 
-            /// <summary>The client's answer to a command of this control type (not the receipt sent first).</summary>
-            public static Func<JObject, bool> Answer(int controlType) =>
-                m => (string)m["action"] == "reply" && m["data"] is JObject d && (int?)d["controlType"] == controlType;
+            /// <summary>The client's answer to a process (else court) command of this control type, not the receipt sent first.</summary>
+            public static Func<JObject, bool> Answer(int controlType, bool process = false) =>
+                m => (string)m["action"] == "reply" && m["data"] is JObject d && (int?)d["controlType"] == controlType && d["formHandle"] != null == process;
 
-            /// <summary>Starts the hearing of case 1001 and waits for the view-loaded reply.</summary>
+            /// <summary>Starts the hearing of case 1001 and waits for the answer and the view-loaded message (in either order).</summary>
             public void Launch()
             {
                 Send(new { operation = "processControl", controlType = 1, caseName = CaseNo, caseData = new { xyId = CourtId, soundCardMac = "AA-BB-CC-DD-EE-FF" }, templateUrl = "" });
-                var reply = Next(Answer(1), 60);
-                Assert.Equal("success", (string)reply["result"]);
-                Assert.Equal("success", (string)Next(m => (string)m["type"] == "viewLoadStatus", 60)["status"]);
+                JObject reply = null, loaded = null;
+                Next(m => (reply = Answer(1, true)(m) ? m : reply) != null & (loaded = (string)m["type"] == "viewLoadStatus" ? m : loaded) != null, 60);
+                Assert.Equal(("success", "success"), ((string)reply["result"], (string)loaded["status"]));
             }
 
             public string Log(string name)
