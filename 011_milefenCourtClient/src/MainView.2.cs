@@ -32,6 +32,8 @@ namespace milefen.Court.Client
             // Any other state leaves the window open.
             if (x == AppState.ExitQueued || x == AppState.Restarting)
             {
+                // Restarting: the program starts again once this window has closed.
+                if (x == AppState.Restarting) this.FormClosed += (s, e) => Application.Restart();
                 this.Close();
             }
         }

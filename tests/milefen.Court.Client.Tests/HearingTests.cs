@@ -62,6 +62,34 @@ namespace milefen.Court.Client.Tests
             }
         }
 
+        [Fact]
+        public void OnTheHostsRestartTheProgramStartsAgainAndQuitsOnTheNextQuit()
+        {
+            using (var h = new Hearing())
+            {
+                h.Send(new { operation = "processControl", controlType = 3 });
+                Assert.Equal("success", (string)h.Next(Hearing.Answer(3, true), 30)["result"]);
+                Assert.True(h.Client.WaitForExit(30000), "the client did not end on restart");
+                var deadline = DateTime.Now.AddSeconds(60);
+                while (!Answers(h.ListenPort))
+                {
+                    Assert.True(DateTime.Now < deadline, "the client did not start again");
+                    Thread.Sleep(200);
+                }
+                using (var tcp = new TcpClient("127.0.0.1", h.ListenPort))
+                {
+                    var b = Encoding.UTF8.GetBytes("{\"operation\":\"processControl\",\"controlType\":2}");
+                    tcp.GetStream().Write(b, 0, b.Length);
+                    deadline = DateTime.Now.AddSeconds(30);
+                    while (Answers(h.ListenPort))
+                    {
+                        Assert.True(DateTime.Now < deadline, "the restarted client did not quit");
+                        Thread.Sleep(200);
+                    }
+                }
+            }
+        }
+
         /// <summary>A client with its own court, a CourtServer that knows case 1001 and the host's TCP connection.</summary>
         internal sealed class Hearing : IDisposable
         {
@@ -71,6 +99,7 @@ namespace milefen.Court.Client.Tests
             public const string CaseNo = "（2026）测民初1001号";
             public string Data => Path.Combine(Dir, "court");
             public readonly Process Client;
+            public readonly int ListenPort;
             private readonly CourtServer.Server court;
             private readonly TcpClient tcp;
             private readonly bool brokerStartedHere;
@@ -81,7 +110,7 @@ namespace milefen.Court.Client.Tests
 
             public Hearing()
             {
-                int listenPort = FreePort(), wsPort = FreePort(), courtPort = FreePort();
+                int listenPort = ListenPort = FreePort(), wsPort = FreePort(), courtPort = FreePort();
                 Directory.CreateDirectory(Path.Combine(Data, "cases"));
                 File.WriteAllText(Path.Combine(Data, "cases", "1001.json"), new JObject { ["caseInfoId"] = "1001", ["caseNo"] = CaseNo }.ToString());
                 brokerStartedHere = !Answers(61613);
