@@ -59,7 +59,8 @@ namespace milefen.Court.Client
         private int speak;
         private bool isNewCourt = true;
         private bool isFirst;
-        private bool wordVisibility;
+        // The notes editor starts shown (AudioTransformerViewModel.WordVisible); WordVisibleChangedMessage follows its toggles.
+        private bool wordVisibility = true;
         private bool wordLoaded;
         private bool broadcasting;
         private bool mqRegistered;

@@ -8,7 +8,6 @@
 //   notes/<case>/...       uploaded notes and their form fields (a trial's under <case>/<caseNum>/, Court.Client.cs)
 //   templates/*            template files it lists and serves
 //   mics/<court>.json      the court's microphones (each may carry its "language", e.g. "uygur")
-//   mics/<court>.witness.json  whether the witness microphones are limited (evidence examination)
 //   logs/<court>/...       uploaded log archives
 using System;
 using System.Collections.Generic;
@@ -41,7 +40,6 @@ namespace CourtServer
             Route("GET", "/mic/*", Microphones);
             Route("PUT", "/mic/batch/*", r => SaveMicrophones(Tail(r.Path), JArray.Parse(r.BodyText)));
             Route("POST", "/mic/rename", RenameMicrophone);
-            Route("POST", "/mic/limit/witness", LimitWitness);
             RegisterMoreCourtRoutes();
         }
 
@@ -327,14 +325,6 @@ namespace CourtServer
                         mic[p.Name] = p.Value;
             Save(Data("mics", courtId + ".json"), mics);
             return Reply.Json(new { success = 0, count = mics.Count });
-        }
-
-        /// <summary>Evidence examination: operationType 1 limits the court's witness microphones, 0 frees them (mics/<court>.witness.json).</summary>
-        private Reply LimitWitness(Request r)
-        {
-            var body = BodyJson(r);
-            Save(Data("mics", (string)body["courtId"] + ".witness.json"), new JObject { ["limited"] = (int)body["operationType"] == 1, ["time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") });
-            return Reply.Json(new { success = 0 });
         }
 
         private Reply RenameMicrophone(Request r)

@@ -107,7 +107,7 @@ namespace milefen.Court.Client.Tests
         }
 
         /// <summary>The client's files beside the tests, copied with its settings on these ports.</summary>
-        internal static Process StartClient(string dir, string courtId, int listenPort, int wsPort, string url)
+        internal static Process StartClient(string dir, string courtId, int listenPort, int wsPort, string url, bool start = true)
         {
             var bin = AppDomain.CurrentDomain.BaseDirectory;
             Directory.CreateDirectory(dir);
@@ -125,6 +125,7 @@ namespace milefen.Court.Client.Tests
                 }
             }
             config.Save(Path.Combine(dir, "milefen.Court.Client.exe.config"));
+            if (!start) return null;
             var info = new ProcessStartInfo("mono", "milefen.Court.Client.exe")
             {
                 WorkingDirectory = dir,

@@ -52,7 +52,7 @@ namespace milefen.Court.Client.Tests
                     Assert.True("success" == (string)reply["result"], reply.ToString() + h.Log("System"));
                 }
                 var session = JObject.Parse(File.ReadAllText(Path.Combine(h.Data, "trialMix", "1001.json")));
-                Assert.Equal(new[] { "begin", "suspend", "recovery", "end" }, session["steps"].Select(s => (string)s["step"]));
+                Assert.Equal(new[] { "begin", "suspend", "recovery", "end" }, h.Steps());
                 Assert.Equal((Hearing.CaseNo, "AABBCCDDEEFF"), ((string)session["caseNo"], (string)session["mac"]));
                 // Closing pushed the notes' links to the host and uploaded the notes.
                 var notes = h.Next(m => (string)m["type"] == "notes" && ((string)m["recordContent"]).Contains("trilNum=1&type=2"), 20);
@@ -90,6 +90,49 @@ namespace milefen.Court.Client.Tests
             }
         }
 
+        [Fact]
+        public void FromTheRibbonTheCourtOpensPausesResumesAndClosesAndEvidenceExaminationGoesOnAndOff()
+        {
+            using (var h = new Hearing(ribbon: true))
+            {
+                h.Launch();
+                h.Click("btnOpenCourt");
+                h.Topic(m => (string)m["messageType"] == "CourtState" && (int?)m["messageMap"]?["Status"] > 0, 30);
+                var witness = Path.Combine(h.Data, "mics", h.CourtId + ".witness.json");
+                foreach (var limited in new[] { true, false })
+                {
+                    h.Click("btnEvidence");
+                    h.Topic(m => (string)m["messageType"] == "Evidence", 30);
+                    Assert.Equal(limited ? 1 : 0, (int)JObject.Parse(File.ReadAllText(witness))["operationType"]);
+                }
+                foreach (var (item, step) in new[] { ("btnPauseCourt", "suspend"), ("btnOpenCourt", "recovery"), ("btnCloseCourt", "end") })
+                {
+                    h.Click(item);
+                    if (step == "end") h.Confirm();
+                    h.Topic(m => (string)m["messageType"] == "CourtState", 30);
+                    Assert.Equal(step, h.Steps().Last());
+                }
+            }
+        }
+
+        /// <summary>Runs in the client's application domain: clicks the main window's ribbon item named in "click".</summary>
+        private static void ClickRibbonItem()
+        {
+            var form = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().First(f => f.GetType().Name == "MainView");
+            var item = form.GetType().GetField((string)AppDomain.CurrentDomain.GetData("click"), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+            form.BeginInvoke(new Action(() => item.GetType().GetMethod("PerformClick").Invoke(item, null)));
+        }
+
+        /// <summary>Runs in the client's application domain: answers the confirmation box shown (within 10 s) with its first button (是).</summary>
+        private static void ConfirmBox()
+        {
+            for (var deadline = DateTime.Now.AddSeconds(10); DateTime.Now < deadline; Thread.Sleep(100))
+            {
+                var box = System.Windows.Forms.Application.OpenForms.OfType<milefen.Court.Client.Infrastructure.Notify.ConfirmMessageBox>().FirstOrDefault();
+                if (box != null) { box.BeginInvoke(new Action(() => ((System.Windows.Forms.IButtonControl)box.AcceptButton).PerformClick())); return; }
+            }
+        }
+
         /// <summary>A client with its own court, a CourtServer that knows case 1001 and the host's TCP connection.</summary>
         internal sealed class Hearing : IDisposable
         {
@@ -108,7 +151,10 @@ namespace milefen.Court.Client.Tests
             private Exception readError;
             private readonly StringBuilder seen = new StringBuilder();
 
-            public Hearing()
+            private readonly AppDomain domain;
+
+            /// <summary>ribbon: the client runs in an application domain of this process, so that the test can click its ribbon.</summary>
+            public Hearing(bool ribbon = false)
             {
                 int listenPort = ListenPort = FreePort(), wsPort = FreePort(), courtPort = FreePort();
                 Directory.CreateDirectory(Path.Combine(Data, "cases"));
@@ -121,11 +167,18 @@ namespace milefen.Court.Client.Tests
                 var session = broker.CreateSession();
                 session.CreateConsumer(SessionUtil.GetDestination(session, "topic://" + CourtId)).Listener += m => published.Add(JObject.Parse(((ITextMessage)m).Text));
                 broker.Start();
-                Client = StartClient(Dir, CourtId, listenPort, wsPort, $"http://127.0.0.1:{courtPort}/");
+                Client = StartClient(Dir, CourtId, listenPort, wsPort, $"http://127.0.0.1:{courtPort}/", !ribbon);
+                if (ribbon)
+                {
+                    domain = AppDomain.CreateDomain("client", null, new AppDomainSetup { ApplicationBase = Dir + Path.DirectorySeparatorChar, ConfigurationFile = Path.Combine(Dir, "milefen.Court.Client.exe.config") });
+                    var thread = new Thread(() => domain.ExecuteAssembly(Path.Combine(Dir, "milefen.Court.Client.exe"))) { IsBackground = true };
+                    thread.SetApartmentState(ApartmentState.STA);
+                    thread.Start();
+                }
                 var deadline = DateTime.Now.AddSeconds(60);
                 while (!Answers(listenPort))
                 {
-                    Assert.False(Client.HasExited, "the client ended before it listened on ListenPort");
+                    Assert.False(Client?.HasExited == true, "the client ended before it listened on ListenPort");
                     Assert.True(DateTime.Now < deadline, "the client did not listen on ListenPort");
                     Thread.Sleep(200);
                 }
@@ -137,6 +190,18 @@ namespace milefen.Court.Client.Tests
                     catch (Exception ex) { readError = ex; }
                 }) { IsBackground = true }.Start();
             }
+
+            /// <summary>The steps of case 1001's panel-hearing session on the server.</summary>
+            public string[] Steps() =>
+                JObject.Parse(File.ReadAllText(Path.Combine(Data, "trialMix", "1001.json")))["steps"].Select(s => (string)s["step"]).ToArray();
+
+            public void Click(string item)
+            {
+                domain.SetData("click", item);
+                domain.DoCallBack(ClickRibbonItem);
+            }
+
+            public void Confirm() => domain.DoCallBack(ConfirmBox);
 
             public void Send(object command)
             {
@@ -182,6 +247,12 @@ namespace milefen.Court.Client.Tests
 
             public void Dispose()
             {
+                if (domain != null)
+                {
+                    Send(new { operation = "processControl", controlType = 2 });
+                    Thread.Sleep(3000);
+                    try { AppDomain.Unload(domain); } catch (Exception) { }
+                }
                 tcp?.Close();
                 broker?.Close();
                 if (Client != null && !Client.HasExited) Client.Kill();
