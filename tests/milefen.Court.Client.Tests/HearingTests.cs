@@ -23,7 +23,7 @@ namespace milefen.Court.Client.Tests
     public class HearingTests
     {
         [Fact]
-        public void TheHostsStartOpensTheTrialOnTheServerAndAnUnknownCaseFails()
+        public void TheHostsStartOpensTheTrialOnTheServerEndingOneOpenElsewhereAndAnUnknownCaseFails()
         {
             using (var h = new Hearing())
             {
@@ -32,10 +32,14 @@ namespace milefen.Court.Client.Tests
                 Assert.Equal("failed", (string)failed["result"]);
                 h.Next(m => (string)m["type"] == "viewLoadStatus" && (string)m["status"] == "error", 10);
 
+                // A hearing of the case left open elsewhere is ended and a new one opened.
+                var path = Path.Combine(h.Data, "trials", "1001.json");
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                File.WriteAllText(path, "[{\"caseNums\":1,\"trialSessionId\":\"elsewhere\",\"courtId\":\"other\",\"endTime\":null}]");
                 h.Launch();
-                var trials = JArray.Parse(File.ReadAllText(Path.Combine(h.Data, "trials", "1001.json")));
-                Assert.Equal(JTokenType.Null, trials.Single()["endTime"].Type);
-                Assert.Equal(h.CourtId, (string)trials.Single()["courtId"]);
+                var trials = JArray.Parse(File.ReadAllText(path));
+                Assert.Equal((2, JTokenType.String, JTokenType.Null), (trials.Count, trials[0]["endTime"].Type, trials[1]["endTime"].Type));
+                Assert.Equal(h.CourtId, (string)trials[1]["courtId"]);
             }
         }
 
