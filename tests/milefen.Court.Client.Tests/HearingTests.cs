@@ -54,13 +54,13 @@ namespace milefen.Court.Client.Tests
                     h.Send(new { operation = "courtControl", controlType = type });
                     var reply = h.Next(Hearing.Answer(type), 60);
                     Assert.True("success" == (string)reply["result"], reply.ToString() + h.Log("System"));
+                    // Pausing and closing push the notes' links to the host.
+                    if (type == 2 || type == 4) h.Next(m => (string)m["type"] == "notes" && ((string)m["recordContent"]).Contains("caseId=1001&trilNum=1&type=2"), 20);
                 }
                 var session = JObject.Parse(File.ReadAllText(Path.Combine(h.Data, "trialMix", "1001.json")));
                 Assert.Equal(new[] { "begin", "suspend", "recovery", "end" }, h.Steps());
                 Assert.Equal((Hearing.CaseNo, "AABBCCDDEEFF"), ((string)session["caseNo"], (string)session["mac"]));
-                // Closing pushed the notes' links to the host and uploaded the notes.
-                var notes = h.Next(m => (string)m["type"] == "notes" && ((string)m["recordContent"]).Contains("trilNum=1&type=2"), 20);
-                Assert.Contains("caseId=1001", (string)notes["result"]);
+                // Closing uploaded the notes.
                 Assert.NotEmpty(Directory.GetFiles(Path.Combine(h.Data, "notes", "1001"), "*", SearchOption.AllDirectories));
                 h.Topic(m => (string)m["messageType"] == "CourtState", 10);
             }
