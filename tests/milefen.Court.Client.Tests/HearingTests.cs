@@ -255,7 +255,10 @@ namespace milefen.Court.Client.Tests
                 {
                     Send(new { operation = "processControl", controlType = 2 });
                     Thread.Sleep(3000);
-                    try { AppDomain.Unload(domain); } catch (Exception) { }
+                    // Unloading waits for the client's threads; the test does not wait for it longer than 10 s.
+                    var unload = new Thread(() => { try { AppDomain.Unload(domain); } catch (Exception) { } }) { IsBackground = true };
+                    unload.Start();
+                    unload.Join(10000);
                 }
                 tcp?.Close();
                 broker?.Close();
