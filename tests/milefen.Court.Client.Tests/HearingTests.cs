@@ -23,19 +23,23 @@ namespace milefen.Court.Client.Tests
     public class HearingTests
     {
         [Fact]
-        public void TheHostsStartOpensTheTrialOnTheServerAndAnUnknownCaseFails()
+        public void TheHostsStartOpensTheTrialOnTheServerEndingOneOpenElsewhereAndAnUnknownCaseFails()
         {
             using (var h = new Hearing())
             {
                 h.Send(new { operation = "processControl", controlType = 1, caseName = "（2026）未知1号", caseData = new { xyId = h.CourtId, soundCardMac = "" }, templateUrl = "" });
-                var failed = h.Next(Hearing.Answer(1), 60);
+                var failed = h.Next(Hearing.Answer(1, true), 60);
                 Assert.Equal("failed", (string)failed["result"]);
                 h.Next(m => (string)m["type"] == "viewLoadStatus" && (string)m["status"] == "error", 10);
 
+                // A hearing of the case left open elsewhere is ended and a new one opened.
+                var path = Path.Combine(h.Data, "trials", "1001.json");
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                File.WriteAllText(path, "[{\"caseNums\":1,\"trialSessionId\":\"elsewhere\",\"courtId\":\"other\",\"endTime\":null}]");
                 h.Launch();
-                var trials = JArray.Parse(File.ReadAllText(Path.Combine(h.Data, "trials", "1001.json")));
-                Assert.Equal(JTokenType.Null, trials.Single()["endTime"].Type);
-                Assert.Equal(h.CourtId, (string)trials.Single()["courtId"]);
+                var trials = JArray.Parse(File.ReadAllText(path));
+                Assert.Equal((2, JTokenType.String, JTokenType.Null), (trials.Count, trials[0]["endTime"].Type, trials[1]["endTime"].Type));
+                Assert.Equal(h.CourtId, (string)trials[1]["courtId"]);
             }
         }
 
@@ -50,10 +54,86 @@ namespace milefen.Court.Client.Tests
                     h.Send(new { operation = "courtControl", controlType = type });
                     var reply = h.Next(Hearing.Answer(type), 60);
                     Assert.True("success" == (string)reply["result"], reply.ToString() + h.Log("System"));
+                    // Pausing and closing push the notes' links to the host.
+                    if (type == 2 || type == 4) h.Next(m => (string)m["type"] == "notes" && ((string)m["recordContent"]).Contains("caseId=1001&trilNum=1&type=2"), 20);
                 }
                 var session = JObject.Parse(File.ReadAllText(Path.Combine(h.Data, "trialMix", "1001.json")));
-                Assert.Equal(new[] { "begin", "suspend", "recovery", "end" }, session["steps"].Select(s => (string)s["step"]));
+                Assert.Equal(new[] { "begin", "suspend", "recovery", "end" }, h.Steps());
+                Assert.Equal((Hearing.CaseNo, "AABBCCDDEEFF"), ((string)session["caseNo"], (string)session["mac"]));
+                // Closing uploaded the notes.
+                Assert.NotEmpty(Directory.GetFiles(Path.Combine(h.Data, "notes", "1001"), "*", SearchOption.AllDirectories));
                 h.Topic(m => (string)m["messageType"] == "CourtState", 10);
+            }
+        }
+
+        [Fact]
+        public void OnTheHostsRestartTheProgramStartsAgainAndQuitsOnTheNextQuit()
+        {
+            using (var h = new Hearing())
+            {
+                h.Send(new { operation = "processControl", controlType = 3 });
+                Assert.Equal("success", (string)h.Next(Hearing.Answer(3, true), 30)["result"]);
+                Assert.True(h.Client.WaitForExit(30000), "the client did not end on restart");
+                var deadline = DateTime.Now.AddSeconds(60);
+                while (!Answers(h.ListenPort))
+                {
+                    Assert.True(DateTime.Now < deadline, "the client did not start again");
+                    Thread.Sleep(200);
+                }
+                using (var tcp = new TcpClient("127.0.0.1", h.ListenPort))
+                {
+                    var b = Encoding.UTF8.GetBytes("{\"operation\":\"processControl\",\"controlType\":2}");
+                    tcp.GetStream().Write(b, 0, b.Length);
+                    deadline = DateTime.Now.AddSeconds(30);
+                    while (Answers(h.ListenPort))
+                    {
+                        Assert.True(DateTime.Now < deadline, "the restarted client did not quit");
+                        Thread.Sleep(200);
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void FromTheRibbonTheCourtOpensPausesResumesAndClosesAndEvidenceExaminationGoesOnAndOff()
+        {
+            using (var h = new Hearing(ribbon: true))
+            {
+                h.Launch();
+                h.Click("btnOpenCourt");
+                h.Topic(m => (string)m["messageType"] == "CourtState" && (int?)m["messageMap"]?["Status"] > 0, 30);
+                var witness = Path.Combine(h.Data, "mics", h.CourtId + ".witness.json");
+                foreach (var limited in new[] { true, false })
+                {
+                    h.Click("btnEvidence");
+                    h.Topic(m => (string)m["messageType"] == "Evidence", 30);
+                    Assert.Equal(limited ? 1 : 0, (int)JObject.Parse(File.ReadAllText(witness))["operationType"]);
+                }
+                foreach (var (item, step) in new[] { ("btnPauseCourt", "suspend"), ("btnOpenCourt", "recovery"), ("btnCloseCourt", "end") })
+                {
+                    h.Click(item);
+                    if (step == "end") h.Confirm();
+                    h.Topic(m => (string)m["messageType"] == "CourtState", 30);
+                    Assert.Equal(step, h.Steps().Last());
+                }
+            }
+        }
+
+        /// <summary>Runs in the client's application domain: clicks the main window's ribbon item named in "click".</summary>
+        private static void ClickRibbonItem()
+        {
+            var form = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().First(f => f.GetType().Name == "MainView");
+            var item = form.GetType().GetField((string)AppDomain.CurrentDomain.GetData("click"), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+            form.BeginInvoke(new Action(() => item.GetType().GetMethod("PerformClick").Invoke(item, null)));
+        }
+
+        /// <summary>Runs in the client's application domain: answers the confirmation box shown (within 10 s) with its first button (是).</summary>
+        private static void ConfirmBox()
+        {
+            for (var deadline = DateTime.Now.AddSeconds(10); DateTime.Now < deadline; Thread.Sleep(100))
+            {
+                var box = System.Windows.Forms.Application.OpenForms.OfType<milefen.Court.Client.Infrastructure.Notify.ConfirmMessageBox>().FirstOrDefault();
+                if (box != null) { box.BeginInvoke(new Action(() => ((System.Windows.Forms.IButtonControl)box.AcceptButton).PerformClick())); return; }
             }
         }
 
@@ -66,16 +146,21 @@ namespace milefen.Court.Client.Tests
             public const string CaseNo = "（2026）测民初1001号";
             public string Data => Path.Combine(Dir, "court");
             public readonly Process Client;
+            public readonly int ListenPort;
             private readonly CourtServer.Server court;
             private readonly TcpClient tcp;
             private readonly bool brokerStartedHere;
             private readonly BlockingCollection<JObject> received = new BlockingCollection<JObject>(), published = new BlockingCollection<JObject>();
             private readonly IConnection broker;
             private Exception readError;
+            private readonly StringBuilder seen = new StringBuilder();
 
-            public Hearing()
+            private readonly AppDomain domain;
+
+            /// <summary>ribbon: the client runs in an application domain of this process, so that the test can click its ribbon.</summary>
+            public Hearing(bool ribbon = false)
             {
-                int listenPort = FreePort(), wsPort = FreePort(), courtPort = FreePort();
+                int listenPort = ListenPort = FreePort(), wsPort = FreePort(), courtPort = FreePort();
                 Directory.CreateDirectory(Path.Combine(Data, "cases"));
                 File.WriteAllText(Path.Combine(Data, "cases", "1001.json"), new JObject { ["caseInfoId"] = "1001", ["caseNo"] = CaseNo }.ToString());
                 brokerStartedHere = !Answers(61613);
@@ -86,11 +171,18 @@ namespace milefen.Court.Client.Tests
                 var session = broker.CreateSession();
                 session.CreateConsumer(SessionUtil.GetDestination(session, "topic://" + CourtId)).Listener += m => published.Add(JObject.Parse(((ITextMessage)m).Text));
                 broker.Start();
-                Client = StartClient(Dir, CourtId, listenPort, wsPort, $"http://127.0.0.1:{courtPort}/");
+                Client = StartClient(Dir, CourtId, listenPort, wsPort, $"http://127.0.0.1:{courtPort}/", !ribbon);
+                if (ribbon)
+                {
+                    domain = AppDomain.CreateDomain("client", null, new AppDomainSetup { ApplicationBase = Dir + Path.DirectorySeparatorChar, ConfigurationFile = Path.Combine(Dir, "milefen.Court.Client.exe.config") });
+                    var thread = new Thread(() => domain.ExecuteAssembly(Path.Combine(Dir, "milefen.Court.Client.exe"))) { IsBackground = true };
+                    thread.SetApartmentState(ApartmentState.STA);
+                    thread.Start();
+                }
                 var deadline = DateTime.Now.AddSeconds(60);
                 while (!Answers(listenPort))
                 {
-                    Assert.False(Client.HasExited, "the client ended before it listened on ListenPort");
+                    Assert.False(Client?.HasExited == true, "the client ended before it listened on ListenPort");
                     Assert.True(DateTime.Now < deadline, "the client did not listen on ListenPort");
                     Thread.Sleep(200);
                 }
@@ -102,6 +194,18 @@ namespace milefen.Court.Client.Tests
                     catch (Exception ex) { readError = ex; }
                 }) { IsBackground = true }.Start();
             }
+
+            /// <summary>The steps of case 1001's panel-hearing session on the server.</summary>
+            public string[] Steps() =>
+                JObject.Parse(File.ReadAllText(Path.Combine(Data, "trialMix", "1001.json")))["steps"].Select(s => (string)s["step"]).ToArray();
+
+            public void Click(string item)
+            {
+                domain.SetData("click", item);
+                domain.DoCallBack(ClickRibbonItem);
+            }
+
+            public void Confirm() => domain.DoCallBack(ConfirmBox);
 
             public void Send(object command)
             {
@@ -119,21 +223,24 @@ namespace milefen.Court.Client.Tests
             {
                 var deadline = DateTime.Now.AddSeconds(seconds);
                 while (from.TryTake(out var m, Math.Max(0, (int)(deadline - DateTime.Now).TotalMilliseconds)))
+                {
+                    seen.AppendLine(m.ToString(Formatting.None));
                     if (match(m)) return m;
-                throw new TimeoutException($"no matching message ({readError}); log: " + Log("System"));
+                }
+                throw new TimeoutException($"no matching message ({readError}) after:\n{seen}log: " + Log("System"));
             }
 
-            /// <summary>The client's answer to a command of this control type (not the receipt sent first).</summary>
-            public static Func<JObject, bool> Answer(int controlType) =>
-                m => (string)m["action"] == "reply" && m["data"] is JObject d && (int?)d["controlType"] == controlType;
+            /// <summary>The client's answer to a process (else court) command of this control type, not the receipt sent first.</summary>
+            public static Func<JObject, bool> Answer(int controlType, bool process = false) =>
+                m => (string)m["action"] == "reply" && m["data"] is JObject d && (int?)d["controlType"] == controlType && d["formHandle"] != null == process;
 
-            /// <summary>Starts the hearing of case 1001 and waits for the view-loaded reply.</summary>
+            /// <summary>Starts the hearing of case 1001 and waits for the answer and the view-loaded message (in either order).</summary>
             public void Launch()
             {
                 Send(new { operation = "processControl", controlType = 1, caseName = CaseNo, caseData = new { xyId = CourtId, soundCardMac = "AA-BB-CC-DD-EE-FF" }, templateUrl = "" });
-                var reply = Next(Answer(1), 60);
-                Assert.Equal("success", (string)reply["result"]);
-                Assert.Equal("success", (string)Next(m => (string)m["type"] == "viewLoadStatus", 60)["status"]);
+                JObject reply = null, loaded = null;
+                Next(m => (reply = Answer(1, true)(m) ? m : reply) != null & (loaded = (string)m["type"] == "viewLoadStatus" ? m : loaded) != null, 60);
+                Assert.Equal(("success", "success"), ((string)reply["result"], (string)loaded["status"]));
             }
 
             public string Log(string name)
@@ -144,6 +251,15 @@ namespace milefen.Court.Client.Tests
 
             public void Dispose()
             {
+                if (domain != null)
+                {
+                    Send(new { operation = "processControl", controlType = 2 });
+                    Thread.Sleep(3000);
+                    // Unloading waits for the client's threads; the test does not wait for it longer than 10 s.
+                    var unload = new Thread(() => { try { AppDomain.Unload(domain); } catch (Exception) { } }) { IsBackground = true };
+                    unload.Start();
+                    unload.Join(10000);
+                }
                 tcp?.Close();
                 broker?.Close();
                 if (Client != null && !Client.HasExited) Client.Kill();
