@@ -128,7 +128,8 @@ namespace CourtServer
         private Reply BeginTrial(Request r)
         {
             var body = BodyJson(r);
-            var caseInfoId = (string)body["caseInfoId"];
+            // The client's launch names the case as caseKey (with caseType 2: a case id).
+            var caseInfoId = (string)body["caseInfoId"] ?? (string)body["caseKey"];
             if (CaseById(caseInfoId) == null)
                 return Error(404, "案件不存在：" + caseInfoId);
             var path = Data("trials", caseInfoId + ".json");

@@ -107,7 +107,7 @@ namespace milefen.Court.Client.Tests
         }
 
         /// <summary>The client's files beside the tests, copied with its settings on these ports.</summary>
-        private static Process StartClient(string dir, string courtId, int listenPort, int wsPort, string url)
+        internal static Process StartClient(string dir, string courtId, int listenPort, int wsPort, string url)
         {
             var bin = AppDomain.CurrentDomain.BaseDirectory;
             Directory.CreateDirectory(dir);
@@ -140,20 +140,20 @@ namespace milefen.Court.Client.Tests
             return process;
         }
 
-        private static string ReadShared(string path)
+        internal static string ReadShared(string path)
         {
             using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
             using (var reader = new StreamReader(stream, Encoding.UTF8))
                 return reader.ReadToEnd();
         }
 
-        private static bool Answers(int port)
+        internal static bool Answers(int port)
         {
             try { using (new TcpClient("127.0.0.1", port)) return true; }
             catch (SocketException) { return false; }
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -163,7 +163,7 @@ namespace milefen.Court.Client.Tests
         }
 
         /// <summary>Runs stubs/ActiveMQ/start.sh or stop.sh of the repository.</summary>
-        private static void Script(string name)
+        internal static void Script(string name)
         {
             var dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "stubs", "ActiveMQ", name))) dir = Path.GetDirectoryName(dir);
