@@ -59,7 +59,7 @@ namespace milefen.Court.Client
         private int speak;
         private bool isNewCourt = true;
         private bool isFirst;
-        private bool wordVisibility;
+        private bool wordVisibility = true; // the notes view starts shown (AudioTransformerViewModel.WordVisible)
         private bool wordLoaded;
         private bool broadcasting;
         private bool mqRegistered;
@@ -253,7 +253,8 @@ namespace milefen.Court.Client
             EventAggregator.Notify(new TrialMessage { Parameter = currentTrial });
             EventAggregator.Notify(new DoInitializationMessage());
             EventAggregator.Notify(new OpenTransformFileMessage { FilePath = trialNotesManager.TransformFilePath });
-            if (wordLoaded) tu(new WordLoadFinishMessage());
+            // Opened here, not queued as tu does: the launch clears the host's template right after Init.
+            if (wordLoaded) OpenFile(currentTrial.SummaryUrl);
         }
 
         /// <summary>Ends the Word process a previous run left behind.</summary>

@@ -10,10 +10,12 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml.Linq;
 using Apache.NMS;
 using Apache.NMS.ActiveMQ;
 using Apache.NMS.Util;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -37,7 +39,7 @@ namespace milefen.Court.Client.Tests
         [Fact]
         public void RemoteSigningSendsBeginSignTakesThePadsPngAndPutsTheMergedSignatureIntoTheNotes()
         {
-            hearing.Call(nameof(Driver.SetRemoteSign), "true");
+            Assert.Equal("true", hearing.Call(nameof(Driver.SetRemoteSign), "true"));
             var received = new BlockingCollection<JObject>();
             var connection = new ConnectionFactory("tcp://127.0.0.1:61613").CreateConnection();
             try
@@ -83,7 +85,7 @@ namespace milefen.Court.Client.Tests
         [Fact]
         public void LocalPadSigningShowsThePlayedBackStrokesAndPutsTheSignatureIntoTheNotesAndAnUnpluggedPadIsLogged()
         {
-            hearing.Call(nameof(Driver.SetRemoteSign), "false");
+            Assert.Equal("false", hearing.Call(nameof(Driver.SetRemoteSign), "false"));
             File.WriteAllText(Path.Combine(hearing.Dir, "pad.txt"), Pad);
             Fingerprint(Path.Combine(hearing.Dir, "finger.pgm"));
             Environment.SetEnvironmentVariable("HWPAD_SCRIPT", Path.Combine(hearing.Dir, "pad.txt"));
@@ -149,8 +151,15 @@ namespace milefen.Court.Client.Tests
                 File.WriteAllText(Path.Combine(Dir, "court", "cases", "C13.json"), "{\"caseInfoId\":\"C13\",\"caseNo\":\"(2026)签13号\",\"caseName\":\"签名案\"}");
                 court = new CourtServer.Server(courtPort, Path.Combine(Dir, "court"));
                 court.Start();
+                // The notes template the host names at launch.
+                var template = Path.Combine(Dir, "court", "笔录模板.docx");
+                using (var doc = WordprocessingDocument.Create(template, WordprocessingDocumentType.Document))
+                    doc.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("庭审笔录")))));
                 // The copy and its settings as ClientStartTests makes them; the process it starts is not used.
                 StartClient(Dir, CourtId, listenPort, wsPort, $"http://127.0.0.1:{courtPort}/").Kill();
+                // With the pad SDK's native stand-in, which PrinoTro.dll.config maps.
+                foreach (var so in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.so"))
+                    File.Copy(so, Path.Combine(Dir, Path.GetFileName(so)), true);
                 Environment.CurrentDirectory = Dir;
                 client = AppDomain.CreateDomain("client", null, new AppDomainSetup { ApplicationBase = Dir, ConfigurationFile = Path.Combine(Dir, "milefen.Court.Client.exe.config") });
                 var main = new Thread(() => client.ExecuteAssembly(Path.Combine(Dir, "milefen.Court.Client.exe"))) { IsBackground = true };
@@ -174,7 +183,7 @@ namespace milefen.Court.Client.Tests
                         do { Assert.True(reader.Read()); r = JObject.Load(reader); Assert.NotEqual("failed", (string)r["result"]); }
                         while (!reply(r));
                     };
-                    send("{\"operation\":\"processControl\",\"controlType\":1,\"caseName\":\"(2026)签13号\",\"caseData\":{\"xyId\":\"" + CourtId + "\",\"soundCardMac\":\"00-11-22-33-44-55\"}}",
+                    send("{\"operation\":\"processControl\",\"controlType\":1,\"caseName\":\"(2026)签13号\",\"templateUrl\":" + JsonConvert.ToString(template) + ",\"caseData\":{\"xyId\":\"" + CourtId + "\",\"soundCardMac\":\"00-11-22-33-44-55\"}}",
                         r => (string)r["type"] == "viewLoadStatus");
                     send("{\"operation\":\"courtControl\",\"controlType\":1}", r => (string)r["msg"] == "开庭成功");
                 }
@@ -200,7 +209,7 @@ namespace milefen.Court.Client.Tests
                 try { Call(nameof(Driver.Quit)); } catch (Exception) { }
                 court.Stop();
                 if (brokerStartedHere) Script("stop.sh");
-                try { Directory.Delete(Dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+                if (Environment.GetEnvironmentVariable("KEEP") == null) try { Directory.Delete(Dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
             }
         }
 
@@ -280,21 +289,25 @@ namespace milefen.Court.Client.Tests
                 return On(main, () =>
                 {
                     var word = All(main).OfType<milefen.Court.Client.Office.WordControl>().First();
-                    var document = (Microsoft.Office.Interop.Word.Document)Field(word.DocumentManager, "document");
+                    var document = (Microsoft.Office.Interop.Word.Document)word.DocumentManager.GetType().GetProperty("document", Any).GetValue(word.DocumentManager);
                     return document.Sections[1].Footers[Microsoft.Office.Interop.Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Shapes.Count;
                 });
             }
 
             static IEnumerable<Control> All(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(All));
 
+            /// <summary>RemoteSign as the settings say when SignView reads it (the settings are read-only in memory).</summary>
             public static object SetRemoteSign(string value)
             {
+                var system = (System.Configuration.Internal.IInternalConfigSystem)typeof(ConfigurationManager)
+                    .GetProperty("ConfigurationSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
                 var path = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-                var config = XDocument.Load(path);
+                var config = System.Xml.Linq.XDocument.Load(path);
                 config.Root.Element("appSettings").Elements("add").First(a => (string)a.Attribute("key") == "RemoteSign").SetAttributeValue("value", value);
                 config.Save(path);
-                ConfigurationManager.RefreshSection("appSettings");
-                return null;
+                // Mono keeps the settings read at first use; dropping them makes the next read take the file.
+                system.GetType().GetField("cfg", Any).SetValue(system, null);
+                return ConfigurationManager.AppSettings["RemoteSign"];
             }
 
             public static object Quit(string _)
