@@ -209,7 +209,7 @@ namespace milefen.Court.Client.Tests
                 try { Call(nameof(Driver.Quit)); } catch (Exception) { }
                 court.Stop();
                 if (brokerStartedHere) Script("stop.sh");
-                if (Environment.GetEnvironmentVariable("KEEP") == null) try { Directory.Delete(Dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+                try { Directory.Delete(Dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
             }
         }
 
