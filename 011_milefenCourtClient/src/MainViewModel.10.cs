@@ -59,7 +59,7 @@ namespace milefen.Court.Client
         private int speak;
         private bool isNewCourt = true;
         private bool isFirst;
-        private bool wordVisibility;
+        private bool wordVisibility = true; // the notes view starts with Word shown (AudioTransformerViewModel.WordVisible)
         private bool wordLoaded;
         private bool broadcasting;
         private bool mqRegistered;

@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Apache.NMS;
+using Apache.NMS.ActiveMQ;
+using Apache.NMS.Util;
+using DocumentFormat.OpenXml.Packaging;
+using W = DocumentFormat.OpenXml.Wordprocessing;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace milefen.Court.Client.Tests
+{
+    /// <summary>
+    /// The client's Program.Main in a domain of its own (its files copied with its settings: free ports, a court
+    /// of its own, CloudSync "1"), a CourtServer holding a case and two templates, and the broker; the host
+    /// launches the hearing with one template. The ribbon is clicked inside the client's domain (Driver).
+    /// </summary>
+    public sealed class NotesHearing : IDisposable
+    {
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "notes-" + Guid.NewGuid().ToString("N"));
+        public readonly string CourtId = "N" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        public readonly CourtServer.Server Court;
+        public readonly Driver Driver;
+        public readonly string Notes;
+        private readonly IConnection mq;
+        private readonly ISession session;
+        private readonly Thread ui;
+        private readonly bool brokerStartedHere = !ClientStartTests.Answers(61613);
+
+        public NotesHearing()
+        {
+            if (brokerStartedHere) ClientStartTests.Script("start.sh");
+            int courtPort = ClientStartTests.FreePort(), listenPort = ClientStartTests.FreePort();
+            var data = Path.Combine(Dir, "court");
+            Directory.CreateDirectory(Path.Combine(data, "cases"));
+            File.WriteAllText(Path.Combine(data, "cases", "c.json"), "{\"caseInfoId\":\"501\",\"caseNo\":\"(2026)笔001号\",\"caseType\":1}");
+            Docx(Path.Combine(data, "templates", "民事模板.docx"), "民事庭审笔录");
+            Docx(Path.Combine(data, "templates", "刑事模板.docx"), "刑事庭审笔录");
+            Court = new CourtServer.Server(courtPort, data);
+            Court.Start();
+            mq = new ConnectionFactory("tcp://127.0.0.1:61613").CreateConnection();
+            session = mq.CreateSession();
+            mq.Start();
+
+            var bin = AppDomain.CurrentDomain.BaseDirectory;
+            var app = Path.Combine(Dir, "app");
+            Directory.CreateDirectory(app);
+            foreach (var file in Directory.GetFiles(bin).Where(f => f.EndsWith(".dll") || f.EndsWith(".exe") || f.EndsWith(".config")))
+                File.Copy(file, Path.Combine(app, Path.GetFileName(file)), true);
+            var config = XDocument.Load(Path.Combine(bin, "client.config"));
+            foreach (var add in config.Root.Element("appSettings").Elements("add"))
+            {
+                var key = (string)add.Attribute("key");
+                var value = key == "CourtId" ? CourtId : key == "ListenPort" ? listenPort.ToString()
+                    : key == "WebSocketListenPort" ? ClientStartTests.FreePort().ToString() : key == "CloudSync" ? "1"
+                    : ((string)add.Attribute("value")).Replace("127.0.0.1:8090", "127.0.0.1:" + courtPort);
+                add.SetAttributeValue("value", value);
+            }
+            var configPath = Path.Combine(app, "milefen.Court.Client.exe.config");
+            config.Save(configPath);
+            var domain = AppDomain.CreateDomain("client", null, new AppDomainSetup { ApplicationBase = app, ConfigurationFile = configPath });
+            ui = new Thread(() => domain.ExecuteAssembly(Path.Combine(app, "milefen.Court.Client.exe"))) { IsBackground = true };
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Driver = (Driver)domain.CreateInstanceFromAndUnwrap(Path.Combine(app, Path.GetFileName(typeof(Driver).Assembly.Location)), typeof(Driver).FullName);
+            Until(() => ClientStartTests.Answers(listenPort), 60, "the client did not listen on ListenPort");
+
+            using (var tcp = new TcpClient("127.0.0.1", listenPort) { ReceiveTimeout = 30000 })
+            {
+                var stream = tcp.GetStream();
+                var launch = JsonConvert.SerializeObject(new
+                {
+                    operation = "processControl", controlType = 1, caseName = "(2026)笔001号",
+                    caseData = new { xyId = CourtId, soundCardMac = "00-11-22" },
+                    templateUrl = $"http://127.0.0.1:{courtPort}/templates/{Uri.EscapeDataString("民事模板.docx")}"
+                });
+                var bytes = Encoding.UTF8.GetBytes(launch);
+                stream.Write(bytes, 0, bytes.Length);
+                var reader = new JsonTextReader(new StreamReader(stream, Encoding.UTF8)) { SupportMultipleContent = true };
+                JObject reply;
+                do { Assert.True(reader.Read()); reply = JObject.Load(reader); } while ((string)reply["type"] != "viewLoadStatus");
+                Assert.Equal("success", (string)reply["status"]);
+            }
+            Notes = Path.Combine(app, "TempFile", "Notes", CourtId, "501_1", "Summary.docx");
+            Until(() => File.Exists(Notes) && Driver.Text().Contains("民事庭审笔录"), 30, "the host's template did not open as the notes");
+        }
+
+        public static void Until(Func<bool> done, int seconds, string failure)
+        {
+            var deadline = DateTime.Now.AddSeconds(seconds);
+            while (!done())
+            {
+                Assert.True(DateTime.Now < deadline, failure);
+                Thread.Sleep(200);
+            }
+        }
+
+        public static void Docx(string path, string text)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (var doc = WordprocessingDocument.Create(path, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+                doc.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text(text)))));
+        }
+
+        public static string DocxText(string path)
+        {
+            using (var copy = new MemoryStream(File.ReadAllBytes(path)))
+            using (var doc = WordprocessingDocument.Open(copy, false))
+                return doc.MainDocumentPart.Document.Body.InnerText;
+        }
+
+        /// <summary>Listens on a topic; the texts that arrive go into the collection.</summary>
+        public BlockingCollection<string> Listen(string topic)
+        {
+            var texts = new BlockingCollection<string>();
+            session.CreateConsumer(SessionUtil.GetDestination(session, "topic://" + topic)).Listener += m => texts.Add(((ITextMessage)m).Text);
+            Thread.Sleep(500);
+            return texts;
+        }
+
+        public void Send(string topic, object message)
+        {
+            var producer = session.CreateProducer(SessionUtil.GetDestination(session, "topic://" + topic));
+            var text = producer.CreateTextMessage();
+            text.Text = JsonConvert.SerializeObject(message);
+            producer.Send(text);
+        }
+
+        public static string Next(BlockingCollection<string> texts, Func<string, bool> match, int seconds = 15)
+        {
+            var deadline = DateTime.Now.AddSeconds(seconds);
+            while (texts.TryTake(out var text, Math.Max(0, (int)(deadline - DateTime.Now).TotalMilliseconds)))
+                if (match(text)) return text;
+            return null;
+        }
+
+        public void Dispose()
+        {
+            try { Driver.Close(); ui.Join(30000); } catch (Exception) { }
+            mq.Close();
+            Court.Stop();
+            if (brokerStartedHere) ClientStartTests.Script("stop.sh");
+            try { Directory.Delete(Dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+        }
+    }
+
+    /// <summary>Acts on the client's main window from inside the client's domain.</summary>
+    public class Driver : MarshalByRefObject
+    {
+        private static Form Form(string type) => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == type);
+
+        /// <summary>A field or property of the object, public or not.</summary>
+        private static object Field(object owner, string name)
+        {
+            const BindingFlags any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+            for (var type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, any);
+                if (field != null) return field.GetValue(owner);
+                var property = type.GetProperty(name, any);
+                if (property != null) return property.GetValue(owner);
+            }
+            throw new MissingMemberException(owner.GetType().Name, name);
+        }
+
+        private static T OnUI<T>(Func<T> get) { var main = Form("MainView"); return (T)main.Invoke(get); }
+
+        /// <summary>Clicks a ribbon item of the main window (its field name) without waiting for what it opens.</summary>
+        public void Click(string item)
+        {
+            var main = Form("MainView");
+            var bar = Field(main, item);
+            main.BeginInvoke(new Action(() => bar.GetType().GetMethod("PerformClick").Invoke(bar, null)));
+        }
+
+        /// <summary>Waits for a dialog, selects a line of its list and clicks its button.</summary>
+        public bool Choose(string dialog, string list, string line, string button)
+        {
+            var deadline = DateTime.Now.AddSeconds(15);
+            Form form;
+            while ((form = Form(dialog)) == null || !form.Visible)
+            {
+                if (DateTime.Now > deadline) return false;
+                Thread.Sleep(100);
+            }
+            form.Invoke(new Action(() => { var box = (ListBox)Field(form, list); box.SelectedIndex = box.Items.IndexOf(line); ((Button)Field(form, button)).PerformClick(); }));
+            return true;
+        }
+
+        /// <summary>The notes' text as the document holds it.</summary>
+        public string Text() => OnUI(() => Document()?.Content.Text ?? "");
+
+        public string Caption(string item) => OnUI(() => (string)Field(Field(Form("MainView"), item), "Caption"));
+
+        private static Microsoft.Office.Interop.Word.Document Document() =>
+            (Microsoft.Office.Interop.Word.Document)Field(Field(Field(Field(Form("MainView"), "btnPrint"), "WordControl"), "DocumentManager"), "document");
+
+        public void Close() { var main = Form("MainView"); main?.Invoke(new Action(main.Close)); }
+
+        public override object InitializeLifetimeService() => null;
+    }
+
+    public class NotesTests : IClassFixture<NotesHearing>
+    {
+        private readonly NotesHearing hearing;
+
+        public NotesTests(NotesHearing hearing) { this.hearing = hearing; }
+
+        [Fact]
+        public void TheTemplateDialogListsTheServersTemplatesAndTheChosenOneOpensAsTheNotes()
+        {
+            Assert.True(File.Exists(Path.Combine(hearing.Dir, "app", "TempFile", "Templates", "刑事模板.docx")));
+            hearing.Driver.Click("btnTemplates");
+            Assert.True(hearing.Driver.Choose("TemplateManagerView", "listTemplates", "刑事模板", "btnOk"), "no template dialog");
+            NotesHearing.Until(() => hearing.Driver.Text().Contains("刑事庭审笔录"), 20, "the chosen template did not open as the notes");
+        }
+    }
+}
