@@ -204,6 +204,22 @@ namespace milefen.Court.Client.Tests
         private static Microsoft.Office.Interop.Word.Document Document() =>
             (Microsoft.Office.Interop.Word.Document)Field(Field(Field(Field(Form("MainView"), "btnPrint"), "WordControl"), "DocumentManager"), "document");
 
+        /// <summary>Adds a paragraph at the end of the notes.</summary>
+        public void Append(string text) => OnUI(() => { var end = Document().Content.End - 1; Document().Range(end, end).Text = "\r" + text; return 0; });
+
+        /// <summary>Selects the first characters of the notes and gives whether they are bold.</summary>
+        public int Bold(int length) => OnUI(() => { var range = Document().Range(0, length); range.Select(); return range.Font.Bold; });
+
+        public string[] Comments() => OnUI(() => Document().Comments.Cast<Microsoft.Office.Interop.Word.Comment>().Select(c => c.Range.Text).ToArray());
+
+        public bool CommentsShown() => OnUI(() => Document().ActiveWindow.View.ShowComments);
+
+        public int ViewType() => OnUI(() => (int)Document().ActiveWindow.View.Type);
+
+        /// <summary>Whether the show-comments item carries the new-comment image (Resources.showcommentnew, orange-red).</summary>
+        public bool NewCommentNotice() => OnUI(() =>
+            ((System.Drawing.Bitmap)Field(Field(Field(Form("MainView"), "btnCommentsShow"), "ImageOptions"), "LargeImage"))?.GetPixel(0, 0).ToArgb() == System.Drawing.Color.OrangeRed.ToArgb());
+
         public void Close() { var main = Form("MainView"); main?.Invoke(new Action(main.Close)); }
 
         public override object InitializeLifetimeService() => null;
@@ -222,6 +238,82 @@ namespace milefen.Court.Client.Tests
             hearing.Driver.Click("btnTemplates");
             Assert.True(hearing.Driver.Choose("TemplateManagerView", "listTemplates", "刑事模板", "btnOk"), "no template dialog");
             NotesHearing.Until(() => hearing.Driver.Text().Contains("刑事庭审笔录"), 20, "the chosen template did not open as the notes");
+        }
+
+        [Fact]
+        public void SaveWritesTheNotesFileAndAutosaveKeepsTheirXml()
+        {
+            var memory = Path.Combine(Path.GetDirectoryName(hearing.Notes), "Memory", "Summary.xml");
+            NotesHearing.Until(() => File.Exists(memory) && File.ReadAllText(memory).Contains("庭审笔录"), 30, "no autosave");
+            var text = "保存" + Guid.NewGuid().ToString("N");
+            hearing.Driver.Append(text);
+            hearing.Driver.Click("btnSave");
+            NotesHearing.Until(() => NotesHearing.DocxText(hearing.Notes).Contains(text), 20, "the notes file was not saved");
+        }
+
+        [Fact]
+        public void UploadingByHandSendsTheFullTextAndTheSummary()
+        {
+            hearing.Driver.Click("barButtonItem5");
+            var uploads = Path.Combine(hearing.Dir, "court", "notes", "501", "uploads.json");
+            NotesHearing.Until(() => File.Exists(uploads) && new[] { "1", "2" }.All(t => JArray.Parse(File.ReadAllText(uploads)).Any(u => (string)u["fields"]["notesType"] == t)), 30, "the notes were not uploaded");
+        }
+
+        [Fact]
+        public void PrintAndPreviewReachTheDocument()
+        {
+            hearing.Driver.Click("btnPrintPreview");
+            NotesHearing.Until(() => hearing.Driver.ViewType() == (int)Microsoft.Office.Interop.Word.WdViewType.wdPrintPreview, 10, "no print preview");
+        }
+
+        [Fact]
+        public void TheWordRibbonActsOnTheNotes()
+        {
+            Assert.Equal(0, hearing.Driver.Bold(2));
+            hearing.Driver.Click("toggleFontBoldItem1");
+            NotesHearing.Until(() => hearing.Driver.Bold(2) != 0, 10, "bold did not reach the notes");
+            hearing.Driver.Click("barUndoItem");
+            NotesHearing.Until(() => hearing.Driver.Bold(2) == 0, 10, "undo did not reach the notes");
+        }
+
+        [Fact]
+        public void CommentsFromTheProjectionSideAreAddedUpdatedRemovedAndAcknowledged()
+        {
+            var topic = hearing.CourtId + "PS";
+            var texts = hearing.Listen(topic);
+            Func<bool, bool, string, string, object> comment = (deleted, modified, content, last) => new
+            {
+                messageType = "CommentMessage",
+                messageMap = new { StartPara = 1, EndPara = 1, StartFont = 0, EndFont = 2, CommmentLength = 2, CommentPerson = "书记员", CommentContent = content, IsDeleted = deleted, IsModified = modified, LastContent = last }
+            };
+            // Comments hidden: a new one raises the notice.
+            hearing.Driver.Click("btnCommentsShow");
+            NotesHearing.Until(() => hearing.Driver.CommentsShown(), 10, "comments were not shown");
+            hearing.Driver.Click("btnCommentsShow");
+            NotesHearing.Until(() => !hearing.Driver.CommentsShown(), 10, "comments were not hidden");
+
+            hearing.Send(topic, comment(false, false, "请核对", ""));
+            Assert.NotNull(NotesHearing.Next(texts, t => t.Contains("CommentReturnMessage") && t.Contains("请核对")));
+            Assert.Contains("请核对", hearing.Driver.Comments());
+            NotesHearing.Until(() => hearing.Driver.NewCommentNotice(), 10, "no new-comment notice");
+
+            hearing.Send(topic, comment(false, true, "已核对", "请核对"));
+            NotesHearing.Until(() => hearing.Driver.Comments().Contains("已核对"), 10, "the comment was not updated");
+            hearing.Send(topic, comment(true, false, "已核对", "已核对"));
+            NotesHearing.Until(() => hearing.Driver.Comments().Length == 0, 10, "the comment was not removed");
+        }
+
+        [Fact]
+        public void ANoteRequestIsAnsweredWithTheNotesFullText()
+        {
+            var topic = hearing.CourtId + "Note";
+            var texts = hearing.Listen(topic);
+            hearing.Send(topic, new { messageType = "NoteRequest", messageMap = new { clientTag = "屏1" } });
+            var reply = NotesHearing.Next(texts, t => t.Contains("NoteReturn"));
+            Assert.NotNull(reply);
+            var note = JObject.Parse((string)JObject.Parse(reply)["messageMap"]);
+            Assert.Equal("屏1", (string)note["clientTag"]);
+            Assert.Contains("庭审笔录", (string)note["noteText"]);
         }
     }
 }
