@@ -196,6 +196,33 @@ namespace milefen.Court.Client.Tests
             return true;
         }
 
+        /// <summary>Waits for a file dialog and accepts it with this path.</summary>
+        public bool FileDialog(string path)
+        {
+            var deadline = DateTime.Now.AddSeconds(15);
+            Form form;
+            while ((form = Form("DialogForm")) == null || !form.Visible)
+            {
+                if (DateTime.Now > deadline) return false;
+                Thread.Sleep(100);
+            }
+            var dialog = Field(form, "owner");
+            form.Invoke(new Action(() =>
+            {
+                ((ComboBox)Field(dialog, "fileNameComboBox")).Text = path;
+                typeof(FileDialog).GetMethod("OnClickOpenSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
+            }));
+            return true;
+        }
+
+        /// <summary>Runs a command of the main view model that no ribbon item is bound to.</summary>
+        public void Command(string name)
+        {
+            var main = Form("MainView");
+            var vm = ((DevExpress.Utils.MVVM.MVVMContext)Field(main, "mvvmContext1")).GetViewModel<MainViewModel>();
+            main.BeginInvoke(new Action(() => typeof(MainViewModel).GetMethod(name).Invoke(vm, null)));
+        }
+
         /// <summary>The notes' text as the document holds it.</summary>
         public string Text() => OnUI(() => Document()?.Content.Text ?? "");
 
@@ -314,6 +341,47 @@ namespace milefen.Court.Client.Tests
             var note = JObject.Parse((string)JObject.Parse(reply)["messageMap"]);
             Assert.Equal("屏1", (string)note["clientTag"]);
             Assert.Contains("庭审笔录", (string)note["noteText"]);
+        }
+
+        [Fact]
+        public void ExportWritesTheSummaryTheFullTextAndAPdf()
+        {
+            foreach (var (item, name) in new[] { ("barButtonItem4", "摘要.docx"), ("barButtonItem9", "全文.rtf"), ("barButtonItem10", "笔录.pdf") })
+            {
+                var path = Path.Combine(hearing.Dir, name);
+                hearing.Driver.Click(item);
+                Assert.True(hearing.Driver.FileDialog(path), "no file dialog for " + item);
+                NotesHearing.Until(() => File.Exists(path) && new FileInfo(path).Length > 0, 20, name + " was not exported");
+            }
+            Assert.Contains("庭审笔录", NotesHearing.DocxText(Path.Combine(hearing.Dir, "摘要.docx")));
+            Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(hearing.Dir, "笔录.pdf")));
+        }
+
+        [Fact]
+        public void TheNotesAreSavedAsATemplateAndADocumentIsImported()
+        {
+            hearing.Driver.Click("btnSaveAsTemplate");
+            Assert.True(hearing.Driver.FileDialog(Path.Combine(hearing.Dir, "我的模板.docx")), "no save-as-template dialog");
+            var template = Path.Combine(hearing.Dir, "app", "TempFile", "Templates", "我的模板.docx");
+            NotesHearing.Until(() => File.Exists(template), 20, "the template was not saved");
+            Assert.Contains("庭审笔录", NotesHearing.DocxText(template));
+
+            var imported = Path.Combine(hearing.Dir, "导入.docx");
+            NotesHearing.Docx(imported, "导入的庭审笔录");
+            hearing.Driver.Click("btnImport");
+            Assert.True(hearing.Driver.FileDialog(imported), "no import dialog");
+            NotesHearing.Until(() => hearing.Driver.Text().Contains("导入的庭审笔录"), 20, "the document was not imported");
+        }
+
+        [Fact]
+        public void SavingAsHtmlUploadsTheHtmlNotes()
+        {
+            hearing.Driver.Click("barButtonItem5"); // the upload leaves the temp copy SaveAsHtml starts from
+            var uploads = Path.Combine(hearing.Dir, "court", "notes", "501", "uploads.json");
+            Func<string, bool> uploaded = t => File.Exists(uploads) && JArray.Parse(File.ReadAllText(uploads)).Any(u => (string)u["fields"]["notesType"] == t);
+            NotesHearing.Until(() => uploaded("2"), 30, "the notes were not uploaded");
+            hearing.Driver.Command("SaveAsHtml");
+            NotesHearing.Until(() => uploaded("3") && uploaded("4"), 30, "the HTML notes were not uploaded");
         }
     }
 }
