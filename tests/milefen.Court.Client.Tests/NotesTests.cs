@@ -24,7 +24,7 @@ namespace milefen.Court.Client.Tests
     /// of its own, CloudSync "1"), a CourtServer holding a case and two templates, and the broker; the host
     /// launches the hearing with one template. The ribbon is clicked inside the client's domain (Driver).
     /// </summary>
-    public sealed class NotesHearing : IDisposable
+    public class NotesHearing : IDisposable
     {
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "notes-" + Guid.NewGuid().ToString("N"));
         public readonly string CourtId = "N" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -34,9 +34,12 @@ namespace milefen.Court.Client.Tests
         private readonly IConnection mq;
         private readonly ISession session;
         private readonly Thread ui;
+        private readonly AppDomain domain;
         private readonly bool brokerStartedHere = !ClientStartTests.Answers(61613);
 
-        public NotesHearing()
+        public NotesHearing() : this("1") { }
+
+        protected NotesHearing(string cloudSync)
         {
             if (brokerStartedHere) ClientStartTests.Script("start.sh");
             int courtPort = ClientStartTests.FreePort(), listenPort = ClientStartTests.FreePort();
@@ -61,13 +64,13 @@ namespace milefen.Court.Client.Tests
             {
                 var key = (string)add.Attribute("key");
                 var value = key == "CourtId" ? CourtId : key == "ListenPort" ? listenPort.ToString()
-                    : key == "WebSocketListenPort" ? ClientStartTests.FreePort().ToString() : key == "CloudSync" ? "1"
+                    : key == "WebSocketListenPort" ? ClientStartTests.FreePort().ToString() : key == "CloudSync" ? cloudSync
                     : ((string)add.Attribute("value")).Replace("127.0.0.1:8090", "127.0.0.1:" + courtPort);
                 add.SetAttributeValue("value", value);
             }
             var configPath = Path.Combine(app, "milefen.Court.Client.exe.config");
             config.Save(configPath);
-            var domain = AppDomain.CreateDomain("client", null, new AppDomainSetup { ApplicationBase = app, ConfigurationFile = configPath });
+            domain = AppDomain.CreateDomain("client", null, new AppDomainSetup { ApplicationBase = app, ConfigurationFile = configPath });
             ui = new Thread(() => domain.ExecuteAssembly(Path.Combine(app, "milefen.Court.Client.exe"))) { IsBackground = true };
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
@@ -145,7 +148,7 @@ namespace milefen.Court.Client.Tests
 
         public void Dispose()
         {
-            try { Driver.Close(); ui.Join(30000); } catch (Exception) { }
+            try { Driver.Close(); if (ui.Join(30000)) AppDomain.Unload(domain); } catch (Exception) { }
             mq.Close();
             Court.Stop();
             if (brokerStartedHere) ClientStartTests.Script("stop.sh");
@@ -252,6 +255,7 @@ namespace milefen.Court.Client.Tests
         public override object InitializeLifetimeService() => null;
     }
 
+    [Collection("notes")]
     public class NotesTests : IClassFixture<NotesHearing>
     {
         private readonly NotesHearing hearing;
@@ -382,6 +386,31 @@ namespace milefen.Court.Client.Tests
             NotesHearing.Until(() => uploaded("2"), 30, "the notes were not uploaded");
             hearing.Driver.Command("SaveAsHtml");
             NotesHearing.Until(() => uploaded("3") && uploaded("4"), 30, "the HTML notes were not uploaded");
+        }
+    }
+
+    /// <summary>The hearing with CloudSync "0": the notes are projected through TransformContentManager.</summary>
+    public class ProjectionHearing : NotesHearing
+    {
+        public ProjectionHearing() : base("0") { }
+    }
+
+    [Collection("notes")]
+    public class ProjectionTests : IClassFixture<ProjectionHearing>
+    {
+        private readonly ProjectionHearing hearing;
+
+        public ProjectionTests(ProjectionHearing hearing) { this.hearing = hearing; }
+
+        [Fact]
+        public void ProjectingSendsTheFullTextAndTheParagraphNearTheCursor()
+        {
+            var texts = hearing.Listen(hearing.CourtId + "PS");
+            hearing.Driver.Click("btnProjectionScreen");
+            Func<string, Func<string, bool>> snapshot = tag => t => t.Contains("\"Transformer\"") && t.Contains(tag) && t.Contains("庭审笔录");
+            Assert.NotNull(NotesHearing.Next(texts, snapshot("true0")));
+            Assert.NotNull(NotesHearing.Next(texts, snapshot("true1")));
+            hearing.Driver.Click("btnProjectionScreen");
         }
     }
 }
