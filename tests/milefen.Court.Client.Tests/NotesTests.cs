@@ -285,14 +285,17 @@ namespace milefen.Court.Client.Tests
         [Fact]
         public void UploadingByHandSendsTheFullTextAndTheSummary()
         {
-            hearing.Driver.Click("barButtonItem5");
             var uploads = Path.Combine(hearing.Dir, "court", "notes", "501", "uploads.json");
-            NotesHearing.Until(() => File.Exists(uploads) && new[] { "1", "2" }.All(t => JArray.Parse(File.ReadAllText(uploads)).Any(u => (string)u["fields"]["notesType"] == t)), 30, "the notes were not uploaded");
+            Func<JToken[]> all = () => File.Exists(uploads) ? JArray.Parse(File.ReadAllText(uploads)).ToArray() : new JToken[0];
+            var before = all().Length;
+            hearing.Driver.Click("barButtonItem5");
+            NotesHearing.Until(() => new[] { "1", "2" }.All(t => all().Skip(before).Any(u => (string)u["fields"]["notesType"] == t)), 30, "the notes were not uploaded");
         }
 
         [Fact]
         public void PrintAndPreviewReachTheDocument()
         {
+            Assert.NotEqual((int)Microsoft.Office.Interop.Word.WdViewType.wdPrintPreview, hearing.Driver.ViewType());
             hearing.Driver.Click("btnPrintPreview");
             NotesHearing.Until(() => hearing.Driver.ViewType() == (int)Microsoft.Office.Interop.Word.WdViewType.wdPrintPreview, 10, "no print preview");
         }
@@ -305,6 +308,8 @@ namespace milefen.Court.Client.Tests
             NotesHearing.Until(() => hearing.Driver.Bold(2) != 0, 10, "bold did not reach the notes");
             hearing.Driver.Click("barUndoItem");
             NotesHearing.Until(() => hearing.Driver.Bold(2) == 0, 10, "undo did not reach the notes");
+            hearing.Driver.Click("barRedoItem");
+            NotesHearing.Until(() => hearing.Driver.Bold(2) != 0, 10, "redo did not reach the notes");
         }
 
         [Fact]
