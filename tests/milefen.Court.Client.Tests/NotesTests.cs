@@ -1,0 +1,421 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Apache.NMS;
+using Apache.NMS.ActiveMQ;
+using Apache.NMS.Util;
+using DocumentFormat.OpenXml.Packaging;
+using W = DocumentFormat.OpenXml.Wordprocessing;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace milefen.Court.Client.Tests
+{
+    /// <summary>
+    /// The client's Program.Main in a domain of its own (its files copied with its settings: free ports, a court
+    /// of its own, CloudSync "1"), a CourtServer holding a case and two templates, and the broker; the host
+    /// launches the hearing with one template. The ribbon is clicked inside the client's domain (Driver).
+    /// </summary>
+    public class NotesHearing : IDisposable
+    {
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "notes-" + Guid.NewGuid().ToString("N"));
+        public readonly string CourtId = "N" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        public readonly CourtServer.Server Court;
+        public readonly Driver Driver;
+        public readonly string Notes;
+        private readonly IConnection mq;
+        private readonly ISession session;
+        private readonly Thread ui;
+        private readonly AppDomain domain;
+        private readonly bool brokerStartedHere = !ClientStartTests.Answers(61613);
+
+        public NotesHearing() : this("1") { }
+
+        protected NotesHearing(string cloudSync)
+        {
+            if (brokerStartedHere) ClientStartTests.Script("start.sh");
+            int courtPort = ClientStartTests.FreePort(), listenPort = ClientStartTests.FreePort();
+            var data = Path.Combine(Dir, "court");
+            Directory.CreateDirectory(Path.Combine(data, "cases"));
+            File.WriteAllText(Path.Combine(data, "cases", "c.json"), "{\"caseInfoId\":\"501\",\"caseNo\":\"(2026)笔001号\",\"caseType\":1}");
+            Docx(Path.Combine(data, "templates", "民事模板.docx"), "民事庭审笔录");
+            Docx(Path.Combine(data, "templates", "刑事模板.docx"), "刑事庭审笔录");
+            Court = new CourtServer.Server(courtPort, data);
+            Court.Start();
+            mq = new ConnectionFactory("tcp://127.0.0.1:61613").CreateConnection();
+            session = mq.CreateSession();
+            mq.Start();
+
+            var bin = AppDomain.CurrentDomain.BaseDirectory;
+            var app = Path.Combine(Dir, "app");
+            Directory.CreateDirectory(app);
+            foreach (var file in Directory.GetFiles(bin).Where(f => f.EndsWith(".dll") || f.EndsWith(".exe") || f.EndsWith(".config")))
+                File.Copy(file, Path.Combine(app, Path.GetFileName(file)), true);
+            var config = XDocument.Load(Path.Combine(bin, "client.config"));
+            foreach (var add in config.Root.Element("appSettings").Elements("add"))
+            {
+                var key = (string)add.Attribute("key");
+                var value = key == "CourtId" ? CourtId : key == "ListenPort" ? listenPort.ToString()
+                    : key == "WebSocketListenPort" ? ClientStartTests.FreePort().ToString() : key == "CloudSync" ? cloudSync
+                    : ((string)add.Attribute("value")).Replace("127.0.0.1:8090", "127.0.0.1:" + courtPort);
+                add.SetAttributeValue("value", value);
+            }
+            var configPath = Path.Combine(app, "milefen.Court.Client.exe.config");
+            config.Save(configPath);
+            domain = AppDomain.CreateDomain("client", null, new AppDomainSetup { ApplicationBase = app, ConfigurationFile = configPath });
+            ui = new Thread(() => domain.ExecuteAssembly(Path.Combine(app, "milefen.Court.Client.exe"))) { IsBackground = true };
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Driver = (Driver)domain.CreateInstanceFromAndUnwrap(Path.Combine(app, Path.GetFileName(typeof(Driver).Assembly.Location)), typeof(Driver).FullName);
+            Until(() => ClientStartTests.Answers(listenPort), 60, "the client did not listen on ListenPort");
+
+            using (var tcp = new TcpClient("127.0.0.1", listenPort) { ReceiveTimeout = 30000 })
+            {
+                var stream = tcp.GetStream();
+                var launch = JsonConvert.SerializeObject(new
+                {
+                    operation = "processControl", controlType = 1, caseName = "(2026)笔001号",
+                    caseData = new { xyId = CourtId, soundCardMac = "00-11-22" },
+                    templateUrl = $"http://127.0.0.1:{courtPort}/templates/{Uri.EscapeDataString("民事模板.docx")}"
+                });
+                var bytes = Encoding.UTF8.GetBytes(launch);
+                stream.Write(bytes, 0, bytes.Length);
+                var reader = new JsonTextReader(new StreamReader(stream, Encoding.UTF8)) { SupportMultipleContent = true };
+                JObject reply;
+                do { Assert.True(reader.Read()); reply = JObject.Load(reader); } while ((string)reply["type"] != "viewLoadStatus");
+                Assert.Equal("success", (string)reply["status"]);
+            }
+            Notes = Path.Combine(app, "TempFile", "Notes", CourtId, "501_1", "Summary.docx");
+            Until(() => File.Exists(Notes) && Driver.Text().Contains("民事庭审笔录"), 30, "the host's template did not open as the notes");
+        }
+
+        public static void Until(Func<bool> done, int seconds, string failure)
+        {
+            var deadline = DateTime.Now.AddSeconds(seconds);
+            while (!done())
+            {
+                Assert.True(DateTime.Now < deadline, failure);
+                Thread.Sleep(200);
+            }
+        }
+
+        public static void Docx(string path, string text)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (var doc = WordprocessingDocument.Create(path, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+                doc.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text(text)))));
+        }
+
+        public static string DocxText(string path)
+        {
+            using (var copy = new MemoryStream(File.ReadAllBytes(path)))
+            using (var doc = WordprocessingDocument.Open(copy, false))
+                return doc.MainDocumentPart.Document.Body.InnerText;
+        }
+
+        /// <summary>Listens on a topic; the texts that arrive go into the collection.</summary>
+        public BlockingCollection<string> Listen(string topic)
+        {
+            var texts = new BlockingCollection<string>();
+            session.CreateConsumer(SessionUtil.GetDestination(session, "topic://" + topic)).Listener += m => texts.Add(((ITextMessage)m).Text);
+            Thread.Sleep(500);
+            return texts;
+        }
+
+        public void Send(string topic, object message)
+        {
+            var producer = session.CreateProducer(SessionUtil.GetDestination(session, "topic://" + topic));
+            var text = producer.CreateTextMessage();
+            text.Text = JsonConvert.SerializeObject(message);
+            producer.Send(text);
+        }
+
+        public static string Next(BlockingCollection<string> texts, Func<string, bool> match, int seconds = 15)
+        {
+            var deadline = DateTime.Now.AddSeconds(seconds);
+            while (texts.TryTake(out var text, Math.Max(0, (int)(deadline - DateTime.Now).TotalMilliseconds)))
+                if (match(text)) return text;
+            return null;
+        }
+
+        public void Dispose()
+        {
+            try { Driver.Close(); if (ui.Join(30000)) AppDomain.Unload(domain); } catch (Exception) { }
+            mq.Close();
+            Court.Stop();
+            if (brokerStartedHere) ClientStartTests.Script("stop.sh");
+            try { Directory.Delete(Dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+        }
+    }
+
+    /// <summary>Acts on the client's main window from inside the client's domain.</summary>
+    public class Driver : MarshalByRefObject
+    {
+        private static Form Form(string type) => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == type);
+
+        /// <summary>A field or property of the object, public or not.</summary>
+        private static object Field(object owner, string name)
+        {
+            const BindingFlags any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+            for (var type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, any);
+                if (field != null) return field.GetValue(owner);
+                var property = type.GetProperty(name, any);
+                if (property != null) return property.GetValue(owner);
+            }
+            throw new MissingMemberException(owner.GetType().Name, name);
+        }
+
+        private static T OnUI<T>(Func<T> get) { var main = Form("MainView"); return (T)main.Invoke(get); }
+
+        /// <summary>Clicks a ribbon item of the main window (its field name) without waiting for what it opens.</summary>
+        public void Click(string item)
+        {
+            var main = Form("MainView");
+            var bar = Field(main, item);
+            main.BeginInvoke(new Action(() => bar.GetType().GetMethod("PerformClick").Invoke(bar, null)));
+        }
+
+        /// <summary>Waits for a dialog, selects a line of its list and clicks its button.</summary>
+        public bool Choose(string dialog, string list, string line, string button)
+        {
+            var deadline = DateTime.Now.AddSeconds(15);
+            Form form;
+            while ((form = Form(dialog)) == null || !form.Visible)
+            {
+                if (DateTime.Now > deadline) return false;
+                Thread.Sleep(100);
+            }
+            form.Invoke(new Action(() => { var box = (ListBox)Field(form, list); box.SelectedIndex = box.Items.IndexOf(line); ((Button)Field(form, button)).PerformClick(); }));
+            return true;
+        }
+
+        /// <summary>Waits for a file dialog and accepts it with this path.</summary>
+        public bool FileDialog(string path)
+        {
+            var deadline = DateTime.Now.AddSeconds(15);
+            Form form;
+            while ((form = Form("DialogForm")) == null || !form.Visible)
+            {
+                if (DateTime.Now > deadline) return false;
+                Thread.Sleep(100);
+            }
+            var dialog = Field(form, "owner");
+            form.Invoke(new Action(() =>
+            {
+                ((ComboBox)Field(dialog, "fileNameComboBox")).Text = path;
+                typeof(FileDialog).GetMethod("OnClickOpenSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
+            }));
+            return true;
+        }
+
+        /// <summary>Runs a command of the main view model that no ribbon item is bound to.</summary>
+        public void Command(string name)
+        {
+            var main = Form("MainView");
+            var vm = ((DevExpress.Utils.MVVM.MVVMContext)Field(main, "mvvmContext1")).GetViewModel<MainViewModel>();
+            main.BeginInvoke(new Action(() => typeof(MainViewModel).GetMethod(name).Invoke(vm, null)));
+        }
+
+        /// <summary>The notes' text as the document holds it.</summary>
+        public string Text() => OnUI(() => Document()?.Content.Text ?? "");
+
+        public string Caption(string item) => OnUI(() => (string)Field(Field(Form("MainView"), item), "Caption"));
+
+        private static Microsoft.Office.Interop.Word.Document Document() =>
+            (Microsoft.Office.Interop.Word.Document)Field(Field(Field(Field(Form("MainView"), "btnPrint"), "WordControl"), "DocumentManager"), "document");
+
+        /// <summary>Adds a paragraph at the end of the notes.</summary>
+        public void Append(string text) => OnUI(() => { var end = Document().Content.End - 1; Document().Range(end, end).Text = "\r" + text; return 0; });
+
+        /// <summary>Selects the first characters of the notes and gives whether they are bold.</summary>
+        public int Bold(int length) => OnUI(() => { var range = Document().Range(0, length); range.Select(); return range.Font.Bold; });
+
+        public string[] Comments() => OnUI(() => Document().Comments.Cast<Microsoft.Office.Interop.Word.Comment>().Select(c => c.Range.Text).ToArray());
+
+        public bool CommentsShown() => OnUI(() => Document().ActiveWindow.View.ShowComments);
+
+        public int ViewType() => OnUI(() => (int)Document().ActiveWindow.View.Type);
+
+        /// <summary>Whether the show-comments item carries the new-comment image (Resources.showcommentnew, orange-red).</summary>
+        public bool NewCommentNotice() => OnUI(() =>
+            ((System.Drawing.Bitmap)Field(Field(Field(Form("MainView"), "btnCommentsShow"), "ImageOptions"), "LargeImage"))?.GetPixel(0, 0).ToArgb() == System.Drawing.Color.OrangeRed.ToArgb());
+
+        public void Close() { var main = Form("MainView"); main?.Invoke(new Action(main.Close)); }
+
+        public override object InitializeLifetimeService() => null;
+    }
+
+    [Collection("notes")]
+    public class NotesTests : IClassFixture<NotesHearing>
+    {
+        private readonly NotesHearing hearing;
+
+        public NotesTests(NotesHearing hearing) { this.hearing = hearing; }
+
+        [Fact]
+        public void TheTemplateDialogListsTheServersTemplatesAndTheChosenOneOpensAsTheNotes()
+        {
+            Assert.True(File.Exists(Path.Combine(hearing.Dir, "app", "TempFile", "Templates", "刑事模板.docx")));
+            hearing.Driver.Click("btnTemplates");
+            Assert.True(hearing.Driver.Choose("TemplateManagerView", "listTemplates", "刑事模板", "btnOk"), "no template dialog");
+            NotesHearing.Until(() => hearing.Driver.Text().Contains("刑事庭审笔录"), 20, "the chosen template did not open as the notes");
+        }
+
+        [Fact]
+        public void SaveWritesTheNotesFileAndAutosaveKeepsTheirXml()
+        {
+            var memory = Path.Combine(Path.GetDirectoryName(hearing.Notes), "Memory", "Summary.xml");
+            NotesHearing.Until(() => File.Exists(memory) && File.ReadAllText(memory).Contains("庭审笔录"), 30, "no autosave");
+            var text = "保存" + Guid.NewGuid().ToString("N");
+            hearing.Driver.Append(text);
+            hearing.Driver.Click("btnSave");
+            NotesHearing.Until(() => NotesHearing.DocxText(hearing.Notes).Contains(text), 20, "the notes file was not saved");
+        }
+
+        [Fact]
+        public void UploadingByHandSendsTheFullTextAndTheSummary()
+        {
+            var uploads = Path.Combine(hearing.Dir, "court", "notes", "501", "uploads.json");
+            Func<JToken[]> all = () => File.Exists(uploads) ? JArray.Parse(File.ReadAllText(uploads)).ToArray() : new JToken[0];
+            var before = all().Length;
+            hearing.Driver.Click("barButtonItem5");
+            NotesHearing.Until(() => new[] { "1", "2" }.All(t => all().Skip(before).Any(u => (string)u["fields"]["notesType"] == t)), 30, "the notes were not uploaded");
+        }
+
+        [Fact]
+        public void PrintAndPreviewReachTheDocument()
+        {
+            Assert.NotEqual((int)Microsoft.Office.Interop.Word.WdViewType.wdPrintPreview, hearing.Driver.ViewType());
+            hearing.Driver.Click("btnPrintPreview");
+            NotesHearing.Until(() => hearing.Driver.ViewType() == (int)Microsoft.Office.Interop.Word.WdViewType.wdPrintPreview, 10, "no print preview");
+        }
+
+        [Fact]
+        public void TheWordRibbonActsOnTheNotes()
+        {
+            Assert.Equal(0, hearing.Driver.Bold(2));
+            hearing.Driver.Click("toggleFontBoldItem1");
+            NotesHearing.Until(() => hearing.Driver.Bold(2) != 0, 10, "bold did not reach the notes");
+            hearing.Driver.Click("barUndoItem");
+            NotesHearing.Until(() => hearing.Driver.Bold(2) == 0, 10, "undo did not reach the notes");
+            hearing.Driver.Click("barRedoItem");
+            NotesHearing.Until(() => hearing.Driver.Bold(2) != 0, 10, "redo did not reach the notes");
+        }
+
+        [Fact]
+        public void CommentsFromTheProjectionSideAreAddedUpdatedRemovedAndAcknowledged()
+        {
+            var topic = hearing.CourtId + "PS";
+            var texts = hearing.Listen(topic);
+            Func<bool, bool, string, string, object> comment = (deleted, modified, content, last) => new
+            {
+                messageType = "CommentMessage",
+                messageMap = new { StartPara = 1, EndPara = 1, StartFont = 0, EndFont = 2, CommmentLength = 2, CommentPerson = "书记员", CommentContent = content, IsDeleted = deleted, IsModified = modified, LastContent = last }
+            };
+            // Comments hidden: a new one raises the notice.
+            hearing.Driver.Click("btnCommentsShow");
+            NotesHearing.Until(() => hearing.Driver.CommentsShown(), 10, "comments were not shown");
+            hearing.Driver.Click("btnCommentsShow");
+            NotesHearing.Until(() => !hearing.Driver.CommentsShown(), 10, "comments were not hidden");
+
+            hearing.Send(topic, comment(false, false, "请核对", ""));
+            Assert.NotNull(NotesHearing.Next(texts, t => t.Contains("CommentReturnMessage") && t.Contains("请核对")));
+            Assert.Contains("请核对", hearing.Driver.Comments());
+            NotesHearing.Until(() => hearing.Driver.NewCommentNotice(), 10, "no new-comment notice");
+
+            hearing.Send(topic, comment(false, true, "已核对", "请核对"));
+            NotesHearing.Until(() => hearing.Driver.Comments().Contains("已核对"), 10, "the comment was not updated");
+            hearing.Send(topic, comment(true, false, "已核对", "已核对"));
+            NotesHearing.Until(() => hearing.Driver.Comments().Length == 0, 10, "the comment was not removed");
+        }
+
+        [Fact]
+        public void ANoteRequestIsAnsweredWithTheNotesFullText()
+        {
+            var topic = hearing.CourtId + "Note";
+            var texts = hearing.Listen(topic);
+            hearing.Send(topic, new { messageType = "NoteRequest", messageMap = new { clientTag = "屏1" } });
+            var reply = NotesHearing.Next(texts, t => t.Contains("NoteReturn"));
+            Assert.NotNull(reply);
+            var note = JObject.Parse((string)JObject.Parse(reply)["messageMap"]);
+            Assert.Equal("屏1", (string)note["clientTag"]);
+            Assert.Contains("庭审笔录", (string)note["noteText"]);
+        }
+
+        [Fact]
+        public void ExportWritesTheSummaryTheFullTextAndAPdf()
+        {
+            foreach (var (item, name) in new[] { ("barButtonItem4", "摘要.docx"), ("barButtonItem9", "全文.rtf"), ("barButtonItem10", "笔录.pdf") })
+            {
+                var path = Path.Combine(hearing.Dir, name);
+                hearing.Driver.Click(item);
+                Assert.True(hearing.Driver.FileDialog(path), "no file dialog for " + item);
+                NotesHearing.Until(() => File.Exists(path) && new FileInfo(path).Length > 0, 20, name + " was not exported");
+            }
+            Assert.Contains("庭审笔录", NotesHearing.DocxText(Path.Combine(hearing.Dir, "摘要.docx")));
+            Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(hearing.Dir, "笔录.pdf")));
+        }
+
+        [Fact]
+        public void TheNotesAreSavedAsATemplateAndADocumentIsImported()
+        {
+            hearing.Driver.Click("btnSaveAsTemplate");
+            Assert.True(hearing.Driver.FileDialog(Path.Combine(hearing.Dir, "我的模板.docx")), "no save-as-template dialog");
+            var template = Path.Combine(hearing.Dir, "app", "TempFile", "Templates", "我的模板.docx");
+            NotesHearing.Until(() => File.Exists(template), 20, "the template was not saved");
+            Assert.Contains("庭审笔录", NotesHearing.DocxText(template));
+
+            var imported = Path.Combine(hearing.Dir, "导入.docx");
+            NotesHearing.Docx(imported, "导入的庭审笔录");
+            hearing.Driver.Click("btnImport");
+            Assert.True(hearing.Driver.FileDialog(imported), "no import dialog");
+            NotesHearing.Until(() => hearing.Driver.Text().Contains("导入的庭审笔录"), 20, "the document was not imported");
+        }
+
+        [Fact]
+        public void SavingAsHtmlUploadsTheHtmlNotes()
+        {
+            hearing.Driver.Click("barButtonItem5"); // the upload leaves the temp copy SaveAsHtml starts from
+            var uploads = Path.Combine(hearing.Dir, "court", "notes", "501", "uploads.json");
+            Func<string, bool> uploaded = t => File.Exists(uploads) && JArray.Parse(File.ReadAllText(uploads)).Any(u => (string)u["fields"]["notesType"] == t);
+            NotesHearing.Until(() => uploaded("2"), 30, "the notes were not uploaded");
+            hearing.Driver.Command("SaveAsHtml");
+            NotesHearing.Until(() => uploaded("3") && uploaded("4"), 30, "the HTML notes were not uploaded");
+        }
+    }
+
+    /// <summary>The hearing with CloudSync "0": the notes are projected through TransformContentManager.</summary>
+    public class ProjectionHearing : NotesHearing
+    {
+        public ProjectionHearing() : base("0") { }
+    }
+
+    [Collection("notes")]
+    public class ProjectionTests : IClassFixture<ProjectionHearing>
+    {
+        private readonly ProjectionHearing hearing;
+
+        public ProjectionTests(ProjectionHearing hearing) { this.hearing = hearing; }
+
+        [Fact]
+        public void ProjectingSendsTheFullTextAndTheParagraphNearTheCursor()
+        {
+            var texts = hearing.Listen(hearing.CourtId + "PS");
+            hearing.Driver.Click("btnProjectionScreen");
+            Func<string, Func<string, bool>> snapshot = tag => t => t.Contains("\"Transformer\"") && t.Contains(tag) && t.Contains("庭审笔录");
+            Assert.NotNull(NotesHearing.Next(texts, snapshot("true0")));
+            Assert.NotNull(NotesHearing.Next(texts, snapshot("true1")));
+            hearing.Driver.Click("btnProjectionScreen");
+        }
+    }
+}
