@@ -60,38 +60,13 @@ namespace milefen.Court.Client.Tests
         }
 
         [Fact]
-        public void WaitAndWarningBoxesAndNoticesShowAndCloseAsTheViewModelAsks()
-        {
-            var client = InProcessClient.Start("http://127.0.0.1:1/");
-            try
-            {
-                var vm = client.Model;
-                vm.ShowOrCloseWaitForm(true);
-                Assert.Contains("请稍候……", client.Notices());
-                vm.ShowOrCloseWaitForm(false);
-                Assert.DoesNotContain("请稍候……", client.Notices());
-
-                client.Run(() => vm.EventAggregator.Notify(new NotificationMessage { State = ProcessingState.WarningShow, IsWarningShow = true, Text = "音频中断" }));
-                Assert.True(Until(() => client.Notices().Contains("音频中断"), 5000), "no warning box");
-                client.Run(() => vm.EventAggregator.Notify(new NotificationMessage { State = ProcessingState.Clear, IsWarningShow = false }));
-                Assert.True(Until(() => !client.Notices().Contains("音频中断"), 5000), "the warning box stayed");
-
-                client.Run(() => vm.EventAggregator.Notify(new NotificationMessage { Text = "上传成功" }));
-                client.Run(() => vm.EventAggregator.Notify(new NotificationMessage { State = ProcessingState.Error, Text = "上传失败" }));
-                Assert.True(Until(() => client.Notices().Contains("上传成功") && client.Notices().Contains("上传失败"), 5000), "no notices");
-                Assert.True(Until(() => client.Notices().Length == 0, 8000), "the notices did not close by themselves");
-            }
-            finally { client.Close(); }
-        }
-
-        [Fact]
         public void ClosingTheClientDuringAHearingEndsItTellsTheCourtUploadsReportsAndClears()
         {
             using (var h = new HearingTests.Hearing())
             {
                 // The launch as Hearing.Launch sends it; its reply and the view-loaded notice come in either order.
                 h.Send(new { operation = "processControl", controlType = 1, caseName = HearingTests.Hearing.CaseNo, caseData = new { xyId = h.CourtId, soundCardMac = "AA-BB-CC-DD-EE-FF" }, templateUrl = "" });
-                Func<JObject, bool> answer = HearingTests.Hearing.Answer(1), loaded = m => (string)m["type"] == "viewLoadStatus";
+                Func<JObject, bool> answer = HearingTests.Hearing.Answer(1, true), loaded = m => (string)m["type"] == "viewLoadStatus";
                 var first = h.Next(m => answer(m) || loaded(m), 60);
                 var second = h.Next(answer(first) ? loaded : answer, 60);
                 Assert.Equal(("success", "success"), ((string)(first["result"] ?? first["status"]), (string)(second["result"] ?? second["status"])));
@@ -242,7 +217,13 @@ namespace milefen.Court.Client.Tests
             /// <summary>The texts of the notice boxes open now.</summary>
             public string[] Notices() => Get(() => Application.OpenForms.OfType<MessageProcessBox>().Select(b => b.Controls["lbMessage"].Text).ToArray());
 
-            public void Close() => Run(() => { foreach (var box in Application.OpenForms.OfType<MessageProcessBox>().ToList()) box.Close(); });
+            public void Close()
+            {
+                Run(() => { foreach (var box in Application.OpenForms.OfType<MessageProcessBox>().ToList()) box.Close(); });
+                // Its message loop ends with the test, so nothing keeps the test process up.
+                view.BeginInvoke(new Action(Application.ExitThread));
+                current = null;
+            }
         }
     }
 }

@@ -143,8 +143,9 @@ namespace milefen.Court.Client.Tests
             var port = new Uri(Regex.Match(File.ReadAllText(Path.Combine(h.Dir, "milefen.Court.Client.exe.config")), "key=\"URL\" value=\"([^\"]+)\"").Groups[1].Value).Port;
 
             h.Send(new { operation = "processControl", controlType = 1, caseName = HearingTests.Hearing.CaseNo, caseData = new { xyId, soundCardMac = "" }, templateUrl = $"http://127.0.0.1:{port}/templates/record.txt" });
-            Assert.Equal("success", (string)h.Next(HearingTests.Hearing.Answer(1), 60)["result"]);
-            Assert.Equal("success", (string)h.Next(m => (string)m["type"] == "viewLoadStatus", 60)["status"]);
+            JObject reply = null, loaded = null;
+            h.Next(m => (reply = HearingTests.Hearing.Answer(1, true)(m) ? m : reply) != null & (loaded = (string)m["type"] == "viewLoadStatus" ? m : loaded) != null, 60);
+            Assert.Equal(("success", "success"), ((string)reply["result"], (string)loaded["status"]));
             var folder = Path.Combine(h.Dir, "TempFile", "Notes", xyId, "1001_1");
             var deadline = DateTime.Now.AddSeconds(30);
             while (!h.Log("System").Contains("LoadFile,File Path:") && DateTime.Now < deadline) Thread.Sleep(200);
