@@ -254,11 +254,9 @@ namespace milefen.Court.Client.Tests
                 if (domain != null)
                 {
                     Send(new { operation = "processControl", controlType = 2 });
+                    // The domain is not unloaded: under Mono the unload can wait forever on a client thread and
+                    // keep the test host from ending.
                     Thread.Sleep(3000);
-                    // Unloading waits for the client's threads; the test does not wait for it longer than 10 s.
-                    var unload = new Thread(() => { try { AppDomain.Unload(domain); } catch (Exception) { } }) { IsBackground = true };
-                    unload.Start();
-                    unload.Join(10000);
                 }
                 tcp?.Close();
                 broker?.Close();

@@ -42,6 +42,9 @@ namespace milefen.Court.Client.Tests
         protected NotesHearing(string cloudSync)
         {
             if (brokerStartedHere) ClientStartTests.Script("start.sh");
+            // Mono's file dialogs start in the desktop folder and refuse to save when it is missing.
+            Directory.CreateDirectory(Dir);
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Dir);
             int courtPort = ClientStartTests.FreePort(), listenPort = ClientStartTests.FreePort();
             var data = Path.Combine(Dir, "court");
             Directory.CreateDirectory(Path.Combine(data, "cases"));
@@ -148,7 +151,7 @@ namespace milefen.Court.Client.Tests
 
         public void Dispose()
         {
-            try { Driver.Close(); if (ui.Join(30000)) AppDomain.Unload(domain); } catch (Exception) { }
+            try { Driver.Close(); ui.Join(30000); } catch (Exception) { } // not unloaded (see HearingTests)
             mq.Close();
             Court.Stop();
             if (brokerStartedHere) ClientStartTests.Script("stop.sh");
@@ -157,7 +160,7 @@ namespace milefen.Court.Client.Tests
     }
 
     /// <summary>Acts on the client's main window from inside the client's domain.</summary>
-    public class Driver : MarshalByRefObject
+    public partial class Driver : MarshalByRefObject
     {
         private static Form Form(string type) => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == type);
 
@@ -199,23 +202,32 @@ namespace milefen.Court.Client.Tests
             return true;
         }
 
-        /// <summary>Waits for a file dialog and accepts it with this path.</summary>
-        public bool FileDialog(string path)
+        /// <summary>Waits for a file dialog and accepts it with this path; gives null, else what went wrong
+        /// (no dialog, or the message box the dialog showed, which is closed).</summary>
+        public string FileDialog(string path)
         {
             var deadline = DateTime.Now.AddSeconds(15);
             Form form;
-            while ((form = Form("DialogForm")) == null || !form.Visible)
+            while ((form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible)) == null)
             {
-                if (DateTime.Now > deadline) return false;
+                if (DateTime.Now > deadline) return "no file dialog";
                 Thread.Sleep(100);
             }
             var dialog = Field(form, "owner");
-            form.Invoke(new Action(() =>
+            form.BeginInvoke(new Action(() =>
             {
                 ((ComboBox)Field(dialog, "fileNameComboBox")).Text = path;
                 typeof(FileDialog).GetMethod("OnClickOpenSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
             }));
-            return true;
+            for (deadline = DateTime.Now.AddSeconds(15); form.Visible && DateTime.Now < deadline; Thread.Sleep(100))
+            {
+                var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box == null) continue;
+                var text = box.Text + ": " + Field(box, "msgbox_text");
+                box.BeginInvoke(new Action(box.Close));
+                return text;
+            }
+            return form.Visible ? "the file dialog stayed open" : null;
         }
 
         /// <summary>Runs a command of the main view model that no ribbon item is bound to.</summary>
@@ -359,7 +371,7 @@ namespace milefen.Court.Client.Tests
             {
                 var path = Path.Combine(hearing.Dir, name);
                 hearing.Driver.Click(item);
-                Assert.True(hearing.Driver.FileDialog(path), "no file dialog for " + item);
+                Assert.Null(hearing.Driver.FileDialog(path));
                 NotesHearing.Until(() => File.Exists(path) && new FileInfo(path).Length > 0, 20, name + " was not exported");
             }
             Assert.Contains("庭审笔录", NotesHearing.DocxText(Path.Combine(hearing.Dir, "摘要.docx")));
@@ -370,7 +382,7 @@ namespace milefen.Court.Client.Tests
         public void TheNotesAreSavedAsATemplateAndADocumentIsImported()
         {
             hearing.Driver.Click("btnSaveAsTemplate");
-            Assert.True(hearing.Driver.FileDialog(Path.Combine(hearing.Dir, "我的模板.docx")), "no save-as-template dialog");
+            Assert.Null(hearing.Driver.FileDialog(Path.Combine(hearing.Dir, "我的模板.docx")));
             var template = Path.Combine(hearing.Dir, "app", "TempFile", "Templates", "我的模板.docx");
             NotesHearing.Until(() => File.Exists(template), 20, "the template was not saved");
             Assert.Contains("庭审笔录", NotesHearing.DocxText(template));
@@ -378,7 +390,7 @@ namespace milefen.Court.Client.Tests
             var imported = Path.Combine(hearing.Dir, "导入.docx");
             NotesHearing.Docx(imported, "导入的庭审笔录");
             hearing.Driver.Click("btnImport");
-            Assert.True(hearing.Driver.FileDialog(imported), "no import dialog");
+            Assert.Null(hearing.Driver.FileDialog(imported));
             NotesHearing.Until(() => hearing.Driver.Text().Contains("导入的庭审笔录"), 20, "the document was not imported");
         }
 
