@@ -25,41 +25,6 @@ namespace milefen.Court.Client.Tests
     public class ShutdownTests
     {
         [Fact]
-        public void AnAnnouncementIsSpokenFromTheServersSpeechAndStoppingEndsIt()
-        {
-            var dir = Path.Combine(Path.GetTempPath(), "court-" + Guid.NewGuid().ToString("N"));
-            var court = new CourtServer.Server(ClientStartTests.FreePort(), dir);
-            court.Start();
-            var client = InProcessClient.Start($"http://127.0.0.1:{court.Port}/");
-            try
-            {
-                // 20 characters of court rules: 4 s of speech at the middle speed.
-                Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TempFile"));
-                client.Run(() => BroadcastManager.Save(new string('肃', 20), "证人到庭", "审判长入庭", "5"));
-                // Stopped while its speech is still being fetched: it ends and does not start later.
-                client.Run(() => { client.Click("barButtonItem1"); TtsService.Stop(); });
-                Assert.True(Until(() => !client.Get(() => client.Model.Broadcasting), 1000), "stopping before the audio came did not end the announcement");
-                Thread.Sleep(1500);
-                Assert.False(client.Get(() => client.Model.Broadcasting), "the stopped announcement played");
-
-                client.Run(() => client.Click("barButtonItem1"));
-                Assert.True(Until(() => Directory.Exists(Path.Combine(dir, "tts")) && Directory.GetFiles(Path.Combine(dir, "tts")).Length == 2, 10000), "the server made no speech");
-                Assert.True(Until(() => client.Get(() => client.Model.Broadcasting), 5000), "the announcement is not playing");
-                Thread.Sleep(1000);
-                Assert.True(client.Get(() => client.Model.Broadcasting), "the announcement ended before its audio");
-                var stopped = Stopwatch.StartNew();
-                TtsService.Stop();
-                Assert.True(Until(() => !client.Get(() => client.Model.Broadcasting), 5000), "stopping did not end the announcement");
-                Assert.True(stopped.ElapsedMilliseconds < 2000);
-            }
-            finally
-            {
-                client.Close();
-                court.Stop();
-            }
-        }
-
-        [Fact]
         public void ClosingTheClientDuringAHearingEndsItTellsTheCourtUploadsReportsAndClears()
         {
             using (var h = new HearingTests.Hearing())
@@ -163,67 +128,85 @@ namespace milefen.Court.Client.Tests
             while (Equals(value = get(), default(T)) && DateTime.Now < deadline) Thread.Sleep(100);
             return value;
         }
+    }
 
-        /// <summary>
-        /// The main window and its view model in this process, on a UI thread of their own, with the
-        /// services Program registers; the window is not shown, so no log-upload helper starts.
-        /// </summary>
-        private class InProcessClient
+    /// <summary>Issue 15 in the running client (its domain, a hearing open): announcements and notices.</summary>
+    [Collection("notes")]
+    public class AnnouncementTests : IClassFixture<NotesHearing>
+    {
+        private readonly NotesHearing hearing;
+
+        public AnnouncementTests(NotesHearing hearing) { this.hearing = hearing; }
+
+        [Fact]
+        public void AnAnnouncementIsSpokenFromTheServersSpeechAndStoppingEndsIt()
         {
-            private static InProcessClient current;
-            private MainView view;
-            public MainViewModel Model;
+            var driver = hearing.Driver;
+            var tts = Path.Combine(hearing.Dir, "court", "tts");
+            // 20 characters of court rules: 4 s of speech at the middle speed.
+            driver.SaveAnnouncements(new string('肃', 20), "证人到庭", "审判长入庭", "5");
+            // Stopped while its speech is still being fetched: it ends and does not start later.
+            driver.Announce(stopAtOnce: true);
+            NotesHearing.Until(() => !driver.Broadcasting(), 1, "stopping before the audio came did not end the announcement");
+            Thread.Sleep(1500);
+            Assert.False(driver.Broadcasting(), "the stopped announcement played");
 
-            public static InProcessClient Start(string url)
-            {
-                ConfigurationService.LoadFormAppconfig();
-                ConfigurationService.ControlCenterURL = url;
-                if (current != null) return current;
-                var client = new InProcessClient();
-                Exception error = null;
-                var ready = new ManualResetEvent(false);
-                var thread = new Thread(() =>
-                {
-                    try
-                    {
-                        var ui = new Control { Visible = false };
-                        var handle = ui.Handle;
-                        MVVMContext.RegisterDefaultService(new EventAggregator(new ControlDispatcherFacade(ui)));
-                        MVVMContext.RegisterDefaultService(new Service.MQ.ActiveMQMessageService());
-                        MVVMContext.RegisterDefaultService(new MicrophoneManager());
-                        client.view = new MainView();
-                        handle = client.view.Handle;
-                        var context = (MVVMContext)typeof(MainView).GetField("mvvmContext1", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(client.view);
-                        client.Model = context.GetViewModel<MainViewModel>();
-                    }
-                    catch (Exception ex) { error = ex; }
-                    ready.Set();
-                    if (error == null) Application.Run();
-                }) { IsBackground = true };
-                thread.SetApartmentState(ApartmentState.STA);
-                thread.Start();
-                Assert.True(ready.WaitOne(60000), "the main window was not made");
-                Assert.Null(error);
-                return current = client;
-            }
-
-            public void Run(Action action) => view.Invoke(action);
-
-            public T Get<T>(Func<T> get) => (T)view.Invoke(get);
-
-            public void Click(string item) =>
-                ((DevExpress.XtraBars.BarItem)typeof(MainView).GetField(item, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(view)).PerformClick();
-
-            /// <summary>The texts of the notice boxes open now.</summary>
-            public string[] Notices() => Get(() => Application.OpenForms.OfType<MessageProcessBox>().Select(b => b.Controls["lbMessage"].Text).ToArray());
-
-            public void Close()
-            {
-                Run(() => { foreach (var box in Application.OpenForms.OfType<MessageProcessBox>().ToList()) box.Close(); });
-                // Its message loop ends with the test, so nothing keeps the test process up.
-                view.BeginInvoke(new Action(Application.ExitThread));
-                current = null;
-            }
+            driver.Announce(stopAtOnce: false);
+            NotesHearing.Until(() => Directory.Exists(tts) && Directory.GetFiles(tts).Length == 2, 10, "the server made no speech");
+            NotesHearing.Until(() => driver.Broadcasting(), 5, "the announcement is not playing");
+            Thread.Sleep(1000);
+            Assert.True(driver.Broadcasting(), "the announcement ended before its audio");
+            var stopped = Stopwatch.StartNew();
+            driver.StopSpeech();
+            NotesHearing.Until(() => !driver.Broadcasting(), 5, "stopping did not end the announcement");
+            Assert.True(stopped.ElapsedMilliseconds < 2000);
         }
+
+        [Fact]
+        public void WaitAndWarningBoxesAndNoticesShowAndCloseAsTheViewModelAsks()
+        {
+            var driver = hearing.Driver;
+            driver.WaitForm(true);
+            Assert.Contains("请稍候……", driver.Notices());
+            driver.WaitForm(false);
+            Assert.DoesNotContain("请稍候……", driver.Notices());
+
+            driver.Notify(ProcessingState.WarningShow, true, "音频中断");
+            NotesHearing.Until(() => driver.Notices().Contains("音频中断"), 5, "no warning box");
+            driver.Notify(ProcessingState.Clear, false, null);
+            NotesHearing.Until(() => !driver.Notices().Contains("音频中断"), 5, "the warning box stayed");
+
+            driver.Notify(ProcessingState.Message, false, "上传成功");
+            driver.Notify(ProcessingState.Error, false, "上传失败");
+            NotesHearing.Until(() => driver.Notices().Contains("上传成功") && driver.Notices().Contains("上传失败"), 5, "no notices");
+            NotesHearing.Until(() => !driver.Notices().Any(n => n.StartsWith("上传")), 8, "the notices did not close by themselves");
+        }
+    }
+
+    public partial class Driver
+    {
+        private static MainViewModel Model() => ((MVVMContext)Field(Form("MainView"), "mvvmContext1")).GetViewModel<MainViewModel>();
+
+        public void SaveAnnouncements(string rules, string witness, string judge, string speed) => BroadcastManager.Save(rules, witness, judge, speed);
+
+        /// <summary>Clicks the court-rules announcement; stopAtOnce stops the speech in the same step.</summary>
+        public void Announce(bool stopAtOnce) => OnUI(() =>
+        {
+            ((DevExpress.XtraBars.BarItem)Field(Form("MainView"), "barButtonItem1")).PerformClick();
+            if (stopAtOnce) TtsService.Stop();
+            return 0;
+        });
+
+        public void StopSpeech() => TtsService.Stop();
+
+        public bool Broadcasting() => OnUI(() => Model().Broadcasting);
+
+        public void WaitForm(bool show) => OnUI(() => { Model().ShowOrCloseWaitForm(show); return 0; });
+
+        public void Notify(ProcessingState state, bool warning, string text) =>
+            OnUI(() => { Model().EventAggregator.Notify(new NotificationMessage { State = state, IsWarningShow = warning, Text = text }); return 0; });
+
+        /// <summary>The texts of the notice boxes open now.</summary>
+        public string[] Notices() => OnUI(() => Application.OpenForms.OfType<MessageProcessBox>().Select(b => b.Controls["lbMessage"].Text).ToArray());
     }
 }
