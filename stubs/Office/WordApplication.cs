@@ -24,6 +24,8 @@ namespace Microsoft.Office.Interop.Word
         private DocumentView view;
         private int created;
         internal Fmt CopiedFormat;
+        /// <summary>What the print dialog printed, one entry a print-out (WordDialogs.cs).</summary>
+        internal readonly List<string> PrintOuts = new List<string>();
 
         public ApplicationClass() { bars = new CommandBarsImpl(ExecuteMso); }
 

@@ -1,8 +1,10 @@
-// Stand-in for Word's built-in dialogs (Microsoft.Office.Interop.Word.Dialog): Find and Replace are
-// small WinForms dialogs that search the active document from the cursor with Range.Find and
-// select what they find; Show() blocks until the dialog is closed, as Word's does. The other
-// dialogs (print, font, paragraph, save as, go to) need Word's own UI and close at once, as if
-// cancelled (Show returns 0).
+// Stand-in for Word's built-in dialogs (Microsoft.Office.Interop.Word.Dialog): Find, Replace and
+// Go To are small WinForms dialogs that search the active document from the cursor with Range.Find
+// and select what they find, or move the cursor to a page with Range.GoTo; Show() blocks until the
+// dialog is closed, as Word's does. Print prints the active document at once, as if its dialog were
+// accepted; there is no printer, so the print-out (the text with its fields updated) is kept in
+// ApplicationClass.PrintOuts. The other dialogs (font, paragraph, save as) need Word's own UI and
+// close at once, as if cancelled (Show returns 0).
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -17,9 +19,15 @@ namespace Microsoft.Office.Interop.Word
 
         public int Show(ref object TimeOut)
         {
-            if (kind != WdWordDialog.wdDialogEditFind && kind != WdWordDialog.wdDialogEditReplace) return 0;
-            if (app.Active == null) throw ApplicationClass.NoDocument();
-            using (var form = new FindForm(app, kind == WdWordDialog.wdDialogEditReplace))
+            if (kind != WdWordDialog.wdDialogEditFind && kind != WdWordDialog.wdDialogEditReplace && kind != WdWordDialog.wdDialogEditGoTo && kind != WdWordDialog.wdDialogFilePrint) return 0;
+            var doc = app.Active ?? throw ApplicationClass.NoDocument();
+            if (kind == WdWordDialog.wdDialogFilePrint)
+            {
+                doc.UpdateFields();
+                lock (app.PrintOuts) app.PrintOuts.Add(doc.Main.Text(0, doc.Main.Length));
+                return -1;
+            }
+            using (var form = new FindForm(app, kind))
                 return form.ShowDialog() == DialogResult.OK ? -1 : 0;
         }
     }
@@ -31,19 +39,21 @@ namespace Microsoft.Office.Interop.Word
         internal readonly Button FindNext = new Button { Text = "查找下一处(&F)" }, Replace = new Button { Text = "替换(&R)" }, ReplaceAll = new Button { Text = "全部替换(&A)" };
         internal readonly Label Status = new Label { AutoSize = true };
 
-        internal FindForm(ApplicationClass app, bool replace)
+        internal FindForm(ApplicationClass app, WdWordDialog kind)
         {
             this.app = app;
-            Text = replace ? "查找和替换" : "查找";
+            bool replace = kind == WdWordDialog.wdDialogEditReplace, go = kind == WdWordDialog.wdDialogEditGoTo;
+            Text = replace ? "查找和替换" : go ? "定位" : "查找";
             ClientSize = new Size(420, replace ? 130 : 100);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterScreen;
-            Controls.Add(new Label { Text = "查找内容:", Location = new Point(8, 12), AutoSize = true });
+            Controls.Add(new Label { Text = go ? "输入页号:" : "查找内容:", Location = new Point(8, 12), AutoSize = true });
             What.SetBounds(90, 8, 200, 22);
             FindNext.SetBounds(300, 8, 110, 26);
             Controls.AddRange(new Control[] { What, FindNext, Status });
             Status.Location = new Point(8, replace ? 105 : 75);
-            FindNext.Click += (s, e) => Next();
+            if (go) FindNext.Text = "定位(&T)";
+            FindNext.Click += (s, e) => { if (go) GoToPage(); else Next(); };
             if (replace)
             {
                 Controls.Add(new Label { Text = "替换为:", Location = new Point(8, 44), AutoSize = true });
@@ -61,6 +71,15 @@ namespace Microsoft.Office.Interop.Word
                 };
             }
             AcceptButton = FindNext;
+        }
+
+        /// <summary>Moves the cursor to the start of the page whose number is typed.</summary>
+        private void GoToPage()
+        {
+            var doc = app.Active;
+            if (doc == null || !int.TryParse(What.Text, out var page)) return;
+            object what = WdGoToItem.wdGoToPage, which = WdGoToDirection.wdGoToAbsolute, count = page, m = null;
+            doc.Content.GoTo(ref what, ref which, ref count, ref m).Select();
         }
 
         /// <summary>Searches from the end of the selection, then once more from the top.</summary>

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -262,6 +263,60 @@ namespace milefen.Court.Client.Tests
         public bool NewCommentNotice() => OnUI(() =>
             ((System.Drawing.Bitmap)Field(Field(Field(Form("MainView"), "btnCommentsShow"), "ImageOptions"), "LargeImage"))?.GetPixel(0, 0).ToArgb() == System.Drawing.Color.OrangeRed.ToArgb());
 
+        /// <summary>Selects the first place where the text stands in the notes, or puts the cursor after it.</summary>
+        public void Select(string text, bool after = false) => OnUI(() =>
+        {
+            var at = Document().Content.Text.IndexOf(text);
+            Document().Range(after ? at + text.Length : at, at + text.Length).Select();
+            return 0;
+        });
+
+        public string Selected() => OnUI(() => Document().Application.Selection.Text);
+
+        public int Cursor() => OnUI(() => Document().Application.Selection.Start);
+
+        /// <summary>The text the Word stand-in's clipboard holds.</summary>
+        public string Clipboard()
+        {
+            var held = typeof(Microsoft.Office.Interop.Word.Document).Assembly.GetType("Microsoft.Office.Interop.Word.Clip")
+                .GetField("held", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return (string)held?.GetType().GetProperty("Item1").GetValue(held);
+        }
+
+        /// <summary>The header's (or footer's) text.</summary>
+        public string HeaderFooter(bool footer) => OnUI(() =>
+        {
+            var section = Document().Sections[1];
+            return (footer ? section.Footers : section.Headers)[Microsoft.Office.Interop.Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range.Text;
+        });
+
+        /// <summary>What the Word stand-in printed.</summary>
+        public string[] PrintOuts() => OnUI(() => ((System.Collections.Generic.List<string>)Field(Document().Application, "PrintOuts")).ToArray());
+
+        /// <summary>Waits for the stand-in's find, replace or go-to dialog, fills it in, presses its button, closes it
+        /// and waits until the notes' dialogs are free again; false when no dialog came.</summary>
+        public bool FindForm(string what, string with, string button)
+        {
+            var deadline = DateTime.Now.AddSeconds(15);
+            Form form;
+            while ((form = Form("FindForm")) == null || !form.Visible)
+            {
+                if (DateTime.Now > deadline) return false;
+                Thread.Sleep(100);
+            }
+            form.Invoke(new Action(() =>
+            {
+                ((TextBox)Field(form, "What")).Text = what;
+                ((TextBox)Field(form, "With")).Text = with;
+                ((Button)Field(form, button)).PerformClick();
+                form.Close();
+            }));
+            var dialogs = Field(Field(Field(Form("MainView"), "btnPrint"), "WordControl"), "DialogManager");
+            for (deadline = DateTime.Now.AddSeconds(15); (bool)Field(dialogs, "isShowing") && DateTime.Now < deadline; )
+                Thread.Sleep(100);
+            return true;
+        }
+
         public void Close() { var main = Form("MainView"); main?.Invoke(new Action(main.Close)); }
 
         public override object InitializeLifetimeService() => null;
@@ -307,6 +362,8 @@ namespace milefen.Court.Client.Tests
         [Fact]
         public void PrintAndPreviewReachTheDocument()
         {
+            hearing.Driver.Click("btnPrint");
+            NotesHearing.Until(() => hearing.Driver.PrintOuts().Any(p => p.Contains("庭审笔录")), 10, "the notes were not printed");
             Assert.NotEqual((int)Microsoft.Office.Interop.Word.WdViewType.wdPrintPreview, hearing.Driver.ViewType());
             hearing.Driver.Click("btnPrintPreview");
             NotesHearing.Until(() => hearing.Driver.ViewType() == (int)Microsoft.Office.Interop.Word.WdViewType.wdPrintPreview, 10, "no print preview");
@@ -322,6 +379,64 @@ namespace milefen.Court.Client.Tests
             NotesHearing.Until(() => hearing.Driver.Bold(2) == 0, 10, "undo did not reach the notes");
             hearing.Driver.Click("barRedoItem");
             NotesHearing.Until(() => hearing.Driver.Bold(2) != 0, 10, "redo did not reach the notes");
+        }
+
+        [Fact]
+        public void CutCopyAndPasteActOnTheNotes()
+        {
+            string cut = "剪" + Guid.NewGuid().ToString("N").Substring(0, 6), copied = "贴" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            hearing.Driver.Append(cut + copied);
+            hearing.Driver.Select(cut);
+            hearing.Driver.Click("cutItem1");
+            NotesHearing.Until(() => !hearing.Driver.Text().Contains(cut), 10, "cut did not reach the notes");
+            hearing.Driver.Select(copied, after: true);
+            hearing.Driver.Click("pasteItem1");
+            NotesHearing.Until(() => hearing.Driver.Text().Contains(copied + cut), 10, "paste did not reach the notes");
+            hearing.Driver.Select(copied);
+            hearing.Driver.Click("copyItem1");
+            NotesHearing.Until(() => hearing.Driver.Clipboard() == copied, 10, "copy did not reach the clipboard");
+            Assert.Contains(copied + cut, hearing.Driver.Text());
+        }
+
+        [Fact]
+        public void FindReplaceAndGoToActOnTheNotes()
+        {
+            string found = "查" + Guid.NewGuid().ToString("N").Substring(0, 6), replaced = "换" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            hearing.Driver.Append("\f" + found); // on a page of its own
+            hearing.Driver.Select("庭审笔录");
+            hearing.Driver.Click("findItem1");
+            Assert.True(hearing.Driver.FindForm(found, "", "FindNext"), "no find dialog");
+            Assert.Equal(found, hearing.Driver.Selected());
+            hearing.Driver.Click("barGotoItem");
+            Assert.True(hearing.Driver.FindForm("1", "", "FindNext"), "no go-to dialog");
+            Assert.Equal(0, hearing.Driver.Cursor());
+            hearing.Driver.Click("barGotoItem");
+            Assert.True(hearing.Driver.FindForm("2", "", "FindNext"), "no go-to dialog");
+            Assert.Equal(hearing.Driver.Text().IndexOf(found), hearing.Driver.Cursor());
+            hearing.Driver.Click("barReplaceItem");
+            Assert.True(hearing.Driver.FindForm(found, replaced, "ReplaceAll"), "no replace dialog");
+            Assert.Contains(replaced, hearing.Driver.Text());
+            Assert.DoesNotContain(found, hearing.Driver.Text());
+        }
+
+        [Fact]
+        public void HeaderFooterAndPageNumbersActOnTheNotes()
+        {
+            hearing.Driver.Click("editPageHeaderItem1");
+            NotesHearing.Until(() => hearing.Driver.HeaderFooter(false) == "在此键入", 10, "no header");
+            hearing.Driver.Click("editPageFooterItem1");
+            NotesHearing.Until(() => hearing.Driver.HeaderFooter(true) == "在此键入", 10, "no footer");
+            hearing.Driver.Click("barInsertPageNumberFooterItem");
+            NotesHearing.Until(() => Regex.IsMatch(hearing.Driver.HeaderFooter(true), @"^1 / \d+$"), 10, "no page number and count in the footer");
+            hearing.Driver.Click("barInsertPageNumberHeaderItem");
+            NotesHearing.Until(() => hearing.Driver.HeaderFooter(false) == "1", 10, "no page number in the header");
+            var text = "页" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            hearing.Driver.Append(text);
+            hearing.Driver.Select(text, after: true);
+            hearing.Driver.Click("insertPageNumberItem1");
+            NotesHearing.Until(() => Regex.IsMatch(hearing.Driver.Text(), text + @"\d"), 10, "no page number at the cursor");
+            hearing.Driver.Click("insertPageCountItem1");
+            NotesHearing.Until(() => Regex.IsMatch(hearing.Driver.Text(), text + @"\d\d"), 10, "no page count at the cursor");
         }
 
         [Fact]
