@@ -143,6 +143,7 @@ namespace Microsoft.Office.Interop.Word
         }
 
         internal void SelectionChanged(DocumentImpl doc) { if (doc == Active) { WindowSelectionChange?.Invoke(doc.Sel); Refresh(); } }
+        internal T OnUi<T>(Func<T> run) => view != null && view.IsHandleCreated && view.InvokeRequired ? (T)view.Invoke(run) : run();
         internal void Refresh() => view?.Show(Active);
         internal void Scroll(int pos) => view?.ScrollTo(pos);
     }
