@@ -143,7 +143,8 @@ namespace Microsoft.Office.Interop.Word
         }
 
         internal void SelectionChanged(DocumentImpl doc) { if (doc == Active) { WindowSelectionChange?.Invoke(doc.Sel); Refresh(); } }
-        internal T OnUi<T>(Func<T> run) => view != null && view.IsHandleCreated && view.InvokeRequired ? (T)view.Invoke(run) : run();
+        /// <summary>Runs a dialog on the thread of the form that shows Word's window (on the caller's while no form holds it).</summary>
+        internal T OnUi<T>(Func<T> run) => view?.FindForm() != null && view.InvokeRequired ? (T)view.Invoke(run) : run();
         internal void Refresh() => view?.Show(Active);
         internal void Scroll(int pos) => view?.ScrollTo(pos);
     }

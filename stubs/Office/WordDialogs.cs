@@ -1,7 +1,7 @@
 // Stand-in for Word's built-in dialogs (Microsoft.Office.Interop.Word.Dialog): Find, Replace and
 // Go To are small WinForms dialogs that search the active document from the cursor with Range.Find
 // and select what they find, or move the cursor to a page with Range.GoTo; they run on the thread of
-// Word's window, and Show() blocks until the dialog is closed, as Word's does. Print prints the
+// the form that shows Word's window, and Show() blocks until the dialog is closed, as Word's does. Print prints the
 // active document at once, as if its dialog were accepted; there is no printer, so the print-out
 // (the text with its fields updated) is kept in ApplicationClass.PrintOuts. The other dialogs (font,
 // paragraph, save as) need Word's own UI and close at once, as if cancelled (Show returns 0).
@@ -27,7 +27,7 @@ namespace Microsoft.Office.Interop.Word
                 lock (app.PrintOuts) app.PrintOuts.Add(doc.Main.Text(0, doc.Main.Length));
                 return -1;
             }
-            // Word's dialogs run in Word's UI: on the thread of its window, whatever thread asks.
+            // Word's dialogs run in Word's UI, whatever thread asks.
             return app.OnUi(() => { using (var form = new FindForm(app, kind)) return form.ShowDialog() == DialogResult.OK ? -1 : 0; });
         }
     }
