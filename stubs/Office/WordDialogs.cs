@@ -1,10 +1,11 @@
 // Stand-in for Word's built-in dialogs (Microsoft.Office.Interop.Word.Dialog): Find, Replace and
 // Go To are small WinForms dialogs that search the active document from the cursor with Range.Find
-// and select what they find, or move the cursor to a page with Range.GoTo; they run on the thread of
-// the form that shows Word's window, and Show() blocks until the dialog is closed, as Word's does. Print prints the
-// active document at once, as if its dialog were accepted; there is no printer, so the print-out
-// (the text with its fields updated) is kept in ApplicationClass.PrintOuts. The other dialogs (font,
-// paragraph, save as) need Word's own UI and close at once, as if cancelled (Show returns 0).
+// and select what they find, or move the cursor to a page with Range.GoTo; they run on the thread
+// of the form that shows Word's window, and Show() blocks until the dialog is closed, as Word's
+// does. Print prints the active document at once, as if its dialog were accepted; there is no
+// printer, so the print-out (the text with its fields updated) is kept in ApplicationClass.PrintOuts.
+// The other dialogs (font, paragraph, save as) need Word's own UI and close at once, as if
+// cancelled (Show returns 0).
 using System;
 using System.Drawing;
 using System.Windows.Forms;

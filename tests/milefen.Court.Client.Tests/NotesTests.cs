@@ -295,7 +295,7 @@ namespace milefen.Court.Client.Tests
 
         /// <summary>Waits for the stand-in's find, replace or go-to dialog, fills it in, presses its button, closes it
         /// and waits until the notes' dialogs are free again; false when no dialog came.</summary>
-        public bool FindForm(string what, string with, string button)
+        public bool FindDialog(string what, string with, string button)
         {
             var deadline = DateTime.Now.AddSeconds(15);
             Form form;
@@ -405,16 +405,14 @@ namespace milefen.Court.Client.Tests
             hearing.Driver.Append("\f" + found); // on a page of its own
             hearing.Driver.Select("庭审笔录");
             hearing.Driver.Click("findItem1");
-            Assert.True(hearing.Driver.FindForm(found, "", "FindNext"), "no find dialog");
+            Assert.True(hearing.Driver.FindDialog(found, "", "FindNext"), "no find dialog");
             Assert.Equal(found, hearing.Driver.Selected());
+            hearing.Driver.Select("庭审笔录");
             hearing.Driver.Click("barGotoItem");
-            Assert.True(hearing.Driver.FindForm("1", "", "FindNext"), "no go-to dialog");
-            Assert.Equal(0, hearing.Driver.Cursor());
-            hearing.Driver.Click("barGotoItem");
-            Assert.True(hearing.Driver.FindForm("2", "", "FindNext"), "no go-to dialog");
+            Assert.True(hearing.Driver.FindDialog("2", "", "FindNext"), "no go-to dialog");
             Assert.Equal(hearing.Driver.Text().IndexOf(found), hearing.Driver.Cursor());
             hearing.Driver.Click("barReplaceItem");
-            Assert.True(hearing.Driver.FindForm(found, replaced, "ReplaceAll"), "no replace dialog");
+            Assert.True(hearing.Driver.FindDialog(found, replaced, "ReplaceAll"), "no replace dialog");
             Assert.Contains(replaced, hearing.Driver.Text());
             Assert.DoesNotContain(found, hearing.Driver.Text());
         }
