@@ -24,6 +24,8 @@ namespace Microsoft.Office.Interop.Word
         private DocumentView view;
         private int created;
         internal Fmt CopiedFormat;
+        /// <summary>What the print dialog printed, one entry a print-out (WordDialogs.cs).</summary>
+        internal readonly List<string> PrintOuts = new List<string>();
 
         public ApplicationClass() { bars = new CommandBarsImpl(ExecuteMso); }
 
@@ -141,6 +143,8 @@ namespace Microsoft.Office.Interop.Word
         }
 
         internal void SelectionChanged(DocumentImpl doc) { if (doc == Active) { WindowSelectionChange?.Invoke(doc.Sel); Refresh(); } }
+        /// <summary>Runs a dialog on the thread of the form that shows Word's window (on the caller's while no form holds it).</summary>
+        internal T OnUi<T>(Func<T> run) => view?.FindForm() != null && view.InvokeRequired ? (T)view.Invoke(run) : run();
         internal void Refresh() => view?.Show(Active);
         internal void Scroll(int pos) => view?.ScrollTo(pos);
     }
