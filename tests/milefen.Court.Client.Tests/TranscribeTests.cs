@@ -1,10 +1,14 @@
 using System;
+using System.Collections;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Windows.Forms;
 using DocumentFormat.OpenXml.Packaging;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 using Newtonsoft.Json.Linq;
@@ -171,6 +175,216 @@ namespace milefen.Court.Client.Tests
                 Assert.True(p.WaitForExit(30000), "the speech platform did not finish");
                 Assert.Equal(0, p.ExitCode);
             }
+        }
+    }
+
+    /// <summary>The notes hearing with the court opened from the ribbon.</summary>
+    public class TranscribeHearing : NotesHearing
+    {
+        public TranscribeHearing()
+        {
+            Driver.Click("btnOpenCourt");
+            Until(() => Driver.Enabled("btnTransform"), 30, "the court did not open");
+        }
+
+        /// <summary>What the speech platform publishes on the court's topic.</summary>
+        public void Say(string line, string text, int pgs, int begin = 0, int end = 0) =>
+            Send(CourtId, new { messageType = "VoiceOnebest", messageMap = new { courtId = CourtId, lineId = line, text, pgs, beginTime = begin, endTime = end } });
+
+        public void Publish(string type, object map) => Send(CourtId, new { messageType = type, messageMap = map });
+
+        /// <summary>Transcription running in an open court (as a test before may have left it).</summary>
+        public void Transcribing()
+        {
+            if (Driver.Enabled("btnOpenCourt") && !Driver.Enabled("btnPauseCourt")) Driver.Click("btnOpenCourt");
+            Until(() => Driver.Enabled("btnPauseCourt"), 30, "the court is not open");
+            if (!Driver.Text().Contains(Mark)) Driver.Click("btnTransform");
+            Until(() => Driver.Text().Contains(Mark), 10, "no transcription mark");
+        }
+
+        public const string Mark = "正在转写...";
+    }
+
+    /// <summary>Issue 11 from the client's main window (in-process): the ribbon, the notes, the panels.</summary>
+    [Collection("notes")]
+    public class TranscribeUiTests : IClassFixture<TranscribeHearing>
+    {
+        private readonly TranscribeHearing hearing;
+
+        public TranscribeUiTests(TranscribeHearing hearing) { this.hearing = hearing; }
+
+        private void Until(Func<bool> done, string failure, int seconds = 15) => NotesHearing.Until(done, seconds, failure);
+
+        [Fact]
+        public void TheRibbonAndAltQStartAndStopTranscriptionAndItsMarkComesAndGoes()
+        {
+            hearing.Transcribing();
+            hearing.Driver.Hook(Keys.Q, alt: true);
+            Until(() => !hearing.Driver.Text().Contains(TranscribeHearing.Mark), "Alt+Q did not stop transcription");
+            hearing.Driver.Hook(Keys.Q, alt: true);
+            Until(() => hearing.Driver.Text().Contains(TranscribeHearing.Mark), "Alt+Q did not start transcription");
+            hearing.Driver.Click("btnStopTransform");
+            Until(() => !hearing.Driver.Text().Contains(TranscribeHearing.Mark), "the ribbon did not stop transcription");
+        }
+
+        [Fact]
+        public void InterimTextIsShadedAtTheMarkAndReplacedByTheFinalOne()
+        {
+            hearing.Transcribing();
+            hearing.Say("i-1", "临时听到", 0);
+            Until(() => hearing.Driver.Shaded("临时听到") == true, "the interim text was not shown shaded");
+            hearing.Say("i-1", "最终说的是这句。", 1, 100, 900);
+            Until(() => hearing.Driver.Shaded("最终说的是这句。") == false, "the final text did not replace the interim one");
+            Assert.DoesNotContain("临时听到", hearing.Driver.Text());
+        }
+
+        [Fact]
+        public void FinalTextsReachTheFullTranscriptAndTheSidePanelWhoseMenuInsertsCopiesAndAsksToListenBack()
+        {
+            hearing.Transcribing();
+            var listenBack = hearing.Driver.ListenBackAsked();
+            hearing.Say("p-1", "侧栏里的第一句。", 1, 1200, 2000);
+            Until(() => hearing.Driver.Pane("fullEditControl", "BK_12").Contains("侧栏里的第一句。"), "not in the full transcript with its bookmark");
+            Until(() => hearing.Driver.Pane("richEditControl1", "BK待定_12").Contains("侧栏里的第一句。"), "not in the side panel with its bookmark");
+
+            hearing.Driver.PanelMenu("侧栏里的第一句。", "复制");
+            Assert.Equal("侧栏里的第一句。", hearing.Driver.Clipboard());
+            hearing.Driver.Cursor(0);
+            hearing.Driver.PanelMenu("侧栏里的第一句。", "插入正文");
+            Until(() => hearing.Driver.Text().StartsWith("侧栏里的第一句。"), "the menu did not insert the line into the notes");
+            hearing.Driver.PanelMenu("侧栏里的第一句。", "回听");
+            Until(() => listenBack.Contains(12), "the menu did not ask to listen back from the sentence's time");
+        }
+
+        [Fact]
+        public void TheCaptionStripShowsSpeakerAndTextAndTheLevelFollowsVoiceEnergy()
+        {
+            hearing.Say("c-1", "字幕条上的话", 1, 0, 600);
+            hearing.Publish("VoiceEnergy", new { courtId = hearing.CourtId, lineId = "c-1", energy = 42 });
+            Until(() => hearing.Driver.Caption() == "待定|字幕条上的话|42", "the caption strip did not follow: " + hearing.Driver.Caption());
+            hearing.Publish("VoiceEnergy", new { courtId = hearing.CourtId, lineId = "c-1", energy = 7 });
+            Until(() => hearing.Driver.Caption().EndsWith("|7"), "the level did not follow VoiceEnergy");
+        }
+
+        [Fact]
+        public void OpeningMarksAreListedAndMarkAndCancelMarkActOnTheNotesAtTheCursor()
+        {
+            hearing.Transcribing();
+            foreach (var number in new[] { "7", "7", "8" })
+                hearing.Publish("OpeningMark", new { courtId = hearing.CourtId, markNumber = number, beginTime = 500, endTime = 500 });
+            Until(() => string.Join(",", hearing.Driver.OpeningMarks()) == "7,8", "the opening marks were not listed");
+
+            hearing.Say("k-1", "要标记的这一句话。", 1, 3000, 4000);
+            Until(() => hearing.Driver.Bookmarked("要标记的这一句话。"), "no bookmark for the sentence");
+            hearing.Driver.Cursor(hearing.Driver.Text().IndexOf("要标记的这一句话。") + 2);
+            hearing.Driver.Click("btnMark");
+            Until(() => hearing.Driver.Marked("要标记的") == true, "Mark did not mark the sentence");
+            hearing.Driver.WordMenu("取消标记");
+            Until(() => hearing.Driver.Marked("要标记的") == false, "cancel-mark did not unmark the sentence");
+        }
+    }
+
+    /// <summary>Transcription parts of the main window, from inside the client's domain.</summary>
+    public partial class Driver
+    {
+        private static milefen.Court.Client.Events.IEventAggregator Aggregator() => DevExpress.Mvvm.ServiceContainer.Default.GetService<milefen.Court.Client.Events.IEventAggregator>();
+
+        public bool Enabled(string item) => OnUI(() => (bool)Field(Field(Form("MainView"), item), "Enabled"));
+
+        /// <summary>A key as the keyboard-hook helper sends it to the main window: WM_COPYDATA holding a MyStruct.</summary>
+        public void Hook(Keys key, bool alt)
+        {
+            var data = new byte[528];
+            BitConverter.GetBytes((int)key).CopyTo(data, 0);
+            BitConverter.GetBytes(alt ? 1 : 0).CopyTo(data, 520);
+            IntPtr block = Marshal.AllocHGlobal(data.Length), copy = Marshal.AllocHGlobal(3 * IntPtr.Size);
+            Marshal.Copy(data, 0, block, data.Length);
+            Marshal.WriteIntPtr(copy, IntPtr.Zero);
+            Marshal.WriteInt32(copy, IntPtr.Size, data.Length);
+            Marshal.WriteIntPtr(copy, 2 * IntPtr.Size, block);
+            var main = Form("MainView");
+            main.Invoke(new Action(() => typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(main, new object[] { Message.Create(main.Handle, 74, IntPtr.Zero, copy) })));
+            Marshal.FreeHGlobal(copy);
+            Marshal.FreeHGlobal(block);
+        }
+
+        private static Microsoft.Office.Interop.Word.Range Find(string text)
+        {
+            var at = Document().Content.Text.IndexOf(text);
+            return at < 0 ? null : Document().Range(at, at + text.Length);
+        }
+
+        private static object Manager() => Field(Field(Field(Form("MainView"), "btnPrint"), "WordControl"), "DocumentManager");
+
+        /// <summary>Whether the text in the notes has the interim shading (null: not there).</summary>
+        public bool? Shaded(string text) => OnUI(() => Find(text) is var r && r != null
+            ? r.Font.Shading.BackgroundPatternColor == (Microsoft.Office.Interop.Word.WdColor)Field(Manager(), "highligtColor") : (bool?)null);
+
+        /// <summary>Whether the text in the notes has the mark colour (null: not there).</summary>
+        public bool? Marked(string text) => OnUI(() => Find(text) is var r && r != null
+            ? r.Font.Color == (Microsoft.Office.Interop.Word.WdColor)Field(Manager(), "markColor") : (bool?)null);
+
+        public bool Bookmarked(string text) => OnUI(() => Find(text) is var r && r != null
+            && Document().Bookmarks.Cast<Microsoft.Office.Interop.Word.Bookmark>().Any(b => b.Start <= r.Start && b.End > r.Start));
+
+        /// <summary>Puts the cursor of the notes at this place.</summary>
+        public void Cursor(int at) => OnUI(() => { Document().Range(at, at).Select(); return 0; });
+
+        /// <summary>Clicks an item the client added to the notes' right-click menu.</summary>
+        public void WordMenu(string caption) => OnUI(() =>
+        {
+            Document().CommandBars["Text"].Controls.Cast<Microsoft.Office.Core.CommandBarControl>().First(c => c.Caption == caption).Execute();
+            return 0;
+        });
+
+        private static Control AudioView() => ((Control)((IList)Field(Field(Form("MainView"), "navigationFrame1"), "Pages"))[0]).Controls[0];
+
+        private static DevExpress.XtraRichEdit.RichEditControl Pane(string name) => (DevExpress.XtraRichEdit.RichEditControl)
+            (name == "fullEditControl" ? Field(AudioView(), name) : Field(Field(Form("MainView"), "transformContentLeftView1"), name));
+
+        /// <summary>The text of the full transcript or the side panel under a bookmark ("" when there is none).</summary>
+        public string Pane(string name, string bookmark) => OnUI(() =>
+        {
+            var document = Pane(name).Document;
+            var mark = document.Bookmarks.FirstOrDefault(b => b.Name == bookmark);
+            return mark == null ? "" : document.GetText(mark.Range);
+        });
+
+        /// <summary>Selects the text in the side panel and clicks an item of its right-click menu.</summary>
+        public void PanelMenu(string text, string item) => OnUI(() =>
+        {
+            var pane = Pane("richEditControl1");
+            pane.Document.Selection = pane.Document.CreateRange(pane.Document.Text.Replace("\r\n", "\n").IndexOf(text), text.Length);
+            var args = new DevExpress.XtraRichEdit.PopupMenuShowingEventArgs(new DevExpress.XtraRichEdit.RichEditPopupMenu(), DevExpress.XtraRichEdit.RichEditMenuType.Selection);
+            ((Delegate)typeof(DevExpress.XtraRichEdit.RichEditControl).GetField("PopupMenuShowing", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pane)).DynamicInvoke(pane, args);
+            args.Menu.Items.First(i => i.Caption == item).GenerateClickEvent();
+            return 0;
+        });
+
+        public string Clipboard() => OnUI(() => System.Windows.Forms.Clipboard.GetText());
+
+        /// <summary>The positions that listening back is asked for from now on.</summary>
+        public ConcurrentBag<int> ListenBackAsked()
+        {
+            var asked = new ConcurrentBag<int>();
+            Aggregator().Subscribe<Messages.ListenBackMessage>(x => asked.Add(x.Position));
+            return asked;
+        }
+
+        /// <summary>Speaker, text and level of the caption strip.</summary>
+        public string Caption() => OnUI(() =>
+        {
+            var strip = Field(Form("MainView"), "middleTransformerView1");
+            return ((Label)Field(strip, "labRoler")).Text + "|" + ((Label)Field(strip, "labContent")).Text + "|" + ((ProgressBar)Field(strip, "voiceBar")).Value;
+        });
+
+        /// <summary>The opening marks listed, as the mark list asks for them (SpeakMarkMessage).</summary>
+        public string[] OpeningMarks()
+        {
+            var request = new Messages.SpeakMarkMessage();
+            Aggregator().Notify(request);
+            return request.OpenMarkList?.Select(m => m.GetType().GetProperty("item").GetValue(m)?.ToString()).ToArray() ?? new string[0];
         }
     }
 }
