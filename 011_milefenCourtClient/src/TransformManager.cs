@@ -29,6 +29,8 @@ namespace milefen.Court.Client
             richEditControl1.Document.UpdateDocVariablesBeforePrint = UpdateDocVariablesBeforePrint.Always;
             richEditControl1.LayoutUnit = DocumentLayoutUnit.Document;
             currentTrial = (Thread.CurrentPrincipal as LoginPrincipal)?.TrialInfo;
+            // The hearing opened after the panel was made: its trial names the bookmarks.
+            DevExpress.Mvvm.ServiceContainer.Default.GetService<Events.IEventAggregator>()?.Subscribe<Messages.TrialMessage>(x => currentTrial = x.Parameter);
             InitializeBindings();
         }
 

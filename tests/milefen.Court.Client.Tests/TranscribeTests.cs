@@ -203,6 +203,10 @@ namespace milefen.Court.Client.Tests
         }
 
         public const string Mark = "正在转写...";
+
+        /// <summary>The client's log of this logger (all days).</summary>
+        public string Log(string logger) => string.Join("\n", Directory.GetFiles(Path.Combine(Dir, "app", "Log"), logger + ".log", SearchOption.AllDirectories)
+            .Select(f => { using (var r = new StreamReader(new FileStream(f, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))) return r.ReadToEnd(); }));
     }
 
     /// <summary>Issue 11 from the client's main window (in-process): the ribbon, the notes, the panels.</summary>
@@ -242,10 +246,12 @@ namespace milefen.Court.Client.Tests
         public void FinalTextsReachTheFullTranscriptAndTheSidePanelWhoseMenuInsertsCopiesAndAsksToListenBack()
         {
             hearing.Transcribing();
-            var listenBack = hearing.Driver.ListenBackAsked();
+            hearing.Driver.ListenBackAsked();
             hearing.Say("p-1", "侧栏里的第一句。", 1, 1200, 2000);
-            Until(() => hearing.Driver.Pane("fullEditControl", "BK_12").Contains("侧栏里的第一句。"), "not in the full transcript with its bookmark");
-            Until(() => hearing.Driver.Pane("richEditControl1", "BK待定_12").Contains("侧栏里的第一句。"), "not in the side panel with its bookmark");
+            try { Until(() => hearing.Driver.Pane("fullEditControl", "BK_12").Contains("侧栏里的第一句。"), "not in the full transcript with its bookmark"); }
+            catch (Exception) { throw new Exception(hearing.Driver.Pane("fullEditControl", null) + hearing.Log("System")); }
+            try { Until(() => hearing.Driver.Pane("richEditControl1", "BK待定_12").Contains("侧栏里的第一句。"), "not in the side panel with its bookmark"); }
+            catch (Exception) { throw new Exception(hearing.Driver.Pane("richEditControl1", null)); }
 
             hearing.Driver.PanelMenu("侧栏里的第一句。", "复制");
             Assert.Equal("侧栏里的第一句。", hearing.Driver.Clipboard());
@@ -253,7 +259,7 @@ namespace milefen.Court.Client.Tests
             hearing.Driver.PanelMenu("侧栏里的第一句。", "插入正文");
             Until(() => hearing.Driver.Text().StartsWith("侧栏里的第一句。"), "the menu did not insert the line into the notes");
             hearing.Driver.PanelMenu("侧栏里的第一句。", "回听");
-            Until(() => listenBack.Contains(12), "the menu did not ask to listen back from the sentence's time");
+            Until(() => hearing.Driver.ListenBackAsked().Contains(12), "the menu did not ask to listen back from the sentence's time");
         }
 
         [Fact]
@@ -272,7 +278,8 @@ namespace milefen.Court.Client.Tests
             hearing.Transcribing();
             foreach (var number in new[] { "7", "7", "8" })
                 hearing.Publish("OpeningMark", new { courtId = hearing.CourtId, markNumber = number, beginTime = 500, endTime = 500 });
-            Until(() => string.Join(",", hearing.Driver.OpeningMarks()) == "7,8", "the opening marks were not listed");
+            try { Until(() => string.Join(",", hearing.Driver.OpeningMarks()) == "7,8", "the opening marks were not listed"); }
+            catch (Exception) { throw new Exception(string.Join(",", hearing.Driver.OpeningMarks()) + hearing.Log("System") + hearing.Log("MQ")); }
 
             hearing.Say("k-1", "要标记的这一句话。", 1, 3000, 4000);
             Until(() => hearing.Driver.Bookmarked("要标记的这一句话。"), "no bookmark for the sentence");
@@ -347,6 +354,7 @@ namespace milefen.Court.Client.Tests
         public string Pane(string name, string bookmark) => OnUI(() =>
         {
             var document = Pane(name).Document;
+            if (bookmark == null) return document.Text + string.Join(",", document.Bookmarks.Select(b => b.Name));
             var mark = document.Bookmarks.FirstOrDefault(b => b.Name == bookmark);
             return mark == null ? "" : document.GetText(mark.Range);
         });
@@ -364,12 +372,17 @@ namespace milefen.Court.Client.Tests
 
         public string Clipboard() => OnUI(() => System.Windows.Forms.Clipboard.GetText());
 
-        /// <summary>The positions that listening back is asked for from now on.</summary>
-        public ConcurrentBag<int> ListenBackAsked()
+        private ConcurrentQueue<int> listenBack;
+
+        /// <summary>The positions that listening back was asked for since the first call.</summary>
+        public int[] ListenBackAsked()
         {
-            var asked = new ConcurrentBag<int>();
-            Aggregator().Subscribe<Messages.ListenBackMessage>(x => asked.Add(x.Position));
-            return asked;
+            if (listenBack == null)
+            {
+                listenBack = new ConcurrentQueue<int>();
+                Aggregator().Subscribe<Messages.ListenBackMessage>(x => listenBack.Enqueue(x.Position));
+            }
+            return listenBack.ToArray();
         }
 
         /// <summary>Speaker, text and level of the caption strip.</summary>

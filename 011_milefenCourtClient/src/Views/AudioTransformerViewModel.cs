@@ -946,6 +946,8 @@ namespace milefen.Court.Client.Views
                     ListenBack(x.Position);
                 }
             });
+            // The hearing opened after this view model was made: its trial names the transcript's bookmarks.
+            eventAggregator.Subscribe<TrialMessage>(x => currentTrial = x.Parameter);
             eventAggregator.Subscribe<PlayAudioMessage>(x =>
             {
                 // The hearing's audio so far goes into the player for listening back.
@@ -2173,8 +2175,8 @@ namespace milefen.Court.Client.Views
                 try
                 {
                     // The bookmark name adds the audio already recorded to this message's begin
-                    // time, so positions stay valid across recordings; a null trial skips the
-                    // bookmark.
+                    // time, so positions stay valid across recordings; a null trial (no hearing
+                    // opened yet) skips the bookmark.
                     fullEditControl.Document.CreateBookmark(range, $"BK{"_"}{beginTime + currentTrial.LastAudioSize}");
                 }
                 catch { }
