@@ -246,7 +246,7 @@ namespace milefen.Court.Client.Tests
         public void FinalTextsReachTheFullTranscriptAndTheSidePanelWhoseMenuInsertsCopiesAndAsksToListenBack()
         {
             hearing.Transcribing();
-            hearing.Driver.ListenBackAsked();
+            hearing.Driver.Asked();
             hearing.Say("p-1", "侧栏里的第一句。", 1, 1200, 2000);
             try { Until(() => hearing.Driver.Pane("fullEditControl", "BK_12").Contains("侧栏里的第一句。"), "not in the full transcript with its bookmark"); }
             catch (Exception) { throw new Exception(hearing.Driver.Pane("fullEditControl", null) + hearing.Log("System")); }
@@ -255,11 +255,12 @@ namespace milefen.Court.Client.Tests
 
             hearing.Driver.PanelMenu("侧栏里的第一句。", "复制");
             Assert.Equal("侧栏里的第一句。", hearing.Driver.Clipboard());
-            hearing.Driver.Cursor(0);
+            // The line is handed to the notes (InsertTextMessage); the notes view takes it only while the client's window
+            // is the foreground one (user32 GetForegroundWindow), which Mono does not provide, so it is not checked there.
             hearing.Driver.PanelMenu("侧栏里的第一句。", "插入正文");
-            Until(() => hearing.Driver.Text().StartsWith("侧栏里的第一句。"), "the menu did not insert the line into the notes");
+            Until(() => hearing.Driver.Asked().Contains("insert 侧栏里的第一句。"), "the menu did not hand the line to the notes");
             hearing.Driver.PanelMenu("侧栏里的第一句。", "回听");
-            Until(() => hearing.Driver.ListenBackAsked().Contains(12), "the menu did not ask to listen back from the sentence's time");
+            Until(() => hearing.Driver.Asked().Contains("listen back 12"), "the menu did not ask to listen back from the sentence's time");
         }
 
         [Fact]
@@ -372,17 +373,18 @@ namespace milefen.Court.Client.Tests
 
         public string Clipboard() => OnUI(() => System.Windows.Forms.Clipboard.GetText());
 
-        private ConcurrentQueue<int> listenBack;
+        private ConcurrentQueue<string> asked;
 
-        /// <summary>The positions that listening back was asked for since the first call.</summary>
-        public int[] ListenBackAsked()
+        /// <summary>The insertions into the notes and the listening back asked for since the first call.</summary>
+        public string[] Asked()
         {
-            if (listenBack == null)
+            if (asked == null)
             {
-                listenBack = new ConcurrentQueue<int>();
-                Aggregator().Subscribe<Messages.ListenBackMessage>(x => listenBack.Enqueue(x.Position));
+                asked = new ConcurrentQueue<string>();
+                Aggregator().Subscribe<Messages.ListenBackMessage>(x => asked.Enqueue("listen back " + x.Position));
+                Aggregator().Subscribe<Messages.InsertTextMessage>(x => asked.Enqueue("insert " + x.Text));
             }
-            return listenBack.ToArray();
+            return asked.ToArray();
         }
 
         /// <summary>Speaker, text and level of the caption strip.</summary>
