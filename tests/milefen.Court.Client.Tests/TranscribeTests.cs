@@ -290,6 +290,41 @@ namespace milefen.Court.Client.Tests
             hearing.Driver.WordMenu("取消标记");
             Until(() => hearing.Driver.Marked("要标记的") == false, "cancel-mark did not unmark the sentence");
         }
+
+        [Fact]
+        public void ListeningBackPlaysTheHearingsAudioFromTheSentenceAndShadesItAsItGoes()
+        {
+            hearing.Transcribing();
+            hearing.Say("b-1", "回听的第一句话。", 1, 200, 1000);
+            hearing.Say("b-1", "回听的第二句话。", 1, 600, 1400);
+            Until(() => hearing.Driver.Bookmarked("回听的第二句话。") && hearing.Driver.Pane("richEditControl1", "BK待定_6") != "", "the sentences have no bookmarks");
+            // Ten seconds of the hearing's audio (8 kHz 16-bit mono silence) on the server, which the adjournment fetches.
+            var wav = new byte[44 + 160000];
+            Action<int, string> text = (at, s) => System.Text.Encoding.ASCII.GetBytes(s).CopyTo(wav, at);
+            Action<int, int> int32 = (at, v) => BitConverter.GetBytes(v).CopyTo(wav, at);
+            text(0, "RIFF"); int32(4, wav.Length - 8); text(8, "WAVEfmt "); int32(16, 16); int32(20, 1 | 1 << 16);
+            int32(24, 8000); int32(28, 16000); int32(32, 2 | 16 << 16); text(36, "data"); int32(40, 160000);
+            var notes = Path.Combine(hearing.Dir, "court", "notes", "501");
+            Directory.CreateDirectory(Path.Combine(notes, "1"));
+            File.WriteAllBytes(Path.Combine(notes, "1", "hearing.wav"), wav);
+            var uploads = File.Exists(Path.Combine(notes, "uploads.json")) ? JArray.Parse(File.ReadAllText(Path.Combine(notes, "uploads.json"))) : new JArray();
+            uploads.Add(JObject.Parse("{\"fields\":{\"caseNum\":\"1\",\"notesType\":\"0\"},\"files\":[\"hearing.wav\"],\"time\":\"2026-01-01 09:00:00\"}"));
+            File.WriteAllText(Path.Combine(notes, "uploads.json"), uploads.ToString());
+            hearing.Driver.Click("btnPauseCourt");
+            Until(() => hearing.Driver.Player().EndsWith("/10"), "the hearing's audio did not reach the player", 30);
+
+            // From the notes: the cursor in the second sentence, the ribbon's listen back.
+            hearing.Driver.Cursor(hearing.Driver.Text().IndexOf("回听的第二句话。") + 2);
+            hearing.Driver.Click("btnListenBack");
+            Until(() => hearing.Driver.Player().StartsWith("playing 6/"), "the audio did not play from the sentence's time");
+            Until(() => hearing.Driver.Shaded("回听的第二句话。") == true && hearing.Driver.PanelShaded("回听的第二句话。"), "the sentence played was not shaded");
+
+            // From the side panel: the first sentence plays, then the second, each shaded in turn.
+            hearing.Driver.PanelMenu("回听的第一句话。", "回听");
+            Until(() => hearing.Driver.Shaded("回听的第一句话。") == true && hearing.Driver.PanelShaded("回听的第一句话。") && hearing.Driver.Shaded("回听的第二句话。") == false, "the first sentence was not shaded when played");
+            Until(() => hearing.Driver.Shaded("回听的第二句话。") == true && hearing.Driver.Shaded("回听的第一句话。") == false && !hearing.Driver.PanelShaded("回听的第一句话。"), "the shading did not follow the audio");
+            hearing.Driver.Click("btnOpenCourt");
+        }
     }
 
     /// <summary>Transcription parts of the main window, from inside the client's domain.</summary>
@@ -369,6 +404,19 @@ namespace milefen.Court.Client.Tests
             ((Delegate)typeof(DevExpress.XtraRichEdit.RichEditControl).GetField("PopupMenuShowing", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pane)).DynamicInvoke(pane, args);
             args.Menu.Items.First(i => i.Caption == item).GenerateClickEvent();
             return 0;
+        });
+
+        private static Views.NAudioPlayerControl AudioPlayer() => (Views.NAudioPlayerControl)Field(AudioView(), "audioPlayerControl1");
+
+        /// <summary>The player: "playing" or "stopped", position/duration in seconds.</summary>
+        public string Player() => OnUI(() => (AudioPlayer().IsPlaying ? "playing " : "stopped ") + AudioPlayer().Position + "/" + AudioPlayer().Duration);
+
+        /// <summary>Whether the text in the side panel has the listening-back shading.</summary>
+        public bool PanelShaded(string text) => OnUI(() =>
+        {
+            var document = Pane("richEditControl1").Document;
+            var at = document.Text.Replace("\r\n", "\n").IndexOf(text);
+            return at >= 0 && document.BeginUpdateCharacters(document.CreateRange(at, text.Length)).BackColor == System.Drawing.Color.FromArgb(254, 222, 174);
         });
 
         public string Clipboard() => OnUI(() => System.Windows.Forms.Clipboard.GetText());

@@ -950,8 +950,10 @@ namespace milefen.Court.Client.Views
             eventAggregator.Subscribe<TrialMessage>(x => currentTrial = x.Parameter);
             eventAggregator.Subscribe<PlayAudioMessage>(x =>
             {
-                // The hearing's audio so far goes into the player for listening back.
+                // The hearing's audio so far goes into the player for listening back; the notes'
+                // bookmarks are indexed by speaker so that the sentence being played is shaded.
                 dispatcherService.BeginInvoke(() => audioPlayerControl?.Open(x.Url));
+                editControl?.DocumentManager.GetBookMarkDicByMicName();
             });
             eventAggregator.Subscribe<TransMicMessage>(x =>
             {
