@@ -203,10 +203,6 @@ namespace milefen.Court.Client.Tests
         }
 
         public const string Mark = "正在转写...";
-
-        /// <summary>The client's log of this logger (all days).</summary>
-        public string Log(string logger) => string.Join("\n", Directory.GetFiles(Path.Combine(Dir, "app", "Log"), logger + ".log", SearchOption.AllDirectories)
-            .Select(f => { using (var r = new StreamReader(new FileStream(f, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))) return r.ReadToEnd(); }));
     }
 
     /// <summary>Issue 11 from the client's main window (in-process): the ribbon, the notes, the panels.</summary>
@@ -225,10 +221,12 @@ namespace milefen.Court.Client.Tests
             hearing.Transcribing();
             hearing.Driver.Hook(Keys.Q, alt: true);
             Until(() => !hearing.Driver.Text().Contains(TranscribeHearing.Mark), "Alt+Q did not stop transcription");
-            hearing.Driver.Hook(Keys.Q, alt: true);
-            Until(() => hearing.Driver.Text().Contains(TranscribeHearing.Mark), "Alt+Q did not start transcription");
+            hearing.Driver.Click("btnTransform");
+            Until(() => hearing.Driver.Text().Contains(TranscribeHearing.Mark), "the ribbon did not start transcription");
             hearing.Driver.Click("btnStopTransform");
             Until(() => !hearing.Driver.Text().Contains(TranscribeHearing.Mark), "the ribbon did not stop transcription");
+            hearing.Driver.Hook(Keys.Q, alt: true);
+            Until(() => hearing.Driver.Text().Contains(TranscribeHearing.Mark), "Alt+Q did not start transcription");
         }
 
         [Fact]
@@ -247,11 +245,12 @@ namespace milefen.Court.Client.Tests
         {
             hearing.Transcribing();
             hearing.Driver.Asked();
+            // The panel is cleared from its menu before and after: Mono's RichTextBox was seen to spin for ever
+            // (Document.Combine) when a line was appended to a panel holding some five speakers' lines.
+            hearing.Driver.PanelMenu("", "清空");
             hearing.Say("p-1", "侧栏里的第一句。", 1, 1200, 2000);
-            try { Until(() => hearing.Driver.Pane("fullEditControl", "BK_12").Contains("侧栏里的第一句。"), "not in the full transcript with its bookmark"); }
-            catch (Exception) { throw new Exception(hearing.Driver.Pane("fullEditControl", null) + hearing.Log("System")); }
-            try { Until(() => hearing.Driver.Pane("richEditControl1", "BK待定_12").Contains("侧栏里的第一句。"), "not in the side panel with its bookmark"); }
-            catch (Exception) { throw new Exception(hearing.Driver.Pane("richEditControl1", null)); }
+            Until(() => hearing.Driver.Pane("fullEditControl", "BK_12").Contains("侧栏里的第一句。"), "not in the full transcript with its bookmark");
+            Until(() => hearing.Driver.Pane("richEditControl1", "BK待定_12").Contains("侧栏里的第一句。"), "not in the side panel with its bookmark");
 
             hearing.Driver.PanelMenu("侧栏里的第一句。", "复制");
             Assert.Equal("侧栏里的第一句。", hearing.Driver.Clipboard());
@@ -261,12 +260,14 @@ namespace milefen.Court.Client.Tests
             Until(() => hearing.Driver.Asked().Contains("insert 侧栏里的第一句。"), "the menu did not hand the line to the notes");
             hearing.Driver.PanelMenu("侧栏里的第一句。", "回听");
             Until(() => hearing.Driver.Asked().Contains("listen back 12"), "the menu did not ask to listen back from the sentence's time");
+            hearing.Driver.PanelMenu("", "清空");
+            Assert.Equal("", hearing.Driver.Pane("richEditControl1", "BK待定_12"));
         }
 
         [Fact]
         public void TheCaptionStripShowsSpeakerAndTextAndTheLevelFollowsVoiceEnergy()
         {
-            hearing.Say("c-1", "字幕条上的话", 1, 0, 600);
+            hearing.Say("c-1", "字幕条上的话", 0);
             hearing.Publish("VoiceEnergy", new { courtId = hearing.CourtId, lineId = "c-1", energy = 42 });
             Until(() => hearing.Driver.Caption() == "待定|字幕条上的话|42", "the caption strip did not follow: " + hearing.Driver.Caption());
             hearing.Publish("VoiceEnergy", new { courtId = hearing.CourtId, lineId = "c-1", energy = 7 });
@@ -277,10 +278,13 @@ namespace milefen.Court.Client.Tests
         public void OpeningMarksAreListedAndMarkAndCancelMarkActOnTheNotesAtTheCursor()
         {
             hearing.Transcribing();
-            foreach (var number in new[] { "7", "7", "8" })
-                hearing.Publish("OpeningMark", new { courtId = hearing.CourtId, markNumber = number, beginTime = 500, endTime = 500 });
-            try { Until(() => string.Join(",", hearing.Driver.OpeningMarks()) == "7,8", "the opening marks were not listed"); }
-            catch (Exception) { throw new Exception(string.Join(",", hearing.Driver.OpeningMarks()) + hearing.Log("System") + hearing.Log("MQ")); }
+            Func<string, object> mark = number => new { courtId = hearing.CourtId, markNumber = number, beginTime = 500, endTime = 500 };
+            hearing.Publish("OpeningMark", mark("7"));
+            Until(() => hearing.Driver.OpeningMarks().Contains("7"), "the opening mark was not listed");
+            hearing.Publish("OpeningMark", mark("7"));
+            hearing.Publish("OpeningMark", mark("8"));
+            Until(() => hearing.Driver.OpeningMarks().Contains("8"), "the second opening mark was not listed");
+            Assert.Equal(new[] { "7", "8" }, hearing.Driver.OpeningMarks().OrderBy(m => m));
 
             hearing.Say("k-1", "要标记的这一句话。", 1, 3000, 4000);
             Until(() => hearing.Driver.Bookmarked("要标记的这一句话。"), "no bookmark for the sentence");
@@ -390,7 +394,6 @@ namespace milefen.Court.Client.Tests
         public string Pane(string name, string bookmark) => OnUI(() =>
         {
             var document = Pane(name).Document;
-            if (bookmark == null) return document.Text + string.Join(",", document.Bookmarks.Select(b => b.Name));
             var mark = document.Bookmarks.FirstOrDefault(b => b.Name == bookmark);
             return mark == null ? "" : document.GetText(mark.Range);
         });
