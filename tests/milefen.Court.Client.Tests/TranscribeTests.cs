@@ -253,7 +253,7 @@ namespace milefen.Court.Client.Tests
             Until(() => hearing.Driver.Pane("richEditControl1", "BK待定_12").Contains("侧栏里的第一句。"), "not in the side panel with its bookmark");
 
             hearing.Driver.PanelMenu("侧栏里的第一句。", "复制");
-            Assert.Equal("侧栏里的第一句。", hearing.Driver.Clipboard());
+            Assert.Equal("侧栏里的第一句。", hearing.Driver.ClipboardText());
             // The line is handed to the notes (InsertTextMessage); the notes view takes it only while the client's window
             // is the foreground one (user32 GetForegroundWindow), which Mono does not provide, so it is not checked there.
             hearing.Driver.PanelMenu("侧栏里的第一句。", "插入正文");
@@ -422,7 +422,7 @@ namespace milefen.Court.Client.Tests
             return at >= 0 && document.BeginUpdateCharacters(document.CreateRange(at, text.Length)).BackColor == System.Drawing.Color.FromArgb(254, 222, 174);
         });
 
-        public string Clipboard() => OnUI(() => System.Windows.Forms.Clipboard.GetText());
+        public string ClipboardText() => OnUI(() => System.Windows.Forms.Clipboard.GetText());
 
         private ConcurrentQueue<string> asked;
 
