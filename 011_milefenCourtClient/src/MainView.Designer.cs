@@ -15,6 +15,10 @@ namespace milefen.Court.Client
     {
         /// <summary>The cell of the notes area (layoutControl2) in the main layout.</summary>
         private LayoutControlItem layoutControlItem6;
+        /// <summary>The person and place vocabularies (ForeverPersonalityConfigViewModel, which nothing else creates).</summary>
+        private Views.ForeverPersonalityConfigView personNameView, placeNameView;
+        private NavBarGroupControlContainer navBarGroupControlContainer6;
+        private NavBarGroup navBarGroup6;
 
         protected override void Dispose(bool disposing)
         {
@@ -310,7 +314,7 @@ namespace milefen.Court.Client
             this.ribbonStatusBar.ItemLinks.AddRange(this.barStaticTrailInfo, this.barError, this.barDownloadProgressItem);
 
             // 
-            // navBarControl1: 实时转写（小屏）、麦克风、个性化词汇、案件资料、辅助编辑
+            // navBarControl1: 实时转写（小屏）、麦克风、个性化词汇、人名地名、案件资料、辅助编辑
             // 
             this.transformContentLeftView1 = new Html.TransformContentLeftView { Dock = DockStyle.Fill, Name = "transformContentLeftView1" };
             this.microphoneConfigView2 = new Views.MicrophoneConfigView { Dock = DockStyle.Fill, Name = "microphoneConfigView2" };
@@ -327,6 +331,11 @@ namespace milefen.Court.Client
             this.navBarGroupControlContainer3.Controls.Add(this.caseConfigView2);
             this.navBarGroupControlContainer4 = new NavBarGroupControlContainer();
             this.navBarGroupControlContainer4.Controls.Add(this.assistEditView1);
+            this.personNameView = new Views.ForeverPersonalityConfigView { Dock = DockStyle.Top, Height = 150, Name = "personNameView", HotwordsType = Service.Entity.EnumHelper.HotwordsEunmType.PersonName };
+            this.placeNameView = new Views.ForeverPersonalityConfigView { Dock = DockStyle.Fill, Name = "placeNameView", HotwordsType = Service.Entity.EnumHelper.HotwordsEunmType.PlaceName };
+            this.navBarGroupControlContainer6 = new NavBarGroupControlContainer();
+            this.navBarGroupControlContainer6.Controls.AddRange(new Control[] { this.placeNameView, this.personNameView });
+            this.navBarGroup6 = new NavBarGroup("人名地名") { Name = "navBarGroup6", GroupStyle = NavBarGroupStyle.ControlContainer, ControlContainer = this.navBarGroupControlContainer6, GroupClientHeight = 300 };
             this.navBarGroup5 = new NavBarGroup("实时转写") { Name = "navBarGroup5", GroupStyle = NavBarGroupStyle.ControlContainer, ControlContainer = this.navBarGroupControlContainer5, GroupClientHeight = 360, Expanded = true };
             this.navBarGroup2 = new NavBarGroup("麦克风") { Name = "navBarGroup2", GroupStyle = NavBarGroupStyle.ControlContainer, ControlContainer = this.navBarGroupControlContainer2, GroupClientHeight = 120, Expanded = true };
             this.navBarGroup3 = new NavBarGroup("个性化词汇") { Name = "navBarGroup3", GroupStyle = NavBarGroupStyle.ControlContainer, ControlContainer = this.navBarGroupControlContainer1, GroupClientHeight = 240 };
@@ -334,7 +343,7 @@ namespace milefen.Court.Client
             this.navBarGroup4 = new NavBarGroup("辅助编辑") { Name = "navBarGroup4", GroupStyle = NavBarGroupStyle.ControlContainer, ControlContainer = this.navBarGroupControlContainer4, GroupClientHeight = 200 };
             this.navBarControl1 = new NavBarControl { Name = "navBarControl1" };
             this.navBarControl1.BeginInit();
-            this.navBarControl1.Groups.AddRange(this.navBarGroup5, this.navBarGroup2, this.navBarGroup3, this.navbarGroup1, this.navBarGroup4);
+            this.navBarControl1.Groups.AddRange(this.navBarGroup5, this.navBarGroup2, this.navBarGroup3, this.navBarGroup6, this.navbarGroup1, this.navBarGroup4);
             this.navBarControl1.ActiveGroup = this.navBarGroup5;
             this.navBarControl1.EndInit();
 

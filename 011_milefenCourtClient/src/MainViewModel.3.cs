@@ -192,8 +192,11 @@ namespace milefen.Court.Client
                     // View work is queued on the UI dispatcher, so success is reported to the
                     // caller before the view has finished loading; load completion is signalled
                     // separately.
+                    var principal = Thread.CurrentPrincipal;
                     DispatcherService.BeginInvoke(async () =>
                    {
+                       // The principal is the setting thread's own: the UI thread, where the views' view models read it, gets it too.
+                       Thread.CurrentPrincipal = principal;
                        ShowMainView = true;
                        KillProcess();
                        RaisePropertiesChanged(() => TrailInfo, () => ShowMainView);

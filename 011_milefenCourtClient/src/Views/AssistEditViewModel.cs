@@ -32,6 +32,8 @@ namespace milefen.Court.Client.Views
  
         public void DownloadFile()
         {
+            // This view model is made with the main window, before a hearing is launched: the trial is read when asked for.
+            currentTrial = (System.Threading.Thread.CurrentPrincipal as LoginPrincipal)?.TrialInfo ?? currentTrial;
 
             // The async lambda becomes an async void Action, so StartNew's task completes at the
             // first await; callers cannot wait for or observe the download, and only the catch
