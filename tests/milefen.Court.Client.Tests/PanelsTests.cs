@@ -20,7 +20,7 @@ namespace milefen.Court.Client.Tests
     {
         public PanelsHearing()
         {
-            Driver.WatchNotices();
+            Driver.Watch("NotificationMessage");
             Directory.CreateDirectory(Path.Combine(Dir, "court", "hotwords"));
             File.WriteAllText(Path.Combine(Dir, "court", "hotwords", "501.json"),
                 "{\"hotword\":\"原告,被告\",\"foeHotword\":\"误词\",\"personName\":\"张三\",\"personNameAuto\":\"李四\",\"placeName\":\"北京\",\"placeNameAuto\":\"上海\"}");
@@ -40,8 +40,6 @@ namespace milefen.Court.Client.Tests
     /// <summary>Acts on the side panels and dialogs of the client (paths: a MainView field, or an open form's type, then fields).</summary>
     public partial class Driver
     {
-        private readonly List<string> notices = new List<string>();
-
         private static object Find(string path)
         {
             var names = path.Split('.');
@@ -55,11 +53,6 @@ namespace milefen.Court.Client.Tests
             var context = (DevExpress.Utils.MVVM.MVVMContext)Field(view, "mvvmContext1");
             return typeof(DevExpress.Utils.MVVM.MVVMContext).GetMethod("GetViewModel").MakeGenericMethod(context.ViewModelType).Invoke(context, null);
         }
-
-        /// <summary>The notices the view models raise (NotificationMessage texts), from now on.</summary>
-        public void WatchNotices() => Events().Subscribe<Messages.NotificationMessage>(n => { lock (notices) notices.Add(n.Text); });
-
-        public string[] Notices() { lock (notices) return notices.ToArray(); }
 
         private static Events.IEventAggregator Events() => DevExpress.Mvvm.ServiceContainer.Default.GetService<Events.IEventAggregator>();
 
@@ -99,12 +92,8 @@ namespace milefen.Court.Client.Tests
         /// <summary>A property of the notes view's view model (AudioTransformerViewModel).</summary>
         public string OfNotes(string member) => OnUI(() => Field(ViewModel(((Control)Find("navigationFrame1.SelectedPage")).Controls[0]), member)?.ToString());
 
-        /// <summary>A property of the view model of the view at the path, as text (lists joined with ",").</summary>
-        public string Of(string path, string member) => OnUI(() =>
-        {
-            var value = Field(ViewModel(Find(path)), member);
-            return value is System.Collections.IEnumerable list && !(value is string) ? string.Join(",", list.Cast<object>()) : value?.ToString();
-        });
+        /// <summary>A property of the view model of the view at the path, as text.</summary>
+        public string Of(string path, string member) => OnUI(() => Field(ViewModel(Find(path)), member)?.ToString());
 
         /// <summary>Waits for a message box, gives its text and closes it.</summary>
         public string MessageBox()
@@ -175,7 +164,7 @@ namespace milefen.Court.Client.Tests
             driver.Set("personalityConfigView1.textWord", "证人 原告");
             driver.Press("personalityConfigView1.btnAdd");
             Until(() => hearing.HotWord().Contains("证人"), "the added word was not synced");
-            Assert.Contains("原告 已经存在！", driver.Notices());
+            Assert.Contains(driver.Seen(), m => m.Contains("原告 已经存在！"));
             Until(() => System.IO.File.ReadAllText(Path.Combine(hearing.Dir, "app", "TempFile", "hotwords.txt")).Contains("证人"), "the added word was not saved");
 
             // A .txt gives its trimmed, distinct lines.
@@ -203,7 +192,7 @@ namespace milefen.Court.Client.Tests
             driver.Watch("InsertTextMessage");
             driver.Notify("KeyboardHookMessage", "{\"Key\":" + (int)Keys.F1 + "}");
             Until(() => hearing.HotWord("forceHotword") == "证人", "the force word was not synced");
-            Assert.Contains(driver.Seen(), m => JObject.Parse(m)["Text"].ToString() == "证人");
+            Assert.Contains(driver.Seen(), m => m.Contains("\"Text\":\"证人\""));
         }
 
         [Fact]
@@ -246,7 +235,7 @@ namespace milefen.Court.Client.Tests
 
             driver.Press("caseConfigView2.btnImport");
             Assert.Null(driver.FileDialog(Many(doc, huge)));
-            Until(() => driver.Notices().Contains("单个文件大小不可超过5G，请重新导入!"), "the file over the limit was not refused");
+            Until(() => driver.Seen().Any(m => m.Contains("单个文件大小不可超过5G，请重新导入!")), "the file over the limit was not refused");
 
             var refresh = hearing.Listen(hearing.CourtId + "PS");
             hearing.Driver.Click("btnProjectionScreen");
@@ -254,11 +243,13 @@ namespace milefen.Court.Client.Tests
             {
                 driver.Press("caseConfigView2.btnImport");
                 Assert.Null(driver.FileDialog(Many(doc, audio)));
+                // One refresh when the dialog closes, one more when the chunked audio is up.
+                Func<string, bool> refreshed = t => (string)JObject.Parse(t)["messageType"] == "Communication" && (string)JObject.Parse(t)["messageMap"]["CommunicationContent"] == "501";
+                Assert.NotNull(NotesHearing.Next(refresh, refreshed));
+                Assert.NotNull(NotesHearing.Next(refresh, refreshed, 60));
                 var held = Path.Combine(hearing.Dir, "court", "dossier", "501", "files");
-                Until(() => Directory.Exists(held) && Directory.GetFiles(held).Length == 2, "the material was not uploaded");
                 Assert.Equal("起诉状", System.IO.File.ReadAllText(Directory.GetFiles(held, "*起诉状.pdf").Single()));
                 Assert.Equal(sound, System.IO.File.ReadAllBytes(Directory.GetFiles(held, "*庭审.mp3").Single()));
-                Assert.NotNull(NotesHearing.Next(refresh, t => (string)JObject.Parse(t)["messageType"] == "Communication" && (string)JObject.Parse(t)["messageMap"]["CommunicationContent"] == "501"));
                 Until(() => driver.Items("caseConfigView2.listCaseDocments").Contains("起诉状.pdf"), "the uploaded file was not listed");
             }
             finally { hearing.Driver.Click("btnProjectionScreen"); }
