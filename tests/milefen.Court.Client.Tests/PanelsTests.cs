@@ -40,7 +40,7 @@ namespace milefen.Court.Client.Tests
     /// <summary>Acts on the side panels and dialogs of the client (paths: a MainView field, or an open form's type, then fields).</summary>
     public partial class Driver
     {
-        private static object Find(string path)
+        private static object Target(string path)
         {
             var names = path.Split('.');
             object target = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == names[0] && f.Visible);
@@ -64,7 +64,7 @@ namespace milefen.Court.Client.Tests
         /// <summary>Clicks a button, menu item or control without waiting for what it opens.</summary>
         public void Press(string path) => Form("MainView").BeginInvoke(new Action(() =>
         {
-            var target = Find(path);
+            var target = Target(path);
             if (target is Button button) button.PerformClick();
             else if (target is ToolStripItem item) item.PerformClick();
             else typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(target, new object[] { EventArgs.Empty });
@@ -73,7 +73,7 @@ namespace milefen.Court.Client.Tests
         /// <summary>Types the text into a box, or selects that line of a list.</summary>
         public void Set(string path, string text) => OnUI(() =>
         {
-            var target = Find(path);
+            var target = Target(path);
             if (target is ListBox list) list.SelectedIndex = list.Items.IndexOf(text);
             else ((Control)target).Text = text;
             return 0;
@@ -82,18 +82,18 @@ namespace milefen.Court.Client.Tests
         /// <summary>The lines of a list, or the text of any other control (null while the form is not open).</summary>
         public string[] Items(string path) => OnUI(() =>
         {
-            try { var target = Find(path); return target is ListBox list ? list.Items.Cast<object>().Select(i => i.ToString()).ToArray() : new[] { ((Control)target).Text }; }
+            try { var target = Target(path); return target is ListBox list ? list.Items.Cast<object>().Select(i => i.ToString()).ToArray() : new[] { ((Control)target).Text }; }
             catch (Exception ex) when (ex is NullReferenceException || ex is MissingMemberException) { return null; }
         });
 
         /// <summary>The value at the path as text.</summary>
-        public string Value(string path) => OnUI(() => Find(path)?.ToString());
+        public string Value(string path) => OnUI(() => Target(path)?.ToString());
 
         /// <summary>A property of the notes view's view model (AudioTransformerViewModel).</summary>
         public string OfNotes(string member) => OnUI(() => Field(ViewModel(((Control)Find("navigationFrame1.SelectedPage")).Controls[0]), member)?.ToString());
 
         /// <summary>A property of the view model of the view at the path, as text.</summary>
-        public string Of(string path, string member) => OnUI(() => Field(ViewModel(Find(path)), member)?.ToString());
+        public string Of(string path, string member) => OnUI(() => Field(ViewModel(Target(path)), member)?.ToString());
 
         /// <summary>Waits for a message box, gives its text and closes it.</summary>
         public string MessageBox()
