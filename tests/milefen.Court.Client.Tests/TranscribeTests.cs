@@ -253,11 +253,14 @@ namespace milefen.Court.Client.Tests
             Until(() => hearing.Driver.Pane("richEditControl1", "BK待定_12").Contains("侧栏里的第一句。"), "not in the side panel with its bookmark");
 
             hearing.Driver.PanelMenu("侧栏里的第一句。", "复制");
-            Assert.Equal("侧栏里的第一句。", hearing.Driver.Clipboard());
-            // The line is handed to the notes (InsertTextMessage); the notes view takes it only while the client's window
-            // is the foreground one (user32 GetForegroundWindow), which Mono does not provide, so it is not checked there.
+            Assert.Equal("侧栏里的第一句。", hearing.Driver.TextClipboard());
+            // The notes view takes the line while the client's window is the foreground one (stubs/user32); the
+            // transcription has written it there once already.
+            Func<int> inNotes = () => hearing.Driver.Text().Split(new[] { "侧栏里的第一句。" }, StringSplitOptions.None).Length - 1;
+            Until(() => inNotes() > 0, "not in the notes");
+            var copies = inNotes();
             hearing.Driver.PanelMenu("侧栏里的第一句。", "插入正文");
-            Until(() => hearing.Driver.Asked().Contains("insert 侧栏里的第一句。"), "the menu did not hand the line to the notes");
+            Until(() => inNotes() == copies + 1, "the menu did not insert the line into the notes");
             hearing.Driver.PanelMenu("侧栏里的第一句。", "回听");
             Until(() => hearing.Driver.Asked().Contains("listen back 12"), "the menu did not ask to listen back from the sentence's time");
             hearing.Driver.PanelMenu("", "清空");
@@ -422,7 +425,7 @@ namespace milefen.Court.Client.Tests
             return at >= 0 && document.BeginUpdateCharacters(document.CreateRange(at, text.Length)).BackColor == System.Drawing.Color.FromArgb(254, 222, 174);
         });
 
-        public string Clipboard() => OnUI(() => System.Windows.Forms.Clipboard.GetText());
+        public string TextClipboard() => OnUI(() => System.Windows.Forms.Clipboard.GetText());
 
         private ConcurrentQueue<string> asked;
 
