@@ -61,7 +61,7 @@ namespace milefen.Court.Client.Tests
             var bin = AppDomain.CurrentDomain.BaseDirectory;
             var app = Path.Combine(Dir, "app");
             Directory.CreateDirectory(app);
-            foreach (var file in Directory.GetFiles(bin).Where(f => f.EndsWith(".dll") || f.EndsWith(".exe") || f.EndsWith(".config")))
+            foreach (var file in Directory.GetFiles(bin).Where(f => f.EndsWith(".dll") || f.EndsWith(".exe") || f.EndsWith(".config") || f.EndsWith(".so")))
                 File.Copy(file, Path.Combine(app, Path.GetFileName(file)), true);
             var config = XDocument.Load(Path.Combine(bin, "client.config"));
             foreach (var add in config.Root.Element("appSettings").Elements("add"))
