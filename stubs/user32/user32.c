@@ -8,10 +8,12 @@
  * still throw (EntryPointNotFoundException): WordControl's Mono paths rest on that, as the Word stand-in's window
  * is a control of the client itself (its process id would be the client's own, which WordControl would take for Word's and kill).
  * Built by .ci/run:  gcc -shared -fPIC -O2 -o stubs/user32/libuser32.so stubs/user32/user32.c -lX11 */
+#include <pthread.h>
 #include <stdint.h>
 #include <X11/Xlib.h>
 
 static Display *display;
+static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER; /* one connection, callers on any thread */
 
 static Display *open_display(void)
 {
@@ -26,13 +28,13 @@ static Window toplevel(Display *d, Window w)
     unsigned int n;
     while (XQueryTree(d, w, &root, &parent, &children, &n)) {
         if (children) XFree(children);
-        if (parent == root) return w;
+        if (parent == root || !parent) return parent ? w : 0;
         w = parent;
     }
     return 0;
 }
 
-intptr_t GetForegroundWindow(void)
+static intptr_t foreground(void)
 {
     Display *d = open_display();
     Window w, root, child, *children, top, handle;
@@ -52,7 +54,7 @@ intptr_t GetForegroundWindow(void)
     return (intptr_t)handle;
 }
 
-int SetForegroundWindow(intptr_t hWnd)
+static int set_foreground(intptr_t hWnd)
 {
     Display *d = open_display();
     XWindowAttributes a;
@@ -63,4 +65,27 @@ int SetForegroundWindow(intptr_t hWnd)
     XSetInputFocus(d, top, RevertToPointerRoot, CurrentTime);
     XSync(d, False);
     return 1;
+}
+
+/* A window that is gone gives 0 (as Windows' calls give), not an X error report. */
+static int ignore(Display *d, XErrorEvent *e) { return 0; }
+
+intptr_t GetForegroundWindow(void)
+{
+    pthread_mutex_lock(&lock);
+    XErrorHandler old = XSetErrorHandler(ignore);
+    intptr_t handle = foreground();
+    XSetErrorHandler(old);
+    pthread_mutex_unlock(&lock);
+    return handle;
+}
+
+int SetForegroundWindow(intptr_t hWnd)
+{
+    pthread_mutex_lock(&lock);
+    XErrorHandler old = XSetErrorHandler(ignore);
+    int done = set_foreground(hWnd);
+    XSetErrorHandler(old);
+    pthread_mutex_unlock(&lock);
+    return done;
 }
