@@ -253,7 +253,7 @@ namespace milefen.Court.Client.Tests
             Until(() => hearing.Driver.Pane("richEditControl1", "BK待定_12").Contains("侧栏里的第一句。"), "not in the side panel with its bookmark");
 
             hearing.Driver.PanelMenu("侧栏里的第一句。", "复制");
-            Assert.Equal("侧栏里的第一句。", hearing.Driver.TextClipboard());
+            Assert.Equal("侧栏里的第一句。", hearing.Driver.ClipboardText());
             // The notes view takes the line while the client's window is the foreground one (stubs/user32); the
             // transcription has written it there once already.
             Func<int> inNotes = () => hearing.Driver.Text().Split(new[] { "侧栏里的第一句。" }, StringSplitOptions.None).Length - 1;
@@ -425,7 +425,7 @@ namespace milefen.Court.Client.Tests
             return at >= 0 && document.BeginUpdateCharacters(document.CreateRange(at, text.Length)).BackColor == System.Drawing.Color.FromArgb(254, 222, 174);
         });
 
-        public string TextClipboard() => OnUI(() => System.Windows.Forms.Clipboard.GetText());
+        public string ClipboardText() => OnUI(() => System.Windows.Forms.Clipboard.GetText());
 
         private ConcurrentQueue<string> asked;
 
