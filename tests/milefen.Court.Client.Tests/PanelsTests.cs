@@ -90,7 +90,7 @@ namespace milefen.Court.Client.Tests
         public string Value(string path) => OnUI(() => Target(path)?.ToString());
 
         /// <summary>A property of the notes view's view model (AudioTransformerViewModel).</summary>
-        public string OfNotes(string member) => OnUI(() => Field(ViewModel(((Control)Find("navigationFrame1.SelectedPage")).Controls[0]), member)?.ToString());
+        public string OfNotes(string member) => OnUI(() => Field(ViewModel(((Control)Target("navigationFrame1.SelectedPage")).Controls[0]), member)?.ToString());
 
         /// <summary>A property of the view model of the view at the path, as text.</summary>
         public string Of(string path, string member) => OnUI(() => Field(ViewModel(Target(path)), member)?.ToString());
