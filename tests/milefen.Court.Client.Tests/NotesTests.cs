@@ -179,6 +179,8 @@ namespace milefen.Court.Client.Tests
             throw new MissingMemberException(owner.GetType().Name, name);
         }
 
+        private static MainViewModel Model() => ((DevExpress.Utils.MVVM.MVVMContext)Field(Form("MainView"), "mvvmContext1")).GetViewModel<MainViewModel>();
+
         private static T OnUI<T>(Func<T> get) { var main = Form("MainView"); return (T)main.Invoke(get); }
 
         /// <summary>Clicks a ribbon item of the main window (its field name) without waiting for what it opens.</summary>
@@ -235,7 +237,7 @@ namespace milefen.Court.Client.Tests
         public void Command(string name)
         {
             var main = Form("MainView");
-            var vm = ((DevExpress.Utils.MVVM.MVVMContext)Field(main, "mvvmContext1")).GetViewModel<MainViewModel>();
+            var vm = Model();
             main.BeginInvoke(new Action(() => typeof(MainViewModel).GetMethod(name).Invoke(vm, null)));
         }
 

@@ -8,9 +8,7 @@ using System.Windows.Forms;
 using Apache.NMS;
 using Apache.NMS.ActiveMQ;
 using Apache.NMS.Util;
-using DevExpress.Utils.MVVM;
 using milefen.Court.Client.Core;
-using milefen.Court.Client.Events;
 using milefen.Court.Client.Infrastructure.Notify;
 using milefen.Court.Client.Messages;
 using milefen.Court.Client.Service;
@@ -185,8 +183,6 @@ namespace milefen.Court.Client.Tests
 
     public partial class Driver
     {
-        private static MainViewModel Model() => ((MVVMContext)Field(Form("MainView"), "mvvmContext1")).GetViewModel<MainViewModel>();
-
         public void SaveAnnouncements(string rules, string witness, string judge, string speed) => BroadcastManager.Save(rules, witness, judge, speed);
 
         /// <summary>Clicks the court-rules announcement; stopAtOnce stops the speech in the same step.</summary>
