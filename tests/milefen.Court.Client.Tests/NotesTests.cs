@@ -286,11 +286,17 @@ namespace milefen.Court.Client.Tests
         }
 
         /// <summary>The header's (or footer's) text.</summary>
-        public string HeaderFooter(bool footer) => OnUI(() =>
+        public string HeaderFooter(bool footer) => OnUI(() => HeaderFooterRange(footer).Text);
+
+        /// <summary>Whether the header's (footer's) text is centred, the last step of the ribbon's header (footer) item.</summary>
+        public bool HeaderFooterCentred(bool footer) =>
+            OnUI(() => HeaderFooterRange(footer).ParagraphFormat.Alignment == Microsoft.Office.Interop.Word.WdParagraphAlignment.wdAlignParagraphCenter);
+
+        private static Microsoft.Office.Interop.Word.Range HeaderFooterRange(bool footer)
         {
             var section = Document().Sections[1];
-            return (footer ? section.Footers : section.Headers)[Microsoft.Office.Interop.Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range.Text;
-        });
+            return (footer ? section.Footers : section.Headers)[Microsoft.Office.Interop.Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range;
+        }
 
         /// <summary>What the Word stand-in printed.</summary>
         public string[] PrintOuts() => OnUI(() => ((System.Collections.Generic.List<string>)Field(Document().Application, "PrintOuts")).ToArray());
@@ -423,9 +429,10 @@ namespace milefen.Court.Client.Tests
         public void HeaderFooterAndPageNumbersActOnTheNotes()
         {
             hearing.Driver.Click("editPageHeaderItem1");
-            NotesHearing.Until(() => hearing.Driver.HeaderFooter(false) == "在此键入", 10, "no header");
+            // The ribbon's Word items run on worker threads: each is waited for to its end before the next.
+            NotesHearing.Until(() => hearing.Driver.HeaderFooter(false) == "在此键入" && hearing.Driver.HeaderFooterCentred(false), 10, "no header");
             hearing.Driver.Click("editPageFooterItem1");
-            NotesHearing.Until(() => hearing.Driver.HeaderFooter(true) == "在此键入", 10, "no footer");
+            NotesHearing.Until(() => hearing.Driver.HeaderFooter(true) == "在此键入" && hearing.Driver.HeaderFooterCentred(true), 10, "no footer");
             hearing.Driver.Click("barInsertPageNumberFooterItem");
             NotesHearing.Until(() => Regex.IsMatch(hearing.Driver.HeaderFooter(true), @"^1 / \d+$"), 10, "no page number and count in the footer");
             hearing.Driver.Click("barInsertPageNumberHeaderItem");
