@@ -24,8 +24,14 @@ namespace milefen.Court.Client.Tests
             Directory.CreateDirectory(Path.Combine(Dir, "court", "hotwords"));
             File.WriteAllText(Path.Combine(Dir, "court", "hotwords", "501.json"),
                 "{\"hotword\":\"原告,被告\",\"foeHotword\":\"误词\",\"personName\":\"张三\",\"personNameAuto\":\"李四\",\"placeName\":\"北京\",\"placeNameAuto\":\"上海\"}");
-            Driver.Notify("DoInitializationMessage", "{}");
-            Until(() => Driver.Items("personalityConfigView1.listHotWords").Length == 3, 20, "the case's hot words were not listed");
+            // The launch's own load may still be under way and list what it fetched before the words were put there:
+            // then the load message goes round once more.
+            for (var attempt = 1; ; attempt++)
+            {
+                Driver.Notify("DoInitializationMessage", "{}");
+                try { Until(() => Driver.Items("personalityConfigView1.listHotWords").Length == 3, 10, "the case's hot words were not listed"); break; }
+                catch (Xunit.Sdk.XunitException) when (attempt < 3) { }
+            }
         }
 
         public JObject Held(params string[] path)
