@@ -75,7 +75,8 @@ namespace milefen.Court.Client.Infrastructure.Tests
             }
             finally
             {
-                foreach (var p in Running()) p.Kill();
+                // Only the copies this test started, from its own folder.
+                foreach (var p in Running().Where(p => File.ReadAllText($"/proc/{p.Id}/cmdline").Contains(AppDomain.CurrentDomain.BaseDirectory))) p.Kill();
             }
         }
     }

@@ -100,6 +100,7 @@ namespace milefen.Court.Client.Tests
             finally
             {
                 if (client != null && !client.HasExited) client.Kill();
+                EndProcessesIn(dir);
                 court.Stop();
                 if (brokerStartedHere) Script("stop.sh");
                 try { Directory.Delete(dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
@@ -139,6 +140,18 @@ namespace milefen.Court.Client.Tests
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
             return process;
+        }
+
+        /// <summary>Ends, by their ids, the processes started from the folder (the client, its log-upload helper, the screenshots program).</summary>
+        internal static void EndProcessesIn(string dir)
+        {
+            foreach (var proc in Directory.GetDirectories("/proc"))
+            {
+                string cmdline;
+                try { cmdline = File.ReadAllText(Path.Combine(proc, "cmdline")); } catch (Exception) { continue; }
+                if (!cmdline.Contains(dir) || !int.TryParse(Path.GetFileName(proc), out var pid) || pid == Process.GetCurrentProcess().Id) continue;
+                try { Process.GetProcessById(pid).Kill(); } catch (Exception) { }
+            }
         }
 
         internal static string ReadShared(string path)

@@ -261,6 +261,7 @@ namespace milefen.Court.Client.Tests
                 tcp?.Close();
                 broker?.Close();
                 if (Client != null && !Client.HasExited) Client.Kill();
+                EndProcessesIn(Dir);
                 court.Stop();
                 if (brokerStartedHere) Script("stop.sh");
                 try { Directory.Delete(Dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }

@@ -43,9 +43,10 @@ namespace milefen.Court.Client.Tests
         protected NotesHearing(string cloudSync)
         {
             if (brokerStartedHere) ClientStartTests.Script("start.sh");
-            // Mono's file dialogs start in the desktop folder and refuse to save when it is missing.
+            // Mono's file dialogs start in the desktop folder and refuse to save when it is missing: one for the
+            // whole run, which no fixture deletes.
             Directory.CreateDirectory(Dir);
-            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Dir);
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Desktop")).FullName);
             int courtPort = ClientStartTests.FreePort(), listenPort = ClientStartTests.FreePort();
             var data = Path.Combine(Dir, "court");
             Directory.CreateDirectory(Path.Combine(data, "cases"));
@@ -155,6 +156,7 @@ namespace milefen.Court.Client.Tests
             try { Driver.Close(); ui.Join(30000); } catch (Exception) { } // not unloaded (see HearingTests)
             mq.Close();
             Court.Stop();
+            ClientStartTests.EndProcessesIn(Dir);
             if (brokerStartedHere) ClientStartTests.Script("stop.sh");
             try { Directory.Delete(Dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
         }

@@ -108,6 +108,7 @@ namespace milefen.Court.Client.Tests
             finally
             {
                 if (client != null && !client.HasExited) client.Kill();
+                ClientStartTests.EndProcessesIn(dir);
                 court.Stop();
                 if (brokerStartedHere) ClientStartTests.Script("stop.sh");
                 try { Directory.Delete(dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }

@@ -207,6 +207,7 @@ namespace milefen.Court.Client.Tests
             public void Dispose()
             {
                 try { Call(nameof(Driver.Quit)); } catch (Exception) { }
+                EndProcessesIn(Dir);
                 court.Stop();
                 if (brokerStartedHere) Script("stop.sh");
                 try { Directory.Delete(Dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
