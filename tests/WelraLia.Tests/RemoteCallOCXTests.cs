@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Windows.Forms;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.Abutment;
 using milefen.Court.Client.Service.Entity;
@@ -16,68 +16,43 @@ namespace WelraLia.Tests
 {
     public class RemoteCallOCXTests
     {
-        private static void WaitFor(Func<bool> condition)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!condition() && watch.ElapsedMilliseconds < 10000)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
-            Assert.True(condition());
-        }
-
+        /// <summary>
+        /// The example host (as the court's page) starts a hearing with its case data, then opens, pauses, resumes and
+        /// closes the court and quits the client, each command after the last one's answer (here 300 ms late).
+        /// </summary>
         [Fact]
-        public void ControlDrivesTheClientsControlChannel()
+        public void TheExampleHostSendsEachCommandAfterTheLastAnswer()
         {
-            var service = new PreposeService();
+            var service = new PreposeService { IsServiceStart = true };
             service.Open();
-            var courts = new List<ControlCourtType>();
+            var log = new List<string>();
             var starts = new List<StartMessage>();
-            EventHandler<CourtControlEventArgs> onCourt = (s, e) => courts.Add(e.ControlCourtType);
-            EventHandler<ProcessControlEventArgs> onProcess = (s, e) => starts.Add(e.StartMessage);
-            MessageReceived.OnCourtControlEvent += onCourt;
+            Action<string, Action> later = (command, answer) =>
+            {
+                lock (log) log.Add(command);
+                Task.Delay(300).ContinueWith(_ => { lock (log) log.Add("answer"); answer(); });
+            };
+            EventHandler<ProcessControlEventArgs> onProcess = (s, e) => later("process" + (int)e.ProcessControlType, () =>
+            {
+                ((Action<WsProcessOpRes>)s)(new WsProcessOpRes(OpStatusType.成功, "执行成功", new WsProcessControlResEntity(e.ProcessControlType, "1")));
+                if (e.StartMessage != null) { starts.Add(e.StartMessage); service.SendMessage("{\"type\":\"viewLoadStatus\",\"status\":\"success\"}"); }
+            });
+            EventHandler<CourtControlEventArgs> onCourt = (s, e) => later("court" + (int)e.ControlCourtType,
+                () => ((Action<WsCourtOpRes>)s)(new WsCourtOpRes(OpStatusType.成功, "执行成功", new WsCourtControlResEntity(e.ControlCourtType))));
             MessageReceived.OnProcessControlEvent += onProcess;
-            var form = new Form();
-            var control = new RemoteCallOCX();
-            form.Controls.Add(control);
-            form.Show();
-            var replies = new List<string>();
-            control.OnMessageReceive += replies.Add;
+            MessageReceived.OnCourtControlEvent += onCourt;
             try
             {
-                Assert.Equal("连接成功!", control.Connection("127.0.0.1", 47821));
-
-                service.IsServiceStart = true;
-                service.SendMessage(ReturnHelper.ServiceStart());
-                WaitFor(() => string.Concat(replies).Contains("serviceStart"));
-
-                control.OpenCourt();
-                WaitFor(() => courts.Count == 1);
-                control.PauseCourt();
-                WaitFor(() => courts.Count == 2);
-                control.RecoveryCourt();
-                WaitFor(() => courts.Count == 3);
-                control.CloseCourt();
-                WaitFor(() => courts.Count == 4);
-                Assert.Equal(new[] { ControlCourtType.Begin, ControlCourtType.Suspend, ControlCourtType.Recovery, ControlCourtType.End }, courts.ToArray());
-                WaitFor(() => string.Concat(replies).Split(new[] { "控制指令接收成功" }, StringSplitOptions.None).Length == 5);
-
-                control.StartClient("(2024)民初1号", true, "{\"xyId\":\"x1\",\"soundCardMac\":\"00-11-22-33-44-55\"}");
-                WaitFor(() => starts.Count == 1);
-                Assert.Equal("(2024)民初1号", starts[0].CaseName);
-                Assert.True(starts[0].IsTimesSpeak);
-                Assert.Equal("x1", starts[0].CaseData.xyId);
-                Assert.Equal("00-11-22-33-44-55", starts[0].CaseData.soundCardMac);
-                WaitFor(() => string.Concat(replies).Contains("拉起指令接收成功"));
-
-                control.Disconnection();
+                var host = new Thread(() => Assembly.Load("RemoteCallHost").EntryPoint.Invoke(null, new object[] { new[] { "127.0.0.1", "47821", "(2024)民初1号", "x1", "00-11-22-33-44-55" } }));
+                host.Start();
+                Assert.True(host.Join(30000), string.Join(",", log));
+                Assert.Equal("process1,answer,court1,answer,court2,answer,court3,answer,court4,answer,process2,answer", string.Join(",", log));
+                Assert.Equal(("(2024)民初1号", "x1", "00-11-22-33-44-55"), (starts[0].CaseName, starts[0].CaseData.xyId, starts[0].CaseData.soundCardMac));
             }
             finally
             {
-                MessageReceived.OnCourtControlEvent -= onCourt;
                 MessageReceived.OnProcessControlEvent -= onProcess;
-                form.Close();
+                MessageReceived.OnCourtControlEvent -= onCourt;
                 service.Close();
             }
         }
