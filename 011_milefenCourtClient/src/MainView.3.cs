@@ -10,6 +10,7 @@ using DevExpress.Utils.MVVM.Services;
 using DevExpress.XtraBars.Navigation;
 using milefen.Court.Client.Core;
 using milefen.Court.Client.Events;
+using milefen.Court.Client.Infrastructure.Utils;
 using MessageProcessBox = milefen.Court.Client.Infrastructure.Notify.MessageProcessBox;
 using ProcessingState = milefen.Court.Client.Infrastructure.Notify.ProcessingState;
 using milefen.Court.Client.Messages;
@@ -118,6 +119,13 @@ namespace milefen.Court.Client
         {
             base.OnLoad(e);
             InitCatchLog();
+            // The screenshots program (cloud sync's side) runs with the client; KillScreenshots, which acts
+            // only with CloudSync "1", ends it and its watchdog when the window closes.
+            if (isNewCloudSync)
+            {
+                ScreenshotsProcessManager.StartScreenshots();
+                FormClosed += (s, a) => ScreenshotsProcessManager.KillScreenshots();
+            }
         }
 
         /// <summary>Keys the keyboard-hook helper (hookProcess) sends as WM_COPYDATA (MyStruct) go to the view models.</summary>

@@ -59,6 +59,7 @@ namespace milefen.Court.Client.Tests
                     var handle = read();
                     Assert.Equal("getWindowHandle", (string)handle["functionName"]);
                     Assert.True(long.Parse((string)handle["msg"]["windowHandle"]) != 0);
+                    Assert.Empty(Screenshots(dir)); // CloudSync "0": no screenshots program
 
                     // The WebSocket side of the host channel greets with the service state.
                     var greetings = new BlockingCollection<string>();
@@ -106,12 +107,75 @@ namespace milefen.Court.Client.Tests
             }
         }
 
-        /// <summary>The client's files beside the tests, copied with its settings on these ports.</summary>
-        internal static Process StartClient(string dir, string courtId, int listenPort, int wsPort, string url, bool start = true)
+        [Fact]
+        public void WithCloudSyncTheClientKeepsTheScreenshotsProgramBesideItRunningAndEndsItWhenItQuits()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "client-" + Guid.NewGuid().ToString("N"));
+            int listenPort = FreePort(), shotsPort = FreePort(), courtPort = FreePort();
+            var court = new CourtServer.Server(courtPort, Path.Combine(dir, "court"));
+            court.Start();
+            Process client = null;
+            try
+            {
+                client = StartClient(dir, "T" + Guid.NewGuid().ToString("N").Substring(0, 8), listenPort, FreePort(), $"http://127.0.0.1:{courtPort}/", prepare: () =>
+                {
+                    Setting(Path.Combine(dir, "milefen.Court.Client.exe.config"), "CloudSync", "1");
+                    Setting(Path.Combine(dir, "ralraTec_Screenshots.exe.config"), "ListenPort", shotsPort.ToString());
+                });
+                Func<Func<bool>, bool> until = done => { for (var d = DateTime.Now.AddSeconds(60); !done() && DateTime.Now < d;) Thread.Sleep(200); return done(); };
+                Assert.True(until(() => Screenshots(dir).Length == 2), "the client did not start the screenshots program's two processes");
+                var first = Screenshots(dir);
+                Process.GetProcessById(first[0]).Kill();
+                Assert.True(until(() => Screenshots(dir).Length == 2 && !Screenshots(dir).Intersect(first).Any()), "the watchdog did not start it again");
+
+                Func<int, string, TcpClient> send = (port, text) =>
+                {
+                    var tcp = new TcpClient("127.0.0.1", port) { ReceiveTimeout = 10000 };
+                    var bytes = Encoding.UTF8.GetBytes(text);
+                    tcp.GetStream().Write(bytes, 0, bytes.Length);
+                    return tcp;
+                };
+                JObject reply = null;
+                Assert.True(until(() =>
+                {
+                    try { using (var tcp = send(shotsPort, "{\"actiontype\":\"restart\"}")) reply = JObject.Load(new JsonTextReader(new StreamReader(tcp.GetStream()))); }
+                    catch (Exception ex) when (ex is SocketException || ex is IOException) { }
+                    return reply != null;
+                }), "the screenshots program did not answer on its ListenPort");
+                Assert.Equal("success", (string)reply["status"]);
+
+                send(listenPort, "{\"operation\":\"processControl\",\"controlType\":2}").Dispose();
+                Assert.True(client.WaitForExit(30000), "the client did not end after the host's quit");
+                Assert.True(until(() => Screenshots(dir).Length == 0), "the screenshots program outlived the client");
+            }
+            finally
+            {
+                if (client != null && !client.HasExited) client.Kill();
+                foreach (var pid in Screenshots(dir)) try { Process.GetProcessById(pid).Kill(); } catch (ArgumentException) { }
+                court.Stop();
+                try { Directory.Delete(dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+            }
+        }
+
+        /// <summary>The pids of the screenshots program's processes started from this folder (by their command line).</summary>
+        private static int[] Screenshots(string dir) => Directory.GetDirectories("/proc").Select(p => Path.GetFileName(p)).Where(p => p.All(char.IsDigit))
+            .Where(p => { try { return File.ReadAllText($"/proc/{p}/cmdline").StartsWith(Path.Combine(dir, "ralraTec_Screenshots") + "\0"); } catch (IOException) { return false; } })
+            .Select(int.Parse).ToArray();
+
+        private static void Setting(string config, string key, string value)
+        {
+            var xml = XDocument.Load(config);
+            xml.Descendants("add").Single(e => (string)e.Attribute("key") == key).SetAttributeValue("value", value);
+            xml.Save(config);
+        }
+
+        /// <summary>The client's files beside the tests (the screenshots program's native bundle among them), copied
+        /// with its settings on these ports; prepare may change them before the client starts.</summary>
+        internal static Process StartClient(string dir, string courtId, int listenPort, int wsPort, string url, bool start = true, Action prepare = null)
         {
             var bin = AppDomain.CurrentDomain.BaseDirectory;
             Directory.CreateDirectory(dir);
-            foreach (var file in Directory.GetFiles(bin).Where(f => f.EndsWith(".dll") || f.EndsWith(".exe") || f.EndsWith(".config")))
+            foreach (var file in Directory.GetFiles(bin).Where(f => f.EndsWith(".dll") || f.EndsWith(".exe") || f.EndsWith(".config") || f.EndsWith("ralraTec_Screenshots")))
                 File.Copy(file, Path.Combine(dir, Path.GetFileName(file)), true);
             var config = XDocument.Load(Path.Combine(bin, "client.config"));
             foreach (var add in config.Root.Element("appSettings").Elements("add"))
@@ -125,6 +189,7 @@ namespace milefen.Court.Client.Tests
                 }
             }
             config.Save(Path.Combine(dir, "milefen.Court.Client.exe.config"));
+            prepare?.Invoke();
             if (!start) return null;
             var info = new ProcessStartInfo("mono", "milefen.Court.Client.exe")
             {
