@@ -152,7 +152,7 @@ namespace milefen.Court.Client.Tests
             finally
             {
                 if (client != null && !client.HasExited) client.Kill();
-                foreach (var pid in Screenshots(dir)) try { Process.GetProcessById(pid).Kill(); } catch (ArgumentException) { }
+                EndProcessesIn(dir);
                 court.Stop();
                 try { Directory.Delete(dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
             }
