@@ -54,6 +54,7 @@ namespace milefen.Court.Client
             btnUser.ItemClick += (s, e) => { using (var view = new UserCenterView()) view.ShowDialog(this); };
             btnAuthentication.ItemClick += (s, e) => { using (var view = new AuthenticationView()) view.ShowDialog(this); };
             btnAddEvidence.ItemClick += (s, e) => Process.Start(serviceUrl);
+            btnSystemSetting.ItemClick += (s, e) => { using (var view = new SettingsView()) view.ShowDialog(this); };
 
             fluent.SetTrigger(x => x.State, OnAppStateChanged);
             fluent.SetTrigger(x => x.ShowMainView, SetShowInTaskbar);

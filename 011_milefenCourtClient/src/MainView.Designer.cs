@@ -19,6 +19,8 @@ namespace milefen.Court.Client
         private Views.ForeverPersonalityConfigView personNameView, placeNameView;
         private NavBarGroupControlContainer navBarGroupControlContainer6;
         private NavBarGroup navBarGroup6;
+        /// <summary>The 设置 drop-down's item that opens the settings dialog (Views.SettingsView).</summary>
+        private BarButtonItem btnSystemSetting;
 
         protected override void Dispose(bool disposing)
         {
@@ -101,6 +103,7 @@ namespace milefen.Court.Client
             this.btnCommentsShow = new OC.ChangeCommentsShowItem { Caption = "批注", Name = "btnCommentsShow" };
             // 系统
             this.btnSetting = new BarButtonItem { Caption = "设置", Name = "btnSetting", ActAsDropDown = true };
+            this.btnSystemSetting = new BarButtonItem { Caption = "系统设置", Name = "btnSystemSetting" };
             this.btnUser = new BarButtonItem { Caption = "用户中心", Name = "btnUser" };
             this.btnAuthentication = new BarButtonItem { Caption = "当事人/旁听", Name = "btnAuthentication" };
             this.barBtnRecordBack = new BarButtonItem { Caption = "记录恢复", Name = "barBtnRecordBack" };
@@ -232,7 +235,7 @@ namespace milefen.Court.Client
             this.barButtonGroup7 = new BarButtonGroup();
             this.barButtonGroup7.AddItems(this.changeParagraphLineSpacingItem1, this.changeParagraphBackColorItem1);
             this.popupMenu1 = new PopupMenu(this.components) { Ribbon = this.ribbonControl };
-            this.popupMenu1.AddItems(this.btnUser, this.btnAuthentication, this.barBtnRecordBack);
+            this.popupMenu1.AddItems(this.btnSystemSetting, this.btnUser, this.btnAuthentication, this.barBtnRecordBack);
             this.popupMenu2 = new PopupMenu(this.components) { Ribbon = this.ribbonControl };
             this.popupMenu2.AddItems(this.barButtonItem1, this.barButtonItem2, this.barButtonItem3);
             this.popupMenu3 = new PopupMenu(this.components) { Ribbon = this.ribbonControl };
@@ -263,7 +266,7 @@ namespace milefen.Court.Client
                 this.btnTransform, this.btnStopTransform, this.btnMark, this.btnListenBack, this.barFuzzySearchItem,
                 this.btnTemplates, this.btnSaveAsTemplate, this.btnImport, this.btnExport, this.barButtonItem4, this.barButtonItem9, this.barButtonItem10, this.barButtonItem5,
                 this.btnSave, this.btnPrint, this.btnPrintPreview, this.btnCommentsShow,
-                this.btnSetting, this.btnUser, this.btnAuthentication, this.barBtnRecordBack, this.btnAddEvidence, this.btnHelp, this.barButtonItem6, this.barButtonItem7, this.barButtonItem8,
+                this.btnSetting, this.btnSystemSetting, this.btnUser, this.btnAuthentication, this.barBtnRecordBack, this.btnAddEvidence, this.btnHelp, this.barButtonItem6, this.barButtonItem7, this.barButtonItem8,
                 this.barHeaderItem1, this.barStaticTrailInfo, this.barError, this.barDownloadProgressItem,
                 this.pasteItem1, this.cutItem1, this.copyItem1, this.barFormatBrushItem, this.barButtonGroup1, this.changeFontNameItem1, this.changeFontSizeItem1,
                 this.fontSizeIncreaseItem1, this.fontSizeDecreaseItem1, this.barButtonGroup2, this.toggleFontBoldItem1, this.toggleFontItalicItem1, this.toggleFontUnderlineItem1,

@@ -28,6 +28,11 @@ namespace milefen.Court.Client.Service
         event EventHandler MicrophoneChnaged;
 
         /// <summary>
+        /// 话筒语种（话筒通道id--语种），设置窗口保存的
+        /// </summary>
+        Dictionary<string, string> MicLanguage { get; set; }
+
+        /// <summary>
         /// 声卡通道数
         /// </summary>
         int ChannelCount { get; set; }

@@ -22,7 +22,7 @@ namespace milefen.Court.Client.Tests
 {
     /// <summary>
     /// The client's Program.Main in a domain of its own (its files copied with its settings: free ports, a court
-    /// of its own, CloudSync "1"), a CourtServer holding a case and two templates, and the broker; the host
+    /// of its own, CloudSync "1"), a CourtServer holding a case, the court's microphone and two templates, and the broker; the host
     /// launches the hearing with one template. The ribbon is clicked inside the client's domain (Driver).
     /// </summary>
     public class NotesHearing : IDisposable
@@ -50,6 +50,8 @@ namespace milefen.Court.Client.Tests
             var data = Path.Combine(Dir, "court");
             Directory.CreateDirectory(Path.Combine(data, "cases"));
             File.WriteAllText(Path.Combine(data, "cases", "c.json"), "{\"caseInfoId\":\"501\",\"caseNo\":\"(2026)笔001号\",\"caseType\":1}");
+            Directory.CreateDirectory(Path.Combine(data, "mics"));
+            File.WriteAllText(Path.Combine(data, "mics", CourtId + ".json"), "[{\"micId\":\"m-1-1\",\"micName\":\"审判长\"}]");
             Docx(Path.Combine(data, "templates", "民事模板.docx"), "民事庭审笔录");
             Docx(Path.Combine(data, "templates", "刑事模板.docx"), "刑事庭审笔录");
             Court = new CourtServer.Server(courtPort, data);

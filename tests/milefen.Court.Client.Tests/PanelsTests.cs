@@ -350,32 +350,41 @@ namespace milefen.Court.Client.Tests
         public SettingsPanelsTests(NotesHearing hearing) { this.hearing = hearing; }
 
         [Fact]
-        public void TheModeTimesAreKeptAndReportedAtCloseAndTheMicLanguageAndTtsSpeedFollowTheSettings()
+        public void TheSettingsDialogsModeAnnouncementsAndMicrophoneReachTheirReadersAndTheModeTimesAreReportedAtClose()
         {
             var driver = hearing.Driver;
-            driver.Watch("TransMicMessage");
-            File.WriteAllText(Path.Combine(hearing.Dir, "app", "TempFile", "broadcast.json"), "[{\"Type\":3,\"Value\":\"4\"}]");
-            driver.Notify("MicLanguageMessage", "{\"MicLanguage\":{\"m1\":\"english\"}}");
-            NotesHearing.Until(() => driver.TtsSpeed() == 4 * 6553, 10, "the TTS speed did not follow the settings");
-
-            // Skilled mode for 3 s, then learning mode until the court closes.
-            driver.Notify("SystemSettingsChangedMessage", "{\"Message\":{\"Pattern\":0},\"IsSkilled\":true}");
-            NotesHearing.Until(() => driver.Of("MainView", "IsPatternVisible") == "False", 10, "skilled mode was not shown");
-            Thread.Sleep(3000);
-            driver.Notify("SystemSettingsChangedMessage", "{\"Message\":{\"Pattern\":1},\"IsLearning\":true}");
+            var tts = Path.Combine(hearing.Dir, "court", "tts");
+            // Skilled mode for some seconds, then learning mode until the court closes; the court rules at speed 4,
+            // no witness text; the microphone renamed and speaking Uyghur.
+            driver.Settings(false, "肃静", "", 4, "书记员", "维语");
+            var skilledFrom = DateTime.Now;
+            NotesHearing.Until(() => driver.TtsSpeed() == 4 * 6553 && driver.Of("MainView", "IsPatternVisible") == "False", 10, "the speed or skilled mode did not follow");
+            driver.Click("barButtonItem2");
+            driver.Click("barButtonItem1");
+            NotesHearing.Until(() => Directory.Exists(tts) && Directory.GetFiles(tts).Length == 1, 10, "the court rules were not spoken");
+            // CourtServer's speech: a 44-byte header, then 1600 * 49152 / (16384 + speed) samples a character.
+            Assert.Equal(44 + 2 * (1600 * 49152 / (16384 + 4 * 6553)), new FileInfo(Directory.GetFiles(tts)[0]).Length);
+            var mics = Path.Combine(hearing.Dir, "court", "mics", hearing.CourtId + ".json");
+            NotesHearing.Until(() => File.ReadAllText(mics).Contains("书记员"), 10, "the microphone was not renamed on the server");
+            Thread.Sleep(1500);
+            Assert.Single(Directory.GetFiles(tts)); // the empty witness text asked for no speech
+            var skilled = (DateTime.Now - skilledFrom).TotalMinutes;
+            driver.Settings(true, "肃静", "", 4);
             NotesHearing.Until(() => driver.Of("MainView", "IsPatternVisible") == "True", 10, "learning mode was not shown");
             Thread.Sleep(3000);
 
             driver.Click("btnOpenCourt");
-            NotesHearing.Until(() => driver.Seen().Any(m => m.Contains("\"m1\":\"english\"")), 20, "the microphone language did not go to transcription");
             var session = Path.Combine(hearing.Dir, "court", "trialMix", "501.json");
             NotesHearing.Until(() => File.Exists(session) && File.ReadAllText(session).Contains("begin"), 20, "the court did not open");
+            hearing.Send(hearing.CourtId, new { messageType = "VoiceOnebest", messageMap = new { courtId = hearing.CourtId, lineId = "m-1-1", text = "yaxshimusiz", pgs = 1, beginTime = 1200, endTime = 2000 } });
+            // With no glossary CourtServer's trans/mic marks the text with its type.
+            NotesHearing.Until(() => driver.Pane("richEditControl1", "BK书记员_12").Contains("〔ugcn〕yaxshimusiz"), 20, "the Uyghur microphone's sentence was not translated");
             driver.Click("btnCloseCourt");
             driver.Confirm();
             var report = Path.Combine(hearing.Dir, "court", "stats", "modelTime.json");
             NotesHearing.Until(() => File.Exists(report), 30, "the mode times were not reported");
             var times = JArray.Parse(File.ReadAllText(report)).Last()["value"];
-            Assert.InRange((double)times["skilledTime"], 0.04, 0.07);
+            Assert.InRange((double)times["skilledTime"], skilled - 0.01, skilled + 0.02);
             Assert.True((double)times["learningTime"] >= 0.05);
         }
     }

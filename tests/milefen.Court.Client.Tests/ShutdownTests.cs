@@ -11,7 +11,6 @@ using Apache.NMS.Util;
 using milefen.Court.Client.Core;
 using milefen.Court.Client.Infrastructure.Notify;
 using milefen.Court.Client.Messages;
-using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.Entity;
 using milefen.Court.Client.Service.Local;
 using Newtonsoft.Json.Linq;
@@ -142,7 +141,7 @@ namespace milefen.Court.Client.Tests
             var driver = hearing.Driver;
             var tts = Path.Combine(hearing.Dir, "court", "tts");
             // 20 characters of court rules: 4 s of speech at the middle speed.
-            driver.SaveAnnouncements(new string('肃', 20), "证人到庭", "审判长入庭", "5");
+            driver.Settings(true, new string('肃', 20), "证人到庭", 5);
             // Stopped while its speech is still being fetched: it ends and does not start later.
             driver.Announce(stopAtOnce: true);
             NotesHearing.Until(() => !driver.Broadcasting(), 1, "stopping before the audio came did not end the announcement");
@@ -183,7 +182,29 @@ namespace milefen.Court.Client.Tests
 
     public partial class Driver
     {
-        public void SaveAnnouncements(string rules, string witness, string judge, string speed) => BroadcastManager.Save(rules, witness, judge, speed);
+        /// <summary>In 设置 → 系统设置: the mode, the court-rules and witness announcements and their speed, and (given a name)
+        /// the first microphone's name and language; then 保存.</summary>
+        public void Settings(bool learning, string rules, string witness, int speed, string mic = null, string language = null)
+        {
+            Click("btnSystemSetting");
+            NotesHearing.Until(() => OnUI(() => Form("SettingsView")?.Visible == true && (mic == null || ((Control)Target("SettingsView.panelMics")).Controls.Count > 0)),
+                15, "the settings dialog did not open with its microphones");
+            OnUI(() =>
+            {
+                ((CheckBox)Target("SettingsView.checkLearning")).Checked = learning;
+                ((Control)Target("SettingsView.textTrailRules")).Text = rules;
+                ((Control)Target("SettingsView.textWitnessesArrived")).Text = witness;
+                ((NumericUpDown)Target("SettingsView.numSpeak")).Value = speed;
+                if (mic != null)
+                {
+                    var row = ((Control)Target("SettingsView.panelMics")).Controls[0];
+                    ((Control)Field(row, "textMicName")).Text = mic;
+                    ((Control)Field(row, "comboBoxLanguage")).Text = language;
+                }
+                ((Button)Target("SettingsView.btnSave")).PerformClick();
+                return 0;
+            });
+        }
 
         /// <summary>Clicks the court-rules announcement; stopAtOnce stops the speech in the same step.</summary>
         public void Announce(bool stopAtOnce) => OnUI(() =>
