@@ -5,7 +5,9 @@
 //   mark <number>         an OpeningMark at the current time
 //   close                 SoundCardWebSocketClose (the hearing's sound card went away)
 //   wait <ms>             a pause; the hearing clock moves on by that much
-// Times are milliseconds since the start of the script; each character takes 200 ms to say.
+// Times are hundredths of a second since the start of the script, the platform's unit (the client's
+// SpeakMessageProcessor divides them by 100 into the seconds of the hearing's audio); each character
+// takes 200 ms to say.
 //   SpeechPlatform.exe <MQHost, e.g. tcp://127.0.0.1:61613> <CourtId> <script file | ->
 using System;
 using System.IO;
@@ -20,7 +22,7 @@ namespace SpeechPlatform
 {
     public static class Program
     {
-        private const int MsPerChar = 200;
+        private const int PerChar = 20;
 
         public static int Main(string[] args)
         {
@@ -47,10 +49,10 @@ namespace SpeechPlatform
                         var text = parts[2];
                         for (var i = 1; i < text.Length; i++)
                         {
-                            publish("VoiceOnebest", new { courtId, lineId = parts[1], text = text.Substring(0, i), pgs = 0, beginTime = begin, endTime = begin + i * MsPerChar });
+                            publish("VoiceOnebest", new { courtId, lineId = parts[1], text = text.Substring(0, i), pgs = 0, beginTime = begin, endTime = begin + i * PerChar });
                             publish("VoiceEnergy", new { courtId, lineId = parts[1], energy = 20 + (text[i] % 80) });
                         }
-                        clock += text.Length * MsPerChar;
+                        clock += text.Length * PerChar;
                         publish("VoiceOnebest", new { courtId, lineId = parts[1], text, pgs = 1, beginTime = begin, endTime = clock });
                         publish("VoiceEnergy", new { courtId, lineId = parts[1], energy = 0 });
                         break;
@@ -62,7 +64,7 @@ namespace SpeechPlatform
                         break;
                     case "wait":
                         Thread.Sleep(int.Parse(parts[1]));
-                        clock += int.Parse(parts[1]);
+                        clock += int.Parse(parts[1]) / 10;
                         break;
                     default:
                         Console.Error.WriteLine("unknown line: " + line);

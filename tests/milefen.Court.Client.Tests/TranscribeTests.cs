@@ -33,12 +33,12 @@ namespace milefen.Court.Client.Tests
                 Control(h, 1);
 
                 Control(h, 5); // the host's start, as the ribbon's 开始转写 and Alt+Q (Transform)
-                Speak(h, xyId, "say m-1-1 原告陈述事实", "say m-1-2 我方不同意", "say m-1-3 yaxshimusiz");
+                Speak(h.Dir, xyId, "say m-1-1 原告陈述事实", "say m-1-2 我方不同意", "say m-1-3 yaxshimusiz");
                 // Each text of the Uyghur microphone waits for its translation on the server.
                 var deadline = DateTime.Now.AddSeconds(30);
                 while (!h.Log("ElapsedTime").Contains("1-你好") && DateTime.Now < deadline) Thread.Sleep(200);
                 Control(h, 6); // StopTransform
-                Speak(h, xyId, "say m-1-1 停止后的话");
+                Speak(h.Dir, xyId, "say m-1-1 停止后的话");
                 Thread.Sleep(3000);
                 Control(h, 2); // the adjournment saves the record and the full transcript
 
@@ -105,7 +105,7 @@ namespace milefen.Court.Client.Tests
                 Control(h, 1);
                 Thread.Sleep(4000); // notices of the opening close after 3 s
                 var before = ShownWindows();
-                Speak(h, h.CourtId, "close");
+                Speak(h.Dir, h.CourtId, "close");
                 var deadline = DateTime.Now.AddSeconds(3);
                 while (!ShownWindows().Except(before).Any() && DateTime.Now < deadline) Thread.Sleep(100);
                 Assert.NotEmpty(ShownWindows().Except(before));
@@ -163,12 +163,12 @@ namespace milefen.Court.Client.Tests
         }
 
         /// <summary>Runs the speech platform stand-in of the repository with these script lines.</summary>
-        private static void Speak(HearingTests.Hearing h, string courtId, params string[] lines)
+        internal static void Speak(string hearingDir, string courtId, params string[] lines)
         {
             var dir = AppDomain.CurrentDomain.BaseDirectory;
             var exe = Path.Combine("stubs", "SpeechPlatform", "bin", "Debug", "net48", "SpeechPlatform.exe");
             while (!File.Exists(Path.Combine(dir, exe))) dir = Path.GetDirectoryName(dir);
-            var script = Path.Combine(h.Dir, "speech.txt");
+            var script = Path.Combine(hearingDir, "speech.txt");
             File.WriteAllLines(script, lines);
             using (var p = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(dir, exe)}\" tcp://127.0.0.1:61613 {courtId} \"{script}\"") { UseShellExecute = false }))
             {
@@ -192,6 +192,22 @@ namespace milefen.Court.Client.Tests
             Send(CourtId, new { messageType = "VoiceOnebest", messageMap = new { courtId = CourtId, lineId = line, text, pgs, beginTime = begin, endTime = end } });
 
         public void Publish(string type, object map) => Send(CourtId, new { messageType = type, messageMap = map });
+
+        /// <summary>Seconds of the hearing's audio (8 kHz 16-bit mono silence) on the server, which the adjournment fetches.</summary>
+        public void HearingAudio(int seconds)
+        {
+            var wav = new byte[44 + 16000 * seconds];
+            Action<int, string> text = (at, s) => System.Text.Encoding.ASCII.GetBytes(s).CopyTo(wav, at);
+            Action<int, int> int32 = (at, v) => BitConverter.GetBytes(v).CopyTo(wav, at);
+            text(0, "RIFF"); int32(4, wav.Length - 8); text(8, "WAVEfmt "); int32(16, 16); int32(20, 1 | 1 << 16);
+            int32(24, 8000); int32(28, 16000); int32(32, 2 | 16 << 16); text(36, "data"); int32(40, wav.Length - 44);
+            var notes = Path.Combine(Dir, "court", "notes", "501");
+            Directory.CreateDirectory(Path.Combine(notes, "1"));
+            File.WriteAllBytes(Path.Combine(notes, "1", "hearing.wav"), wav);
+            var uploads = File.Exists(Path.Combine(notes, "uploads.json")) ? JArray.Parse(File.ReadAllText(Path.Combine(notes, "uploads.json"))) : new JArray();
+            uploads.Add(JObject.Parse("{\"fields\":{\"caseNum\":\"1\",\"notesType\":\"0\"},\"files\":[\"hearing.wav\"],\"time\":\"2026-01-01 09:00:00\"}"));
+            File.WriteAllText(Path.Combine(notes, "uploads.json"), uploads.ToString());
+        }
 
         /// <summary>Transcription running in an open court (as a test before may have left it).</summary>
         public void Transcribing()
@@ -305,18 +321,7 @@ namespace milefen.Court.Client.Tests
             hearing.Say("b-1", "回听的第一句话。", 1, 200, 1000);
             hearing.Say("b-1", "回听的第二句话。", 1, 600, 1400);
             Until(() => hearing.Driver.Bookmarked("回听的第二句话。") && hearing.Driver.Pane("richEditControl1", "BK待定_6") != "", "the sentences have no bookmarks");
-            // Ten seconds of the hearing's audio (8 kHz 16-bit mono silence) on the server, which the adjournment fetches.
-            var wav = new byte[44 + 160000];
-            Action<int, string> text = (at, s) => System.Text.Encoding.ASCII.GetBytes(s).CopyTo(wav, at);
-            Action<int, int> int32 = (at, v) => BitConverter.GetBytes(v).CopyTo(wav, at);
-            text(0, "RIFF"); int32(4, wav.Length - 8); text(8, "WAVEfmt "); int32(16, 16); int32(20, 1 | 1 << 16);
-            int32(24, 8000); int32(28, 16000); int32(32, 2 | 16 << 16); text(36, "data"); int32(40, 160000);
-            var notes = Path.Combine(hearing.Dir, "court", "notes", "501");
-            Directory.CreateDirectory(Path.Combine(notes, "1"));
-            File.WriteAllBytes(Path.Combine(notes, "1", "hearing.wav"), wav);
-            var uploads = File.Exists(Path.Combine(notes, "uploads.json")) ? JArray.Parse(File.ReadAllText(Path.Combine(notes, "uploads.json"))) : new JArray();
-            uploads.Add(JObject.Parse("{\"fields\":{\"caseNum\":\"1\",\"notesType\":\"0\"},\"files\":[\"hearing.wav\"],\"time\":\"2026-01-01 09:00:00\"}"));
-            File.WriteAllText(Path.Combine(notes, "uploads.json"), uploads.ToString());
+            hearing.HearingAudio(10);
             hearing.Driver.Click("btnPauseCourt");
             Until(() => hearing.Driver.Player().EndsWith("/10"), "the hearing's audio did not reach the player", 30);
 
@@ -331,6 +336,31 @@ namespace milefen.Court.Client.Tests
             Until(() => hearing.Driver.Shaded("回听的第一句话。") == true && hearing.Driver.PanelShaded("回听的第一句话。") && hearing.Driver.Shaded("回听的第二句话。") == false, "the first sentence was not shaded when played");
             Until(() => hearing.Driver.Shaded("回听的第二句话。") == true && hearing.Driver.Shaded("回听的第一句话。") == false && !hearing.Driver.PanelShaded("回听的第一句话。"), "the shading did not follow the audio");
             hearing.Driver.Click("btnOpenCourt");
+        }
+    }
+
+    /// <summary>Issue 28 from the client's start: what the speech platform stand-in says, listened back.</summary>
+    [Collection("notes")]
+    public class ListenBackTests
+    {
+        [Fact]
+        public void ListeningBackFromTheNotesStartsAtTheSecondTheSentenceWasSaidAndTheSideBarShadesIt()
+        {
+            using (var hearing = new TranscribeHearing())
+            {
+                const string plaintiff = "原告请求判令被告还款五万元。";
+                hearing.Transcribing();
+                // 现在开庭。 takes 1.0 s, so the plaintiff speaks from 1.0 s on.
+                TranscribeTests.Speak(hearing.Dir, hearing.CourtId, "say 1 现在开庭。", "say 2 " + plaintiff, "say 1 被告是否答辩？");
+                NotesHearing.Until(() => hearing.Driver.Pane("richEditControl1", "BK待定_1") == plaintiff && hearing.Driver.Bookmarked(plaintiff), 20, "the sentence is not at its second");
+                hearing.HearingAudio(30);
+                hearing.Driver.Click("btnPauseCourt");
+                NotesHearing.Until(() => hearing.Driver.Player().EndsWith("/30"), 30, "the hearing's audio did not reach the player");
+                hearing.Driver.Cursor(hearing.Driver.Text().IndexOf(plaintiff) + 2);
+                hearing.Driver.Click("btnListenBack");
+                NotesHearing.Until(() => hearing.Driver.Player().StartsWith("playing 1/"), 10, "listening back did not start at 1 s");
+                NotesHearing.Until(() => hearing.Driver.PanelShaded(plaintiff), 10, "the side bar did not shade the sentence being played");
+            }
         }
     }
 
