@@ -117,7 +117,7 @@ namespace milefen.Court.Client
                 // Uploads go from an "upload_" copy placed beside the transform file. If the copy
                 // throws, or the transform file is absent, the original path is used, so the
                 // full-text upload always gets a path.
-                var tempPath = transformPath.Replace("\\Transform\\", "\\Transform\\upload_");
+                var tempPath = Path.Combine(Path.GetDirectoryName(transformPath), "upload_" + Path.GetFileName(transformPath));
 
                 var sessionId = "";
                 if (!String.IsNullOrEmpty(currentTrial.TrialSessionId))

@@ -344,7 +344,7 @@ namespace milefen.Court.Client.Tests
     public class ListenBackTests
     {
         [Fact]
-        public void ListeningBackFromTheNotesStartsAtTheSecondTheSentenceWasSaidAndTheSideBarShadesIt()
+        public void ListeningBackFromTheNotesStartsAtTheSecondTheSentenceWasSaidAndTheCloseUploadsTheWholeFullTranscript()
         {
             using (var hearing = new TranscribeHearing())
             {
@@ -360,6 +360,15 @@ namespace milefen.Court.Client.Tests
                 hearing.Driver.Click("btnListenBack");
                 NotesHearing.Until(() => hearing.Driver.Player().StartsWith("playing 1/"), 10, "listening back did not start at 1 s");
                 NotesHearing.Until(() => hearing.Driver.PanelShaded(plaintiff), 10, "the side bar did not shade the sentence being played");
+
+                hearing.Driver.Click("btnCloseCourt");
+                hearing.Driver.Confirm();
+                var notes = Path.Combine(hearing.Dir, "court", "notes", "501");
+                // The full transcript (notesType 1) as the server keeps it, its RTF \uN? escapes read back.
+                Func<string> full = () => File.Exists(Path.Combine(notes, "uploads.json")) && JArray.Parse(File.ReadAllText(Path.Combine(notes, "uploads.json")))
+                    .LastOrDefault(u => (string)u["fields"]["notesType"] == "1") is JToken t
+                    ? Regex.Replace(File.ReadAllText(Path.Combine(notes, "1", (string)t["files"][0])), @"\\u(-?\d+)\?", m => ((char)(short)int.Parse(m.Groups[1].Value)).ToString()) : "";
+                NotesHearing.Until(() => new[] { "现在开庭。", plaintiff, "被告是否答辩？" }.All(full().Contains), 30, "the full transcript was not uploaded whole");
             }
         }
     }
