@@ -7,7 +7,7 @@
 //   wait <ms>             a pause; the hearing clock moves on by that much
 // Times are hundredths of a second since the start of the script, the platform's unit (the client's
 // SpeakMessageProcessor divides them by 100 into the seconds of the hearing's audio); each character
-// takes 200 ms to say.
+// takes 200 ms to say, and results are published as they are said.
 //   SpeechPlatform.exe <MQHost, e.g. tcp://127.0.0.1:61613> <CourtId> <script file | ->
 using System;
 using System.IO;
@@ -49,10 +49,12 @@ namespace SpeechPlatform
                         var text = parts[2];
                         for (var i = 1; i < text.Length; i++)
                         {
+                            Thread.Sleep(PerChar * 10);
                             publish("VoiceOnebest", new { courtId, lineId = parts[1], text = text.Substring(0, i), pgs = 0, beginTime = begin, endTime = begin + i * PerChar });
                             publish("VoiceEnergy", new { courtId, lineId = parts[1], energy = 20 + (text[i] % 80) });
                         }
                         clock += text.Length * PerChar;
+                        Thread.Sleep(PerChar * 10);
                         publish("VoiceOnebest", new { courtId, lineId = parts[1], text, pgs = 1, beginTime = begin, endTime = clock });
                         publish("VoiceEnergy", new { courtId, lineId = parts[1], energy = 0 });
                         break;
