@@ -1,8 +1,11 @@
 using DevExpress.Mvvm;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using milefen.Court.Client.Core;
 using milefen.Court.Client.Infrastructure;
@@ -110,6 +113,8 @@ namespace milefen.Court.Client
         /// <param name="transformPath"></param>
         public async Task<string> UploadNotes(string summaryPath, string transformPath, Messages.GetWordCharacterCountMessage msg = null, bool isArchive = false)
         {
+            // WordPaging: the record is also saved page by page as HTML, with the opening marks on their pages.
+            if (notesToHtml) StartWordToHtml(summaryPath);
             // The lambda is passed to EasyOp.TryDoAsync with 3. If that call repeats the lambda,
             // both uploads are sent again on each run.
             var result = await EasyOp.TryDoAsync(async () =>
@@ -207,6 +212,37 @@ namespace milefen.Court.Client
             }, 3);
             return result;
 
+        }
+
+        /// <summary>
+        /// Starts 008 WordToHtml from beside the client on a copy of the record in TempFile/Backups/ (where it reads
+        /// its page files back), with the opening marks and the page count the notes view hands out
+        /// (SpeakMarkMessage); it uploads each page's HTML with the marks on that page, then ends.
+        /// </summary>
+        private void StartWordToHtml(string summaryPath)
+        {
+            try
+            {
+                var marks = new Messages.SpeakMarkMessage();
+                EventAggregator.Notify(marks);
+                var backup = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TempFile", "Backups", Path.GetFileName(trialNotesManager.GetBackupsFile()));
+                Directory.CreateDirectory(Path.GetDirectoryName(backup));
+                File.Copy(summaryPath, backup, true);
+                // 008 puts every run of letters and digits in quotes itself, so its option goes without quotes.
+                var option = JsonConvert.SerializeObject(new
+                {
+                    caseId = currentTrial.CaseInfoId,
+                    trialNum = currentTrial.CaseNums,
+                    type = 2,
+                    openmarkList = marks.OpenMarkList.Cast<dynamic>().Select(m => new { mark = m.item, page = m.loc, beginTime = m.beginTimeInventor })
+                }).Replace("\"", "");
+                Process.Start(new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "milefen.Court.Client.WordToHtml.exe"),
+                    $"\"{option}\" {ConfigurationService.ControlCenterURL} {marks.WordPagesCount} \"{backup}\"") { UseShellExecute = false });
+            }
+            catch (Exception ex)
+            {
+                LogManager.SystemLogger.Error(ex, "分页笔录导出启动失败");
+            }
         }
 
 

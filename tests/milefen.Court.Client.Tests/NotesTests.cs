@@ -40,7 +40,7 @@ namespace milefen.Court.Client.Tests
 
         public NotesHearing() : this("1") { }
 
-        protected NotesHearing(string cloudSync)
+        protected NotesHearing(string cloudSync, string wordPaging = "false")
         {
             if (brokerStartedHere) ClientStartTests.Script("start.sh");
             // Mono's file dialogs start in the desktop folder and refuse to save when it is missing.
@@ -68,7 +68,7 @@ namespace milefen.Court.Client.Tests
             {
                 var key = (string)add.Attribute("key");
                 var value = key == "CourtId" ? CourtId : key == "ListenPort" ? listenPort.ToString()
-                    : key == "WebSocketListenPort" ? ClientStartTests.FreePort().ToString() : key == "CloudSync" ? cloudSync
+                    : key == "WebSocketListenPort" ? ClientStartTests.FreePort().ToString() : key == "CloudSync" ? cloudSync : key == "WordPaging" ? wordPaging
                     : ((string)add.Attribute("value")).Replace("127.0.0.1:8090", "127.0.0.1:" + courtPort);
                 add.SetAttributeValue("value", value);
             }
