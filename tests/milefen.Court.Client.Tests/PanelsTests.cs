@@ -202,15 +202,23 @@ namespace milefen.Court.Client.Tests
         }
 
         [Fact]
-        public void ThePersonAndPlaceVocabulariesListTheCaseWordsAndKeepAdditionsLocally()
+        public void ThePersonAndPlaceVocabulariesListTheCaseWordsAndEachAdditionAndRemovalReachesTheServer()
         {
             Assert.Equal(new[] { "张三", "李四（自动）" }, driver.Items("personNameView.listHotWords"));
             Assert.Equal(new[] { "北京", "上海（自动）" }, driver.Items("placeNameView.listHotWords"));
-            driver.Set("personNameView.textWord", "王五");
-            driver.Press("personNameView.btnAdd");
-            Until(() => driver.Items("personNameView.listHotWords").Contains("王五"), "the person name was not added");
-            // GetHotwordsFromService is a stub returning null in the first commit, so nothing is sent.
-            Assert.Equal("张三", hearing.HotWord("personName"));
+            var hotWords = hearing.HotWord();
+            foreach (var (view, field, held, added, auto) in new[] { ("personNameView", "personName", "张三", "王五", "李四"), ("placeNameView", "placeName", "北京", "武当山", "上海") })
+            {
+                driver.Set(view + ".textWord", added);
+                driver.Press(view + ".btnAdd");
+                Until(() => hearing.HotWord(field) == held + "," + added, "the added " + field + " did not reach the server");
+                driver.Set(view + ".listHotWords", held);
+                driver.Press(view + ".menuRemove");
+                Until(() => hearing.HotWord(field) == added, "the removed " + field + " did not reach the server");
+                Assert.Equal(new[] { auto + "（自动）", added }, driver.Items(view + ".listHotWords"));
+                Assert.Equal(auto, hearing.HotWord(field + "Auto"));
+            }
+            Assert.Equal(hotWords, hearing.HotWord());
         }
 
         [Fact]

@@ -535,11 +535,15 @@ namespace milefen.Court.Client.Views
         }
 
         /// <summary>
-        /// The result feeds SyncHotWordsService, which sends nothing when it is null.
+        /// The hearing's word record on the server (as PersonalityConfigViewModel asks for it); it
+        /// feeds SyncHotWordsService, which sends nothing when it is null (no court id).
         /// </summary>
         private async Task<JObject> GetHotwordsFromService()
         {
             JObject   reSearch = null;
+            var trial = (Thread.CurrentPrincipal as LoginPrincipal)?.TrialInfo;
+            if (!string.IsNullOrEmpty(ConfigurationService.CourtId))
+                reSearch = await busiService.GetHotWordTrialMix(new { caseInfoId = trial?.CaseInfoId, caseNo = trial?.CaseNo, courtCode = ConfigurationService.CourtCode, courtId });
             return reSearch;
         }
         #endregion
