@@ -7,6 +7,7 @@
 //   soundcards/<court>.json, voices/<court>.json, translations/<type>.json {"word": "translation"}
 //   version.json, archive/, config/<project>/<version>/{version,config}.json, stats/, monitor/
 //   hotwords/<case>.json (or <court>.json)  a case's hot-word record, tts/ the speech it made
+//   fuzzy/<court>.json, fuzzy/<case>.json    fuzzy words {"fuzzyWords": "a,b"}; queryConf answers both, updateConf keeps the case's
 // (downloadMark/uploadHtmlMark, the page upload, is PageHtml.cs's; the client's own paths Court.Client.cs's.)
 using System;
 using System.Collections.Generic;
@@ -80,7 +81,7 @@ namespace CourtServer
             Route("POST", "/trialMix/updateHotWord", r => UpdateHotWords(BodyJson(r), null));
             Route("POST", "/trialMix/dsrHotWord", r => Text((string)HotWordRecord(BodyJson(r))["dsrHotword"] ?? ""));
             Route("POST", "/online/uploadHotwords/*", UploadHotwords);
-            Route("GET", "/trialMix/queryConf", r => Ok(Load(Data("fuzzy", r.Query("caseId") + ".json"), new JObject())));
+            Route("GET", "/trialMix/queryConf", r => Ok(new JObject { ["court"] = Load(Data("fuzzy", r.Query("courtId") + ".json"), new JObject()), ["case"] = Load(Data("fuzzy", r.Query("caseId") + ".json"), new JObject()) }));
             Route("POST", "/trialMix/updateConf/*", r => { Save(Data("fuzzy", Tail(r.Path) + ".json"), BodyJson(r)); return Ok(BodyJson(r)); });
             Route("POST", "/tts", Speech);
             Route("GET", "/tts/*", r => ServeFile("tts", Tail(r.Path)));

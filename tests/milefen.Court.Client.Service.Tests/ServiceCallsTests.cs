@@ -212,8 +212,8 @@ namespace milefen.Court.Client.Service.Tests
             Assert.Equal("法院", (string)(await service.GetHotWordTrialMix("court1"))["data"]["hotword"]);
             Assert.Equal(2, (int)(await service.UploadHotwordsAsync("court1", "c1", new[] { "甲", "乙" }))["data"]);
 
-            await service.UpdateFuzzyWords("c1", new { replaces = new[] { new { from = "原稿", to = "原告" } } });
-            Assert.Equal("原告", (string)(await service.GetFuzzyWords("court1", "c1"))["data"]["replaces"][0]["to"]);
+            await service.UpdateFuzzyWords("c1", new { fuzzyWords = "原稿,原告" });
+            Assert.Equal("原稿,原告", (string)(await service.GetFuzzyWords("court1", "c1"))["data"]["case"]["fuzzyWords"]);
 
             var speech = await service.GetTTSAudioUrl(new { text = "现在开庭" });
             var wav = new WebClient().DownloadData((string)speech["data"]["url"]);

@@ -43,7 +43,8 @@ namespace milefen.Court.Client.Tests
         public string HotWord(string field = "hotword") => (string)Held("hotwords", "501.json")[field] ?? "";
     }
 
-    /// <summary>Acts on the side panels and dialogs of the client (paths: a MainView field, or an open form's type, then fields).</summary>
+    /// <summary>Acts on the side panels and dialogs of the client (paths: a MainView field, or an open form's type, then fields
+    /// or positions in a list).</summary>
     public partial class Driver
     {
         private static object Target(string path)
@@ -51,7 +52,7 @@ namespace milefen.Court.Client.Tests
             var names = path.Split('.');
             object target = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == names[0] && f.Visible);
             target = target == null ? Field(Form("MainView"), names[0]) : target;
-            return names.Skip(1).Aggregate(target, Field);
+            return names.Skip(1).Aggregate(target, (owner, name) => int.TryParse(name, out var i) ? ((System.Collections.IList)owner)[i] : Field(owner, name));
         }
 
         private static object ViewModel(object view)
@@ -337,10 +338,23 @@ namespace milefen.Court.Client.Tests
         }
 
         [Fact]
-        public void FuzzySearchOpensOnTheNotesTheCollapseStripFoldsTheLeftColumnsAndAddEvidenceNeedsItsSetting()
+        public void FuzzySearchListsTheCourtAndCaseFuzzyWordsAndTheCaseEditReachesTheServer()
         {
+            const string panel = "navigationFrame1.SelectedPage.Controls.0.fuzzySearchView1.";
+            Directory.CreateDirectory(Path.Combine(hearing.Dir, "court", "fuzzy"));
+            File(Path.Combine("court", "fuzzy", hearing.CourtId + ".json"), "{\"fuzzyWords\":\"原稿,被稿\"}");
+            File(Path.Combine("court", "fuzzy", "501.json"), "{\"fuzzyWords\":\"上述人\"}");
             hearing.Driver.Click("barFuzzySearchItem");
-            Until(() => driver.OfNotes("FuzzySearchVisible") == "True", "fuzzy search was not opened");
+            Until(() => driver.OfNotes("FuzzySearchVisible") == "True" && driver.Items(panel + "memoCaseWords")[0] == "上述人", "fuzzy search was not opened");
+            Assert.Equal(new[] { "原稿", "被稿" }, driver.Items(panel + "listCourtWords"));
+            driver.Set(panel + "memoCaseWords", "上述人\n\n 被上述人 ");
+            driver.Press(panel + "btnSave");
+            Until(() => (string)hearing.Held("fuzzy", "501.json")["fuzzyWords"] == "上述人,被上述人", "the edit did not reach the server");
+        }
+
+        [Fact]
+        public void TheCollapseStripFoldsTheLeftColumnsAndAddEvidenceNeedsItsSetting()
+        {
             driver.Press("btnControl");
             Until(() => driver.Of("MainView", "IsVisible") == "True" && driver.Value("navBarControl1.Visible") == "False", "the left columns were not folded away");
             driver.Press("btnControl");

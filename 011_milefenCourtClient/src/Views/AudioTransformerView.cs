@@ -10,8 +10,8 @@ namespace milefen.Court.Client.Views
 {
     /// <summary>
     /// The hearing's documents: the Word summary record or the full transcript, the hearing time and
-    /// state, "follow" (auto-scroll), the comments sent from the projection side, and the audio
-    /// player for listening back. The time is counted once a second.
+    /// state, "follow" (auto-scroll), the comments sent from the projection side, the fuzzy-search
+    /// panel, and the audio player for listening back. The time is counted once a second.
     /// </summary>
     public class AudioTransformerView : XtraUserControl
     {
@@ -25,6 +25,7 @@ namespace milefen.Court.Client.Views
         private WordControl wordControl1;
         private RichEditControl fullEditControl;
         private ListBoxControl listComments;
+        private FuzzySearchView fuzzySearchView1;
         private NAudioPlayerControl audioPlayerControl1;
         private Timer timer1;
         private IContainer components = null;
@@ -52,6 +53,7 @@ namespace milefen.Court.Client.Views
             fluent.SetBinding(labState, l => l.Text, x => x.StateDescription);
             fluent.SetTrigger(x => x.WordVisible, ShowWord);
             fluent.SetTrigger(x => x.IsChecked, isChecked => checkFollow.Checked = isChecked);
+            fluent.SetTrigger(x => x.FuzzySearchVisible, visible => OnUI(() => fuzzySearchView1.ShowWords(visible)));
             fluent.BindCommand(checkFollow, x => x.Folow());
             fluent.BindCommand(btnWord, x => x.ShowWord());
             fluent.BindCommand(btnFull, x => x.HideWord());
@@ -114,6 +116,7 @@ namespace milefen.Court.Client.Views
             this.wordControl1 = new WordControl();
             this.fullEditControl = new RichEditControl();
             this.listComments = new ListBoxControl();
+            this.fuzzySearchView1 = new FuzzySearchView();
             this.audioPlayerControl1 = new NAudioPlayerControl();
             this.timer1 = new Timer(this.components);
             ((ISupportInitialize)(this.mvvmContext1)).BeginInit();
@@ -186,6 +189,12 @@ namespace milefen.Court.Client.Views
             this.listComments.Visible = false;
             this.listComments.Click += new EventHandler(this.listComments_Click);
             // 
+            // fuzzySearchView1
+            // 
+            this.fuzzySearchView1.Dock = DockStyle.Right;
+            this.fuzzySearchView1.Name = "fuzzySearchView1";
+            this.fuzzySearchView1.Visible = false;
+            // 
             // audioPlayerControl1
             // 
             this.audioPlayerControl1.Dock = DockStyle.Bottom;
@@ -207,6 +216,7 @@ namespace milefen.Court.Client.Views
             this.Controls.Add(this.wordControl1);
             this.Controls.Add(this.fullEditControl);
             this.Controls.Add(this.listComments);
+            this.Controls.Add(this.fuzzySearchView1);
             this.Controls.Add(this.audioPlayerControl1);
             this.Controls.Add(this.panelTop);
             this.Name = "AudioTransformerView";
