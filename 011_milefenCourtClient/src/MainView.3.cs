@@ -47,6 +47,7 @@ namespace milefen.Court.Client
             fluent.BindCommand(barButtonItem10, x => x.ExportPdf());
             fluent.BindCommand(barButtonItem5, x => x.UploadFile());
             fluent.BindCommand(btnSave, x => x.Save());
+            fluent.BindCommand(barBtnRecordBack, x => x.RecordBack());
             barButtonItem1.ItemClick += (s, e) => vm.Broadcast(BroadcastType.TrailRules);
             barButtonItem2.ItemClick += (s, e) => vm.Broadcast(BroadcastType.WitnessesArrived);
             barButtonItem3.ItemClick += (s, e) => vm.Broadcast(BroadcastType.JugeArrived);

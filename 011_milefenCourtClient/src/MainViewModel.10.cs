@@ -96,7 +96,8 @@ namespace milefen.Court.Client
             events.Subscribe<AbutmentServiceMessage>(tx);
             events.Subscribe<NotificationMessage>(tw);
             events.Subscribe<SummaryNoteAvialableMessage>(x => summaryNoteAvialable = x.IsAvialable);
-            events.Subscribe<SummaryNoteHasSavedMessage>(x => summaryNoteHasSaved = x.HasSaved);
+            // Each save of the record refreshes its memory copy (CheckCourtClose), which 记录恢复 reopens.
+            events.Subscribe<SummaryNoteHasSavedMessage>(x => { summaryNoteHasSaved = x.HasSaved; _ = CheckCourtClose(); });
             // Word may be ready before the host has opened a hearing; the record is opened once both are there.
             events.Subscribe<WordLoadFinishMessage>(x =>
             {

@@ -24,8 +24,8 @@ namespace milefen.Court.Client
     public partial class MainViewModel : ViewModelBase
     {
         /// <summary>
-        /// Runs on close. All work happens only when courtState.CanClose is false, and any failure
-        /// is logged rather than thrown, so closing is never blocked.
+        /// Runs after each save of the record. All work happens only when courtState.CanClose is false,
+        /// and any failure is logged rather than thrown.
         /// </summary>
         private async Task CheckCourtClose()
         {

@@ -358,6 +358,24 @@ namespace milefen.Court.Client.Tests
         }
 
         [Fact]
+        public void RecordRecoveryReopensTheNotesFromTheCopyOfTheLastAutosave()
+        {
+            var memory = Path.Combine(Path.GetDirectoryName(hearing.Notes), "Memory", "Summary.docx");
+            string saved = "存" + Guid.NewGuid().ToString("N").Substring(0, 6), typed = "丢" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            hearing.Driver.Append(saved);
+            Func<bool> copied = () => { try { return NotesHearing.DocxText(memory).Contains(saved); } catch (Exception) { return false; } }; // not there yet, or being copied
+            NotesHearing.Until(copied, 90, "the autosave was not copied");
+            hearing.Driver.Append(typed);
+            hearing.Driver.Click("btnTemplates");
+            Assert.True(hearing.Driver.Choose("TemplateManagerView", "listTemplates", "刑事模板", "btnOk"), "no template dialog");
+            NotesHearing.Until(() => !hearing.Driver.Text().Contains(saved), 20, "the notes were not reopened");
+            hearing.Driver.Click("barBtnRecordBack");
+            hearing.Driver.Confirm();
+            NotesHearing.Until(() => hearing.Driver.Text().Contains(saved), 20, "the saved copy did not come back");
+            Assert.DoesNotContain(typed, hearing.Driver.Text());
+        }
+
+        [Fact]
         public void UploadingByHandSendsTheFullTextAndTheSummary()
         {
             var uploads = Path.Combine(hearing.Dir, "court", "notes", "501", "uploads.json");
