@@ -74,7 +74,7 @@ namespace Microsoft.Office.Interop.Word
         {
             text = (text ?? "").Replace("\r\n", "\r").Replace('\n', '\r').Replace('\v', '\r');
             Clamp(ref s, ref e);
-            if (e == T.Length && e > s) e--;   // the last paragraph mark stays
+            if (e == T.Length && e > 0) e--;   // the last paragraph mark stays (text goes before it, as in Word)
             if (s > e) s = e;
             Doc.BeforeEdit(this);
             var baseF = BaseFormat(s, e).Clone();
