@@ -40,7 +40,8 @@ namespace milefen.Court.Client.Tests
 
         public NotesHearing() : this("1") { }
 
-        protected NotesHearing(string cloudSync)
+        /// <summary>template false: the host launches the hearing without one (templateUrl "").</summary>
+        protected NotesHearing(string cloudSync, bool template = true)
         {
             if (brokerStartedHere) ClientStartTests.Script("start.sh");
             // Mono's file dialogs start in the desktop folder and refuse to save when it is missing.
@@ -88,7 +89,7 @@ namespace milefen.Court.Client.Tests
                 {
                     operation = "processControl", controlType = 1, caseName = "(2026)笔001号",
                     caseData = new { xyId = CourtId, soundCardMac = "00-11-22" },
-                    templateUrl = $"http://127.0.0.1:{courtPort}/templates/{Uri.EscapeDataString("民事模板.docx")}"
+                    templateUrl = template ? $"http://127.0.0.1:{courtPort}/templates/{Uri.EscapeDataString("民事模板.docx")}" : ""
                 });
                 var bytes = Encoding.UTF8.GetBytes(launch);
                 stream.Write(bytes, 0, bytes.Length);
@@ -98,7 +99,7 @@ namespace milefen.Court.Client.Tests
                 Assert.Equal("success", (string)reply["status"]);
             }
             Notes = Path.Combine(app, "TempFile", "Notes", CourtId, "501_1", "Summary.docx");
-            Until(() => File.Exists(Notes) && Driver.Text().Contains("民事庭审笔录"), 30, "the host's template did not open as the notes");
+            Until(() => File.Exists(Notes) && Driver.Text().Contains(template ? "民事庭审笔录" : "\r"), 30, "the notes did not open");
         }
 
         public static void Until(Func<bool> done, int seconds, string failure)
@@ -550,6 +551,38 @@ namespace milefen.Court.Client.Tests
             Assert.NotNull(NotesHearing.Next(texts, snapshot("true0")));
             Assert.NotNull(NotesHearing.Next(texts, snapshot("true1")));
             hearing.Driver.Click("btnProjectionScreen");
+        }
+    }
+
+    /// <summary>Issue 24: the hearing the host launched without a template (templateUrl "").</summary>
+    public class NoTemplateHearing : TranscribeHearing
+    {
+        public NoTemplateHearing() : base(false) { }
+    }
+
+    [Collection("notes")]
+    public class NoTemplateTests
+    {
+        [Fact]
+        public void WithoutATemplateTheNotesAreAnEditableDocumentThatTakesSpeechAndTypingAndIsUploadedAtClose()
+        {
+            using (var hearing = new NoTemplateHearing())
+            {
+                var log = Path.Combine(hearing.Dir, "app", "Log", DateTime.Now.ToString("yyyy-MM-dd"), "System.log");
+                Assert.DoesNotContain("打开文件失败", ClientStartTests.ReadShared(log));
+                hearing.Transcribing();
+                hearing.Say("n-1", "没有模板时说的话。", 1, 100, 900);
+                NotesHearing.Until(() => hearing.Driver.Text().Contains("没有模板时说的话。"), 15, "the speech did not reach the notes");
+                hearing.Driver.Append("没有模板时打的字");
+                hearing.Driver.Click("btnCloseCourt");
+                hearing.Driver.Confirm();
+                var notes = Path.Combine(hearing.Dir, "court", "notes", "501");
+                Func<string, string, bool> uploaded = (type, file) => File.Exists(Path.Combine(notes, "uploads.json")) &&
+                    JArray.Parse(File.ReadAllText(Path.Combine(notes, "uploads.json"))).Any(u => (string)u["fields"]["notesType"] == type && (string)u["files"][0] == file);
+                NotesHearing.Until(() => uploaded("2", "Summary.docx") && uploaded("1", "Transform.rtf"), 30, "the notes were not uploaded at close");
+                var summary = NotesHearing.DocxText(Path.Combine(notes, "1", "Summary.docx"));
+                Assert.True(summary.Contains("没有模板时说的话。") && summary.Contains("没有模板时打的字"), summary);
+            }
         }
     }
 }

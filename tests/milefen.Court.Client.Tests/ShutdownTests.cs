@@ -35,6 +35,8 @@ namespace milefen.Court.Client.Tests
                 Assert.Equal(("success", "success"), ((string)(first["result"] ?? first["status"]), (string)(second["result"] ?? second["status"])));
                 var trialFile = Path.Combine(h.Dir, "TempFile", "trial.json");
                 Assert.True(File.Exists(trialFile));
+                // The notes open on a worker thread; the quit comes once they are open, as a user's would.
+                Assert.True(Until(() => h.Log("System").Contains("LoadFile,File Path:"), 30000), "the notes did not open");
                 h.Send(new { operation = "courtControl", controlType = 1 });
                 Assert.Equal("success", (string)h.Next(m => (string)m["action"] == "reply" && (string)m["msg"] == "开庭成功" || (string)m["result"] == "failed", 60)["result"]);
 
@@ -61,7 +63,7 @@ namespace milefen.Court.Client.Tests
                 var report = (JObject)JArray.Parse(File.ReadAllText(Path.Combine(h.Data, "stats", "analysis.json"))).Last["value"];
                 Assert.Equal(("1001", h.CourtId), ((string)report["caseInfoId"], (string)report["courtId"]));
                 var upload = JArray.Parse(File.ReadAllText(Path.Combine(h.Data, "notes", "1001", "uploads.json"))).Last;
-                Assert.Equal(("1", "Transform.rtf"), ((string)upload["fields"]["notesType"], (string)upload["files"][0]));
+                Assert.Equal(("2", "Summary.docx"), ((string)upload["fields"]["notesType"], (string)upload["files"][0]));
                 Assert.True(File.Exists(Path.Combine(h.Data, "notes", "1001", "1", "Transform.rtf")));
                 Assert.False(File.Exists(trialFile), "the trial was not cleared");
             }

@@ -181,7 +181,9 @@ namespace milefen.Court.Client.Tests
     /// <summary>The notes hearing with the court opened from the ribbon.</summary>
     public class TranscribeHearing : NotesHearing
     {
-        public TranscribeHearing()
+        public TranscribeHearing() : this(true) { }
+
+        protected TranscribeHearing(bool template) : base("1", template)
         {
             Driver.Click("btnOpenCourt");
             Until(() => Driver.Enabled("btnTransform"), 30, "the court did not open");

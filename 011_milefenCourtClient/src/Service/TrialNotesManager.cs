@@ -18,6 +18,7 @@ namespace milefen.Court.Client.Service
     public class TrialNotesManager
     {
         private static readonly string notesRoot = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TempFile", "Notes");
+        private static readonly string defaultTemplate = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TempFile", "Templates", "默认模板.docx");
         private static TrialNotesManager current;
         private readonly string folder;
 
@@ -41,15 +42,18 @@ namespace milefen.Court.Client.Service
 
         /// <summary>
         /// Makes the record (or the transcript) from a file or URL; without one, from the host's
-        /// template when there is one. Otherwise the document is created when it is first opened.
+        /// template, else the default template when the client has one, else as an empty document.
         /// </summary>
         public void CreateFile(TrialNotesType type, string sourcePath)
         {
             var target = type == TrialNotesType.Transform ? TransformFilePath : SummaryFilePath;
-            var source = string.IsNullOrEmpty(sourcePath) ? TemplateUrl : sourcePath;
+            var source = !string.IsNullOrEmpty(sourcePath) ? sourcePath : !string.IsNullOrEmpty(TemplateUrl) ? TemplateUrl : File.Exists(defaultTemplate) ? defaultTemplate : null;
             Directory.CreateDirectory(Path.GetDirectoryName(target));
             if (string.IsNullOrEmpty(source))
+            {
+                File.Create(target).Dispose();
                 return;
+            }
             if (Uri.TryCreate(source, UriKind.Absolute, out var uri) && !uri.IsFile)
             {
                 using (var client = new WebClient())
@@ -64,9 +68,8 @@ namespace milefen.Court.Client.Service
         /// <summary>The default template (TempFile/Templates/默认模板.docx) replaces the record.</summary>
         public void CopyDefaultFile()
         {
-            var template = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TempFile", "Templates", "默认模板.docx");
-            if (File.Exists(template))
-                File.Copy(template, SummaryFilePath, true);
+            if (File.Exists(defaultTemplate))
+                File.Copy(defaultTemplate, SummaryFilePath, true);
         }
 
         public string GetTempFile() => InFolder("Temp", "Summary" + Path.GetExtension(SummaryFilePath));
