@@ -35,8 +35,10 @@ namespace milefen.Court.Client.Tests
                 Assert.Equal(("success", "success"), ((string)(first["result"] ?? first["status"]), (string)(second["result"] ?? second["status"])));
                 var trialFile = Path.Combine(h.Dir, "TempFile", "trial.json");
                 Assert.True(File.Exists(trialFile));
-                // The notes open on a worker thread; the quit comes once they are open, as a user's would.
-                Assert.True(Until(() => h.Log("System").Contains("LoadFile,File Path:"), 30000), "the notes did not open");
+                // The notes open on a worker thread, which saves them last (the empty file becomes a package); the quit
+                // comes once they are open, as a user's would.
+                var notes = new FileInfo(Path.Combine(h.Dir, "TempFile", "Notes", h.CourtId, "1001_1", "Summary.docx"));
+                Assert.True(Until(() => { notes.Refresh(); return notes.Exists && notes.Length > 0; }, 30000), "the notes did not open");
                 h.Send(new { operation = "courtControl", controlType = 1 });
                 Assert.Equal("success", (string)h.Next(m => (string)m["action"] == "reply" && (string)m["msg"] == "开庭成功" || (string)m["result"] == "failed", 60)["result"]);
 
