@@ -4,6 +4,7 @@
 // the paths it knows, so clients connect to the root path "/".
 using System;
 using System.Net;
+using System.Threading;
 using SuperSocket.SocketBase;
 using WebSocketSharp;
 using WebSocketSharp.Server;
@@ -127,9 +128,10 @@ namespace SuperWebSocket
             behavior.SendData(part);
         }
 
+        /// <summary>Starts the close and returns; SessionClosed is raised once it is done, as a socket's close is reported after it happens.</summary>
         public void Close()
         {
-            behavior.CloseSession();
+            ThreadPool.QueueUserWorkItem(_ => behavior.CloseSession());
         }
     }
 }

@@ -146,7 +146,7 @@ namespace milefen.Court.Client.Tests
             public const string CaseNo = "（2026）测民初1001号";
             public string Data => Path.Combine(Dir, "court");
             public readonly Process Client;
-            public readonly int ListenPort;
+            public readonly int ListenPort, WsPort;
             private readonly CourtServer.Server court;
             private readonly TcpClient tcp;
             private readonly bool brokerStartedHere;
@@ -160,7 +160,7 @@ namespace milefen.Court.Client.Tests
             /// <summary>ribbon: the client runs in an application domain of this process, so that the test can click its ribbon.</summary>
             public Hearing(bool ribbon = false)
             {
-                int listenPort = ListenPort = FreePort(), wsPort = FreePort(), courtPort = FreePort();
+                int listenPort = ListenPort = FreePort(), wsPort = WsPort = FreePort(), courtPort = FreePort();
                 Directory.CreateDirectory(Path.Combine(Data, "cases"));
                 File.WriteAllText(Path.Combine(Data, "cases", "1001.json"), new JObject { ["caseInfoId"] = "1001", ["caseNo"] = CaseNo }.ToString());
                 brokerStartedHere = !Answers(61613);

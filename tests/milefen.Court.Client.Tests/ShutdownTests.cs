@@ -49,10 +49,16 @@ namespace milefen.Court.Client.Tests
                     var heard = new System.Collections.Concurrent.BlockingCollection<string>();
                     session.CreateConsumer(SessionUtil.GetDestination(session, "topic://" + h.CourtId)).Listener += m => heard.Add(((ITextMessage)m).Text);
                     connection.Start();
+                    // A host on the WebSocket port as well (issue 26): its connection is closed at the quit.
+                    var wsClosed = new ManualResetEventSlim();
+                    var ws = new WebSocketSharp.WebSocket($"ws://127.0.0.1:{h.WsPort}/");
+                    ws.OnClose += (s, e) => wsClosed.Set();
+                    ws.Connect();
 
                     h.Send(new { operation = "processControl", controlType = 2 });
                     Assert.True(h.Client.WaitForExit(60000), "the client did not end");
                     Assert.Equal(0, h.Client.ExitCode);
+                    Assert.True(wsClosed.Wait(10000), "the WebSocket host's connection was not closed");
                     string closed = null;
                     while (closed == null && heard.TryTake(out var text, 5000))
                         if (text.Contains("\"Control\"")) closed = text;
