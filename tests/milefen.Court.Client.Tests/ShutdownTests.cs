@@ -34,6 +34,10 @@ namespace milefen.Court.Client.Tests
                 Assert.Equal(("success", "success"), ((string)(first["result"] ?? first["status"]), (string)(second["result"] ?? second["status"])));
                 var trialFile = Path.Combine(h.Dir, "TempFile", "trial.json");
                 Assert.True(File.Exists(trialFile));
+                // The notes open on a worker thread, which saves them last (the empty file becomes a package); the quit
+                // comes once they are open, as a user's would.
+                var notes = new FileInfo(Path.Combine(h.Dir, "TempFile", "Notes", h.CourtId, "1001_1", "Summary.docx"));
+                Assert.True(Until(() => { notes.Refresh(); return notes.Exists && notes.Length > 0; }, 30000), "the notes did not open");
                 h.Send(new { operation = "courtControl", controlType = 1 });
                 Assert.Equal("success", (string)h.Next(m => (string)m["action"] == "reply" && (string)m["msg"] == "开庭成功" || (string)m["result"] == "failed", 60)["result"]);
 
@@ -44,10 +48,16 @@ namespace milefen.Court.Client.Tests
                     var heard = new System.Collections.Concurrent.BlockingCollection<string>();
                     session.CreateConsumer(SessionUtil.GetDestination(session, "topic://" + h.CourtId)).Listener += m => heard.Add(((ITextMessage)m).Text);
                     connection.Start();
+                    // A host on the WebSocket port as well (issue 26): its connection is closed at the quit.
+                    var wsClosed = new ManualResetEventSlim();
+                    var ws = new WebSocketSharp.WebSocket($"ws://127.0.0.1:{h.WsPort}/");
+                    ws.OnClose += (s, e) => wsClosed.Set();
+                    ws.Connect();
 
                     h.Send(new { operation = "processControl", controlType = 2 });
                     Assert.True(h.Client.WaitForExit(60000), "the client did not end");
                     Assert.Equal(0, h.Client.ExitCode);
+                    Assert.True(wsClosed.Wait(10000), "the WebSocket host's connection was not closed");
                     string closed = null;
                     while (closed == null && heard.TryTake(out var text, 5000))
                         if (text.Contains("\"Control\"")) closed = text;
@@ -60,7 +70,7 @@ namespace milefen.Court.Client.Tests
                 var report = (JObject)JArray.Parse(File.ReadAllText(Path.Combine(h.Data, "stats", "analysis.json"))).Last["value"];
                 Assert.Equal(("1001", h.CourtId), ((string)report["caseInfoId"], (string)report["courtId"]));
                 var upload = JArray.Parse(File.ReadAllText(Path.Combine(h.Data, "notes", "1001", "uploads.json"))).Last;
-                Assert.Equal(("1", "Transform.rtf"), ((string)upload["fields"]["notesType"], (string)upload["files"][0]));
+                Assert.Equal(("2", "Summary.docx"), ((string)upload["fields"]["notesType"], (string)upload["files"][0]));
                 Assert.True(File.Exists(Path.Combine(h.Data, "notes", "1001", "1", "Transform.rtf")));
                 Assert.False(File.Exists(trialFile), "the trial was not cleared");
             }

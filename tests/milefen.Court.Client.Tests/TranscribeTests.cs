@@ -183,8 +183,8 @@ namespace milefen.Court.Client.Tests
     {
         public TranscribeHearing() : this("false") { }
 
-        /// <summary>wordPaging: the client's WordPaging setting.</summary>
-        protected TranscribeHearing(string wordPaging) : base("1", wordPaging)
+        /// <summary>wordPaging: the client's WordPaging setting; template false: launched without one.</summary>
+        protected TranscribeHearing(string wordPaging, bool template = true) : base("1", wordPaging, template)
         {
             Driver.Click("btnOpenCourt");
             Until(() => Driver.Enabled("btnTransform"), 30, "the court did not open");
