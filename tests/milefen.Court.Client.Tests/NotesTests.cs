@@ -601,7 +601,7 @@ namespace milefen.Court.Client.Tests
                 var notes = Path.Combine(hearing.Dir, "court", "notes", "501");
                 Func<string, string, bool> uploaded = (type, file) => File.Exists(Path.Combine(notes, "uploads.json")) &&
                     JArray.Parse(File.ReadAllText(Path.Combine(notes, "uploads.json"))).Any(u => (string)u["fields"]["notesType"] == type && (string)u["files"][0] == file);
-                NotesHearing.Until(() => uploaded("2", "Summary.docx") && uploaded("1", "Transform.rtf"), 30, "the notes were not uploaded at close");
+                NotesHearing.Until(() => uploaded("2", "Summary.docx") && uploaded("1", "upload_Transform.rtf"), 30, "the notes were not uploaded at close");
                 var summary = NotesHearing.DocxText(Path.Combine(notes, "1", "Summary.docx"));
                 Assert.True(summary.Contains("没有模板时说的话。") && summary.Contains("没有模板时打的字"), summary);
             }
