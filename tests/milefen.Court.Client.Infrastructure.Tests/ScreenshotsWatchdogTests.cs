@@ -15,7 +15,9 @@ namespace milefen.Court.Client.Infrastructure.Tests
 {
     public class ScreenshotsWatchdogTests
     {
-        private static Process[] Running() => Process.GetProcessesByName("ralraTec_Screenshots");
+        /// <summary>The copies started from this test's folder (by their command line), no others of the machine.</summary>
+        private static Process[] Running() => Process.GetProcessesByName("ralraTec_Screenshots")
+            .Where(p => { try { return File.ReadAllText($"/proc/{p.Id}/cmdline").Contains(AppDomain.CurrentDomain.BaseDirectory); } catch (IOException) { return false; } }).ToArray();
 
         private static void WaitFor(Func<bool> condition, string what)
         {
@@ -75,8 +77,7 @@ namespace milefen.Court.Client.Infrastructure.Tests
             }
             finally
             {
-                // Only the copies this test started, from its own folder.
-                foreach (var p in Running().Where(p => File.ReadAllText($"/proc/{p.Id}/cmdline").Contains(AppDomain.CurrentDomain.BaseDirectory))) p.Kill();
+                foreach (var p in Running()) p.Kill();
             }
         }
     }
