@@ -44,10 +44,9 @@ namespace milefen.Court.Client.Tests
         protected NotesHearing(string cloudSync, string wordPaging = "false", bool template = true)
         {
             if (brokerStartedHere) ClientStartTests.Script("start.sh");
-            // Mono's file dialogs start in the desktop folder and refuse to save when it is missing: one for the
-            // whole run, which no fixture deletes.
+            // Mono's file dialogs start in the desktop folder and refuse to save when it is missing.
             Directory.CreateDirectory(Dir);
-            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Desktop")).FullName);
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Dir);
             int courtPort = ClientStartTests.FreePort(), listenPort = ClientStartTests.FreePort();
             var data = Path.Combine(Dir, "court");
             Directory.CreateDirectory(Path.Combine(data, "cases"));
@@ -355,11 +354,13 @@ namespace milefen.Court.Client.Tests
         public void SaveWritesTheNotesFileAndAutosaveKeepsTheirXml()
         {
             var memory = Path.Combine(Path.GetDirectoryName(hearing.Notes), "Memory", "Summary.xml");
-            NotesHearing.Until(() => File.Exists(memory) && File.ReadAllText(memory).Contains("庭审笔录"), 30, "no autosave");
+            // The files are read while the client may be writing them: a read that fails is tried again.
+            Func<Func<bool>, Func<bool>> tried = read => () => { try { return read(); } catch (Exception) { return false; } };
+            NotesHearing.Until(tried(() => File.Exists(memory) && File.ReadAllText(memory).Contains("庭审笔录")), 30, "no autosave");
             var text = "保存" + Guid.NewGuid().ToString("N");
             hearing.Driver.Append(text);
             hearing.Driver.Click("btnSave");
-            NotesHearing.Until(() => NotesHearing.DocxText(hearing.Notes).Contains(text), 20, "the notes file was not saved");
+            NotesHearing.Until(tried(() => NotesHearing.DocxText(hearing.Notes).Contains(text)), 20, "the notes file was not saved");
         }
 
         [Fact]

@@ -142,6 +142,7 @@ namespace milefen.Court.Client.Tests
             readonly bool brokerStartedHere = !Answers(61613);
             readonly CourtServer.Server court;
             readonly AppDomain client;
+            readonly string previous;
 
             public Hearing()
             {
@@ -160,6 +161,8 @@ namespace milefen.Court.Client.Tests
                 // With the pad SDK's native stand-in, which PrinoTro.dll.config maps.
                 foreach (var so in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.so"))
                     File.Copy(so, Path.Combine(Dir, Path.GetFileName(so)), true);
+                // The process's current folder, where the later fixtures' file dialogs start, is given back at the end.
+                previous = Environment.CurrentDirectory;
                 Environment.CurrentDirectory = Dir;
                 client = AppDomain.CreateDomain("client", null, new AppDomainSetup { ApplicationBase = Dir, ConfigurationFile = Path.Combine(Dir, "milefen.Court.Client.exe.config") });
                 var main = new Thread(() => client.ExecuteAssembly(Path.Combine(Dir, "milefen.Court.Client.exe"))) { IsBackground = true };
@@ -208,6 +211,7 @@ namespace milefen.Court.Client.Tests
             {
                 try { Call(nameof(Driver.Quit)); } catch (Exception) { }
                 EndProcessesIn(Dir);
+                Environment.CurrentDirectory = previous;
                 court.Stop();
                 if (brokerStartedHere) Script("stop.sh");
                 try { Directory.Delete(Dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
