@@ -59,7 +59,7 @@ namespace milefen.Court.Client.Tests
                     var handle = read();
                     Assert.Equal("getWindowHandle", (string)handle["functionName"]);
                     Assert.True(long.Parse((string)handle["msg"]["windowHandle"]) != 0);
-                    Assert.Empty(Screenshots(dir)); // CloudSync "0": no screenshots program
+                    Assert.Empty(ProcessesOf(Path.Combine(dir, "ralraTec_Screenshots"))); // CloudSync "0": no screenshots program
 
                     // The WebSocket side of the host channel greets with the service state.
                     var greetings = new BlockingCollection<string>();
@@ -123,11 +123,12 @@ namespace milefen.Court.Client.Tests
                     Setting(Path.Combine(dir, "milefen.Court.Client.exe.config"), "CloudSync", "1");
                     Setting(Path.Combine(dir, "ralraTec_Screenshots.exe.config"), "ListenPort", shotsPort.ToString());
                 });
+                Func<int[]> shots = () => ProcessesOf(Path.Combine(dir, "ralraTec_Screenshots"));
                 Func<Func<bool>, bool> until = done => { for (var d = DateTime.Now.AddSeconds(60); !done() && DateTime.Now < d;) Thread.Sleep(200); return done(); };
-                Assert.True(until(() => Screenshots(dir).Length == 2), "the client did not start the screenshots program's two processes");
-                var first = Screenshots(dir);
+                Assert.True(until(() => shots().Length == 2), "the client did not start the screenshots program's two processes");
+                var first = shots();
                 Process.GetProcessById(first[0]).Kill();
-                Assert.True(until(() => Screenshots(dir).Length == 2 && !Screenshots(dir).Intersect(first).Any()), "the watchdog did not start it again");
+                Assert.True(until(() => shots().Length == 2 && !shots().Intersect(first).Any()), "the watchdog did not start it again");
 
                 Func<int, string, TcpClient> send = (port, text) =>
                 {
@@ -147,7 +148,7 @@ namespace milefen.Court.Client.Tests
 
                 send(listenPort, "{\"operation\":\"processControl\",\"controlType\":2}").Dispose();
                 Assert.True(client.WaitForExit(30000), "the client did not end after the host's quit");
-                Assert.True(until(() => Screenshots(dir).Length == 0), "the screenshots program outlived the client");
+                Assert.True(until(() => shots().Length == 0), "the screenshots program outlived the client");
             }
             finally
             {
@@ -158,10 +159,6 @@ namespace milefen.Court.Client.Tests
             }
         }
 
-        /// <summary>The pids of the screenshots program's processes started from this folder (by their command line).</summary>
-        private static int[] Screenshots(string dir) => Directory.GetDirectories("/proc").Select(p => Path.GetFileName(p)).Where(p => p.All(char.IsDigit))
-            .Where(p => { try { return File.ReadAllText($"/proc/{p}/cmdline").StartsWith(Path.Combine(dir, "ralraTec_Screenshots") + "\0"); } catch (IOException) { return false; } })
-            .Select(int.Parse).ToArray();
 
         private static void Setting(string config, string key, string value)
         {
@@ -207,16 +204,16 @@ namespace milefen.Court.Client.Tests
             return process;
         }
 
+        /// <summary>The ids of the processes whose command line names the path (programs started from a folder), the test host left out.</summary>
+        internal static int[] ProcessesOf(string path) => Directory.GetDirectories("/proc").Select(Path.GetFileName).Where(p => p.All(char.IsDigit)).Select(int.Parse)
+            .Where(pid => { try { return pid != Process.GetCurrentProcess().Id && File.ReadAllText($"/proc/{pid}/cmdline").Contains(path); } catch (IOException) { return false; } })
+            .ToArray();
+
         /// <summary>Ends, by their ids, the processes started from the folder (the client, its log-upload helper, the screenshots program).</summary>
         internal static void EndProcessesIn(string dir)
         {
-            foreach (var proc in Directory.GetDirectories("/proc"))
-            {
-                string cmdline;
-                try { cmdline = File.ReadAllText(Path.Combine(proc, "cmdline")); } catch (Exception) { continue; }
-                if (!cmdline.Contains(dir) || !int.TryParse(Path.GetFileName(proc), out var pid) || pid == Process.GetCurrentProcess().Id) continue;
+            foreach (var pid in ProcessesOf(dir))
                 try { Process.GetProcessById(pid).Kill(); } catch (Exception) { }
-            }
         }
 
         internal static string ReadShared(string path)

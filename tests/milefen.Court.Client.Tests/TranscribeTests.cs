@@ -372,7 +372,7 @@ namespace milefen.Court.Client.Tests
                     .LastOrDefault(u => (string)u["fields"]["notesType"] == "1") is JToken t
                     ? Regex.Replace(File.ReadAllText(Path.Combine(notes, "1", (string)t["files"][0])), @"\\u(-?\d+)\?", m => ((char)(short)int.Parse(m.Groups[1].Value)).ToString()) : "";
                 NotesHearing.Until(() => new[] { "现在开庭。", plaintiff, "被告是否答辩？" }.All(full().Contains), 30, "the full transcript was not uploaded whole");
-                Assert.Empty(WordPagingTests.WordToHtml()); // WordPaging is "false"
+                Assert.Empty(WordPagingTests.WordToHtml(hearing)); // WordPaging is "false"
             }
         }
     }
@@ -383,38 +383,27 @@ namespace milefen.Court.Client.Tests
     {
         private class PagingHearing : TranscribeHearing { public PagingHearing() : base("true") { } }
 
-        /// <summary>The pids of this process's children that run WordToHtml (the client runs in a domain of this process).</summary>
-        internal static int[] WordToHtml() => Directory.GetDirectories("/proc").Select(Path.GetFileName).Where(d => d.All(char.IsDigit)).Where(d =>
-        {
-            try { return File.ReadAllText($"/proc/{d}/stat").Split(')').Last().Split(' ')[2] == Process.GetCurrentProcess().Id.ToString() && File.ReadAllText($"/proc/{d}/cmdline").Contains("WordToHtml"); }
-            catch (IOException) { return false; }
-        }).Select(int.Parse).ToArray();
+        /// <summary>The ids of the WordToHtml processes the hearing's client started from beside it.</summary>
+        internal static int[] WordToHtml(NotesHearing hearing) => ClientStartTests.ProcessesOf(Path.Combine(hearing.Dir, "app", "milefen.Court.Client.WordToHtml.exe"));
 
         [Fact]
         public void WithWordPagingTheCloseUploadsEachPageOfTheRecordWithTheOpeningMarksOnIt()
         {
             using (var hearing = new PagingHearing())
             {
-                try
-                {
-                    hearing.Transcribing();
-                    TranscribeTests.Speak(hearing.Dir, hearing.CourtId, "say 1 现在开庭。", "mark 1", "say 2 原告请求判令被告还款五万元。", "mark 2");
-                    NotesHearing.Until(() => hearing.Driver.OpeningMarks().Length == 2 && hearing.Driver.Text().Contains("还款五万元"), 20, "the opening marks were not kept");
-                    hearing.Driver.Append("\f第二页");
-                    hearing.Driver.Click("btnCloseCourt");
-                    hearing.Driver.Confirm();
-                    var pages = Path.Combine(hearing.Dir, "court", "pages", "501", "1");
-                    NotesHearing.Until(() => File.Exists(Path.Combine(pages, "2.marks.json")), 60, "the pages were not uploaded");
-                    Assert.Contains("原告请求判令被告还款五万元。", File.ReadAllText(Path.Combine(pages, "1.html")));
-                    Assert.Contains("第二页", File.ReadAllText(Path.Combine(pages, "2.html")));
-                    Assert.Equal(new[] { "1@1", "2@3" }, JArray.Parse(File.ReadAllText(Path.Combine(pages, "1.marks.json"))).Select(m => m["mark"] + "@" + m["beginTime"]).OrderBy(m => m));
-                    Assert.Empty(JArray.Parse(File.ReadAllText(Path.Combine(pages, "2.marks.json"))));
-                    NotesHearing.Until(() => WordToHtml().Length == 0, 20, "WordToHtml did not end");
-                }
-                finally
-                {
-                    foreach (var pid in WordToHtml()) Process.GetProcessById(pid).Kill();
-                }
+                hearing.Transcribing();
+                TranscribeTests.Speak(hearing.Dir, hearing.CourtId, "say 1 现在开庭。", "mark 1", "say 2 原告请求判令被告还款五万元。", "mark 2");
+                NotesHearing.Until(() => hearing.Driver.OpeningMarks().Length == 2 && hearing.Driver.Text().Contains("还款五万元"), 20, "the opening marks were not kept");
+                hearing.Driver.Append("\f第二页");
+                hearing.Driver.Click("btnCloseCourt");
+                hearing.Driver.Confirm();
+                var pages = Path.Combine(hearing.Dir, "court", "pages", "501", "1");
+                NotesHearing.Until(() => File.Exists(Path.Combine(pages, "2.marks.json")), 60, "the pages were not uploaded");
+                Assert.Contains("原告请求判令被告还款五万元。", File.ReadAllText(Path.Combine(pages, "1.html")));
+                Assert.Contains("第二页", File.ReadAllText(Path.Combine(pages, "2.html")));
+                Assert.Equal(new[] { "1@1", "2@3" }, JArray.Parse(File.ReadAllText(Path.Combine(pages, "1.marks.json"))).Select(m => m["mark"] + "@" + m["beginTime"]).OrderBy(m => m));
+                Assert.Empty(JArray.Parse(File.ReadAllText(Path.Combine(pages, "2.marks.json"))));
+                NotesHearing.Until(() => WordToHtml(hearing).Length == 0, 20, "WordToHtml did not end");
             }
         }
     }
