@@ -59,8 +59,9 @@ namespace AddInUI.Study
             HttpResponse res = await AddInUI.provider.EngineStudyProvider.Instance.getStatus(Url, MyAuthor);
             if(res.type==HttpResponse.Type.NETWORK)
             {
-                
+                checkStatus.Stop();
                 await this.ShowMessageAsync("自学习服务", res.message);
+                checkStatus.Start();
             }else{
 
                 JObject obj=JsonConvert.DeserializeObject<JObject>(res.message);
