@@ -126,11 +126,18 @@ namespace PrinoTro
                 if (soundPlayer != null)
                 {
                     // PlaySync blocks until the clip ends, so it runs on its own thread to keep
-                    // the caller from waiting. Errors raised inside this thread are not caught by
-                    // the surrounding try.
+                    // the caller from waiting. Errors raised inside this thread are logged there.
+                    SoundPlayer player = soundPlayer;
                     Thread thread = new Thread(delegate()
                     {
-                        soundPlayer.PlaySync();
+                        try
+                        {
+                            player.PlaySync();
+                        }
+                        catch (Exception ex)
+                        {
+                            LogHelper.Error(typeof(PlayAudioHelper).FullName, "播放指纹采集完成提示音异常", ex);
+                        }
                     });
                     thread.Start();
                 }
