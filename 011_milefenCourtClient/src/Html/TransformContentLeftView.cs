@@ -139,9 +139,9 @@ namespace milefen.Court.Client.Html
             };
             fluent.ViewModel.ShowPlayAudio += (s2, e2) =>
             {
-                // The bookmark index is rebuilt off the UI thread whenever the player opens, which
-                // means DicBooKMark is replaced as a whole rather than edited in place.
-                Task.Factory.StartNew(() =>
+                // The bookmark index is rebuilt on the control's UI thread whenever the player opens,
+                // and DicBooKMark is replaced as a whole rather than edited in place.
+                richEditControl1.BeginInvoke(new MethodInvoker(() =>
                 {
                     try
                     { 
@@ -153,7 +153,7 @@ namespace milefen.Court.Client.Html
                          
                     }
                     
-                });
+                }));
             };
         }
 
