@@ -672,6 +672,12 @@ namespace milefen.Court.Client
                         File.Copy(trialNotesManager.TransformFilePath, transformPath, true);
                         byte[] transformBytes = System.IO.File.ReadAllBytes(transformPath);
                         string recordSource = Convert.ToBase64String(transformBytes);
+                        double ct = 0;
+                        TimeSpan courtTimeTimeSpan;
+                        if (TimeSpan.TryParse(courtTime, out courtTimeTimeSpan))
+                        {
+                            ct = courtTimeTimeSpan.TotalMinutes;
+                        }
 
                         var fileMsg = new
                         {
@@ -680,7 +686,7 @@ namespace milefen.Court.Client
                             recordContent = recordSource,
                             result = recordResult,
                             totalWords = cz?.TotalWords,
-                            courtTime = TimeSpan.Parse(courtTime).TotalMinutes,
+                            courtTime = ct,
                             fileType = Path.GetExtension(path)
                         };
                         SendReplyMessage(JsonConvert.SerializeObject(fileMsg));
