@@ -89,6 +89,7 @@ namespace milefen.Court.Client
                     // pending interim range.
                     DocumentRange range = richEditControl1.Document.Range;
                     richEditControl1.Document.Delete(range);
+                    pgsRange = null;
                 }, Properties.Resources.clear));
             };
 
