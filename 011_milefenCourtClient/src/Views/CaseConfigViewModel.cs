@@ -434,7 +434,7 @@ namespace milefen.Court.Client.Views
             {
                 foreach (var audio in audios)
                 {
-                    using (FileStream srcFile = new FileStream(audio, FileMode.Open))
+                    using (FileStream srcFile = new FileStream(audio, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         while (true)
                         {
