@@ -363,6 +363,7 @@ namespace milefen.Court.Client.Views
                 {
                     var errorObj = re["error"].Value<JToken>();
                     string message = errorObj["message"].Value<string>();
+                    EventAggregator.Notify(new NotificationMessage() { Text = message });
                     errorObj = null;
                     message = null;
                 }
