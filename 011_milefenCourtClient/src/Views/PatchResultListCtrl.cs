@@ -166,6 +166,7 @@ namespace milefen.Court.Client.Views
         {
             if (e.KeyCode == Keys.Escape)
             {
+                textEdit1.Text = DataList[index];
                 HideTextEdit();
             }
             else if (e.KeyCode == Keys.Enter)
