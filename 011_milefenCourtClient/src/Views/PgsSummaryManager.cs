@@ -190,7 +190,7 @@ namespace milefen.Court.Client.Views
                             // The space was inserted at the old start, so the partial text moved
                             // one position right; the range is rebuilt to cover the same
                             // characters.
-                            pgsRange = documentManager.GetRange(pgsRange.Start + 1, pgsRange.End);
+                            pgsRange = documentManager.GetRange(tranformStart + 1, transformEnd + 1);
                             if (start < tranformStart)
                             {
                                 var selRang = documentManager.GetRange(start, tranformStart);
