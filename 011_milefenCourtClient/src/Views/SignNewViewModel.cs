@@ -118,11 +118,13 @@ namespace milefen.Court.Client.Views
                     // in place and leaves Position at the end; Image.FromStream reads the data
                     // regardless of the current position.
                     outputMemoryStream.Write(infoBytes, 0, infoBytes.Length);
-                    // GDI+ needs the source stream to stay open for the life of the Image, yet the
-                    // using block disposes it on return, so later drawing or saving of this Image
-                    // can fail.
-                    Image stringImage = Image.FromStream(outputMemoryStream);
-                    return stringImage;
+                    // GDI+ needs the source stream to stay open for the life of the Image, so the
+                    // decoded image is copied into a new Bitmap that does not depend on the stream.
+                    using (Image sourceImage = Image.FromStream(outputMemoryStream))
+                    {
+                        Image stringImage = new Bitmap(sourceImage);
+                        return stringImage;
+                    }
                 }
             }
             catch (Exception e)
