@@ -7,6 +7,10 @@ namespace milefen.Court.Client.Office.Controls
         protected override void OnControlPropertyChanged()
         {
             base.OnControlPropertyChanged();
+            if (this.WordControl == null)
+            {
+                return;
+            }
             // Any alignment other than right clears the mark.
             this.WordControl.WordSelectionManager.ParagraphChanged += (s, e) =>
             {
