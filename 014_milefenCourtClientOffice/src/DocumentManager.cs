@@ -848,11 +848,18 @@ namespace milefen.Court.Client.Office
                       Next
 
                  End Sub");
-                com.CodeModule.AddFromString(content);
-                app.Run("SavePagesToMultipleHTMLFiles", missing, missing, missing, missing, missing,
-                    missing, missing, missing, missing, missing, missing, missing, missing, missing, missing,
-                    missing, missing, missing, missing, missing, missing, missing, missing, missing,
-                    missing, missing, missing, missing);
+                try
+                {
+                    com.CodeModule.AddFromString(content);
+                    app.Run("SavePagesToMultipleHTMLFiles", missing, missing, missing, missing, missing,
+                        missing, missing, missing, missing, missing, missing, missing, missing, missing, missing,
+                        missing, missing, missing, missing, missing, missing, missing, missing, missing,
+                        missing, missing, missing, missing);
+                }
+                finally
+                {
+                    document.VBProject.VBComponents.Remove(com);
+                }
             }
             catch (COMException ex)
             {
@@ -1332,7 +1339,7 @@ namespace milefen.Court.Client.Office
 
         public void ClearBookMark()
         {
-            foreach (Bookmark bookmark in document.Bookmarks)
+            foreach (Bookmark bookmark in document.Bookmarks.Cast<Bookmark>().ToList())
             {
                 bookmark.Delete();
             }
@@ -1948,16 +1955,17 @@ namespace milefen.Court.Client.Office
             length = 0;
             if (document == null) return offset;
             int startIndex = document.Paragraphs[countp].Range.Start;
+            int endIndex = document.Paragraphs[countp].Range.End;
             foreach (Comment comment in document.Comments)
             {
                 // offset counts the comments that end at or before start. length counts the
-                // comments whose scope spans start. Both only count comments whose scope contains
-                // exactly countp paragraphs.
-                if (comment.Scope.Paragraphs.Count == countp && comment.Scope.End - startIndex <= start)
+                // comments whose scope spans start. Both only count comments whose scope starts
+                // in paragraph countp.
+                if (comment.Scope.Start >= startIndex && comment.Scope.Start < endIndex && comment.Scope.End - startIndex <= start)
                 {
                     offset++;
                 }
-                if (comment.Scope.Paragraphs.Count == countp && comment.Scope.Start - startIndex <= start && comment.Scope.End - startIndex >= start)
+                if (comment.Scope.Start >= startIndex && comment.Scope.Start < endIndex && comment.Scope.Start - startIndex <= start && comment.Scope.End - startIndex >= start)
                 {
                     length = length + 1;
                 }

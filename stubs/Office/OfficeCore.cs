@@ -121,7 +121,7 @@ namespace Microsoft.Vbe.Interop
     public interface VBProject { VBComponents VBComponents { get; } }
 
     [ComImport, Guid("6D5E0003-0000-4000-8000-00000000C002")]
-    public interface VBComponents { VBComponent Add(vbext_ComponentType ComponentType); }
+    public interface VBComponents { VBComponent Add(vbext_ComponentType ComponentType); void Remove(VBComponent VBComponent); }
 
     [ComImport, Guid("6D5E0003-0000-4000-8000-00000000C003")]
     public interface VBComponent { CodeModule CodeModule { get; } }

@@ -174,6 +174,18 @@ namespace milefen.Court.Client.Office.Tests
             Assert.Equal("黑体", name.EditValue);
         }
 
+        /// <summary>The comments before and across a position are counted in that position's paragraph.</summary>
+        [Fact]
+        public void CommentOffset_CountsTheCommentsInTheGivenParagraph()
+        {
+            NewNotes("第一段\r原告：陈述。");
+            Dm.AddComment(1, 1, 2, "首段", "书记员");
+            Dm.AddComment(2, 1, 2, "核实", "书记员");
+            Dm.AddComment(2, 4, 3, "跨过", "书记员");
+            Assert.Equal(1, Dm.CommentOffset(2, 5, out var length));
+            Assert.Equal(1, length);
+        }
+
         [Fact]
         public void Job5_CommentsHeaderFooterFieldsUndoRedoAndFind()
         {
