@@ -393,17 +393,35 @@ namespace milefen.Court.Client.Office
                 Documents docs = app.Documents;
                
                 Document doc = null;
-                doc = docs.Open(docPath,System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing,System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing);
-                CreateThumbnail(thumbnailPath, app, handler);
-                // Any throw before this point skips Close and Quit and leaves that instance
-                // running.
-                doc.Close();
-                app.Application.Quit(false, System.Type.Missing, System.Type.Missing);
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(app);
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(doc);
-                doc = null;
-                app = null;
-                System.GC.Collect();
+                try
+                {
+                    doc = docs.Open(docPath,System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing,System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing);
+                    CreateThumbnail(thumbnailPath, app, handler);
+                }
+                finally
+                {
+                    // Close and Quit run even when opening or copying throws, so that instance
+                    // does not keep running.
+                    if (doc != null)
+                    {
+                        try
+                        {
+                            doc.Close();
+                        }
+                        catch
+                        {
+                        }
+                    }
+                    app.Application.Quit(false, System.Type.Missing, System.Type.Missing);
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(app);
+                    if (doc != null)
+                    {
+                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(doc);
+                    }
+                    doc = null;
+                    app = null;
+                    System.GC.Collect();
+                }
             }
             catch
             {
