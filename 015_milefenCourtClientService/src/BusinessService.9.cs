@@ -23,7 +23,7 @@ namespace milefen.Court.Client.Service
         /// <returns></returns>
         public async Task<DossierUploadResultInfo> UploadDossierMaterialAsync(string caseInfoId, string[] files)
         {
-            // Stays null when the upload or any failure other than a JSON parse error occurs, so
+            // Stays null when the upload or any failure, including a JSON parse error, occurs, so
             // callers must check for null.
             DossierUploadResultInfo resultInfo = null;
             try
@@ -35,9 +35,8 @@ namespace milefen.Court.Client.Service
             }
             catch (JsonReaderException ex)
             {
-                // A reply that is not valid JSON still yields a result with an empty failed list,
-                // unlike other exceptions, which leave the result null.
-                resultInfo = new DossierUploadResultInfo { failed = new List<UploadErrorInfo>() };
+                // A reply that is not valid JSON leaves the result null, like other exceptions.
+                resultInfo = null;
             }
             catch (Exception ex)
             {
