@@ -24,7 +24,7 @@ namespace milefen.Court.Client.Service.Entity
             try
             {
                 // "courtType" must convert to ControlCourtType, or the parse fails.
-                cm.CourtType = json.Value<ControlCourtType>("courtType");
+                cm.CourtType = (ControlCourtType)json.Value<int>("courtType");
                 cm.CaseNo = json.Value<string>("caseNo");
                 cm.CourtId = json.Value<string>("courtId");
                 return true;
