@@ -25,7 +25,7 @@ namespace milefen.Court.Client.Service.Entity
             {
                 // The enum is converted from the JSON value; a missing or unconvertible value
                 // throws, and parsing returns false.
-                dm.DrawType = json.Value<DrawType>("DrawType");
+                dm.DrawType = json["DrawType"].ToObject<DrawType>();
                 dm.IsOpen = json.Value<bool>("IsOpen");
                 return true;
             }
