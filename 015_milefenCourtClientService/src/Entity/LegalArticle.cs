@@ -143,10 +143,9 @@ namespace milefen.Court.Client.Service.Entity
                 if (legalBackGround != value)
                 {
                     legalBackGround = value;
-                    // The name passed here is the field name, not the property name
-                    // "LegalBackGround", so bindings that listen by property name are not
-                    // notified.
-                    RaisePropertyChanged("legalBackGround");
+                    // The name passed here is the property name "LegalBackGround", so bindings
+                    // that listen by property name are notified.
+                    RaisePropertyChanged("LegalBackGround");
                 }
             }
         }
@@ -160,8 +159,8 @@ namespace milefen.Court.Client.Service.Entity
                 if (legalBorderColor != value)
                 {
                     legalBorderColor = value;
-                    // The field name is passed here as well, not "LegalBorderColor".
-                    RaisePropertyChanged("legalBorderColor");
+                    // The property name "LegalBorderColor" is passed here as well.
+                    RaisePropertyChanged("LegalBorderColor");
                 }
             }
         }
