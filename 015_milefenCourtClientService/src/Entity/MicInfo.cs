@@ -41,6 +41,8 @@ namespace milefen.Court.Client.Service.Entity
         /// </summary>
         public static bool operator ==(MicInfo mic1, MicInfo mic2)
         {
+            if (ReferenceEquals(mic1, null) || ReferenceEquals(mic2, null))
+                return ReferenceEquals(mic1, mic2);
             if (mic1.MicId == mic2.MicId && mic1.MicLanguageType == mic2.MicLanguageType &&  mic1.MicName == mic2.MicName && mic1.MicState == mic2.MicState)
                 return true;
             else
@@ -49,6 +51,8 @@ namespace milefen.Court.Client.Service.Entity
 
         public static bool operator !=(MicInfo mic1, MicInfo mic2)
         {
+            if (ReferenceEquals(mic1, null) || ReferenceEquals(mic2, null))
+                return !ReferenceEquals(mic1, mic2);
             if (mic1.MicId == mic2.MicId && mic1.MicLanguageType == mic2.MicLanguageType && mic1.MicName == mic2.MicName && mic1.MicState == mic2.MicState)
                 return false;
             else
