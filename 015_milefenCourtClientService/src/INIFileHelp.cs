@@ -105,8 +105,19 @@ namespace milefen.Court.Client.Service
         public static void ClearAllSection(string path)
         {
             // Section=null,Key=null,Value=null,这三个参数如果全部为null,
-            //就清楚了所有的内容
+            //只会刷新缓存,随后再清空文件内容
             IniWriteValue(null, null, null, path);
+            try
+            {
+                if (File.Exists(path))
+                {
+                    File.WriteAllText(path, string.Empty);
+                }
+            }
+            catch (System.Exception ex)
+            {
+                LogManager.SystemLogger.Error(ex, "ClearAllSection error");
+            }
         }
         /// <summary>    
         /// 清除某个段落下的键值   
