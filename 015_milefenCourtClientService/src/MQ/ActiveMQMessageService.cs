@@ -24,6 +24,7 @@ namespace milefen.Court.Client.Service.MQ
         Dictionary<string, IMessageConsumer> consumerDic;
         Dictionary<string, IMessageProducer> producerDic;
         Dictionary<string, System.Collections.ObjectModel.Collection<MessageProcesserBase>> processerDic;
+        private int reconnecting;
 
 
 
@@ -100,6 +101,9 @@ namespace milefen.Court.Client.Service.MQ
         /// </summary>
         private void Connection_ExceptionListener(Exception exception)
         {
+            if (Interlocked.CompareExchange(ref reconnecting, 1, 0) != 0)
+                return;
+
             var restarting = true;
 
             System.Threading.Tasks.Task.Factory.StartNew(() =>
@@ -117,6 +121,7 @@ namespace milefen.Court.Client.Service.MQ
                             System.Threading.Thread.Sleep(5000);
                         }
                     }
+                    Interlocked.Exchange(ref reconnecting, 0);
                 });
         }
 
