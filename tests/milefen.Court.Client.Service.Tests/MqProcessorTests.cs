@@ -204,5 +204,20 @@ namespace milefen.Court.Client.Service.Tests
             Assert.True(got.TryTake(out var back, 10000), "its Send was not read back");
             Assert.Equal(expected, JsonConvert.SerializeObject(back));
         }
+
+        /// <summary>A case message whose page holds an empty string is raised with page -1, not dropped.</summary>
+        [Fact]
+        public void CaseMessageWithAnEmptyPageGoesToPageMinusOne()
+        {
+            var p = new CaseMessageProcesser();
+            var topic = "MqCasePage" + Guid.NewGuid().ToString("N");
+            var got = new BlockingCollection<PageCaseMessage>();
+            p.MessageRecieved += (o, e) => got.Add(e.Data);
+            mq.Service.RegisterProcesser<PageCaseMessage>(topic, p);
+
+            mq.Peer.Publish(topic, M("VoiceAwakenOnebest", "{'page':'','type':'filevo','filevo':[]}").Replace('\'', '"'));
+            Assert.True(got.TryTake(out var received, 10000), "nothing raised");
+            Assert.Equal(-1, received.ToPage);
+        }
     }
 }

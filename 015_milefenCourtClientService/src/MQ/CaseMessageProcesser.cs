@@ -23,7 +23,7 @@ namespace milefen.Court.Client.Service.MQ
                     PageCaseMessage pageCase = new PageCaseMessage();
                     // A missing or empty "page" property becomes -1, so receivers can tell that no
                     // page was given.
-                    if (json.messageMap.Property("page") == null || json.messageMap.Property("page").ToString() == "")
+                    if (json.messageMap.Property("page") == null || json.messageMap.Property("page").Value.ToString() == "")
                     {
                         pageCase.ToPage = -1;
                     }
