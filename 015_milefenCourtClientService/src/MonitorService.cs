@@ -113,7 +113,12 @@ namespace milefen.Court.Client.Service
         {
             // Data is only kept while isStop is true, and nothing shown here sets it to false.
             if(isStop)
-                dataList.Add(json);
+            {
+                lock(lockThis)
+                {
+                    dataList.Add(json);
+                }
+            }
         }
 
         /// <summary>
@@ -229,6 +234,7 @@ namespace milefen.Court.Client.Service
                 
                 try
                 {
+                retry:
                     int i = IsFileOpen(sendPath);
                     if(i == 0)
                     {
@@ -252,9 +258,9 @@ namespace milefen.Court.Client.Service
                     else
                     {
                         Thread.Sleep(50);
-                        // When the open fails, the check repeats every 50 ms on a new task, with
+                        // When the open fails, the check repeats every 50 ms on the same file, with
                         // no limit.
-                        SendFileData();
+                        goto retry;
                     }
                 }
                 catch(Exception e)
