@@ -315,7 +315,7 @@ namespace milefen.Court.Client.Service
         }
         private void WebSocketClose()
         {
-            foreach (var session in sessionList)
+            foreach (var session in new List<WebSocketSession>(sessionList))
             {
                 try
                 {
