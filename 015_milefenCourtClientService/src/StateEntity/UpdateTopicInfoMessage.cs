@@ -21,6 +21,7 @@ namespace milefen.Court.Client.Service.StateEntity
                 utm.CourtId = obj["courtId"].Value<string>();
                 utm.MeetingId = obj["meetingId"].Value<string>();
                 utm.OptType = obj["optType"].Value<string>();
+                utm.TopicState = obj.GetValue("topicState", System.StringComparison.OrdinalIgnoreCase).ToObject<TopicState>();
                 return utm;
             }
             catch
@@ -37,7 +38,7 @@ namespace milefen.Court.Client.Service.StateEntity
         [JsonProperty("optType")]
         public string OptType { get; set; }
         /// <summary>
-        /// TopicState is never set by TryParse, so it keeps its default value.
+        /// TopicState keeps its default value when the topicState key is missing or invalid.
         /// </summary>
         public TopicState TopicState { get; set; }
     }
