@@ -21,7 +21,7 @@ namespace VisualBackground
         public void Start(String port)
         {
             pickPicture.OnDataCome += Picture_OnDataCome;
-            var server = new WebSocketServer("ws://0.0.0.0:"+port, true);
+            var server = new WebSocketServer("ws://127.0.0.1:"+port, true);
             server.Start(socket =>
             { 
                 socket.OnOpen = () => { lock (webSocketConnections) webSocketConnections.Add(socket);
