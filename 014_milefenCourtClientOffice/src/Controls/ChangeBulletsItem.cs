@@ -21,6 +21,7 @@ namespace milefen.Court.Client.Office.Controls
         protected override void OnControlPropertyChanged()
         {
             base.OnControlPropertyChanged();
+            if (this.WordControl == null) return;
             // The handler is added each time WordControl changes and is never removed.
             this.WordControl.WordSelectionManager.ListChanged += new System.EventHandler<EventArgs<ListFormat>>((s, e) =>
             {

@@ -14,6 +14,7 @@ namespace milefen.Court.Client.Office.Controls
         protected override void OnControlPropertyChanged()
         {
             base.OnControlPropertyChanged();
+            if (this.WordControl == null) return;
             this.WordControl.WordSelectionManager.FontChanged += new System.EventHandler<EventArgs<Font>>((s, e) =>
             {
                 try

@@ -11,6 +11,7 @@ namespace milefen.Court.Client.Office.Controls
         protected override void OnControlPropertyChanged()
         {
             base.OnControlPropertyChanged();
+            if (this.WordControl == null) return;
 
             this.WordControl.WordSelectionManager.FontChanged += (s, e) =>
             {

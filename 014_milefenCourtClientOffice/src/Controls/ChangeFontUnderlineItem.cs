@@ -10,6 +10,7 @@ namespace milefen.Court.Client.Office.Controls
         protected override void OnControlPropertyChanged()
         {
             base.OnControlPropertyChanged();
+            if (this.WordControl == null) return;
             this.WordControl.WordSelectionManager.FontChanged += (s, e) =>
             {
                 try

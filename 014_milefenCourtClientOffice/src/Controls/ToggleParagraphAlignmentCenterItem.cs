@@ -7,6 +7,7 @@ namespace milefen.Court.Client.Office.Controls
         protected override void OnControlPropertyChanged()
         {
             base.OnControlPropertyChanged();
+            if (this.WordControl == null) return;
             // Any alignment other than center, or no paragraph data, clears the mark.
             this.WordControl.WordSelectionManager.ParagraphChanged += (s, e) =>
             {
