@@ -1983,7 +1983,7 @@ namespace milefen.Court.Client.Office
         public void RemoveComment(string oldContent)
         {
             if (document == null) return;
-            foreach (Comment comment in document.Comments)
+            foreach (Comment comment in document.Comments.Cast<Comment>().ToList())
             {
                 // Comments are matched by exact text, so every comment with that text is removed.
                 if (comment.Range.Text == oldContent)
@@ -2435,7 +2435,7 @@ namespace milefen.Court.Client.Office
         {
             // The selection start is used rather than the range parameter.
             int index = app.Selection.Range.Start;
-            foreach (Bookmark mark in document.Bookmarks)
+            foreach (Bookmark mark in document.Bookmarks.Cast<Bookmark>().ToList())
             {
                 // Bookmarks longer than 50 characters are cut down to their first 50. A cut
                 // bookmark is not tested against the cursor in this pass.
