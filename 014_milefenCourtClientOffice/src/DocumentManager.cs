@@ -769,20 +769,26 @@ namespace milefen.Court.Client.Office
             try
             {
                 // A separate hidden Word instance opens the file, so the open document is not
-                // changed. The instance is quit after a successful save.
+                // changed. The instance is quit also when opening or saving throws.
                 Application word = new ApplicationClass();
                 word.Visible = false;
-                Documents documents = word.Documents;
-                object filePath = wordFullFileName;
-                Document doc = documents.Open(ref filePath,
-                    ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
-                doc.WebOptions.Encoding = Microsoft.Office.Core.MsoEncoding.msoEncodingUTF8;
-                var htmlFilePth = Path.ChangeExtension(wordFullFileName, ".html");
-                // Filtered HTML is written in UTF-8, next to the source file, with an .html
-                // extension.
-                doc.SaveAs(htmlFilePth, WdSaveFormat.wdFormatFilteredHTML, missing, missing, missing, missing, missing, missing, missing, missing, missing, Microsoft.Office.Core.MsoEncoding.msoEncodingUTF8);
-                doc.Close(missing, missing, missing);
-                word.Quit(missing, missing, missing);
+                try
+                {
+                    Documents documents = word.Documents;
+                    object filePath = wordFullFileName;
+                    Document doc = documents.Open(ref filePath,
+                        ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
+                    doc.WebOptions.Encoding = Microsoft.Office.Core.MsoEncoding.msoEncodingUTF8;
+                    var htmlFilePth = Path.ChangeExtension(wordFullFileName, ".html");
+                    // Filtered HTML is written in UTF-8, next to the source file, with an .html
+                    // extension.
+                    doc.SaveAs(htmlFilePth, WdSaveFormat.wdFormatFilteredHTML, missing, missing, missing, missing, missing, missing, missing, missing, missing, Microsoft.Office.Core.MsoEncoding.msoEncodingUTF8);
+                    doc.Close(missing, missing, missing);
+                }
+                finally
+                {
+                    word.Quit(missing, missing, missing);
+                }
             }
             catch (COMException ex)
             {
@@ -798,14 +804,20 @@ namespace milefen.Court.Client.Office
                 // released after quitting.
                 Application word = new ApplicationClass();
                 word.Visible = false;
-                Documents documents = word.Documents;
-                object filePath = wordSourceFileName;
-                Document doc = documents.Open(ref filePath, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
-                doc.WebOptions.Encoding = Microsoft.Office.Core.MsoEncoding.msoEncodingUTF8;
-                doc.SaveAs(PDFFileName, WdSaveFormat.wdFormatPDF, missing, missing, missing, missing, missing, missing, missing, missing, missing, Microsoft.Office.Core.MsoEncoding.msoEncodingUTF8);
-                doc.Close(missing, missing, missing);
-                if (Marshal.IsComObject(doc)) Marshal.FinalReleaseComObject(doc);
-                word.Quit(missing, missing, missing);
+                try
+                {
+                    Documents documents = word.Documents;
+                    object filePath = wordSourceFileName;
+                    Document doc = documents.Open(ref filePath, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
+                    doc.WebOptions.Encoding = Microsoft.Office.Core.MsoEncoding.msoEncodingUTF8;
+                    doc.SaveAs(PDFFileName, WdSaveFormat.wdFormatPDF, missing, missing, missing, missing, missing, missing, missing, missing, missing, Microsoft.Office.Core.MsoEncoding.msoEncodingUTF8);
+                    doc.Close(missing, missing, missing);
+                    if (Marshal.IsComObject(doc)) Marshal.FinalReleaseComObject(doc);
+                }
+                finally
+                {
+                    word.Quit(missing, missing, missing);
+                }
                 if (Marshal.IsComObject(word)) Marshal.FinalReleaseComObject(word);
             }
             catch (COMException ex)
