@@ -322,7 +322,7 @@ namespace milefen.Court.Client.Views
             try
             {
                 JObject re = await busiService.GetHotWordTrialMix(par);
-                if (re.Property("error") != null && re.Property("error").ToString() != "")
+                if (re.Property("error") != null && re.Property("error").Value.ToString() != "")
                 {
                     var errorObj = re["error"].Value<JToken>();
                     string message = errorObj["message"].Value<string>();
@@ -359,7 +359,7 @@ namespace milefen.Court.Client.Views
                 };
                 // This call goes to the control center address, not the default service.
                 JObject re = await busiService.GetHotWordTrialMix(par);
-                if (re.Property("error") != null && re.Property("error").ToString() != "")
+                if (re.Property("error") != null && re.Property("error").Value.ToString() != "")
                 {
                     var errorObj = re["error"].Value<JToken>();
                     string message = errorObj["message"].Value<string>();

@@ -217,7 +217,7 @@ namespace milefen.Court.Client.Views
             {
                 var result = await busiService.GetHotWordTrialMix(request);
 
-                if (result.Property("error") != null && result.Property("error").ToString() != "")
+                if (result.Property("error") != null && result.Property("error").Value.ToString() != "")
                 {
                     var error = result["error"].Value<JToken>();
                     var msg = error["message"].Value<string>();
@@ -254,10 +254,11 @@ namespace milefen.Court.Client.Views
                 };
                 var result = await busiService.GetHotWordTrialMix(request);
 
-                if (result.Property("error") != null && result.Property("error").ToString() != "")
+                if (result.Property("error") != null && result.Property("error").Value.ToString() != "")
                 {
                     var error = result["error"].Value<JToken>();
                     var msg = error["message"].Value<string>();
+                    EventAggregator.Notify(new NotificationMessage { Text = msg });
                 }
                 //将热词发送至Service端
                 this.SendHotWords();
