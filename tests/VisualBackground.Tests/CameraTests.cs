@@ -10,11 +10,11 @@ using Xunit;
 
 namespace VisualBackground.Tests
 {
-    /// <summary>Job 3: 020's example, Camera starting 019 from VisualBackgroundService_x64/ itself.</summary>
+    /// <summary>020's example, Camera starting 019 from VisualBackgroundService_x64/ itself.</summary>
     public class CameraTests
     {
         [Fact]
-        public void Job3_CameraStartsTheServiceAndRaisesBitmapsOfTheSize()
+        public void CameraStartsTheServiceAndRaisesBitmapsOfTheSize()
         {
             int port = VisualBackgroundTests.FreePort();
             string picture = VisualBackgroundTests.Picture(Color.FromArgb(255, 128, 0));

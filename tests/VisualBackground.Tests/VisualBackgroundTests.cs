@@ -17,7 +17,7 @@ using Xunit;
 
 namespace VisualBackground.Tests
 {
-    /// <summary>Jobs 1 and 2: 019 started under mono on a free port, driven over loopback.</summary>
+    /// <summary>019 started under mono on a free port, driven over loopback.</summary>
     public class VisualBackgroundTests : IDisposable
     {
         internal static readonly string ServiceDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VisualBackgroundService_x64");
@@ -104,7 +104,7 @@ namespace VisualBackground.Tests
         }
 
         [Fact]
-        public void Job1_StreamsFramesAtTheOpenedSize_ClosesAndExits()
+        public void StreamsFramesAtTheOpenedSize_ClosesAndExits()
         {
             Send(1001, true); // before OPEN: no capture instance yet
             var error = NextText();
@@ -130,7 +130,7 @@ namespace VisualBackground.Tests
         }
 
         [Fact]
-        public void Job2_BackgroundPictureReplacesTheBackgroundWhileEnabled()
+        public void BackgroundPictureReplacesTheBackgroundWhileEnabled()
         {
             Open(64, 48);
             NextFrame();

@@ -47,7 +47,7 @@ namespace milefen.Court.Client.Office.Tests
         }
 
         [Fact]
-        public void Job1_OpenEditAndSaveTheNotes_ReopensWithTheText()
+        public void OpenEditAndSaveTheNotes_ReopensWithTheText()
         {
             string opened = null;
             Dm.FileChanged += (s, e) => opened = e.Data;
@@ -69,7 +69,7 @@ namespace milefen.Court.Client.Office.Tests
         }
 
         [Fact]
-        public void Job2_SpeechGoesInBeforeTheTransformMark_WithSpeakerAndBookmark()
+        public void SpeechGoesInBeforeTheTransformMark_WithSpeakerAndBookmark()
         {
             NewNotes("审判长：现在开庭。\r");
             var mark = Dm.InsertTransformMark(null);
@@ -91,7 +91,7 @@ namespace milefen.Court.Client.Office.Tests
         }
 
         [Fact]
-        public void Job3_PlaybackShadesEachSpeakersSentence_AndMarksFollowTheCursor()
+        public void PlaybackShadesEachSpeakersSentence_AndMarksFollowTheCursor()
         {
             NewNotes("甲一。乙一。甲二。");
             Doc.Bookmarks.Add("a_1", Doc.Range(0, 3));
@@ -123,7 +123,7 @@ namespace milefen.Court.Client.Office.Tests
         }
 
         [Fact]
-        public void Job4_RibbonItemsFormatTheSelection_AndFollowIt()
+        public void RibbonItemsFormatTheSelection_AndFollowIt()
         {
             NewNotes("格式文字\r普通文字");
             var bold = new ChangeFontBoldItem { WordControl = control };
@@ -187,7 +187,7 @@ namespace milefen.Court.Client.Office.Tests
         }
 
         [Fact]
-        public void Job5_CommentsHeaderFooterFieldsUndoRedoAndFind()
+        public void CommentsHeaderFooterFieldsUndoRedoAndFind()
         {
             NewNotes("原告：陈述。\f被告：答辩。\f法官：休庭。");
             Dm.AddComment(1, 1, 2, "核实", "书记员");

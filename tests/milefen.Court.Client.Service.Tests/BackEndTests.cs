@@ -11,7 +11,7 @@ using Xunit;
 
 namespace milefen.Court.Client.Service.Tests
 {
-    /// <summary>Issue 4, job 2: the client's calls answered by the back-end stand-in.</summary>
+    /// <summary>The client's calls answered by the back-end stand-in.</summary>
     public class BackEndTests : IClassFixture<CourtServerFixture>
     {
         private readonly CourtServerFixture court;

@@ -19,7 +19,7 @@ namespace milefen.Court.Client.Service.Tests
         [Fact]
         public void ServiceReceivesAndSendsThroughTheBrokerAndReconnectsAfterItRestarts()
         {
-            var topic = "MqJob1" + Guid.NewGuid().ToString("N");
+            var topic = "MqMessaging" + Guid.NewGuid().ToString("N");
             var service = new ActiveMQMessageService();
             var speak = new SpeakMessageProcessor();
             var comment = new CommentMessageProcesser();

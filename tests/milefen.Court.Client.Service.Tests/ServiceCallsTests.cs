@@ -13,7 +13,7 @@ using Xunit;
 
 namespace milefen.Court.Client.Service.Tests
 {
-    /// <summary>The back end's holdings for issue 19: a meeting with a topic, signatures, transcripts, laws, devices, versions.</summary>
+    /// <summary>The back end's holdings for the service layer's other calls: a meeting with a topic, signatures, transcripts, laws, devices, versions.</summary>
     public class MeetingCourtFixture : CourtServerFixture
     {
         public MeetingCourtFixture()
@@ -41,7 +41,7 @@ namespace milefen.Court.Client.Service.Tests
         }
     }
 
-    /// <summary>Issue 19: the service layer's other calls against the back-end stand-in.</summary>
+    /// <summary>The service layer's other calls against the back-end stand-in.</summary>
     public class ServiceCallsTests : IClassFixture<MeetingCourtFixture>
     {
         private readonly MeetingCourtFixture court;

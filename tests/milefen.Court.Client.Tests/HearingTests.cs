@@ -17,7 +17,7 @@ using static milefen.Court.Client.Tests.ClientStartTests;
 namespace milefen.Court.Client.Tests
 {
     /// <summary>
-    /// Issue 10: the host launches a hearing over the control channel (TCP ListenPort) and drives the court;
+    /// The host launches a hearing over the control channel (TCP ListenPort) and drives the court;
     /// the client runs as a program against an in-process CourtServer and the broker.
     /// </summary>
     public class HearingTests

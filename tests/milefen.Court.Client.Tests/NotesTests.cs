@@ -577,7 +577,7 @@ namespace milefen.Court.Client.Tests
         }
     }
 
-    /// <summary>Issue 24: the hearing the host launched without a template (templateUrl "").</summary>
+    /// <summary>The hearing the host launched without a template (templateUrl "").</summary>
     public class NoTemplateHearing : TranscribeHearing
     {
         public NoTemplateHearing() : base("false", false) { }

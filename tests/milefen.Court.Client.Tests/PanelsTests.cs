@@ -363,7 +363,7 @@ namespace milefen.Court.Client.Tests
         }
     }
 
-    /// <summary>Job 9 closes the court, so it has a hearing of its own.</summary>
+    /// <summary>The settings test closes the court (the mode times are reported at the close), so it has a hearing of its own.</summary>
     [Collection("notes")]
     public class SettingsPanelsTests : IClassFixture<NotesHearing>
     {

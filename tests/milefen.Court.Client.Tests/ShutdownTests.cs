@@ -18,7 +18,7 @@ using Xunit;
 
 namespace milefen.Court.Client.Tests
 {
-    /// <summary>Issue 15: announcements, notices and the log upload at exit.</summary>
+    /// <summary>Announcements, notices and the log upload at exit.</summary>
     public class ShutdownTests
     {
         [Fact]
@@ -48,7 +48,7 @@ namespace milefen.Court.Client.Tests
                     var heard = new System.Collections.Concurrent.BlockingCollection<string>();
                     session.CreateConsumer(SessionUtil.GetDestination(session, "topic://" + h.CourtId)).Listener += m => heard.Add(((ITextMessage)m).Text);
                     connection.Start();
-                    // A host on the WebSocket port as well (issue 26): its connection is closed at the quit.
+                    // A host on the WebSocket port as well: its connection is closed at the quit.
                     var wsClosed = new ManualResetEventSlim();
                     var ws = new WebSocketSharp.WebSocket($"ws://127.0.0.1:{h.WsPort}/");
                     ws.OnClose += (s, e) => wsClosed.Set();
@@ -138,7 +138,7 @@ namespace milefen.Court.Client.Tests
         }
     }
 
-    /// <summary>Issue 15 in the running client (its domain, a hearing open): announcements and notices.</summary>
+    /// <summary>Announcements and notices in the running client (its domain, a hearing open).</summary>
     [Collection("notes")]
     public class AnnouncementTests : IClassFixture<NotesHearing>
     {

@@ -24,7 +24,7 @@ using static milefen.Court.Client.Tests.ClientStartTests;
 namespace milefen.Court.Client.Tests
 {
     /// <summary>
-    /// Issue 13: signing the notes. The client runs from its Program.Main in an application domain of its own
+    /// Signing the notes. The client runs from its Program.Main in an application domain of its own
     /// (its files and settings copied with free ports, as ClientStartTests does), so that the test can press the
     /// ribbon's sign button and SignView's buttons as a user would. The host launches a hearing and opens the court
     /// over ListenPort first.

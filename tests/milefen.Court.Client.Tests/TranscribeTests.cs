@@ -17,7 +17,7 @@ using Xunit;
 namespace milefen.Court.Client.Tests
 {
     /// <summary>
-    /// Issue 11: live transcription during a hearing the host launched; the speech platform stand-in
+    /// Live transcription during a hearing the host launched; the speech platform stand-in
     /// (stubs/SpeechPlatform) publishes on the court's topic.
     /// </summary>
     public class TranscribeTests
@@ -224,7 +224,7 @@ namespace milefen.Court.Client.Tests
         public const string Mark = "正在转写...";
     }
 
-    /// <summary>Issue 11 from the client's main window (in-process): the ribbon, the notes, the panels.</summary>
+    /// <summary>Transcription in the client's main window (in-process): the ribbon, the notes, the panels.</summary>
     [Collection("notes")]
     public class TranscribeUiTests : IClassFixture<TranscribeHearing>
     {
@@ -342,7 +342,7 @@ namespace milefen.Court.Client.Tests
         }
     }
 
-    /// <summary>Issue 28 from the client's start: what the speech platform stand-in says, listened back.</summary>
+    /// <summary>From the client's start: what the speech platform stand-in says, listened back.</summary>
     [Collection("notes")]
     public class ListenBackTests
     {
@@ -377,7 +377,7 @@ namespace milefen.Court.Client.Tests
         }
     }
 
-    /// <summary>Issue 28: with WordPaging the record goes up page by page with the opening marks on their pages.</summary>
+    /// <summary>With WordPaging the record goes up page by page with the opening marks on their pages.</summary>
     [Collection("notes")]
     public class WordPagingTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace milefen.Court.Client.UploadLog.Tests
 {
-    /// <summary>Issue 4, job 1: 016 uploads the day's logs once the client has ended.</summary>
+    /// <summary>016 uploads the day's logs once the client has ended.</summary>
     public class UploadLogTests : IDisposable
     {
         private readonly string data = Path.Combine(Path.GetTempPath(), "court-" + Guid.NewGuid().ToString("N"));

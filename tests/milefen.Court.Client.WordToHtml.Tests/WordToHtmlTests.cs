@@ -14,7 +14,7 @@ namespace milefen.Court.Client.WordToHtml.Tests
     public class WordToHtmlTests
     {
         [Fact]
-        public void Job6_ThreePageDocument_OneHtmlFilePerPage_EachUploadedWithItsMarks()
+        public void ThreePageDocument_OneHtmlFilePerPage_EachUploadedWithItsMarks()
         {
             var bin = AppDomain.CurrentDomain.BaseDirectory;
             var backups = Path.Combine(bin, "TempFile", "Backups");
