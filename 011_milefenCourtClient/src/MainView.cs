@@ -69,7 +69,7 @@ namespace milefen.Court.Client
         /// <summary>
         /// WM_USER + 1, that is 1024 + 1 = 1025.
         /// </summary>
-        internal const int WM_USERCURSOR = 1025;
+        internal const int WM_USERCURSOR = USER + 1;
 
         private DevExpress.XtraBars.Docking2010.Views.Tabbed.TabbedView tabbedView;
         private DevExpress.XtraBars.Ribbon.RibbonControl ribbonControl;

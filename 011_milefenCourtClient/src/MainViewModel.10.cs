@@ -43,8 +43,8 @@ namespace milefen.Court.Client
         private TrialInfoObject currentTrial;
         private CaseInfoObject currentCase;
         private TrialNotesManager trialNotesManager;
-        private GetWordCharacterCountMessage meg;
-        private SystemSettings ss;
+        private GetWordCharacterCountMessage wordCountMessage;
+        private SystemSettings systemSettings;
         private Dictionary<string, string> micLanguage;
         private string appId = ConfigurationService.AppId;
         private string courtId = ConfigurationService.CourtId;
@@ -56,7 +56,7 @@ namespace milefen.Court.Client
         private string ktxxid;
         private string lastStartMessage;
         private int lastTrialSeq;
-        private int speak;
+        private int speechSpeed;
         private bool isNewCourt = true;
         private bool isFirst;
         // The notes editor starts shown (AudioTransformerViewModel.WordVisible); WordVisibleChangedMessage follows its toggles.
@@ -76,7 +76,7 @@ namespace milefen.Court.Client
         public MainViewModel()
         {
             BtnEvidenceText = OpenEvidence;
-            ss = SystemSettingsManage.GetSystemSettings();
+            systemSettings = SystemSettingsManage.GetSystemSettings();
             StateBase.PropertyChanged += OnStatePropertyChanged;
             TtsService.BroadcastStarted += OnBroadcastStarted;
             TtsService.BroadcastCompleted += OnBroadcastCompleted;
@@ -87,14 +87,14 @@ namespace milefen.Court.Client
             if (events == null) return;
             events.Subscribe<WordVisibleChangedMessage>(OnWordVisibleChanged);
             events.Subscribe<LearningListenBackMassage>(OnLearningListenBack);
-            events.Subscribe<SystemSettingsChangedMessage>(x => { ss = x.Message; OnSystemSettingsChanged(x); });
+            events.Subscribe<SystemSettingsChangedMessage>(x => { systemSettings = x.Message; OnSystemSettingsChanged(x); });
             events.Subscribe<KeyboardHookMessage>(OnKeyboardHook);
             events.Subscribe<MicLanguageMessage>(OnMicLanguage);
             events.Subscribe<OpenOrClosedLeftMessage>(OnOpenOrClosedLeft);
             events.Subscribe<ChangeCommentImageMessage>(OnChangeCommentImage);
             events.Subscribe<UploadFileMessage>(OnUploadFile);
-            events.Subscribe<AbutmentServiceMessage>(tx);
-            events.Subscribe<NotificationMessage>(tw);
+            events.Subscribe<AbutmentServiceMessage>(OnAbutmentServiceMessage);
+            events.Subscribe<NotificationMessage>(OnNotification);
             events.Subscribe<SummaryNoteAvialableMessage>(x => summaryNoteAvialable = x.IsAvialable);
             // Each save of the record refreshes its memory copy (CheckCourtClose), which 记录恢复 reopens.
             events.Subscribe<SummaryNoteHasSavedMessage>(x => { summaryNoteHasSaved = x.HasSaved; _ = CheckCourtClose(); });
@@ -102,7 +102,7 @@ namespace milefen.Court.Client
             events.Subscribe<WordLoadFinishMessage>(x =>
             {
                 wordLoaded = true;
-                if (currentTrial != null) tu(x);
+                if (currentTrial != null) OpenNotesOnWordLoaded(x);
             });
         }
 
@@ -251,11 +251,11 @@ namespace milefen.Court.Client
         {
             courtState = courtState.Load(!isNewCourt);
             OnCourtStateChanged();
-            OnPartternChanged(ss);
+            OnPartternChanged(systemSettings);
             EventAggregator.Notify(new TrialMessage { Parameter = currentTrial });
             EventAggregator.Notify(new DoInitializationMessage());
             EventAggregator.Notify(new OpenTransformFileMessage { FilePath = trialNotesManager.TransformFilePath });
-            if (wordLoaded) tu(new WordLoadFinishMessage());
+            if (wordLoaded) OpenNotesOnWordLoaded(new WordLoadFinishMessage());
             // The court's microphones (speaker names) for the transcription; the missing microphone view filled them.
             Task.Run(async () =>
             {

@@ -122,9 +122,9 @@ namespace milefen.Court.Client
                 //赋值语音播报内容
                 micLanguage = x.MicLanguage;
                 //获取语速
-                speak = BroadcastManager.GetInt(BroadcastType.Speak);
+                speechSpeed = BroadcastManager.GetInt(BroadcastType.Speak);
                 //初始化语速
-                Task.Factory.StartNew(() => TtsService.SetSpeed(speak * 6553));
+                Task.Factory.StartNew(() => TtsService.SetSpeed(speechSpeed * 6553));
             }
             catch (Exception ex)
             {

@@ -188,11 +188,11 @@ namespace milefen.Court.Client
                     //停止流式转写 
                     StopTransform();
 
-                    // meg is filled by whichever subscriber handles the message. Its Count is read
+                    // wordCountMessage is filled by whichever subscriber handles the message. Its Count is read
                     // below for logging and for wordCount, which assumes the handling happens
                     // synchronously during Notify.
-                    meg = new GetWordCharacterCountMessage();
-                    EventAggregator.Notify<GetWordCharacterCountMessage>(meg);
+                    wordCountMessage = new GetWordCharacterCountMessage();
+                    EventAggregator.Notify<GetWordCharacterCountMessage>(wordCountMessage);
                     var tempFile = this.trialNotesManager.GetTempFile();
                     // The transcript is exported to the temp file before upload, so UploadNotes
                     // sends the document as it stood after transcription stopped.
@@ -201,13 +201,13 @@ namespace milefen.Court.Client
                     // the server even when the transcript or statistics did not upload.
                     try
                     {
-                        LogManager.SystemLogger.Info($"闭庭上传笔录字数：{meg?.Count}");
+                        LogManager.SystemLogger.Info($"闭庭上传笔录字数：{wordCountMessage?.Count}");
                         // Task.WaitAll blocks the calling thread until each upload finishes. These
                         // two statistics uploads therefore complete, in order, before the notes
                         // upload starts.
                         Task.WaitAll(Task.Factory.StartNew(() => DataBuryingManager.UploadUserOperation(this.currentTrial.CaseNo, this.currentTrial.CaseNums)));
                         Task.WaitAll(Task.Factory.StartNew(() => DataBuryingManager.UploadPartternTime(this.currentTrial.CaseNo, this.currentTrial.CaseNums, learningTime, skilledTime)));
-                        await UploadNotes(tempFile, trialNotesManager.TransformFilePath, meg, true);
+                        await UploadNotes(tempFile, trialNotesManager.TransformFilePath, wordCountMessage, true);
                     }
                     catch (Exception ex)
                     {
@@ -225,7 +225,7 @@ namespace milefen.Court.Client
                         courtCode = courtCode,
                         trialSessionId = currentTrial.TrialSessionId,
                         sid = sid,
-                        wordCount = meg.Count,
+                        wordCount = wordCountMessage.Count,
                         mac = soundCardMac,
                         caseNums = currentTrial.CaseNums
                     };

@@ -34,7 +34,7 @@ namespace milefen.Court.Client
             try
             {
                 // 应用保存的速度
-                TtsService.SetSpeed(speak * 6553);
+                TtsService.SetSpeed(speechSpeed * 6553);
             }
             catch
             {
@@ -79,16 +79,16 @@ namespace milefen.Court.Client
             ShowOrCloseWaitForm(true);
             // The word counts are filled in by whichever subscribers handle the message. The
             // message is then passed to UploadNotes as transNum.
-            meg = new Messages.GetWordCharacterCountMessage();
-            EventAggregator.Notify(meg);
+            wordCountMessage = new Messages.GetWordCharacterCountMessage();
+            EventAggregator.Notify(wordCountMessage);
             var filePath = trialNotesManager.GetTempFile();
             // Exporting writes the current notes to the temp file before its size is logged and
             // the file is uploaded.
             Export(Path.GetFullPath(filePath));
-            LogManager.SystemLogger.Info(string.Format("手动上传笔录字数：{0}，摘要笔录路径：{1}=={2}，文件大小：{3}", meg?.Count, filePath,Path.GetFullPath(filePath), new FileInfo(filePath).Length));
+            LogManager.SystemLogger.Info(string.Format("手动上传笔录字数：{0}，摘要笔录路径：{1}=={2}，文件大小：{3}", wordCountMessage?.Count, filePath,Path.GetFullPath(filePath), new FileInfo(filePath).Length));
             try
             {
-                await UploadNotes(filePath, trialNotesManager.TransformFilePath, meg, false);
+                await UploadNotes(filePath, trialNotesManager.TransformFilePath, wordCountMessage, false);
                 ProcessMessageText("上传成功");
                 filePath = null;
             }
@@ -306,9 +306,7 @@ namespace milefen.Court.Client
             // The map is reused, so only notesType changes between the two HTML uploads. The
             // summary result is not returned.
             map["notesType"] = "3";
-            var transfromResult = await bussinessService.uploadNotes(map, unUploadedFiles);
-          
-            return transfromResult;
+            return await bussinessService.uploadNotes(map, unUploadedFiles);
         }
 
 

@@ -271,7 +271,7 @@ namespace milefen.Court.Client
                 courtCode = courtCode,
                 trialSessionId = currentTrial.TrialSessionId,
                 sessionId = currentTrial.TrialSessionId,
-                wordCount = meg?.Count,
+                wordCount = wordCountMessage?.Count,
                 caseNums = currentTrial.CaseNums
             };
 
@@ -531,7 +531,7 @@ namespace milefen.Court.Client
         public string TTSAudioUrl { get; set; }
 
         #region 内部函数
-        private void tu(WordLoadFinishMessage x){
+        private void OpenNotesOnWordLoaded(WordLoadFinishMessage x){
             // The file is opened on the UI thread. An empty summary URL falls back to local notes.
             DispatcherService.BeginInvoke(() => {
                 if (!string.IsNullOrEmpty(currentTrial.SummaryUrl))
@@ -592,9 +592,9 @@ namespace milefen.Court.Client
         }
 
 
-        private void OnPartternChanged(SystemSettings ss) {
+        private void OnPartternChanged(SystemSettings systemSettings) {
             // Missing settings count as pattern 1, so the pattern view stays visible.
-            IsPatternVisible = ss != null ? ss.Pattern == 1 : true;
+            IsPatternVisible = systemSettings != null ? systemSettings.Pattern == 1 : true;
             RaisePropertyChanged(() => IsPatternVisible);
         }
 
@@ -602,7 +602,7 @@ namespace milefen.Court.Client
         {
             // This adds the minutes elapsed since dateTimeNow; for example, 12:00 to 12:45 adds
             // 45. Missing settings count toward skilledTime.
-            if (ss != null && ss.Pattern == 1)
+            if (systemSettings != null && systemSettings.Pattern == 1)
             {
                 learningTime += (DateTime.Now - dateTimeNow).TotalMinutes;
             }
@@ -802,7 +802,7 @@ namespace milefen.Court.Client
             );
         }
 
-        private void tx(AbutmentServiceMessage msg)
+        private void OnAbutmentServiceMessage(AbutmentServiceMessage msg)
         {
             // The first reply delegate is kept; later ones are ignored.
             if (SendReplyMessage == null)
@@ -811,7 +811,7 @@ namespace milefen.Court.Client
             }
         }
 
-        private void tw(NotificationMessage msg)
+        private void OnNotification(NotificationMessage msg)
         {
             // This runs on the UI thread. Success is ignored, and errors are reported with an
             // empty exception.

@@ -505,7 +505,7 @@ namespace milefen.Court.Client.Views
                     {
                         while ((line = s.ReadLine()) != null)
                         {
-                            line = line.Trim().ToString();
+                            line = line.Trim();
                             if (!String.IsNullOrEmpty(line))
                                 lines.Add(line);
                         }

@@ -122,8 +122,7 @@ namespace milefen.Court.Client.Views
                     // decoded image is copied into a new Bitmap that does not depend on the stream.
                     using (Image sourceImage = Image.FromStream(outputMemoryStream))
                     {
-                        Image stringImage = new Bitmap(sourceImage);
-                        return stringImage;
+                        return new Bitmap(sourceImage);
                     }
                 }
             }
@@ -163,17 +162,17 @@ namespace milefen.Court.Client.Views
         {
             // Math.Round uses banker's rounding, so 2.5 becomes 2; a percent that rounds either
             // side to zero makes the Bitmap constructor throw.
-            int yy = int.Parse(Math.Round(srcImage.Height * percent).ToString());
-            int xx = int.Parse(Math.Round(srcImage.Width * percent).ToString());
+            int height = int.Parse(Math.Round(srcImage.Height * percent).ToString());
+            int width = int.Parse(Math.Round(srcImage.Width * percent).ToString());
             try
             {
                 // The new bitmap has the default 32bpp ARGB format, so the unpainted area stays
                 // transparent.
-                Bitmap bitmap = new Bitmap(xx, yy);
+                Bitmap bitmap = new Bitmap(width, height);
                 Graphics g = Graphics.FromImage(bitmap);
                 g.InterpolationMode = InterpolationMode.Default;
                 //绘制缩小后的图
-                g.DrawImage(srcImage, new Rectangle(0, 0, xx, yy), new Rectangle(0, 0, srcImage.Width, srcImage.Height), GraphicsUnit.Pixel);
+                g.DrawImage(srcImage, new Rectangle(0, 0, width, height), new Rectangle(0, 0, srcImage.Width, srcImage.Height), GraphicsUnit.Pixel);
                 g.Dispose();
                 return bitmap;
             }
