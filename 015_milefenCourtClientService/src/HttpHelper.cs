@@ -10,7 +10,7 @@ namespace milefen.Court.Client.Service
 {
     /// <summary>
     /// HTTP calls of the service layer: the synchronous forms (BusinessService.cs,
-    /// ConfigurationCenterService) and the awaited forms (BusinessService.3-17) return the
+    /// ConfigurationCenterService) and the awaited forms (the other BusinessService pieces) return the
     /// response; an answer outside 2xx throws WebException (ProtocolError, with the response).
     /// </summary>
     public static class HttpHelper

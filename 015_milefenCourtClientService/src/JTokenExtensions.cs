@@ -3,7 +3,7 @@ using Newtonsoft.Json.Linq;
 
 namespace milefen.Court.Client.Service
 {
-    /// <summary>JToken reads used by BusinessService.11.cs.</summary>
+    /// <summary>JToken reads used by BusinessService.CourtMeeting.cs.</summary>
     public static class JTokenExtensions
     {
         /// <summary>The token as compact JSON text (null for a missing token).</summary>
