@@ -44,7 +44,7 @@ namespace milefen.Court.Client.Service
 
             //解析body
             var responseBody = ReadFromRespone(webResponse, true, "QueryCaseTreeByIdForMeeting");
-            return (JObject)JObject.Parse(responseBody);
+            return JObject.Parse(responseBody);
         }
 
 
@@ -61,7 +61,7 @@ namespace milefen.Court.Client.Service
 
             //解析body
             var responseBody = ReadFromRespone(webResponse, true, "QueryLocalTreeByTopicIdForMeeting");
-            return (JObject)JObject.Parse(responseBody);
+            return JObject.Parse(responseBody);
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace milefen.Court.Client.Service
 
             //解析body
             var responseBody = ReadFromRespone(webResponse, true, "QuerySycTreeByTopicIdForMeeting");
-            return (JObject)JObject.Parse(responseBody);
+            return JObject.Parse(responseBody);
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace milefen.Court.Client.Service
 
             // The cast assumes the body is a JSON object. A non-object body, or a failed request,
             // surfaces to the caller as an exception.
-            return (JObject)JObject.Parse(responseBody);
+            return JObject.Parse(responseBody);
         }
         #endregion
 
@@ -171,7 +171,7 @@ namespace milefen.Court.Client.Service
 
                     //解析body
                     var responseBody = ReadFromRespone(webResponse, true, "GetMicrPhoneInfo");
-                    return (JArray)JArray.Parse(responseBody);
+                    return JArray.Parse(responseBody);
                 }
                 catch (WebException wex)
                 {
@@ -269,7 +269,7 @@ namespace milefen.Court.Client.Service
             var responseBody = ReadFromRespone(webResponse, true, "SoundCardUrl");
             // The cast assumes the sound card endpoint returns a JSON array. A body that is an
             // object fails here.
-            return (JArray)JArray.Parse(responseBody);
+            return JArray.Parse(responseBody);
         }
 
 
@@ -287,7 +287,7 @@ namespace milefen.Court.Client.Service
             var webResponse = await HttpHelper.CreateGetHttpResponse(serviceUrl);
             //解析body
             var responseBody = ReadFromRespone(webResponse, true, "SearchVoices");
-            return (JObject)JObject.Parse(responseBody);
+            return JObject.Parse(responseBody);
         }
 
         #endregion
