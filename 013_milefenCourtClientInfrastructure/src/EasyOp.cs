@@ -35,8 +35,7 @@ namespace milefen.Court.Client.Infrastructure
 			}
 			while (time > 0);
 			// With time of zero or less, excute still runs once; a failure then is thrown at once.
-			T result2 = result;
-			return result2;
+			return result;
 		}
 
 		public static async Task TryDoAsync(Func<Task> excute, int time = 3)
