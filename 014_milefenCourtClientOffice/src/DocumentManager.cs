@@ -2604,15 +2604,14 @@ namespace milefen.Court.Client.Office
 
         private void ClearDocumentCommandButton(CommandBar cb)
         {
-            var length = cb.Controls.Count;
-            var c = length;
+            var index = cb.Controls.Count;
             // Controls are walked from the last index down, so deleting one does not shift the
             // indexes still to be visited. Copy, cut, paste and registered captions are kept.
-            while (c > 0)
+            while (index > 0)
             {
                 try
                 {
-                    var bar = cb.Controls[c];
+                    var bar = cb.Controls[index];
                     if (!textButtons.ContainsKey(bar.Caption) && !bar.Caption.Contains("复制") && !bar.Caption.Contains("剪切") && !bar.Caption.Contains("粘贴"))
                     {
                         bar.Delete(Missing.Value);
@@ -2621,19 +2620,18 @@ namespace milefen.Court.Client.Office
                 catch
                 {
                 }
-                c--;
+                index--;
             }
         }
 
         private void UnRegistDocumentTextHandler(CommandBar cb, Dictionary<string, CommandBarButtonWrapper> buttons)
         {
-            var length = cb.Controls.Count;
-            var c = length;
-            while (c > 0)
+            var index = cb.Controls.Count;
+            while (index > 0)
             {
                 try
                 {
-                    var bar = cb.Controls[c];
+                    var bar = cb.Controls[index];
                     if (bar != null && buttons.ContainsKey(bar.Caption))
                     {
                         bar.Delete(Missing.Value);
@@ -2642,7 +2640,7 @@ namespace milefen.Court.Client.Office
                 catch
                 {
                 }
-                c--;
+                index--;
             }
             // The tracking dictionary is cleared even if some deletions failed.
             buttons.Clear();
@@ -2650,13 +2648,12 @@ namespace milefen.Court.Client.Office
 
         private void UnRegistDocumentTextHandler(CommandBar cb, string name, Dictionary<string, CommandBarButtonWrapper> buttons)
         {
-            var length = cb.Controls.Count;
-            var c = length;
-            while (c > 0)
+            var index = cb.Controls.Count;
+            while (index > 0)
             {
                 try
                 {
-                    var bar = cb.Controls[c];
+                    var bar = cb.Controls[index];
                     if (bar != null && bar.Caption == name)
                     {
                         bar.Delete(Missing.Value);
@@ -2665,7 +2662,7 @@ namespace milefen.Court.Client.Office
                 catch
                 {
                 }
-                c--;
+                index--;
             }
             if (buttons.ContainsKey(name))
             {
