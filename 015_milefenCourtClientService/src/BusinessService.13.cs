@@ -41,15 +41,9 @@ namespace milefen.Court.Client.Service
 		{
 			try
 			{
-				string requestUrl = string.Format("{0}meeting/save/attandence/{1}/{2}/{3}", new object[]
-				{
-					this.url,
-					courtId,
-					meetingId,
-					userId
-				});
+				string requestUrl = string.Format("{0}meeting/save/attandence/{1}/{2}/{3}", this.url, courtId, meetingId, userId);
 				HttpWebResponse response = await HttpHelper.CreateGetHttpResponse(requestUrl, null, null, null);
-				string result = this.ReadFromRespone(response, true, "SetMeetLoginInfo");
+				this.ReadFromRespone(response, true, "SetMeetLoginInfo");
 			}
 			catch (Exception ex)
 			{
@@ -59,9 +53,7 @@ namespace milefen.Court.Client.Service
 
 		public async Task<JObject> QueryMeetInfo(string meetingId)
 		{
-			string param = JsonConvert.SerializeObject(new i<string>(meetingId));
-			// The meeting id travels in the query string; the serialized param is not sent and the
-			// POST body is empty.
+			// The meeting id travels in the query string; the POST body is empty.
 			string requestUrl = this.url + "meeting/queryMeetingDetailInfo?meetingId=" + meetingId;
 			HttpWebResponse response = await HttpHelper.CreatePostHttpResponse(requestUrl, "", null, true);
 			string json = this.ReadFromRespone(response, true, "QueryMeetInfo");
