@@ -11,8 +11,7 @@ namespace milefen.Court.Client.Screenshots.Abutment
         public override ClientBase CreateClient(IPEndPoint remoteEndPoint)
         {
             this.ThrowIfObjectDisposed();
-            PreposeClient client = new PreposeClient(this, remoteEndPoint.Address);
-            return client;
+            return new PreposeClient(this, remoteEndPoint.Address);
         }
     }
 }

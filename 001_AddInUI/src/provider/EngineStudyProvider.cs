@@ -34,8 +34,7 @@ namespace AddInUI.provider
                 return new HttpResponse(JsonConvert.SerializeObject(new { status = 400, message = "文本内容为空" }), HttpResponse.Type.RESTURL);
             }
             // All texts go as one file named study.txt, and the author goes along as JSON.
-            HttpResponse ret = await HttpHelper.PostHttpFile(url, JsonConvert.SerializeObject(author), new MemoryStream(Encoding.UTF8.GetBytes(content)), "study.txt");
-            return ret;
+            return await HttpHelper.PostHttpFile(url, JsonConvert.SerializeObject(author), new MemoryStream(Encoding.UTF8.GetBytes(content)), "study.txt");
         }
 
         public async Task<HttpResponse> train(string url, AsrProvider.Model.Author author)
@@ -44,8 +43,7 @@ namespace AddInUI.provider
             JObject req = new JObject();
             // The body is {"author": ...}; getStatus sends the same shape.
             req.Add("author", JToken.FromObject(author));
-            HttpResponse ret = await HttpHelper.PostHttpRequestJson(url, JsonConvert.SerializeObject(req), 7);
-            return ret;
+            return await HttpHelper.PostHttpRequestJson(url, JsonConvert.SerializeObject(req), 7);
         }
 
         public async Task<HttpResponse> getStatus(string url, AsrProvider.Model.Author author)
@@ -53,8 +51,7 @@ namespace AddInUI.provider
             url = "http://" + url + getStatusPath;
             JObject req = new JObject();
             req.Add("author", JToken.FromObject(author));
-            HttpResponse ret = await HttpHelper.PostHttpRequestJson(url, JsonConvert.SerializeObject(req), 7);
-            return ret;
+            return await HttpHelper.PostHttpRequestJson(url, JsonConvert.SerializeObject(req), 7);
         }
     }
 }
