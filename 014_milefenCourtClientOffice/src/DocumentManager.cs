@@ -427,8 +427,7 @@ namespace milefen.Court.Client.Office
                 if (document == null) throw new InvalidOperationException();
                 var range = GetTransformRange();
                 if (range == null) return GetPagesCount();
-                var page = (int)range.get_Information(WdInformation.wdActiveEndPageNumber);
-                return page;
+                return (int)range.get_Information(WdInformation.wdActiveEndPageNumber);
             }
             catch (Exception)
             {
@@ -442,8 +441,7 @@ namespace milefen.Court.Client.Office
             {
                 if (document == null) throw new InvalidOperationException();
                 WdStatistic stat = WdStatistic.wdStatisticPages;
-                var totalPageNumber = document.ComputeStatistics(stat, ref missing);
-                return totalPageNumber;
+                return document.ComputeStatistics(stat, ref missing);
             }
             catch (Exception)
             {
@@ -1503,8 +1501,7 @@ namespace milefen.Court.Client.Office
             {
                 if (this.document != null)
                 {
-                    string xml = this.document.WordOpenXML;
-                    return xml;
+                    return this.document.WordOpenXML;
                 }
                 return null;
             }
@@ -1629,8 +1626,7 @@ namespace milefen.Court.Client.Office
                 list.Add(new { paragraph = i, content = i == index ? GetParagraphTextWithoutPgs(pgsRange, item) : item.Range.Text.Replace("\u0001", "") });
                 i++;
             }
-            var all = new { allparagraph = pCount, allpage = 1, pages = new { pageList = list } };
-            return all;
+            return new { allparagraph = pCount, allpage = 1, pages = new { pageList = list } };
         }
 
         public milefen.Court.Client.Office.CloudSynchronization.FullTransformer GetFullTransformerText(RangeWrapper pgsRange = null)
@@ -2492,8 +2488,7 @@ namespace milefen.Court.Client.Office
             {
                 end = (int)end - 1;
             }
-            Range r = document.Range(ref start, ref end);
-            return r;
+            return document.Range(ref start, ref end);
         }
 
         public void InsertText(string text, RangeWrapper selection)
