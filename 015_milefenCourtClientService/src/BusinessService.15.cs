@@ -17,8 +17,7 @@ namespace milefen.Court.Client.Service
             string url = this.url + "legal/query?start=" + start + "&end=" + end;
             HttpWebResponse response = await HttpHelper.CreatePostHttpResponse(url, text, null, true);
             string str = this.ReadFromRespone(response, true, "QueryLegal");
-            object result = JObject.Parse(str);
-            return result;
+            return JObject.Parse(str);
         }
 
         public async Task<JArray> QueryLegal(string text)

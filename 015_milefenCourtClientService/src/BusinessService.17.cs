@@ -27,8 +27,7 @@ namespace milefen.Court.Client.Service
             string str = ReadFromRespone(res, true, "GetTemplates");
             // JObject.Parse throws if the reply text is not a single JSON object, and that error
             // reaches the caller.
-            JObject jo = JObject.Parse(str);
-            return jo;
+            return JObject.Parse(str);
         }
         #endregion
 
@@ -44,8 +43,7 @@ namespace milefen.Court.Client.Service
             var getTemplatesUrl = url + string.Format("trialMix/queryConf?courtId={0}&caseId={1}", courtId, caseId);
             var res =await HttpHelper.CreateGetHttpResponse(getTemplatesUrl,null,null,null);
             string str = ReadFromRespone(res, true, "GetFuzzyWords");
-            JObject jo = JObject.Parse(str);
-            return jo;
+            return JObject.Parse(str);
         }
         /// <summary>
         /// 更新模糊词库
@@ -60,8 +58,7 @@ namespace milefen.Court.Client.Service
             var updateTemplatesUrl = url + "trialMix/updateConf/"  +caseId;
             var res = await HttpHelper.CreatePostHttpResponse(updateTemplatesUrl, JsonConvert.SerializeObject(data));
             var str = ReadFromRespone(res, true, "UpdateFuzzyWords");
-            var jo = JObject.Parse(str);
-            return jo;
+            return JObject.Parse(str);
         }
 
         #endregion
@@ -159,8 +156,7 @@ namespace milefen.Court.Client.Service
                     action(dataContents);
                     action(filecontent);
                     var response = await client.PostAsync(url, content);
-                    var result = await response.Content.ReadAsStringAsync();
-                    return result;
+                    return await response.Content.ReadAsStringAsync();
 
                 }
             }

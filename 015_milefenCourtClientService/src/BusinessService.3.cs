@@ -106,8 +106,7 @@ namespace milefen.Court.Client.Service
             // JSON in it.
             string requestUrl = this.url + "trial/screen/control";
             var result = HttpHelper.CreatePostHttpResponse2(requestUrl, JsonConvert.SerializeObject(data));
-            string retString = ReadFromRespone(result);
-            return retString;
+            return ReadFromRespone(result);
         }
         /// <summary>
         /// 翻译服务
@@ -118,8 +117,7 @@ namespace milefen.Court.Client.Service
         {
             string requestUrl = this.url + "trans/mic";
             var result = HttpHelper.CreatePostHttpResponse2(requestUrl, JsonConvert.SerializeObject(data));
-            string retString = ReadFromRespone(result);
-            return retString;
+            return ReadFromRespone(result);
         }
 
         /// <summary>
@@ -141,8 +139,7 @@ namespace milefen.Court.Client.Service
                 {
                     webResponse = await HttpHelper.CreatePostHttpResponse(requestUrl, caseNo);
                     retString = this.ReadFromRespone(webResponse);
-                    var retInfo = JObject.Parse(retString);
-                    return retInfo;
+                    return JObject.Parse(retString);
                 }
                 catch (WebException wex)
                 {
@@ -201,8 +198,7 @@ namespace milefen.Court.Client.Service
             // does not translate errors.
             var result = await HttpHelper.CreatePostHttpResponse(requestUrl, JsonConvert.SerializeObject(data));
             string retString = this.ReadFromRespone(result);
-            var retInfo = JObject.Parse(retString);
-            return retInfo;
+            return JObject.Parse(retString);
         }
 
         /// <summary>
@@ -230,8 +226,7 @@ namespace milefen.Court.Client.Service
             string requestUrl = this.url + "downloadMark/uploadHtmlMark";
             var result = await HttpHelper.CreatePostHttpResponse(requestUrl, JsonConvert.SerializeObject(data));
             string retString = this.ReadFromRespone(result);
-            var retInfo = JObject.Parse(retString);
-            return retInfo;
+            return JObject.Parse(retString);
         }
 
         /// <summary>
@@ -396,8 +391,7 @@ namespace milefen.Court.Client.Service
                     {
                         var result = await response.Content.ReadAsStreamAsync();
                         StreamReader sr = new StreamReader(result);
-                        var ret = sr.ReadToEnd();
-                        return ret;
+                        return sr.ReadToEnd();
                     }
                     else
                     {
@@ -443,8 +437,7 @@ namespace milefen.Court.Client.Service
                     {
                         var result = await response.Content.ReadAsStreamAsync();
                         StreamReader sr = new StreamReader(result);
-                        var ret = sr.ReadToEnd();
-                        return ret;
+                        return sr.ReadToEnd();
                     }
                     else
                     {

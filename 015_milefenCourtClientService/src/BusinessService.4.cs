@@ -138,8 +138,7 @@ namespace milefen.Court.Client.Service
                 {
                     var _url = url + "cases/endTrial/";
                     var _response = await HttpHelper.CreatePostHttpResponse(_url, JsonConvert.SerializeObject(data));
-                    var _respString = ReadFromRespone(_response,true,nameof(EndTrial));
-                    return _respString;
+                    return ReadFromRespone(_response,true,nameof(EndTrial));
                 }
                 catch (WebException ex)
                 {

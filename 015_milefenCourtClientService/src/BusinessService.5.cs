@@ -61,8 +61,7 @@ namespace milefen.Court.Client.Service
             string uri = url + "dossierMaterial/loadFromWenshu/" + caseInfoId;
             // The POST carries an empty body; the case id travels only in the path.
             var responseTask = HttpHelper.CreatePostHttpResponse(uri, "", null, true);
-            var responseStr = ReadFromRespone(await responseTask, true, "LoadFromWenshu");
-            return responseStr;
+            return ReadFromRespone(await responseTask, true, "LoadFromWenshu");
         }
 
         /// <summary>
@@ -74,8 +73,7 @@ namespace milefen.Court.Client.Service
         {
             string uri = url + "dossierMaterial/patchNote/" + caseInfoId;
             var responseTask = HttpHelper.CreatePostHttpResponse(uri, String.Empty, null, true);
-            var responseStr = ReadFromRespone(await responseTask, true, "PatchTest");
-            return responseStr;
+            return ReadFromRespone(await responseTask, true, "PatchTest");
         }
 
         /// <summary>
@@ -104,8 +102,7 @@ namespace milefen.Court.Client.Service
             // differs, so the two calls can be told apart by that tag.
             string uri = url + "dossierMaterial/patchNote/" + caseInfoId;
             var responseTask = HttpHelper.CreatePostHttpResponse(uri, String.Empty, null, true);
-            var responseStr = ReadFromRespone(await responseTask, true, "PatchTestAuto");
-            return responseStr;
+            return ReadFromRespone(await responseTask, true, "PatchTestAuto");
         }
 
         /// <summary>
@@ -122,9 +119,7 @@ namespace milefen.Court.Client.Service
                 string uri = url + "dossierMaterial?jzid=" + jzId;
                 var responseTask = HttpHelper.CreateGetHttpResponse(uri);
                 var responseStr = ReadFromRespone(await responseTask, true, "QueryCaseUrl");
-                var jsonComfig = JObject.Parse(responseStr);
-
-                return jsonComfig;
+                return JObject.Parse(responseStr);
             }
             catch (Exception)
             {
@@ -197,8 +192,7 @@ namespace milefen.Court.Client.Service
             // topicId and serviceUrl are not used here; the target is always url plus
             // "argus/problem", and the files go through UploadFile2 rather than UploadFile.
             string uri = url + "argus/problem";
-            var responseStr = await UploadFile2(uri, files, data);
-            return responseStr;
+            return await UploadFile2(uri, files, data);
         }
 
 

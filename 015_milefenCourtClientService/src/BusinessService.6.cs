@@ -223,8 +223,7 @@ namespace milefen.Court.Client.Service
             var webResponse = await HttpHelper.CreatePutHttpResponse(serviceUrl, JsonConvert.SerializeObject(data));
 
             //解析body
-            var responseBody = ReadFromRespone(webResponse, true, "PutMicrPhoneInfo");
-            return responseBody;
+            return ReadFromRespone(webResponse, true, "PutMicrPhoneInfo");
         }
 
         /// <summary>

@@ -171,9 +171,7 @@ namespace milefen.Court.Client.Service
             {
                 string url = this.url + "cases/getCaseNo";
                 HttpWebResponse response = await HttpHelper.CreatePostHttpResponse(url, courtId, null, true);
-                string responseStr = this.ReadFromRespone(response, true, "GetKDCaseNo");
-
-                return responseStr;
+                return this.ReadFromRespone(response, true, "GetKDCaseNo");
             });
         }
 

@@ -27,8 +27,7 @@ namespace milefen.Court.Client.Service
             string result = this.ReadFromRespone(response, writeToLog: true, funcName: "BeginTrial");
             // JObject.Parse throws if the response body is not a JSON object, for example an empty
             // body.
-            JObject jo = JObject.Parse(result);
-            return jo;
+            return JObject.Parse(result);
         }
 
 
@@ -44,8 +43,7 @@ namespace milefen.Court.Client.Service
             string suspendTrialUrl=url+"trial/suspend";
             var response = await HttpHelper.CreatePutHttpResponse(suspendTrialUrl,courtId);
             string result = this.ReadFromRespone(response, writeToLog: true, funcName: "SuspendTrial");
-            JObject jo = JObject.Parse(result);
-            return jo;
+            return JObject.Parse(result);
         }
 
 
@@ -60,8 +58,7 @@ namespace milefen.Court.Client.Service
             string recoveryTrialUrl= url + "trial/recovery";
             var response = await HttpHelper.CreatePutHttpResponse(recoveryTrialUrl, data);
             string result = this.ReadFromRespone(response, writeToLog: true, funcName: "RecoveryTrial");
-            JObject jo = JObject.Parse(result);
-            return jo;
+            return JObject.Parse(result);
         }
 
 
@@ -75,8 +72,7 @@ namespace milefen.Court.Client.Service
              string closeTrialUrl = url + "trial/end";
              var response = await HttpHelper.CreatePostHttpResponse(closeTrialUrl, data);
              string result = this.ReadFromRespone(response, writeToLog: true, funcName: "CloseTrial");
-             JObject jo = JObject.Parse(result);
-             return jo;
+             return JObject.Parse(result);
         }
 
 
@@ -89,8 +85,7 @@ namespace milefen.Court.Client.Service
             string hotWordTrialUrl = url + "trial/hotWord";
             var response = await HttpHelper.CreatePostHttpResponse(hotWordTrialUrl, data);
             string result = this.ReadFromRespone(response, writeToLog:true, funcName: "HotWordTrial");
-            JObject jo = JObject.Parse(result);
-            return jo;
+            return JObject.Parse(result);
         }
 
 
@@ -113,8 +108,7 @@ namespace milefen.Court.Client.Service
                     // methods take an already serialized string.
                     var response = await HttpHelper.CreatePostHttpResponse(beginTrialUrl, JsonConvert.SerializeObject(data));
                     string result = this.ReadFromRespone(response, writeToLog: true, funcName: "BeginTrialMix");
-                    JObject jo = JObject.Parse(result);
-                    return jo;
+                    return JObject.Parse(result);
                 }
                 catch (WebException ex)
                 {
@@ -192,8 +186,7 @@ namespace milefen.Court.Client.Service
                     // The suspend call uses PUT with the JSON-serialized request object.
                     var response = await HttpHelper.CreatePutHttpResponse(suspendUrl, JsonConvert.SerializeObject(data));
                     string result = this.ReadFromRespone(response, writeToLog: true, funcName: "SuspendTrialMix");
-                    JObject jo = JObject.Parse(result);
-                    return jo;
+                    return JObject.Parse(result);
                 }
                 catch (WebException ex)
                 {

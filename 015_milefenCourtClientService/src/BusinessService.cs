@@ -137,8 +137,7 @@ namespace milefen.Court.Client.Service
             string resultUrl = url + "caseInfo/notes/uploads";
             // This overload sends data and files as a multipart post and returns the body text
             // directly, without a separate read step.
-            string resultdata = await Task.Run(() => HttpHelper.CreatePostHttpResponse(resultUrl, data, files));
-            return resultdata;
+            return await Task.Run(() => HttpHelper.CreatePostHttpResponse(resultUrl, data, files));
         }
 
         /// <summary>
@@ -163,8 +162,7 @@ namespace milefen.Court.Client.Service
             // The body carries the current token from DataCenter, and is built at call time.
             string data = JsonConvert.SerializeObject(new { courtId = DataCenter.Instance.CauseId, caseInfoId = caseInfoId, token = Client.DataCenter.Instance.CurrentToken });
             HttpWebResponse webresponse = HttpHelper.CreatePostHttpResponse(patchUrl, data,null);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse));
-            return resultdata;
+            return await Task.Run(() => ReadFromRespone(webresponse));
         }
 
         /// <summary>
@@ -184,8 +182,7 @@ namespace milefen.Court.Client.Service
             string patchUrl = url + "common/version";
             string data = JsonConvert.SerializeObject(new { courtId = DataCenter.Instance.CauseId, caseInfoId = caseInfoId });
             HttpWebResponse webresponse = HttpHelper.CreatePostHttpResponse(patchUrl, data, null);
-            string resultdata = await Task.Run(() => ReadFromRespone(webresponse));
-            return resultdata;
+            return await Task.Run(() => ReadFromRespone(webresponse));
         }
 
 
@@ -231,8 +228,7 @@ namespace milefen.Court.Client.Service
         {
             string resultUrl = url + "caseInfo/files/uploads";
             // files must not be null, because ToArray is called on it before the request.
-            string resultdata = await Task.Run(() => HttpHelper.CreatePostHttpResponse(resultUrl, data, files.ToArray()));
-            return resultdata;
+            return await Task.Run(() => HttpHelper.CreatePostHttpResponse(resultUrl, data, files.ToArray()));
         }
 
         /// <summary>
@@ -285,8 +281,7 @@ namespace milefen.Court.Client.Service
             string resultUrl = url + "dossierMaterial";
             // materialIds is passed unchanged as the DELETE payload, so its format has to match
             // what the server parses.
-            string resultdata = await Task.Run(() => HttpHelper.CreateDeleteResponse(resultUrl, materialIds, null));
-            return resultdata;
+            return await Task.Run(() => HttpHelper.CreateDeleteResponse(resultUrl, materialIds, null));
         }
 
         /// <summary>
@@ -297,8 +292,7 @@ namespace milefen.Court.Client.Service
             // This differs from DeletedossierMaterial only in the endpoint path used for the
             // screen side.
             string resultUrl = url + "dossierMaterial2";
-            string resultdata = await Task.Run(() => HttpHelper.CreateDeleteResponse(resultUrl, materialIds, null));
-            return resultdata;
+            return await Task.Run(() => HttpHelper.CreateDeleteResponse(resultUrl, materialIds, null));
         }
         #endregion
 

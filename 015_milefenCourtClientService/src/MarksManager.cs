@@ -28,8 +28,7 @@ namespace milefen.Court.Client.Service
                 using (StreamReader reader = File.OpenText(configPath))
                 {
                     JsonSerializer serializer = new JsonSerializer();
-                    IList<int> marks = serializer.Deserialize(reader, typeof(IList<int>)) as IList<int>;
-                    return marks;
+                    return serializer.Deserialize(reader, typeof(IList<int>)) as IList<int>;
                 }
             }
             else return null;

@@ -38,8 +38,7 @@ namespace milefen.Court.Client.Service
                 using (StreamReader reader = File.OpenText(filePath))
                 {
                     JsonSerializer serializer = new JsonSerializer();
-                    var processId = (int)serializer.Deserialize(reader, typeof(int));
-                    return processId;
+                    return (int)serializer.Deserialize(reader, typeof(int));
                 }
             }
             catch (Exception)
