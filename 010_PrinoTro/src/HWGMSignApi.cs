@@ -22,7 +22,7 @@ namespace PrinoTro
         {
             // Only returned when an exception is caught; every other path returns from inside the
             // try.
-            Result<string> model = new Result<string>(-1, "", string.Empty);
+            Result<string> model = new Result<string>((int)EnumConst.ErrorCode, "", string.Empty);
             // What is still held (1 loaded, 2 connected) is released in finally when a step fails.
             int held = 0;
             try
@@ -100,7 +100,7 @@ namespace PrinoTro
         {
             // Only returned when an exception is caught; every other path returns from inside the
             // try.
-            Result<string> model = new Result<string>(-1, "", string.Empty);
+            Result<string> model = new Result<string>((int)EnumConst.ErrorCode, "", string.Empty);
             // What is still held (1 loaded, 2 connected) is released in finally when a step fails.
             int held = 0;
             try
@@ -176,7 +176,7 @@ namespace PrinoTro
         /// <returns></returns>
         static Result<bool> HWLoad()
         {
-            Result<bool> model = new Result<bool>(-1, "", false);
+            Result<bool> model = new Result<bool>((int)EnumConst.ErrorCode, "", false);
             try
             {
                 int result = HWPDFSignatureApi.HWLoad();
@@ -205,7 +205,7 @@ namespace PrinoTro
         /// <returns></returns>
         static Result<bool> HWFree()
         {
-            Result<bool> model = new Result<bool>(-1, "", false);
+            Result<bool> model = new Result<bool>((int)EnumConst.ErrorCode, "", false);
             try
             {
                 int result = HWPDFSignatureApi.HWFree();
@@ -234,7 +234,7 @@ namespace PrinoTro
         /// <returns></returns>
         static Result<bool> HWConnectChipstDev()
         {
-            Result<bool> model = new Result<bool>(-1, "", false);
+            Result<bool> model = new Result<bool>((int)EnumConst.ErrorCode, "", false);
             try
             {
                 // An empty string is passed as the device argument.
@@ -264,7 +264,7 @@ namespace PrinoTro
         /// <returns></returns>
         static Result<bool> HWVerifyPIN()
         {
-            Result<bool> model = new Result<bool>(-1, "", false);
+            Result<bool> model = new Result<bool>((int)EnumConst.ErrorCode, "", false);
             // Passed by reference, so the native call can write back a retry count; the value is
             // not read afterwards.
             uint retryCount = 0;
@@ -297,7 +297,7 @@ namespace PrinoTro
         /// <returns></returns>
         static Result<bool> HWOpenContainer()
         {
-            Result<bool> model = new Result<bool>(-1, "", false);
+            Result<bool> model = new Result<bool>((int)EnumConst.ErrorCode, "", false);
             try
             {
                 // An empty string is passed as the container argument.
@@ -326,7 +326,7 @@ namespace PrinoTro
         /// <returns></returns>
         static Result<bool> HWPdfSignature(string pdfPath)
         {
-            Result<bool> model = new Result<bool>(-1, "", false);
+            Result<bool> model = new Result<bool>((int)EnumConst.ErrorCode, "", false);
             var strName = "\\test.pdf";       //需要处理的pdf文件名  
             string pass = "<PDF_SIGN_PASSWORD>";        //密码
             try
@@ -355,7 +355,7 @@ namespace PrinoTro
         /// </summary>
         static Result<string> HWGetCertStream()
         {
-            Result<string> model = new Result<string>(-1, "", string.Empty);
+            Result<string> model = new Result<string>((int)EnumConst.ErrorCode, "", string.Empty);
             try
             {
                 bool isCert = true;
@@ -373,7 +373,7 @@ namespace PrinoTro
                 {
                     // Only the reported length is decoded, using the system default code page
                     // rather than UTF-8.
-                    model = new Result<string>(0, "导出证书成功", Encoding.Default.GetString(byteinputStr, 0, (int)getLengeth));
+                    model = new Result<string>((int)EnumConst.SuccessCode, "导出证书成功", Encoding.Default.GetString(byteinputStr, 0, (int)getLengeth));
                 }
             }
             catch (Exception ex)
@@ -390,7 +390,7 @@ namespace PrinoTro
         /// <param name="content"></param>
         static Result<string> HWDataSignature(string content)
         {
-            Result<string> model = new Result<string>(-1, "", string.Empty);
+            Result<string> model = new Result<string>((int)EnumConst.ErrorCode, "", string.Empty);
             try
             {
                 // The content is signed as UTF-8 bytes; an empty string yields no element 0 and
@@ -414,7 +414,7 @@ namespace PrinoTro
                 {
                     // Only the reported length is Base64-encoded, so unused buffer bytes are not
                     // included.
-                    model = new Result<string>(0, "数据签名成功", Convert.ToBase64String(signedValue, 0, (int)signedValueLen));
+                    model = new Result<string>((int)EnumConst.SuccessCode, "数据签名成功", Convert.ToBase64String(signedValue, 0, (int)signedValueLen));
                 }
             }
             catch (Exception ex)
@@ -432,7 +432,7 @@ namespace PrinoTro
         /// <returns></returns>
         static Result<bool> HWDisconnectChipsetDev()
         {
-            Result<bool> model = new Result<bool>(-1, "", false);
+            Result<bool> model = new Result<bool>((int)EnumConst.ErrorCode, "", false);
             try
             {
                 int result = HWPDFSignatureApi.HWDisconnectChipsetDev();

@@ -62,7 +62,7 @@ namespace PrinoTro
             // a null image string.
             Bitmap bitmap = Window.ShowWindow();
             string signImage = BitmapToBase64String(bitmap);
-            Result<SignDataModel> model = new Result<SignDataModel>(-1, "未获取到手写签字", new SignDataModel());
+            Result<SignDataModel> model = new Result<SignDataModel>((int)EnumConst.ErrorCode, "未获取到手写签字", new SignDataModel());
             if (!string.IsNullOrWhiteSpace(signImage))
             {
                 var image = signImage;
@@ -72,7 +72,7 @@ namespace PrinoTro
                     Window.SignNote = new Model.SignNoteModel();
                 }
                 var json = GetJsonByObject(Window.SignNote);
-                model = new Result<SignDataModel>(0, "", new SignDataModel { SignImage = image, SignData = json });
+                model = new Result<SignDataModel>((int)EnumConst.SuccessCode, "", new SignDataModel { SignImage = image, SignData = json });
             }
             return model;
         }
@@ -88,14 +88,14 @@ namespace PrinoTro
             }
             Bitmap bitmap = Window.ShowWindow();
             string signImage = BitmapToBase64String(bitmap);
-            Result<FingerDataModel> model = new Result<FingerDataModel>(-1, "未获取到指纹", new FingerDataModel());
+            Result<FingerDataModel> model = new Result<FingerDataModel>((int)EnumConst.ErrorCode, "未获取到指纹", new FingerDataModel());
             if (!string.IsNullOrWhiteSpace(signImage))
             {
                 var image = signImage;
                 var fingerData = Window.FingerFeatures;
                 // Finger is reported as zero when the dialog left it unset.
                 finger = Window.Finger.HasValue ? Window.Finger.Value : 0;
-                model = new Result<FingerDataModel>(0, "", new FingerDataModel { FingerImage = image, FingerFeatures = fingerData ,Finger = finger});
+                model = new Result<FingerDataModel>((int)EnumConst.SuccessCode, "", new FingerDataModel { FingerImage = image, FingerFeatures = fingerData ,Finger = finger});
             }
             return model;
         }
