@@ -33,10 +33,10 @@ namespace milefen.Court.Client.Office
             // 看门狗检查Word进程的间隔（秒）
             duration = 10;
             // 功能区子窗口的高度范围（top - bottom，为负值）：展开的功能区、折叠的功能区
-            min1 = -200;
-            max1 = -120;
-            min2 = -120;
-            max2 = -60;
+            expandedRibbonMin = -200;
+            expandedRibbonMax = -120;
+            collapsedRibbonMin = -120;
+            collapsedRibbonMax = -60;
         }
 
         /// <summary>

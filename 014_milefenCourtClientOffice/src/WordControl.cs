@@ -30,10 +30,10 @@ namespace milefen.Court.Client.Office
 
         private int duration;
         private object syncObject = new object();
-        private int min1;
-        private int min2;
-        private int max1;
-        private int max2;
+        private int expandedRibbonMin;
+        private int collapsedRibbonMin;
+        private int expandedRibbonMax;
+        private int collapsedRibbonMax;
         private int wordProcessId;
         private System.Threading.Timer wordDogTimer;
         private object asyncObject = new object();
@@ -200,12 +200,12 @@ namespace milefen.Court.Client.Office
         public void InitWordApp()
         {
 
-            ApplicationClass wd1 = null;
+            ApplicationClass discardedWord = null;
             try
             {
                 // Two instances are created; the first is quit at once and only the second, wd, is
                 // kept and wrapped.
-                wd1 = new ApplicationClass();
+                discardedWord = new ApplicationClass();
                 wd = new ApplicationClass();
 
             }
@@ -220,8 +220,8 @@ namespace milefen.Court.Client.Office
             {
                 object m = false;
                 // Passing false for SaveChanges quits without saving prompts.
-                wd1.Quit(ref m, ref missing, ref missing);
-                if (Marshal.IsComObject(wd1)) Marshal.FinalReleaseComObject(wd1);
+                discardedWord.Quit(ref m, ref missing, ref missing);
+                if (Marshal.IsComObject(discardedWord)) Marshal.FinalReleaseComObject(discardedWord);
             }
             catch (Exception ex)
             {
@@ -609,11 +609,11 @@ namespace milefen.Court.Client.Office
             try
             {
                 //由于word严格控制了外部控件直嵌入生成，故改用更改窗口显示位置的模式并调整大小为合适值
-                int fix = FindRibbonHeight(this.min1, this.max1);
+                int fix = FindRibbonHeight(this.expandedRibbonMin, this.expandedRibbonMax);
                 //高度不足32的是word中的需要被隐藏的窗口,可能根据窗口的风格不同导致其不同
                 if (fix == 0)
                 {
-                    fix = FindRibbonHeight(this.min2, this.max2);
+                    fix = FindRibbonHeight(this.collapsedRibbonMin, this.collapsedRibbonMax);
                 }
                 // Version 11.0 and older gets 30 pixels less offset.
                 if (wordVersion <= 11.0)
