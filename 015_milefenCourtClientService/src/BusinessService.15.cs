@@ -35,14 +35,14 @@ namespace milefen.Court.Client.Service
             HttpWebResponse response = await HttpHelper.CreateGetHttpResponse(url, null, null, null);
             string str = this.ReadFromRespone(response, true, "QuerySignatureResult");
             dynamic result = JObject.Parse(str);
-            string str2 = result.data.ToString();
+            string dataText = result.data.ToString();
             // An empty data value means the user has no signature result for this topic, and null
             // is returned.
-            if (string.IsNullOrEmpty(str2))
+            if (string.IsNullOrEmpty(dataText))
             {
                 return null;
             }
-            return JObject.Parse(str2);
+            return JObject.Parse(dataText);
         }
 
         public async Task<List<string>> QueryTopicIds(string meetingId, string userId)

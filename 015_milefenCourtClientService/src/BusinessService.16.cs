@@ -31,18 +31,18 @@ namespace milefen.Court.Client.Service
             var webResponse = await HttpHelper.CreateGetHttpResponse(url);
 
             var resultStr = this.ReadFromRespone(webResponse, true, "QuerySignatureResultHistoryList");
-            dynamic tmp = JObject.Parse(resultStr);
+            dynamic reply = JObject.Parse(resultStr);
             // An empty or blank "data" value returns null, while present data without entries
             // returns an empty list, so callers must handle both cases.
-            if (string.IsNullOrEmpty(tmp.data.ToString()))
+            if (string.IsNullOrEmpty(reply.data.ToString()))
             {
                 return null;
             }
             else
             {
-                if (tmp["data"] != null && tmp["data"].HasValues)
+                if (reply["data"] != null && reply["data"].HasValues)
                 {
-                    foreach (var item in tmp["data"])
+                    foreach (var item in reply["data"])
                     {
                         // Only each record's topicId is collected, and a record without that field
                         // throws here. The returned strings are these ids in server order.

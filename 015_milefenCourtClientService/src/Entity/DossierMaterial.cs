@@ -73,10 +73,10 @@ namespace milefen.Court.Client.Service.Entity
         private string Jzid;
         private string File;
 
-        public Pages(JToken obj1)
+        public Pages(JToken token)
         {
-            Jzid = obj1["jzid"].Value<string>();
-            File = obj1["file"].Value<string>();
+            Jzid = token["jzid"].Value<string>();
+            File = token["file"].Value<string>();
         }
     }
 }
