@@ -144,8 +144,8 @@ namespace milefen.Court.Client.Service
                         dataContents = GetFormDataByteArrayContent(data);
                     }
                     // This is the only difference from UploadFileAsync: the file parts come from
-                    // GetFileByteArrayContent2 instead of GetFileByteArrayContent.
-                    var filecontent = GetFileByteArrayContent2(filePaths);
+                    // GetFileByteArrayContentWithPlainName instead of GetFileByteArrayContent.
+                    var filecontent = GetFileByteArrayContentWithPlainName(filePaths);
                     Action<IList<ByteArrayContent>> action = dataContentss =>
                     {
                         foreach (ByteArrayContent dataContent in dataContentss)

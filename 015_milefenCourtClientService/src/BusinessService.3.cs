@@ -420,7 +420,7 @@ namespace milefen.Court.Client.Service
                 };
             }
         }
-        private async Task<string> UploadFile2(string url, IList<string> filePaths, IDictionary<string, string> data)
+        private async Task<string> PostFormFields(string url, IList<string> filePaths, IDictionary<string, string> data)
         {
             using (var content = new MultipartFormDataContent())
             {
@@ -522,7 +522,7 @@ namespace milefen.Court.Client.Service
             return fileContent;
         }
 
-        private List<ByteArrayContent> GetFileByteArrayContent2(IList<string> files)
+        private List<ByteArrayContent> GetFileByteArrayContentWithPlainName(IList<string> files)
         {
             List<ByteArrayContent> fileContent = new List<ByteArrayContent>();
             foreach (var a in files)

@@ -190,9 +190,9 @@ namespace milefen.Court.Client.Service
         public async Task<string> UploadToKonwlage(string topicId, string serviceUrl, Dictionary<string, string> data, IList<string> files)
         {
             // topicId and serviceUrl are not used here; the target is always url plus
-            // "argus/problem", and the files go through UploadFile2 rather than UploadFile.
+            // "argus/problem". The files are not sent: PostFormFields posts only the fields in data.
             string uri = url + "argus/problem";
-            return await UploadFile2(uri, files, data);
+            return await PostFormFields(uri, files, data);
         }
 
 
