@@ -1701,8 +1701,8 @@ namespace milefen.Court.Client.Views
             int Description = 0;
             // InternetGetConnectedState only reports whether the machine has a connection, not
             // whether the control centre host parsed above can be reached.
-            var flag = InternetGetConnectedState(Description, 0);
-            if (!flag)
+            var connected = InternetGetConnectedState(Description, 0);
+            if (!connected)
                 message = "网络异常，请联系管理员！";
             return message;
         }
