@@ -427,8 +427,7 @@ namespace milefen.Court.Client.Office
                 if (document == null) throw new InvalidOperationException();
                 var range = GetTransformRange();
                 if (range == null) return GetPagesCount();
-                var page = (int)range.get_Information(WdInformation.wdActiveEndPageNumber);
-                return page;
+                return (int)range.get_Information(WdInformation.wdActiveEndPageNumber);
             }
             catch (Exception)
             {
@@ -442,8 +441,7 @@ namespace milefen.Court.Client.Office
             {
                 if (document == null) throw new InvalidOperationException();
                 WdStatistic stat = WdStatistic.wdStatisticPages;
-                var totalPageNumber = document.ComputeStatistics(stat, ref missing);
-                return totalPageNumber;
+                return document.ComputeStatistics(stat, ref missing);
             }
             catch (Exception)
             {
@@ -1503,8 +1501,7 @@ namespace milefen.Court.Client.Office
             {
                 if (this.document != null)
                 {
-                    string xml = this.document.WordOpenXML;
-                    return xml;
+                    return this.document.WordOpenXML;
                 }
                 return null;
             }
@@ -1629,8 +1626,7 @@ namespace milefen.Court.Client.Office
                 list.Add(new { paragraph = i, content = i == index ? GetParagraphTextWithoutPgs(pgsRange, item) : item.Range.Text.Replace("\u0001", "") });
                 i++;
             }
-            var all = new { allparagraph = pCount, allpage = 1, pages = new { pageList = list } };
-            return all;
+            return new { allparagraph = pCount, allpage = 1, pages = new { pageList = list } };
         }
 
         public milefen.Court.Client.Office.CloudSynchronization.FullTransformer GetFullTransformerText(RangeWrapper pgsRange = null)
@@ -2492,8 +2488,7 @@ namespace milefen.Court.Client.Office
             {
                 end = (int)end - 1;
             }
-            Range r = document.Range(ref start, ref end);
-            return r;
+            return document.Range(ref start, ref end);
         }
 
         public void InsertText(string text, RangeWrapper selection)
@@ -2604,15 +2599,14 @@ namespace milefen.Court.Client.Office
 
         private void ClearDocumentCommandButton(CommandBar cb)
         {
-            var length = cb.Controls.Count;
-            var c = length;
+            var index = cb.Controls.Count;
             // Controls are walked from the last index down, so deleting one does not shift the
             // indexes still to be visited. Copy, cut, paste and registered captions are kept.
-            while (c > 0)
+            while (index > 0)
             {
                 try
                 {
-                    var bar = cb.Controls[c];
+                    var bar = cb.Controls[index];
                     if (!textButtons.ContainsKey(bar.Caption) && !bar.Caption.Contains("复制") && !bar.Caption.Contains("剪切") && !bar.Caption.Contains("粘贴"))
                     {
                         bar.Delete(Missing.Value);
@@ -2621,19 +2615,18 @@ namespace milefen.Court.Client.Office
                 catch
                 {
                 }
-                c--;
+                index--;
             }
         }
 
         private void UnRegistDocumentTextHandler(CommandBar cb, Dictionary<string, CommandBarButtonWrapper> buttons)
         {
-            var length = cb.Controls.Count;
-            var c = length;
-            while (c > 0)
+            var index = cb.Controls.Count;
+            while (index > 0)
             {
                 try
                 {
-                    var bar = cb.Controls[c];
+                    var bar = cb.Controls[index];
                     if (bar != null && buttons.ContainsKey(bar.Caption))
                     {
                         bar.Delete(Missing.Value);
@@ -2642,7 +2635,7 @@ namespace milefen.Court.Client.Office
                 catch
                 {
                 }
-                c--;
+                index--;
             }
             // The tracking dictionary is cleared even if some deletions failed.
             buttons.Clear();
@@ -2650,13 +2643,12 @@ namespace milefen.Court.Client.Office
 
         private void UnRegistDocumentTextHandler(CommandBar cb, string name, Dictionary<string, CommandBarButtonWrapper> buttons)
         {
-            var length = cb.Controls.Count;
-            var c = length;
-            while (c > 0)
+            var index = cb.Controls.Count;
+            while (index > 0)
             {
                 try
                 {
-                    var bar = cb.Controls[c];
+                    var bar = cb.Controls[index];
                     if (bar != null && bar.Caption == name)
                     {
                         bar.Delete(Missing.Value);
@@ -2665,7 +2657,7 @@ namespace milefen.Court.Client.Office
                 catch
                 {
                 }
-                c--;
+                index--;
             }
             if (buttons.ContainsKey(name))
             {
