@@ -1,4 +1,4 @@
-// Stand-in for the court back end: the paths the client (011) calls whose answers it reads in its own
+// Stand-in for the court back end: the paths the client (milefen.Court.Client) calls whose answers it reads in its own
 // way (the notes of a trial, the hearing's audio, chunked audio material, feedback). What it holds
 // besides Court.cs's and Court.More.cs's:
 //   notes/<case>/<trial>/<file>   notes uploaded with their trial number (caseNum); notesType 0 is the

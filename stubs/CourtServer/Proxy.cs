@@ -1,6 +1,6 @@
 // Stand-in for the speech platform's proxy (/proxy/...) used by the Word add-in parts:
-// 017 LicenseSet's licence check and activation (always refused: this stand-in grants no licence) and
-// 001 AddInUI's language-model self-training (upload the texts, start a run, poll its status).
+// LicenseSet's licence check and activation (always refused: this stand-in grants no licence) and
+// AddInUI's language-model self-training (upload the texts, start a run, poll its status).
 // Runs are kept per client (the Author's HostName); uploads and models go under <data>/proxy/lm/<client>/.
 using System.Collections.Generic;
 using System.IO;

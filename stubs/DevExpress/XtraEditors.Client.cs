@@ -1,4 +1,4 @@
-// Stand-in for the DevExpress.XtraEditors members (DevExpress WinForms editors) that the client (011)
+// Stand-in for the DevExpress.XtraEditors members (DevExpress WinForms editors) that the client (milefen.Court.Client)
 // and the window types of this stand-in use: the user control and form bases, the plain button,
 // scroll bar and splitter, built on their System.Windows.Forms counterparts, and the repository
 // items (editor settings) that bar edit items carry (TextEdit and the base items are in

@@ -1,5 +1,5 @@
 // Stands in for Fleck's WebSocketServer and IWebSocketConnection (Fleck is not served): only the members
-// 019 VisualBackground's PictureSend calls, handed on to WebSocketSharp's server. Clients connect at "/".
+// VisualBackground's PictureSend calls, handed on to WebSocketSharp's server. Clients connect at "/".
 using System;
 using WebSocketSharp;
 using WebSocketSharp.Server;

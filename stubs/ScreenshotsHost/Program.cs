@@ -1,6 +1,6 @@
-// Stand-in for ralraTec_Screenshots, the screenshots program that 013's ScreenshotsProcessManager keeps
-// running and that hosts 006's abutment server (the program itself, which captures and syncs the screens,
-// is not in this project). It does the host's part: opens 006's PreposeService on the port of the
+// Stand-in for ralraTec_Screenshots, the screenshots program that milefen.Court.Client.Infrastructure's ScreenshotsProcessManager keeps
+// running and that hosts milefen.Court.Client.Screenshots.Abutment's abutment server (the program itself, which captures and syncs the screens,
+// is not in this project). It does the host's part: opens milefen.Court.Client.Screenshots.Abutment's PreposeService on the port of the
 // ListenPort setting (or of its first argument) and stays up. It runs as the two processes of its name that
 // the watchdog counts: this host and a capture worker (argument "capture"), which ends with its host and
 // which the host starts anew when a client asks for a restart ({"actiontype":"restart"}).

@@ -1,4 +1,4 @@
-/* Stand-in for the two kernel32.dll calls of 015 MonitorService's file-in-use check (_lopen and
+/* Stand-in for the two kernel32.dll calls of milefen.Court.Client.Service MonitorService's file-in-use check (_lopen and
  * CloseHandle), so that the check runs under Mono on Linux: _lopen opens the file and hands back its
  * descriptor (HFILE_ERROR, -1, when it cannot be opened), CloseHandle closes it.
  * Built by .ci/run:  gcc -shared -fPIC -O2 -o stubs/kernel32/libkernel32.so stubs/kernel32/kernel32.c */

@@ -1,9 +1,9 @@
 /* Stands in for libCapture.dll, the camera SDK (capture with background replacement) that
- * 019 VisualBackground imports in PickPicture.cs. There is no camera here: each instance makes a test
+ * VisualBackground imports in PickPicture.cs. There is no camera here: each instance makes a test
  * picture that changes from frame to frame (colour bars scrolling left behind a square, the "person",
  * moving right) at the width, height and format it was set to. With background replacement on and a
  * background picture loaded, the pixels outside the square show the picture instead.
- * RGBA output is one 32-bit word 0xAARRGGBB per pixel (bytes B,G,R,A), the layout 020 reads as
+ * RGBA output is one 32-bit word 0xAARRGGBB per pixel (bytes B,G,R,A), the layout VisualCourt reads as
  * Format32bppArgb. Built by .ci/run: gcc -shared -fPIC -O2 -o libCapture.so libCapture.c -lm -lpthread */
 #include <stdint.h>
 #include <stdlib.h>

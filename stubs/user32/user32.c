@@ -1,4 +1,4 @@
-/* Stand-in for the user32.dll calls of 014's WindowsHelper that the client needs under Mono on Linux:
+/* Stand-in for the user32.dll calls of milefen.Court.Client.Office's WindowsHelper that the client needs under Mono on Linux:
  * GetForegroundWindow (the notes take an inserted line only while the client's window is in front) and
  * SetForegroundWindow (the notes then bring their window to the front), over Xlib on the X display.
  * Mono's WinForms gives each form a toplevel "whole" X window (a child of the root) holding the "client"

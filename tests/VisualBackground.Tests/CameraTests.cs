@@ -10,7 +10,7 @@ using Xunit;
 
 namespace VisualBackground.Tests
 {
-    /// <summary>020's example, Camera starting 019 from VisualBackgroundService_x64/ itself.</summary>
+    /// <summary>VisualCourt's example, Camera starting VisualBackground from VisualBackgroundService_x64/ itself.</summary>
     public class CameraTests
     {
         [Fact]

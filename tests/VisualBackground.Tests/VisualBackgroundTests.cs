@@ -17,7 +17,7 @@ using Xunit;
 
 namespace VisualBackground.Tests
 {
-    /// <summary>019 started under mono on a free port, driven over loopback.</summary>
+    /// <summary>VisualBackground started under mono on a free port, driven over loopback.</summary>
     public class VisualBackgroundTests : IDisposable
     {
         internal static readonly string ServiceDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VisualBackgroundService_x64");

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace milefen.Court.Client.Service.Tests
 {
-    /// <summary>The back-end paths the client (011) calls, with what its managers and view models send and read.</summary>
+    /// <summary>The back-end paths the client (milefen.Court.Client) calls, with what its managers and view models send and read.</summary>
     public class BackEndClientTests : IClassFixture<CourtServerFixture>
     {
         private readonly CourtServerFixture court;

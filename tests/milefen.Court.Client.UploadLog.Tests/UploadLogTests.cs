@@ -11,7 +11,7 @@ using Xunit;
 
 namespace milefen.Court.Client.UploadLog.Tests
 {
-    /// <summary>016 uploads the day's logs once the client has ended.</summary>
+    /// <summary>milefen.Court.Client.UploadLog uploads the day's logs once the client has ended.</summary>
     public class UploadLogTests : IDisposable
     {
         private readonly string data = Path.Combine(Path.GetTempPath(), "court-" + Guid.NewGuid().ToString("N"));
@@ -21,7 +21,7 @@ namespace milefen.Court.Client.UploadLog.Tests
 
         public UploadLogTests()
         {
-            // 016 works beside itself (Log/<today>, TempFileZip), so it runs from a copy of its output.
+            // milefen.Court.Client.UploadLog works beside itself (Log/<today>, TempFileZip), so it runs from a copy of its output.
             Directory.CreateDirectory(program);
             foreach (var file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory)
                          .Where(f => f.EndsWith(".dll") || f.EndsWith(".exe") || f.EndsWith(".config")))

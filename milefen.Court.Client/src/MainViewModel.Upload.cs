@@ -215,7 +215,7 @@ namespace milefen.Court.Client
         }
 
         /// <summary>
-        /// Starts 008 WordToHtml from beside the client on a copy of the record in TempFile/Backups/ (where it reads
+        /// Starts milefen.Court.Client.WordToHtml from beside the client on a copy of the record in TempFile/Backups/ (where it reads
         /// its page files back), with the opening marks and the page count the notes view hands out
         /// (SpeakMarkMessage); it uploads each page's HTML with the marks on that page, then ends.
         /// </summary>
@@ -228,7 +228,7 @@ namespace milefen.Court.Client
                 var backup = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TempFile", "Backups", Path.GetFileName(trialNotesManager.GetBackupsFile()));
                 Directory.CreateDirectory(Path.GetDirectoryName(backup));
                 File.Copy(summaryPath, backup, true);
-                // 008 puts every run of letters and digits in quotes itself, so its option goes without quotes.
+                // milefen.Court.Client.WordToHtml puts every run of letters and digits in quotes itself, so its option goes without quotes.
                 var option = JsonConvert.SerializeObject(new
                 {
                     caseId = currentTrial.CaseInfoId,

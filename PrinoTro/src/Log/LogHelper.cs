@@ -4,7 +4,7 @@ using milefen.Court.Client.Core;
 namespace PrinoTro.Log
 {
     /// <summary>
-    /// 签名板日志，写入客户端的系统日志（012 LogManager.SystemLogger），消息前标出来源
+    /// 签名板日志，写入客户端的系统日志（milefen.Court.Client.Core LogManager.SystemLogger），消息前标出来源
     /// </summary>
     public static class LogHelper
     {
