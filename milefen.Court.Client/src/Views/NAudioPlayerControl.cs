@@ -105,7 +105,7 @@ namespace milefen.Court.Client.Views
             if (output == null)
             {
                 output = CreateOutput(reader);
-                output.PlaybackStopped += (s, e) => BeginInvokeIfNeeded(() => { timer.Stop(); playButton.Text = "播放"; UpdatePosition(); });
+                output.PlaybackStopped += OnPlaybackStopped;
             }
             output.Play();
             playButton.Text = "暂停";
@@ -184,9 +184,13 @@ namespace milefen.Court.Client.Views
             }
         }
 
+        private void OnPlaybackStopped(object sender, StoppedEventArgs e) => BeginInvokeIfNeeded(() => { timer.Stop(); playButton.Text = "播放"; UpdatePosition(); });
+
         private void CloseAudio()
         {
             timer.Stop();
+            // Unhooked first: disposing the device waits for its playback thread, which must not then wait for this thread.
+            if (output != null) output.PlaybackStopped -= OnPlaybackStopped;
             output?.Dispose();
             output = null;
             reader?.Dispose();
