@@ -50,9 +50,8 @@ namespace milefen.Court.Client.Tests
                 using (var tcp = new TcpClient("127.0.0.1", listenPort) { ReceiveTimeout = 20000 })
                 {
                     var stream = tcp.GetStream();
-                    var reader = new JsonTextReader(new StreamReader(stream, Encoding.UTF8)) { SupportMultipleContent = true };
                     Action<string> send = text => { var b = Encoding.UTF8.GetBytes(text); stream.Write(b, 0, b.Length); };
-                    Func<JObject> read = () => { Assert.True(reader.Read()); return JObject.Load(reader); };
+                    var read = Objects(stream);
 
                     // The main window answers with its handle.
                     send("{\"operation\":\"exportFunc\",\"funcName\":\"getWindowHandle\"}");
@@ -221,6 +220,31 @@ namespace milefen.Court.Client.Tests
             using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
             using (var reader = new StreamReader(stream, Encoding.UTF8))
                 return reader.ReadToEnd();
+        }
+
+        /// <summary>Reads the JSON objects that the client writes back to back on the stream, each as soon as its closing brace
+        /// has come: Json.NET's reader may wait for text past an object that ends beyond its buffer.</summary>
+        internal static Func<JObject> Objects(Stream stream)
+        {
+            var reader = new StreamReader(stream, Encoding.UTF8);
+            return () =>
+            {
+                var text = new StringBuilder();
+                int depth = 0, c;
+                bool quoted = false, escaped = false;
+                while ((c = reader.Read()) >= 0)
+                {
+                    var ch = (char)c;
+                    if (depth == 0 && ch != '{') continue;
+                    text.Append(ch);
+                    if (escaped) escaped = false;
+                    else if (quoted) { escaped = ch == '\\'; quoted = ch != '"'; }
+                    else if (ch == '"') quoted = true;
+                    else if (ch == '{' || ch == '[') depth++;
+                    else if ((ch == '}' || ch == ']') && --depth == 0) return JObject.Parse(text.ToString());
+                }
+                throw new EndOfStreamException("the client closed the connection");
+            };
         }
 
         internal static bool Answers(int port)

@@ -189,8 +189,8 @@ namespace milefen.Court.Client.Tests
                 tcp = new TcpClient("127.0.0.1", listenPort);
                 new Thread(() =>
                 {
-                    var reader = new JsonTextReader(new StreamReader(tcp.GetStream(), Encoding.UTF8)) { SupportMultipleContent = true };
-                    try { while (reader.Read()) received.Add(JObject.Load(reader)); }
+                    var read = Objects(tcp.GetStream());
+                    try { while (true) received.Add(read()); }
                     catch (Exception ex) { readError = ex; }
                 }) { IsBackground = true }.Start();
             }

@@ -95,9 +95,9 @@ namespace milefen.Court.Client.Tests
                 });
                 var bytes = Encoding.UTF8.GetBytes(launch);
                 stream.Write(bytes, 0, bytes.Length);
-                var reader = new JsonTextReader(new StreamReader(stream, Encoding.UTF8)) { SupportMultipleContent = true };
+                var read = ClientStartTests.Objects(stream);
                 JObject reply;
-                do { Assert.True(reader.Read()); reply = JObject.Load(reader); } while ((string)reply["type"] != "viewLoadStatus");
+                do reply = read(); while ((string)reply["type"] != "viewLoadStatus");
                 Assert.Equal("success", (string)reply["status"]);
             }
             Notes = Path.Combine(app, "TempFile", "Notes", CourtId, "501_1", "Summary.docx");
@@ -329,7 +329,8 @@ namespace milefen.Court.Client.Tests
             return true;
         }
 
-        public void Close() { var main = Form("MainView"); main?.Invoke(new Action(main.Close)); }
+        /// <summary>Closes the main window without waiting: the fixture waits for the client's thread a bounded time.</summary>
+        public void Close() { var main = Form("MainView"); main?.BeginInvoke(new Action(main.Close)); }
 
         public override object InitializeLifetimeService() => null;
     }

@@ -177,13 +177,13 @@ namespace milefen.Court.Client.Tests
                 using (var tcp = new TcpClient("127.0.0.1", listenPort) { ReceiveTimeout = 60000 })
                 {
                     var stream = tcp.GetStream();
-                    var reader = new JsonTextReader(new StreamReader(stream, Encoding.UTF8)) { SupportMultipleContent = true };
+                    var read = Objects(stream);
                     Action<string, Func<JObject, bool>> send = (text, reply) =>
                     {
                         var b = Encoding.UTF8.GetBytes(text);
                         stream.Write(b, 0, b.Length);
                         JObject r;
-                        do { Assert.True(reader.Read()); r = JObject.Load(reader); Assert.NotEqual("failed", (string)r["result"]); }
+                        do { r = read(); Assert.NotEqual("failed", (string)r["result"]); }
                         while (!reply(r));
                     };
                     send("{\"operation\":\"processControl\",\"controlType\":1,\"caseName\":\"(2026)签13号\",\"templateUrl\":" + JsonConvert.ToString(template) + ",\"caseData\":{\"xyId\":\"" + CourtId + "\",\"soundCardMac\":\"00-11-22-33-44-55\"}}",
