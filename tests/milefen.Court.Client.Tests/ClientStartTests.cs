@@ -140,7 +140,7 @@ namespace milefen.Court.Client.Tests
                 Assert.True(until(() =>
                 {
                     try { using (var tcp = send(shotsPort, "{\"actiontype\":\"restart\"}")) reply = JObject.Load(new JsonTextReader(new StreamReader(tcp.GetStream()))); }
-                    catch (Exception ex) when (ex is SocketException || ex is IOException) { }
+                    catch (Exception ex) when (ex is SocketException || ex is IOException || ex is JsonReaderException) { } // not yet, or closed unanswered
                     return reply != null;
                 }), "the screenshots program did not answer on its ListenPort");
                 Assert.Equal("success", (string)reply["status"]);
