@@ -100,7 +100,11 @@ namespace SuperWebSocket
 
         internal void SendData(byte[] data) { Send(data); }
 
-        internal void CloseSession() { Sessions.CloseSession(ID); }
+        internal void CloseSession()
+        {
+            try { Sessions.CloseSession(ID); }
+            catch (InvalidOperationException) { } // gone already: its peer closed it, or the server stopped
+        }
     }
 
     public class WebSocketSession
