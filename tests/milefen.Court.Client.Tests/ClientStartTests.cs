@@ -139,8 +139,8 @@ namespace milefen.Court.Client.Tests
                 JObject reply = null;
                 Assert.True(until(() =>
                 {
-                    try { using (var tcp = send(shotsPort, "{\"actiontype\":\"restart\"}")) reply = JObject.Load(new JsonTextReader(new StreamReader(tcp.GetStream()))); }
-                    catch (Exception ex) when (ex is SocketException || ex is IOException || ex is JsonReaderException) { } // not yet, or closed unanswered
+                    try { using (var tcp = send(shotsPort, "{\"actiontype\":\"restart\"}")) reply = Objects(tcp.GetStream())(); }
+                    catch (Exception ex) when (ex is SocketException || ex is IOException) { } // not yet, or closed unanswered
                     return reply != null;
                 }), "the screenshots program did not answer on its ListenPort");
                 Assert.Equal("success", (string)reply["status"]);
