@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using milefen.Court.Client.Service;
 using milefen.Court.Client.Service.Abutment;
@@ -43,9 +42,13 @@ namespace WelraLia.Tests
             MessageReceived.OnCourtControlEvent += onCourt;
             try
             {
-                var host = new Thread(() => Assembly.Load("RemoteCallHost").EntryPoint.Invoke(null, new object[] { new[] { "127.0.0.1", "47821", "(2024)民初1号", "x1", "00-11-22-33-44-55" } }));
-                host.Start();
-                Assert.True(host.Join(30000), string.Join(",", log));
+                // The host is its own program, started as the README starts it.
+                using (var host = Process.Start(new ProcessStartInfo("mono", "RemoteCallHost.exe 127.0.0.1 47821 (2024)民初1号 x1 00-11-22-33-44-55")
+                { WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, UseShellExecute = false }))
+                {
+                    if (!host.WaitForExit(30000)) host.Kill();
+                    Assert.True(host.HasExited && host.ExitCode == 0, string.Join(",", log));
+                }
                 Assert.Equal("process1,answer,court1,answer,court2,answer,court3,answer,court4,answer,process2,answer", string.Join(",", log));
                 Assert.Equal(("(2024)民初1号", "x1", "00-11-22-33-44-55"), (starts[0].CaseName, starts[0].CaseData.xyId, starts[0].CaseData.soundCardMac));
             }
