@@ -11,7 +11,6 @@ using System.Xml.Linq;
 using Apache.NMS;
 using Apache.NMS.ActiveMQ;
 using Apache.NMS.Util;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using WebSocketSharp;
 using Xunit;
