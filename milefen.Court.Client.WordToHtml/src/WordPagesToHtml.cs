@@ -93,9 +93,9 @@ namespace milefen.Court.Client.WordToHtml
                     Microsoft.Office.Interop.Word.Range rangeCopy = document.Range(index);
                     if (j < numPages)
                     {
-                        // Ends the range one character before page j+1 starts, so each copy holds
-                        // only page j.
-                        rangeCopy.End = rangeCopy.GoTo(WdGoToItem.wdGoToPage, WdGoToDirection.wdGoToAbsolute, j + 1).Start - 1;
+                        // Ends the range where page j+1 starts (the end is exclusive), so each copy
+                        // holds all of page j and nothing of the next.
+                        rangeCopy.End = rangeCopy.GoTo(WdGoToItem.wdGoToPage, WdGoToDirection.wdGoToAbsolute, j + 1).Start;
                     }
                     else
                     {
@@ -103,7 +103,7 @@ namespace milefen.Court.Client.WordToHtml
                     }
                     // The next page's range starts right where this one stopped, so consecutive
                     // ranges neither overlap nor leave gaps.
-                    index = rangeCopy.End + 1;
+                    index = rangeCopy.End;
                     // Goes through the system clipboard, replacing whatever it held.
                     rangeCopy.Copy();
 
