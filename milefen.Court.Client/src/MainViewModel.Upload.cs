@@ -77,17 +77,17 @@ namespace milefen.Court.Client
         {
             DataBuryingManager.AddOperationData(OperationType.Click, OperationArea.笔录上传);
             ShowOrCloseWaitForm(true);
-            // The word counts are filled in by whichever subscribers handle the message. The
-            // message is then passed to UploadNotes as transNum.
-            wordCountMessage = new Messages.GetWordCharacterCountMessage();
-            EventAggregator.Notify(wordCountMessage);
-            var filePath = trialNotesManager.GetTempFile();
-            // Exporting writes the current notes to the temp file before its size is logged and
-            // the file is uploaded.
-            Export(Path.GetFullPath(filePath));
-            LogManager.SystemLogger.Info(string.Format("手动上传笔录字数：{0}，摘要笔录路径：{1}=={2}，文件大小：{3}", wordCountMessage?.Count, filePath,Path.GetFullPath(filePath), new FileInfo(filePath).Length));
             try
             {
+                // The word counts are filled in by whichever subscribers handle the message. The
+                // message is then passed to UploadNotes as transNum.
+                wordCountMessage = new Messages.GetWordCharacterCountMessage();
+                EventAggregator.Notify(wordCountMessage);
+                var filePath = trialNotesManager.GetTempFile();
+                // Exporting writes the current notes to the temp file before its size is logged and
+                // the file is uploaded; a failure there is reported as a failed upload.
+                Export(Path.GetFullPath(filePath));
+                LogManager.SystemLogger.Info(string.Format("手动上传笔录字数：{0}，摘要笔录路径：{1}=={2}，文件大小：{3}", wordCountMessage?.Count, filePath,Path.GetFullPath(filePath), new FileInfo(filePath).Length));
                 await UploadNotes(filePath, trialNotesManager.TransformFilePath, wordCountMessage, false);
                 ProcessMessageText("上传成功");
                 filePath = null;
