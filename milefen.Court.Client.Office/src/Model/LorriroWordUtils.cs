@@ -12,14 +12,14 @@ namespace milefen.Court.Client.Office.Model
     {
         public static WordStatus Result { get; set; }
         /// <summary>
-        /// Ends leftover window-less Word processes first, then starts Word only once; later calls
-        /// reuse Result.
+        /// Ends leftover window-less Word processes, then starts Word, only once; later calls
+        /// reuse Result and leave its window-less Word running.
         /// </summary>
         public static void StartWordInThread()
         {
-            KillWordProcess();
             if (Result == null)
             {
+                KillWordProcess();
                 LogManager.SystemLogger.Debug("在线程预启动Word");
                 Result = new WordStatus();
                 Task.Factory.StartNew(() =>
