@@ -30,15 +30,15 @@ namespace milefen.Court.Client.Service
         /// <returns></returns>
         public async Task<JObject> QueryCaseTreeByIdForMeeting(string topicId, string serviceUrl)
         {
-            // A non-empty serviceUrl overwrites the shared url field, so every later call on this
-            // instance also uses the new base address. An empty string keeps the current one. A
-            // null serviceUrl is not equal to "", so it sets url to null.
-            if (serviceUrl != "") url = serviceUrl;
+            // A non-empty serviceUrl is the base address of this call alone; the shared url field,
+            // which every other call on this instance uses, stays. An empty string uses the field.
+            // A null serviceUrl is not equal to "", so the address has no base.
+            string url = serviceUrl != "" ? serviceUrl : this.url;
 
             // Only this query sends the screen session token. The other requests in this region
             // use a plain GET.
             var sessionId = ScreenConfigService.SessionId;
-            var serviceUri = this.url + "topic/queryTopicInfo?topicId=" + topicId;
+            var serviceUri = url + "topic/queryTopicInfo?topicId=" + topicId;
 
             var webResponse = await HttpHelper.CreateGetHttpResponseWithToken(serviceUri, sessionId);
 
@@ -55,8 +55,8 @@ namespace milefen.Court.Client.Service
         /// <returns></returns>
         public async Task<JObject> QueryLocalTreeByTopicIdForMeeting(string topicId, string serviceUrl)
         {
-            if (serviceUrl != "") url = serviceUrl;
-            var serviceUri = this.url + "dossierMaterial/queryLocalFileTree?topicId=" + topicId;
+            string url = serviceUrl != "" ? serviceUrl : this.url;
+            var serviceUri = url + "dossierMaterial/queryLocalFileTree?topicId=" + topicId;
             var webResponse = await HttpHelper.CreateGetHttpResponse(serviceUri);
 
             //解析body
@@ -71,8 +71,8 @@ namespace milefen.Court.Client.Service
         /// <returns></returns>
         public async Task<JObject> QuerySycTreeByTopicIdForMeeting(string topicId, string serviceUrl)
         {
-            if (serviceUrl != "") url = serviceUrl;
-            var serviceUri = this.url + "dossierMaterial/querySycFileTree?topicId=" + topicId;
+            string url = serviceUrl != "" ? serviceUrl : this.url;
+            var serviceUri = url + "dossierMaterial/querySycFileTree?topicId=" + topicId;
             var webResponse = await HttpHelper.CreateGetHttpResponse(serviceUri);
 
             //解析body

@@ -265,8 +265,8 @@ namespace milefen.Court.Client.Service
 
         public JObject QueryCasePPTByIdForMeeting(string topicId, string serviceUrl = "")
         {
-            // Same permanent base-address replacement, and this one runs fully synchronously.
-            if (serviceUrl != "") url = serviceUrl;
+            // Same per-call base address, and this one runs fully synchronously.
+            string url = serviceUrl != "" ? serviceUrl : this.url;
             string resultUrl = url + "dossierMaterial/querySlbgInfo?topicId=" + topicId;
             HttpWebResponse webresponse = HttpHelper.CreateGetHttpResponse2(resultUrl, null, null, null);
             string resultdata = ReadFromRespone(webresponse, true, "QueryCasePPTByIdForMeeting");

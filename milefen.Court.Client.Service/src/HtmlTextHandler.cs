@@ -12,16 +12,19 @@ namespace milefen.Court.Client.Service
     class HtmlTextHandler : HttpClientHandler
     {
         /// <summary>
-        /// Every request is sent with charset GBK, and the response charset is rewritten before the
-        /// caller reads it; a request without content would fail on the first line.
+        /// Every request with a content type is sent with charset GBK, and a response's content
+        /// type gets its charset before the caller reads it; a request or response without one
+        /// (a GET, an empty reply) passes as it is.
         /// </summary>
         protected async override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, System.Threading.CancellationToken cancellationToken)
         {
-            var request_content_type = request.Content.Headers.ContentType;
-            request_content_type.CharSet = "GBK";
+            var request_content_type = request.Content?.Headers.ContentType;
+            if (request_content_type != null)
+                request_content_type.CharSet = "GBK";
             var responseMessage = await base.SendAsync(request, cancellationToken);
-            var responSe_content_type = responseMessage.Content.Headers.ContentType;
-            responSe_content_type.CharSet = await getCharSetAsync(responseMessage.Content);
+            var responSe_content_type = responseMessage.Content?.Headers.ContentType;
+            if (responSe_content_type != null)
+                responSe_content_type.CharSet = await getCharSetAsync(responseMessage.Content);
             return responseMessage;
         }
 
@@ -38,9 +41,10 @@ namespace milefen.Court.Client.Service
             else
             {
                 var content_Text = await httpContent.ReadAsStringAsync();
-                // Takes the text after the first "charset=" up to the next double quote, so a meta
-                // tag written with single quotes or no quotes gives no match.
-                var match = Regex.Match(content_Text, @"charset=(?<charset>.+?)""", RegexOptions.IgnoreCase);
+                // Takes the text after the first "charset=" and its opening double quote, if any, up
+                // to the next double quote, so a meta tag written with single quotes or no quotes
+                // gives no match.
+                var match = Regex.Match(content_Text, @"charset=""?(?<charset>.+?)""", RegexOptions.IgnoreCase);
                 if(match.Success)
                 {
                     return match.Groups["charset"].Value;

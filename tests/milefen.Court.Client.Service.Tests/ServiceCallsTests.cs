@@ -300,6 +300,9 @@ namespace milefen.Court.Client.Service.Tests
             var down = new BusinessService($"http://127.0.0.1:{CourtServerFixture.FreePort()}/");
             Assert.Equal(OpStatusType.服务连接异常, Assert.Throws<RalraTecException>(() => down.TestServerConnect()).status);
             service.TestServerConnect();
+            // A meeting query's own service address serves that call alone: the court's stays for the next.
+            await Assert.ThrowsAnyAsync<WebException>(() => service.QueryLocalTreeByTopicIdForMeeting("t1", $"http://127.0.0.1:{CourtServerFixture.FreePort()}/"));
+            service.TestServerConnect();
             Assert.Null(await down.QueryDossierByPagation("c1", 1, 10));
             Assert.Null(await down.UploadDossierMaterialAsync("c1", new[] { TempFile("a.pdf", "a") }));
             Assert.False(await down.StartMeetShare("", "1", "a", "t1", "1"));
@@ -307,6 +310,40 @@ namespace milefen.Court.Client.Service.Tests
             Assert.Null(await down.QueryCaseUrl(1));
             var mic = await Assert.ThrowsAsync<RalraTecException>(() => down.GetMicrPhoneInfo("court1"));
             Assert.Equal(OpStatusType.服务连接异常, mic.status);
+        }
+
+        /// <summary>The handler that finds a page's charset: a GET passes, a quoted meta charset is read, a reply with no content type passes.</summary>
+        [Fact]
+        public async Task TheCharsetHandlerReadsAQuotedMetaCharsetAndPassesBodilessMessages()
+        {
+            var site = $"http://127.0.0.1:{CourtServerFixture.FreePort()}/";
+            var listener = new HttpListener();
+            listener.Prefixes.Add(site);
+            listener.Start();
+            var serve = Task.Run(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    var context = listener.GetContext();
+                    if (context.Request.Url.AbsolutePath == "/page")
+                    {
+                        context.Response.ContentType = "text/html";
+                        var body = Encoding.UTF8.GetBytes("<html><head><meta charset=\"utf-8\"></head><body>现在开庭</body></html>");
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                    }
+                    context.Response.Close();
+                }
+            });
+            var handler = (System.Net.Http.HttpMessageHandler)Activator.CreateInstance(typeof(BusinessService).Assembly.GetType("milefen.Court.Client.Service.HtmlTextHandler"), true);
+            using (var client = new System.Net.Http.HttpClient(handler))
+            {
+                var page = await client.GetAsync(site + "page");
+                Assert.Equal("utf-8", page.Content.Headers.ContentType.CharSet);
+                Assert.Contains("现在开庭", await page.Content.ReadAsStringAsync());
+                Assert.Null((await client.GetAsync(site + "empty")).Content.Headers.ContentType);
+            }
+            await serve;
+            listener.Stop();
         }
     }
 }
