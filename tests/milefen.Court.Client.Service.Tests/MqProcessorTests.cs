@@ -141,8 +141,8 @@ namespace milefen.Court.Client.Service.Tests
             ["Signature"] = C(new SignatureMessageProcesser(), M("BroSignSend", "{'topicId':'t1','meetingId':'m1','courtId':'C1','sendUserIds':'u1,u2'}"),
                 new SignatureMessage { TopicId = "t1", MeetingId = "m1", CourtId = "C1", SendUserIds = new List<string> { "u1", "u2" } }),
             ["SoundCardWebSocketClose"] = C(new SoundCardWebSocketCloseMessageProcesser(), M("SoundCardWebSocketClose", "{}"), new SoundCardWebSocketCloseMessage()),
-            ["Speak"] = C(new SpeakMessageProcessor(), M("VoiceOnebest", "{'beginTime':1234,'endTime':5678,'courtId':'C1','lineId':'L1','text':'现在开庭','pgs':0,'uk':'u1'}"),
-                new SpeakMessage { BeginTime = 12, EndTime = 56, CoutId = "C1", MicroId = "L1", Text = "现在开庭", Pgs = 0, MicroName = "现在开庭", Uk = "u1" }),
+            ["Speak"] = C(new SpeakMessageProcessor(), M("VoiceOnebest", "{'beginTime':1234,'endTime':5678,'courtId':'C1','lineId':'L1','micName':'审判长','text':'现在开庭','pgs':0,'uk':'u1'}"),
+                new SpeakMessage { BeginTime = 12, EndTime = 56, CoutId = "C1", MicroId = "L1", Text = "现在开庭", Pgs = 0, MicroName = "审判长", Uk = "u1" }),
             ["StartVote"] = C(new StartVoteMessageProcesser(), M("VotingOperation", "{'type':'0','topicId':'t1','userId':'u1','voteOptions':[{'optionId':'1','content':'同意'}]}"),
                 new StartVotingMessage { Type = "0", TopicId = "t1", UserId = "u1", VoteOptions = new List<VoteOption> { new VoteOption(JObject.Parse("{'optionId':'1','content':'同意'}")) } }),
             ["SycShareScreen"] = C(new SycShareScreenMessageProcesser(), M("SycShareScreen", "{'userName':'王五','userId':'u1','courtId':'C1','type':'1'}"),
@@ -218,6 +218,14 @@ namespace milefen.Court.Client.Service.Tests
             mq.Peer.Publish(topic, M("VoiceAwakenOnebest", "{'page':'','type':'filevo','filevo':[]}").Replace('\'', '"'));
             Assert.True(got.TryTake(out var received, 10000), "nothing raised");
             Assert.Equal(-1, received.ToPage);
+        }
+
+        /// <summary>The microphone-change processor reads a list of microphone objects.</summary>
+        [Fact]
+        public void MicChangeParsesAListOfMicrophoneObjects()
+        {
+            Assert.True(new MicChangeMessageProcesser().TryParse(JArray.Parse("[{'micId':'m1','micName':'审判长','micType':1}]"), out var mics));
+            Assert.Equal(("m1", "审判长", 1), (mics.Single().MicId, mics.Single().Name, mics.Single().Type));
         }
     }
 }

@@ -59,8 +59,8 @@ namespace milefen.Court.Client.Service.MQ
             {
                 foreach (var item in obj)
                 {
-                    var val = (JValue)item;
-                    list.Add(val.Value<Microphone>());
+                    // Each entry is a microphone object (micId, micName, micType).
+                    list.Add(item.ToObject<Microphone>());
                 }
                 return true;
             }

@@ -18,7 +18,8 @@ namespace milefen.Court.Client.Service.MQ
                 if (json.messageType== "VoiceOnebest")
                 {
                     // Times are divided by 100 and cast to int, truncating: 12345 becomes 123. Pgs
-                    // defaults to 1 and Uk stays null when absent.
+                    // defaults to 1; MicroName (micName, as microphones name it) and Uk stay null
+                    // when absent.
                     OnMessageRecieved(new SpeakMessage
                     {
                         BeginTime = (int)(json.messageMap.beginTime / 100),
@@ -27,7 +28,7 @@ namespace milefen.Court.Client.Service.MQ
                         MicroId=(string)json.messageMap.lineId,
                         Text=(string)json.messageMap.text,
                         Pgs=json.messageMap.pgs==null?1:(int)json.messageMap.pgs,
-                        MicroName=(string)json.messageMap.text,
+                        MicroName=(string)json.messageMap.micName,
                         Uk=json.messageMap.uk==null?null:(string)json.messageMap.uk
                     });
                 }
