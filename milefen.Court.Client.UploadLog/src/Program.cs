@@ -109,11 +109,18 @@ namespace milefen.Court.Client.UploadLog
                             lst.Add(compressFile);
                         }
 
-                        // The upload runs outside the lock. Exit follows only a completed upload,
-                        // so a failed upload leaves the process waiting.
+                        // The upload runs outside the lock. Exit follows the upload, and a failed
+                        // upload is logged first.
                         Task.Factory.StartNew(async () =>
                         {
-                            await UploadToServer(lst.ToArray());
+                            try
+                            {
+                                await UploadToServer(lst.ToArray());
+                            }
+                            catch (Exception ex)
+                            {
+                                LogManager.SystemLogger.Error(ex, "上传日志失败！");
+                            }
                             Environment.Exit(0);
                         });
 

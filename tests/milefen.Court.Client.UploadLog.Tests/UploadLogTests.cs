@@ -73,6 +73,22 @@ namespace milefen.Court.Client.UploadLog.Tests
         }
 
         [Fact]
+        public void AFailedUploadStillEndsTheHelper()
+        {
+            var parent = Process.Start(new ProcessStartInfo("true") { UseShellExecute = false });
+            parent.WaitForExit();
+            var listener = new TcpListener(IPAddress.Loopback, 0);   // a port nothing listens on: the upload is refused
+            listener.Start();
+            var down = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
+            listener.Stop();
+
+            var upload = Start(new UploadLogInArgs { ControlCenterURL = down, ProcessId = parent.Id }.ToBase64());
+            bool exited = upload.WaitForExit(30000);
+            if (!exited) upload.Kill();
+            Assert.True(exited, "the helper waits on after the failed upload");
+        }
+
+        [Fact]
         public void WithoutAnArgumentItWaitsAndUploadsNothing()
         {
             var upload = Start();
