@@ -148,8 +148,10 @@ namespace VisualBackground
 
 
                 res = CaptureOpen(handle);
+                checkResult(res, "打开摄像头");
 
                 res = CaptureStart(handle);
+                checkResult(res, "开始采集");
                
                 isStart=true;
                 task = Task.Factory.StartNew(() =>
@@ -170,7 +172,10 @@ namespace VisualBackground
                                 int frameWidth = videoInfo.Width;
                                 int frameHeight = videoInfo.Height;
                                 byte[] outData = new byte[frameWidth * frameHeight * 4];
-                                SwsScaleYUY2toRGBA(frameWidth, frameHeight, buffer, frameWidth, frameHeight, outData);
+                                if (videoInfo.Format == VIDEO_FORMAT.NV12)
+                                    NV12toRGBA(frameWidth, frameHeight, buffer, outData);
+                                else
+                                    SwsScaleYUY2toRGBA(frameWidth, frameHeight, buffer, frameWidth, frameHeight, outData);
                                 OnData(this, videoInfo, MsgType.RGBData, outData);
 
                             }
@@ -186,6 +191,26 @@ namespace VisualBackground
                 });
             }
         }
+
+        /// <summary>
+        /// NV12 (the Y plane, then U,V pairs for each 2x2 block) to the pixels SwsScaleYUY2toRGBA
+        /// gives: bytes B,G,R,A, BT.601. The SDK converts only YUY2.
+        /// </summary>
+        private static void NV12toRGBA(int width, int height, byte[] src, byte[] dst)
+        {
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                {
+                    int uv = width * height + y / 2 * width + (x & ~1), q = (y * width + x) * 4;
+                    int c = 298 * (src[y * width + x] - 16), d = src[uv] - 128, e = src[uv + 1] - 128;
+                    dst[q] = Clip((c + 516 * d + 128) >> 8);
+                    dst[q + 1] = Clip((c - 100 * d - 208 * e + 128) >> 8);
+                    dst[q + 2] = Clip((c + 409 * e + 128) >> 8);
+                    dst[q + 3] = 255;
+                }
+        }
+
+        private static byte Clip(int v) => (byte)(v < 0 ? 0 : v > 255 ? 255 : v);
 
         public void stop()
         {

@@ -129,6 +129,16 @@ namespace VisualBackground.Tests
             Assert.Equal(0, service.ExitCode);
         }
 
+        /// <summary>NV12 frames (the Y plane, then U,V pairs) come as RGBA in their own colours: a colour bar at the top left.</summary>
+        [Fact]
+        public void Nv12FramesComeInTheirColours()
+        {
+            Send(1000, new { CameraUrl = "0", Width = 64, Height = 48, Format = 1 });
+            var (yuv, rgba) = NextFrame();
+            Assert.Equal(64 * 48 * 3 / 2, yuv.Length);
+            Assert.All(rgba.Take(3), v => Assert.True(Math.Abs(v - 235) < 12 || Math.Abs(v - 16) < 12, "not a colour bar: " + v));
+        }
+
         [Fact]
         public void BackgroundPictureReplacesTheBackgroundWhileEnabled()
         {
