@@ -209,14 +209,14 @@ namespace milefen.Court.Client.WordToHtml
                 };
                 LogManager.SystemLogger.Info(JsonConvert.SerializeObject(param));
                 var result = await bussinessService.UploadPageHtmlAndMark(param);
-                // The process ends only after the upload completes; if anything fails first, the
-                // hidden, minimized form keeps the process alive.
-                Environment.Exit(0);
             }
             catch (Exception ex)
             {
                 LogManager.SystemLogger.Error(ex);
             }
+            // The process ends once the upload is done or has failed (logged above); the hidden,
+            // minimized form would otherwise keep it alive.
+            Environment.Exit(0);
         }
         #endregion
 

@@ -15,8 +15,8 @@ namespace milefen.Court.Client.WordToHtml.Tests
     {
         private static readonly string Backups = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TempFile", "Backups");
 
-        /// <summary>Saves a document of this text under TempFile/Backups and runs the program on it as the client does; its base name.</summary>
-        private static string Run(string text, string option, int pages, out string data)
+        /// <summary>Saves a document of this text under TempFile/Backups and runs the program on it as the client does, with CourtServer up or down; its base name.</summary>
+        private static string Run(string text, string option, int pages, out string data, bool serverUp = true)
         {
             var bin = AppDomain.CurrentDomain.BaseDirectory;
             var name = "hearing" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -33,7 +33,7 @@ namespace milefen.Court.Client.WordToHtml.Tests
             listener.Stop();
             data = Path.Combine(bin, "CourtServerData", name);
             var server = new CourtServer.Server(port, data);
-            server.Start();
+            if (serverUp) server.Start();
             try
             {
                 var exe = Path.Combine(bin, "milefen.Court.Client.WordToHtml.exe");
@@ -48,7 +48,7 @@ namespace milefen.Court.Client.WordToHtml.Tests
             }
             finally
             {
-                server.Stop();
+                if (serverUp) server.Stop();
             }
             return name;
         }
@@ -81,6 +81,12 @@ namespace milefen.Court.Client.WordToHtml.Tests
             var name = Run(text, "{caseId:c13,trialNum:1,type:1,openmarkList:[]}", 2, out _);
             Assert.Contains(text.Substring(1580, 20), File.ReadAllText(Path.Combine(Backups, name + "_1.html")));
             Assert.Contains(text.Substring(1600, 20), File.ReadAllText(Path.Combine(Backups, name + "_2.html")));
+        }
+
+        [Fact]
+        public void AFailedUploadStillEndsTheProgram()
+        {
+            Run("第一页：现在开庭。", "{caseId:c14,trialNum:1,type:1,openmarkList:[]}", 1, out _, serverUp: false);
         }
     }
 }
