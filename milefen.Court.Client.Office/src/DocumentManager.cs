@@ -895,15 +895,16 @@ namespace milefen.Court.Client.Office
                     var range = document.Range(start);
                     if (i < pageCount)
                     {
-                        // The same page slicing as InsertSignPages. Each page is copied into a new
-                        // document in a hidden Word instance and saved as <name>_<page>.html.
-                        range.End = range.GoTo(WdGoToItem.wdGoToPage, WdGoToDirection.wdGoToAbsolute, i + 1).Start - 1;
+                        // Each page runs from where the last one stopped to where the next starts
+                        // (the end is exclusive), so no character is lost. Each page is copied into a
+                        // new document in a hidden Word instance and saved as <name>_<page>.html.
+                        range.End = range.GoTo(WdGoToItem.wdGoToPage, WdGoToDirection.wdGoToAbsolute, i + 1).Start;
                     }
                     else
                     {
                         range.End = document.Range().End;
                     }
-                    start = range.End + 1;
+                    start = range.End;
                     range.Copy();
                     var doc = word.Documents.Add();
                     doc.Range().Paste();
